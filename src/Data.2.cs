@@ -7,10 +7,6 @@ using UnityEngine;
 /// </summary>
 public delegate void CollisionEventCallback(GameObject sender);
 public delegate void CloseVIPCallback();
-public delegate bool DragItemUpdateProc(int dataIndex, int lineIndex, int itemIndex, Vector3 itemPosition);
-
-public delegate void DragItemControllerInitEnd(GameObject[, ] items);
-public delegate void DragRootChangeProc(int dataIndex, int lineIndex, int itemIndex);
 
 public enum ConnectionType
 {
