@@ -1,0 +1,29 @@
+// Stands in for NGUI: TweenColor, a tween of the colour of the widget on its object.
+using UnityEngine;
+
+public class TweenColor : UITweener
+{
+	public Color from = Color.white;
+	public Color to = Color.white;
+
+	public Color value
+	{
+		get
+		{
+			UIWidget w = GetComponent<UIWidget>();
+			return w != null ? w.color : Color.black;
+		}
+		set
+		{
+			UIWidget w = GetComponent<UIWidget>();
+			if (w != null) w.color = value;
+		}
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		value = Color.Lerp(from, to, factor);
+	}
+
+	public override void SetStartToCurrentValue() { from = value; }
+}
