@@ -34,18 +34,25 @@ public struct ChangeServerData
 public enum EGear : byte
 {
     None = 0,
+    Normal = None,
+    White = None,
     Helm = 1,
     Clothes = 2,
     Belt = 3,
     Pants = 4,
     Boots = 5,
     Weapon = 6,
+    Ship = Weapon,
+    RightHand = Weapon,
     Wrist = 7,
     Necklace = 8,
     Ring = 9,
     Amulet = 10,
+    Badge = Amulet,
     CashClothes = 11,
+    PVPGear2 = CashClothes,
     CashWeapon = 12,
+    PVPGear1 = CashWeapon,
     CashHear = 13,
     CashMask = 14,
 }
@@ -213,6 +220,16 @@ public struct DoEvoLvUpCheck
     public uint needMoney;
 }
 
+/// <summary>
+/// An entry of the lots board: the draw number, who drew it and the money won.
+/// </summary>
+public class DrarLotsBillBoard
+{
+    public uint no;
+    public string name = string.Empty;
+    public uint money;
+}
+
 public struct DrawLotsData
 {
     public byte Id;
@@ -265,6 +282,77 @@ public struct DungeonAchievementData
 }
 
 /// <summary>
+/// The dungeon team a chat line invites to.
+/// </summary>
+public class DungeonInfo
+{
+    public ushort stageId;
+    public ushort activityId;
+    public uint teamId;
+}
+
+/// <summary>
+/// The kind of account a login uses; sent as one byte before the account's fields.
+/// </summary>
+public enum EAccount : byte
+{
+    RMS = 0,
+    // An account typed in (Normal), a quick guest login (Temp, with an empty account) and the
+    // guest account the server then hands out (Guest) all log in as RMS accounts, sending the
+    // account and password.
+    Normal = RMS,
+    Temp = RMS,
+    Guest = RMS,
+    Facebook = 1,
+    RenRen,
+    TW71996,
+    SelteNor2,
+    Jalrodex,
+    TWSoldaRex,
+    SelteNor3,
+    DorrarenThailand,
+    SFY,
+    BrivenorJP,
+    DYTencent,
+    SDO,
+    Pritera2,
+    VelneViaCN,
+    UCCN,
+    VelneViaEN,
+    MOL,
+    VelneViaKO,
+    Aoyou,
+    NQ,
+    SelteNor3EN,
+    Sohu,
+    ValvoDor,
+    OldTW,
+    WeGames,
+    SM,
+    VN,
+    GO2PLAY,
+    Pubgame,
+    ChineseMi,
+    ChineseIS,
+    ChineseDL,
+    Chinese360,
+    Chinese_TYSX,
+    Chinese_EGAME,
+    Chinese_ANFENG,
+    Chinese_Baidu,
+    Chinese_TENCENT,
+    Chinese_WX,
+    Chinese_07073,
+    Chinese_LONGYU,
+    Huawei,
+    ChineseSDK_Test,
+    Chinese_OPPO,
+    Chinese_LENOVO,
+    Tencent_Wx,
+    SoldarexGame,
+}
+
+/// <summary>
 /// Codes 1–21 form one run and 101–107 a second. The gap 22–100 has no member.
 /// </summary>
 public enum EAchievement : byte
@@ -306,6 +394,7 @@ public enum EAchievement : byte
 public enum EAchievementTag : byte
 {
     Overview = 0,
+    None = Overview,
     Normal = 1,
     Dungeon = 2,
     Challenge = 3,
@@ -354,6 +443,24 @@ public enum EActivity : byte
     PVP33 = 31,
 }
 
+/// <summary>
+/// Requests of the stage activities (ESocketType.Activity).
+/// </summary>
+public enum EActivityCommand : byte
+{
+    Start = 1,
+    RewardGet = 5,
+    Reset = 6,
+}
+
+/// <summary>
+/// Requests of dungeon teams (ECommand.ActivityDungeon); JoinTeam is answered under 45.
+/// </summary>
+public enum EActivityDungeon : byte
+{
+    JoinTeam = 45,
+}
+
 public enum EActivityTag : byte
 {
     None = 0,
@@ -381,6 +488,7 @@ public enum EApproach : byte
 public enum EAttribute : byte
 {
     None = 0,
+    NONE = None,
     HpAdd = 1,
     HpRateAdd = 2,
     PhysicalPowerAdd = 3,
@@ -414,6 +522,9 @@ public enum EAttribute : byte
     TransformAddRateAdd = 33,
     AngryBarAccelerateRateAdd = 34,
     StageInitAngryBarAdd = 35,
+    ResistDeathStateAdd = 36,
+    CasterAdvantageRateAttack = 37,
+    AttackedAdvantageRateAttack = 38,
     HpDec = 101,
     HpRateDec = 102,
     PhysicalPowerDec = 103,
@@ -468,6 +579,7 @@ public enum ECanUes : byte
 public enum ECareer : byte
 {
     None = 0,
+    Null = None,
     Buddhism = 1,
     Taoism = 2,
     Cult = 3,
@@ -485,6 +597,14 @@ public enum ECareer : byte
     CultTaoismBuddhism = 15,
 }
 
+/// <summary>
+/// Requests about the player's own data (EProtocol.C_DATA).
+/// </summary>
+public enum ECData : byte
+{
+    RenamePlayer = 45,
+}
+
 public enum EChannel : byte
 {
     System = 0,
@@ -495,6 +615,41 @@ public enum EChannel : byte
     Dungeon = 5,
 }
 
+/// <summary>
+/// Chat requests (ECommand.Chat); a line sent comes back under SendInfo.
+/// </summary>
+public enum EChat : byte
+{
+    SendInfo = 1,
+}
+
+/// <summary>
+/// Requests of the scratch card (protocol.MsgID).
+/// </summary>
+public enum ECityMessageType : byte
+{
+    GetUnBindedBingoInfo = 6,
+    NoticeUnBindedCanOpen = 7,
+    NoticeUnBindedGetReward = 8,
+}
+
+/// <summary>
+/// Message group of the inn.
+/// </summary>
+public enum ECmd : byte
+{
+    Inn = 18,
+}
+
+/// <summary>
+/// Message groups: chat and dungeon teams.
+/// </summary>
+public enum ECommand : byte
+{
+    Chat = 9,
+    ActivityDungeon = 10,
+}
+
 public enum EConnectError : byte
 {
     ConnectError = 0,
@@ -503,10 +658,27 @@ public enum EConnectError : byte
     SendMsgError = 3,
 }
 
+/// <summary>
+/// Bits of Role.commonFlag (1-based, as Function.GetFlag) that open parts of the battle screen.
+/// </summary>
+public enum ECommonFlag
+{
+    EAutoBattle = 2,
+    EBattleAttack = 3,
+    EBattleExit = 4,
+    EBattleSkill = 5,
+    ETransformTip = 6,
+}
+
 public enum ECompare : byte
 {
     None = 0,
+    Null = None,
+    Normal = None,
+    False = None,
+    Equal = None,
     Upgrade = 1,
+    GreaterThan = Upgrade,
     Degrade = 2,
     ERR_Weapon = 3,
     ERR_Level = 4,
@@ -530,6 +702,16 @@ public enum EDropCup : byte
     No = 0,
     Maybe,
     Yes,
+}
+
+/// <summary>
+/// Money is the slot of ItemData.effects that holds a refill item's money; the other members are
+/// particle ids.
+/// </summary>
+public enum EEffect : ushort
+{
+    Money = 0,
+    LegendWeaponProtectDisappear = 5003,
 }
 
 /// <summary>
@@ -567,6 +749,22 @@ public enum EFiveElement : byte
     Earth = 5
 }
 
+/// <summary>
+/// Bit of Role.commonFlag that lets the player's skills fire by themselves.
+/// </summary>
+public enum EFlag
+{
+    SkillAutoUse = 7,
+}
+
+/// <summary>
+/// A role's force (side); roles of no force are friendly to everyone.
+/// </summary>
+public enum EForce : byte
+{
+    Null = 0,
+}
+
 public enum EFunctionUICondition : byte
 {
     None = 0,
@@ -592,6 +790,7 @@ public enum EGameState : byte
     LoadUI,
     LoadCoimbineInfo,
     Complete,
+    ConnectServer = Complete,
 }
 
 /// <summary>
@@ -650,6 +849,17 @@ public enum EGender : byte
 {
     Girl = 0,
     Boy,
+    Male = Boy,
+}
+
+/// <summary>
+/// Message groups of the PVP screen.
+/// </summary>
+public static class EGT
+{
+    public const byte OpenFunction = 2;
+    public const byte Leaderboard = 19;
+    public const byte PVPBattle = 24;
 }
 
 /// <summary>
@@ -688,6 +898,9 @@ public enum EGuildActivityTabKind : byte
     Location,
     Fire,
     Ground,
+    SelfLocation,
+    RobHistory,
+    MessageBoard,
 }
 
 public enum EGuildCareer : byte
@@ -743,6 +956,18 @@ public enum EHintFunc : uint
     MosaicLvUp = 1048576u,
     Mosaic = 2097152u,
     MosaicTransform = 4194304u,
+    // Names that other screens use for the functions above.
+    GearUp = Equip,
+    OnEquip = TryOn,
+    BagIn = UseItem,
+    BagEnhance = Evolution,
+    BagGemMouth = EquipGem,
+    BagGemThink = GemLevelUp,
+    Learn = EquipGem,
+    BagGemLearn = GemLevelUp,
+    PlugOut = OffGem,
+    Mosaic_Gear_Equip_Info = Mosaic,
+    Mosaic_Bag_Equip_Mosaic_Ok = Mosaic,
 }
 
 public enum EHurt : byte
@@ -758,6 +983,7 @@ public enum EHurt : byte
 public enum EImprove : byte
 {
     None = 0,
+    undefined = None,
     Stage,
     Gear,
     Enhance,
@@ -785,8 +1011,18 @@ public enum EInnCostom : byte
 public enum EInputResult
 {
     True = 0,
+    OK = True,
     False,
     Cancel,
+}
+
+/// <summary>
+/// Whether the player enters a dungeon activity alone or with a team.
+/// </summary>
+public enum EIsTeam : byte
+{
+    Single = 0,
+    Team = 1,
 }
 
 /// <summary>
@@ -813,6 +1049,7 @@ public enum EItem : byte
     CashClothes = 31,
     SkillBook = 40,
     Normal = 50,
+    Consume = Normal,
     Tonic = 51,
     Passive = 52,
     Cash = 53,
@@ -827,16 +1064,44 @@ public enum EItem : byte
     SoulTonic = 62,
     Scrap = 63,
     Mosaic = 64,
+    MO = Mosaic,
 }
 
 public enum EItemColor : byte
 {
     white = 0,
+    common = white,
     green,
     blue,
     purple,
     gold,
     red,
+}
+
+/// <summary>
+/// Bits of ItemData.limitFlag: each one forbids a way of parting with the item (1 auction,
+/// 2 mail, 3 delete, 4 selling).
+/// </summary>
+public enum EItemMove : byte
+{
+    Trade = 4,
+}
+
+/// <summary>
+/// Scene layers: Default for plain objects, NonBlock for the floor that clicks and taps hit.
+/// </summary>
+public enum ELayer
+{
+    Default = 0,
+    NonBlock = 30,
+}
+
+/// <summary>
+/// Leaderboard requests (EGT.Leaderboard); Roll refreshes an activity board.
+/// </summary>
+public enum ELeaderboardEvent : byte
+{
+    Roll = 3,
 }
 
 public enum ELeaderboardGroup : byte
@@ -846,6 +1111,14 @@ public enum ELeaderboardGroup : byte
     Activity,
     Time,
     Limit,
+}
+
+/// <summary>
+/// Leaderboard ids (LeaderboardData.Id) that the leaderboard screen treats apart.
+/// </summary>
+public enum ELeaderboardKind : byte
+{
+    Player_MountRank = 10,
 }
 
 public enum ELoadState
@@ -883,6 +1156,10 @@ public enum ELoginreward : byte
 public enum ELuckyBag : byte
 {
     DrawOne = 0,
+    Roll = DrawOne,
+    Random = DrawOne,
+    Normal = DrawOne,
+    ChooseOne = DrawOne,
     GetAll,
     Stage,
 }
@@ -909,6 +1186,7 @@ public enum EMission : byte
     Activity,
     Event,
     Random,
+    None = 255,
 }
 
 public enum EMissionContent : byte
@@ -925,11 +1203,30 @@ public enum EMissionContent : byte
     ActivityWin,
 }
 
+/// <summary>
+/// How a mission's target is met, read from MissionData.contentKind: Count missions collect from
+/// an npc.
+/// </summary>
+public enum EMissionKind : byte
+{
+    Count = (byte)EMissionContent.Farm,
+}
+
 public enum EMissionState : byte
 {
     None = 0,
+    Locking = None,
     Doing,
     Done,
+    Completed = Done,
+}
+
+/// <summary>
+/// Mission slots under EMission.Main: Check is the main mission being done.
+/// </summary>
+public enum EMissionType : byte
+{
+    Check = 1,
 }
 
 public enum EModelCombine : byte
@@ -943,6 +1240,7 @@ public enum EMosaic : byte
 {
     None = 0,
     Mosaic1,
+    Mosaic_1 = Mosaic1,
     Mosaic2,
 }
 
@@ -1021,6 +1319,7 @@ public enum ENpcRank : byte
 public enum EObject : byte
 {
     None = 0,
+    Role = None,
     Player,
     Npc,
 }
@@ -1039,11 +1338,52 @@ public enum EObjectTeleport : byte
     WalkObstacle,
 }
 
+/// <summary>
+/// Layer of the objects of the model preview cameras.
+/// </summary>
+public enum EObjLayer
+{
+    Everything = 0,
+}
+
+/// <summary>
+/// Requests that mark a function as seen (EGT.OpenFunction).
+/// </summary>
+public enum EOpenFunctionEvent : byte
+{
+    FirstPVP = 1,
+}
+
 public enum EOpenUI : byte
 {
     UI = 0,
     TownUI,
     WaitUI,
+}
+
+/// <summary>
+/// Reward kinds as the PVP reward list names them: the same values as EReward.
+/// </summary>
+public static class EPackageKind
+{
+    public const EReward None = EReward.None;
+}
+
+/// <summary>
+/// Message group of the mission screen.
+/// </summary>
+public enum EPacketType : byte
+{
+    UI = 11,
+}
+
+/// <summary>
+/// Kinds of goods the OX quiz shop sells.
+/// </summary>
+public enum EPackType : byte
+{
+    CommonProp = 1,
+    Chip = 2,
 }
 
 public enum EPassiveSkillKind : byte
@@ -1089,6 +1429,59 @@ public enum EPortrait : byte
     Designation,
 }
 
+/// <summary>
+/// Message group of the player's own data.
+/// </summary>
+public enum EProtocol : byte
+{
+    C_DATA = 2,
+}
+
+/// <summary>
+/// Message groups: the player's own role and the leaderboards.
+/// </summary>
+public enum EProtocolGroup : byte
+{
+    Player = 4,
+    Leaderboard = 19,
+}
+
+/// <summary>
+/// Result byte of the dungeon reset request.
+/// </summary>
+public enum EProtocolReqDealWithStageType : byte
+{
+    ResetDunTimes = 1,
+}
+
+/// <summary>
+/// Result byte of the black board rank reward request.
+/// </summary>
+public enum EProtocolReqGetRankReward : byte
+{
+    GetReward = 1,
+}
+
+/// <summary>
+/// State of the player in the 3v3 event.
+/// </summary>
+public enum EPvp3SceneInfoState : byte
+{
+    Ended = 0,
+    Joined = 1,
+    JoinedAndPairing = 2,
+}
+
+/// <summary>
+/// PVP requests (EGT.PVPBattle).
+/// </summary>
+public enum EPvPEvent : byte
+{
+    ReadyAsk = 11,
+    ReadyCancel = 13,
+    ReadyEnemyEnd = 17,
+}
+
 public enum EQuality : byte
 {
     Low = 0,
@@ -1102,6 +1495,50 @@ public enum ERandomEventKind : byte
     AddItem,
     TimeStop,
     NoneEffect,
+}
+
+/// <summary>
+/// Mission slots under EMission.Random: named is the random mission on offer.
+/// </summary>
+public enum ERandomTask : byte
+{
+    named = 1,
+}
+
+/// <summary>
+/// Which ranking a leaderboard query asks for.
+/// </summary>
+public enum ERankType : byte
+{
+    Total = 0,
+}
+
+/// <summary>
+/// Which screen a leaderboard reply is for.
+/// </summary>
+public enum EReceivePosition : byte
+{
+    PlayerBoardUI = 0,
+    HonorRevel13 = 1,
+}
+
+/// <summary>
+/// Requests of the honor gift (ServerPort.HonorGift), and the activity message group.
+/// </summary>
+public enum ERequest : byte
+{
+    Activity = 20,
+    HonorBet_Set1Page = 66,
+    HonorBet_SetFirstPage = 67,
+}
+
+/// <summary>
+/// Warrior story requests (ERequest.Activity): HappyActivity as the story update reply.
+/// </summary>
+public enum ERequest_Cmd_Activity : byte
+{
+    HappyActivity = 69,
+    QueryCaptainCopy = 70,
 }
 
 /// <summary>
@@ -1155,6 +1592,14 @@ public enum EReward : byte
 }
 
 /// <summary>
+/// Reward kinds as the activity screen names them: the same values as EReward.
+/// </summary>
+public static class ERewardType
+{
+    public const EReward None = EReward.None;
+}
+
+/// <summary>
 /// Codes below 100 and from 100 up form two separate runs. Static takes 255, the largest byte
 /// value.
 /// </summary>
@@ -1205,6 +1650,15 @@ public enum ESavePointActivityKind : byte
     TopCycleSavePointPart3,
 }
 
+/// <summary>
+/// Values of SkillData.kind: Instant skills hit at once, Passive ones only add attributes.
+/// </summary>
+public static class ESkill
+{
+    public const byte Instant = 1;
+    public const byte Passive = 2;
+}
+
 public enum ESkillActiveTarget : byte
 {
     None = 0,
@@ -1239,6 +1693,14 @@ public enum ESkillEffectTiming : byte
     Hurt,
     Object,
     ObjectEnd,
+}
+
+/// <summary>
+/// Values of SkillData.kind for flying objects: DirArc1 flies on a curve.
+/// </summary>
+public static class ESkillKind
+{
+    public const byte DirArc1 = 3;
 }
 
 public enum ESkillSave : byte
@@ -1310,6 +1772,14 @@ public enum ESkillUseKind : byte
 }
 
 /// <summary>
+/// Message group of the stage activities.
+/// </summary>
+public enum ESocketType : byte
+{
+    Activity = 20,
+}
+
+/// <summary>
 /// Values 7 and 8 are unused. CreateRole takes 255, the top byte value.
 /// </summary>
 public enum EStage : byte
@@ -1342,6 +1812,7 @@ public enum EStageDifficulty : byte
     Nightmare,
     Hell,
     Count,
+    Max = Count,
 }
 
 public enum EStagePVP : byte
@@ -1387,6 +1858,7 @@ public enum EStageWarrior : byte
     Hide = 0,
     Show,
     Battle,
+    Optional = Battle,
 }
 
 public enum EStatusAnimation : byte
@@ -1467,6 +1939,7 @@ public enum ETransportKind : byte
 {
     Guild = 1,
     SingleTransport,
+    Activity = SingleTransport,
 }
 
 /// <summary>
@@ -1488,6 +1961,26 @@ public enum ETriggerEvent : byte
     EarthQuake,
     CenterMessage,
     Sequencer,
+}
+
+/// <summary>
+/// Bits of StageTriggerData.functionFlag (1-based, as Function.GetFlag).
+/// </summary>
+public enum ETriggerFunction
+{
+    DefaultSwitch = 1,
+    StartSwitch,
+    EndChange,
+    EndSwitch,
+    ExitChange,
+    ExitSwitch,
+    ChangePhaseSwitch,
+    EnterEventSwitch,
+    IsObstacle,
+    IsIgnorePhase,
+    ExitEventSwitch,
+    IsRepeat,
+    IsFloor,
 }
 
 public enum ETutorial : byte
@@ -1512,6 +2005,7 @@ public enum EUIFunction : byte
     Activity,
     Guild,
     Achievement,
+    Title = Achievement,
     Social,
     Setting,
     Leaderboard,
@@ -1535,6 +2029,17 @@ public enum EUIFunction : byte
     BattleShip,
     Warriorstory,
     Furnace,
+}
+
+/// <summary>
+/// Mission requests (EPacketType.UI): MissionDone and ActivityReward as their replies.
+/// </summary>
+public enum EUIProtocol : byte
+{
+    MissionDone = 4,
+    ActivityReward = 6,
+    MissionRefreshDaily = 10,
+    MissionRefreshGuild = 11,
 }
 
 /// <summary>
