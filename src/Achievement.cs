@@ -217,7 +217,7 @@ public class Achievement : Singleton<Achievement>
                     {
                         if (data.parameter[j] == 0)
                             continue;
-                        if (!Function.GetFlag(Singleton<Dungeon>.Inst.dungeonFlag, data.parameter[j]))
+                        if (!Function.GetFlag(Singleton<Dungeon>.Inst.dungeonFlag, (int)data.parameter[j]))
                         {
                             done = false;
                             break;
@@ -355,7 +355,7 @@ public class Achievement : Singleton<Achievement>
                     {
                         if (data.parameter[j] == 0)
                             continue;
-                        if (!Function.GetFlag(Singleton<Role>.Inst.commonFlag, data.parameter[j]))
+                        if (!Function.GetFlag(Singleton<Role>.Inst.commonFlag, (int)data.parameter[j]))
                         {
                             done = false;
                             break;

@@ -529,7 +529,7 @@ public class Bag : Singleton<Bag>
 		return NeedEmptySpaseNum;
 	}
 	//------------------------------------------------------------
-	public int Get_NeedEmptySpase(ushort luckyBagId, int count)
+	public int Get_NeedEmptySpase(ushort luckyBagId, int count = 1)
 	{
 		int NeedEmptySpaseNum = 0;
 		if (Singleton<Data>.Inst.luckyBagData.ContainsKey(luckyBagId))
@@ -575,7 +575,7 @@ public class Bag : Singleton<Bag>
 			UIs.OpenWaitUI<UICheckBox>(Text.Get(165), Text.Get(164), Text.Get(166), Text.Get(168), string.Empty, new UICheckBox.CheckCallback(this.CheckResult_BagFull));
 	}
 
-	public bool CheckBag(int requireNum)
+	public bool CheckBag(int requireNum = 1)
 	{
 		// Free space is judged by occupied slot count, not stack counts: 40 occupied slots plus 5
 		// needed against a limit of 44 fails.

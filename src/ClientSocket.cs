@@ -77,6 +77,33 @@ public class ClientSocket : MonoSingleton<ClientSocket>
         ERR_Length,
     }
 
+    /// <summary>Message groups (the main kind of a command).</summary>
+    public static class PackageType
+    {
+        public const byte Battle = 10;
+        public const byte Activity = 20;
+    }
+
+    /// <summary>Arathi basin requests of the Activity group, each answered under the same number.</summary>
+    public static class ActivityMessageType
+    {
+        public const byte ArathiBasin_Open = 71;
+        public const byte ArathiBasin_Request = 72;
+        public const byte ArathiBasin_SignUp = 74;
+        public const byte ArathiBasin_Contribute = 75;
+    }
+
+    /// <summary>Battle group requests: entering the basin makes a team, as a dungeon team is made.</summary>
+    public static class BattleMessageType
+    {
+        public const byte ArathiBasin_Enter = 41;
+    }
+
+    public enum EPacketType : byte { E_PT_WARRIOR = 8 }
+
+    /// <summary>Warrior group requests, each answered under the same number.</summary>
+    public enum EWarrior : byte { E_HIRE = 1, E_SOCIAL_UPGRADE = 4, E_DEPLOY = 11, E_TEAM_CHANGE = 22, E_TEAM_ENCHANSE = 23 }
+
     const int MAX_COMMANDS = 1024;
 
     const byte COMMAND_XOR_BYTE = 168;

@@ -209,6 +209,7 @@ public class Consts {
 	public const byte Warrior_MaxExtraUse		= 10 ;
 	public const byte Warrior_MaxSource			= 9 ;
 	public const byte Warrior_MinEnhanceLV		= 11 ;
+	public const byte GearUpgrade_RequireLv	= Warrior_MinEnhanceLV;
 	public const byte Warrior_SoulEffect		= 2;//武將元神狀態
 	public const byte Warrior_SoulMaxEffect		= 6;//武將元神狀態最大技能數量
 	public const byte Warrior_VoidStateEffect	= 4;//武將暗魂狀態
@@ -283,6 +284,7 @@ public class Consts {
 	public const byte Role_Skill_Career				= 6 ;
 	public const byte Role_Skill_Passive			= 24;
 	public const byte Role_PassiveSkill_Max			= 8 ;
+	public const float f_Millisecond2Second		= 0.001f;
 	public const float Role_Height					= 3.5f;
 	public const float Role_Radius					= 0.8f ;
 	public const float Role_WalkSpeed				= 5 ;

@@ -2,6 +2,7 @@
 
 using System.Diagnostics;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 /// <summary>
 /// Log, LogWarning and LogError have empty bodies, and calls to them are removed unless one of

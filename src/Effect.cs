@@ -7,6 +7,9 @@ using UnityEngine;
 ////////////////////////////////////////////////////////
 public class Effect : MonoBehaviourEx
 {
+    /// <summary>Particle ids that the screens play by name.</summary>
+    public enum ID : ushort { Skill_LvUp = 5109 }
+
     //////////////////////////////////////////////////////////////////
     const int EFFECT_INIT_NUM = 128;
     const int EFFECT_POOL_CACHED = 128;
@@ -691,7 +694,7 @@ public class Effect : MonoBehaviourEx
         CoroutineMgr.StartCoroutineEx(Play(particleId, loop, 0, Vector3.zero, Vector3.zero, Vector3.one, scale, speed, lifeTime, startDelay, false, null, null, model, modelPart, callback, ownerId));
     }
 
-    public static void Play(ushort particleId, bool loop, int layer, Vector3 position, Vector3 rotation,
+    public static void Play(ushort particleId, bool loop = false, int layer = 0, Vector3 position = default(Vector3), Vector3 rotation = default(Vector3),
         float scale = 1.0f,
         float speed = 1.0f,
         float lifeTime = 0.0f,
@@ -703,8 +706,8 @@ public class Effect : MonoBehaviourEx
     }
 
     public static void Play(ushort particleId, bool loop, Transform parent,
-        Vector3 position,
-        Vector3 rotation,
+        Vector3 position = default(Vector3),
+        Vector3 rotation = default(Vector3),
         float scale = 1.0f,
         float speed = 1.0f,
         float lifeTime = 0.0f,
@@ -1084,7 +1087,7 @@ public class Effect : MonoBehaviourEx
     }
     #endregion
 
-    public static GameObject[] GetEffectsByOwnerId(uint[] onwerIdAy)
+    public static GameObject[] GetEffectsByOwnerId(params uint[] onwerIdAy)
     {
         List<GameObject> gobs = new List<GameObject>();
         EffectData data;

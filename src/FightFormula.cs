@@ -1400,6 +1400,19 @@ internal static class FightFormula
         return EFightFormulaAttribute.None;
     }
 
+    /// <summary>
+    /// The increasing attribute (the "Add" kind) that ConvertGearEffect turns into attribute.
+    /// </summary>
+    public static EAttribute GetAttributeKind(EFightFormulaAttribute attribute)
+    {
+        foreach (EAttribute kind in Enum.GetValues(typeof(EAttribute)))
+        {
+            if (attribute != EFightFormulaAttribute.None && kind.ToString().EndsWith("Add") && ConvertGearEffect((ushort)kind) == attribute)
+                return kind;
+        }
+        return EAttribute.None;
+    }
+
     // 轉換非比值表示的資料，換言其效果數值一次性呈現
     private static double ConveterEffectValue(EFightFormulaAttribute attribute, ushort gearEffectID, double effectValue)
     {

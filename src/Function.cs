@@ -200,7 +200,7 @@ public static class Function
         return string.Empty;
     }
 
-    public static string GetWeaponSpriteName(EWeapon weaponKind)
+    public static string GetWeaponSpriteName(this EWeapon weaponKind)
     {
         //command：返回文件名字
         switch (weaponKind)
@@ -248,7 +248,7 @@ public static class Function
         return "SEQ_" + seqId.ToString("00000");
     }
 
-    public static string GetNpcPicture(ushort npcId)
+    public static string GetNpcPicture(this ushort npcId)
     {
         // An unknown npc returns "65535" instead of empty, so the caller still gets a sprite name
         // to look up.
@@ -314,7 +314,7 @@ public static class Function
             Audio.PlaySound(npcData.hireAudio, null, 0f);
     }
 
-    public static string GetCareerPicture(ECareer career)
+    public static string GetCareerPicture(this ECareer career)
     {
         switch (career)
         {

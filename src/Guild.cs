@@ -1341,7 +1341,7 @@ public class Guild : Singleton<Guild>
 				// expected to have at least the same length.
 				for (int j = 0; j < skillData.statusAdd.Length; j++)
 				{
-					if (skillData.attributeAdd[j].kind != EFightFormulaAttribute.None)
+					if (skillData.attributeAdd[j].kind != EAttribute.None)
 					{	
 						int skillLv = 0;
 						if (Singleton<Role>.Inst.skills.ContainsKey(id))

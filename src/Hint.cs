@@ -88,7 +88,7 @@ public class Hint : Singleton< Hint >
     /// <summary>
     /// 職業 等級
     /// </summary>
-    public string Get_DirectionText( ItemSaveData itemSaveData, bool isBody,
+    public string Get_DirectionText( ItemSaveData itemSaveData, bool isBody = false,
         ushort warriorIndex = 0, EHintFrom kind = EHintFrom.None )
     {
         string source = string.Empty;
@@ -1389,7 +1389,7 @@ public class Hint : Singleton< Hint >
     #endregion
 
     #region 詳細
-    public HintInfo Get_DetailText( HintInfo hintInfo, ItemSaveData itemSaveData, ushort wariorIndex, ushort gearLv,
+    public HintInfo Get_DetailText( HintInfo hintInfo, ItemSaveData itemSaveData, ushort wariorIndex, ushort gearLv = 0,
         EHintFrom from = EHintFrom.None )
     {
         // Only the first matching item category draws its details.

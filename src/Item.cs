@@ -438,7 +438,7 @@ public class Item : Singleton<Item>
 	/// The field order must match what the server reads. The same holds for every Send_ method
 	/// below.
 	/// </summary>
-	public void Send_SetEquip(byte bagIndex, byte itemIndex, ushort id, ushort warriorIndex, ushort npcId, EGear gearKind, bool isEnd)
+	public void Send_SetEquip(byte bagIndex, byte itemIndex, ushort id, ushort warriorIndex, ushort npcId, EGear gearKind, bool isEnd = true)
 	{
 		ClientSocket.sendPacket.Clear();
 		ClientSocket.sendPacket.Add(bagIndex);
@@ -1217,7 +1217,7 @@ public class Item : Singleton<Item>
 		return false;
 	}
 
-	public void Send_MakeSuit(ushort itemNum, ushort itemId, byte bagIndex, byte itemIndex, ushort tarItemId, ushort npcId, ushort warriorIndex, byte equipIndex, byte suitId)
+	public void Send_MakeSuit(ushort itemNum, ushort itemId, byte bagIndex, byte itemIndex, ushort tarItemId, ushort npcId, ushort warriorIndex, byte equipIndex, byte suitId = 0)
 	{
 		ClientSocket.sendPacket.Clear();
 		ClientSocket.sendPacket.Add(itemNum);
@@ -2129,7 +2129,7 @@ public class Item : Singleton<Item>
 		}
 	}
 
-	public void SendMosaicEvolution(ushort id, ushort npcId, ushort warriorIndex, byte equipIndex, uint money, uint cash, List<TryItemData> tryBagList, byte mosaicKind)
+	public void SendMosaicEvolution(ushort id, ushort npcId, ushort warriorIndex, byte equipIndex, uint money, uint cash, List<TryItemData> tryBagList, byte mosaicKind = 0)
 	{
 		ClientSocket.sendPacket.Clear();
 		ClientSocket.sendPacket.Add(id);
@@ -2470,7 +2470,7 @@ public class Item : Singleton<Item>
 			return this._newItem;
 		}
 	}
-	public void Set_OldItem(ItemSaveData itemSaveData, int _fromUI)
+	public void Set_OldItem(ItemSaveData itemSaveData, int _fromUI = 0)
 	{
 		this._oldItem = itemSaveData;
 		this.fromUI = _fromUI;

@@ -1,4 +1,3 @@
-using EnumDefine;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -358,7 +357,7 @@ public static class ItemUtil
     return (byte) (Singleton<Data>.Inst.itemData[data.itemId].tip - 100u);
   }
 
-  public static ushort GetMakeSuitItem(this ItemSaveData data, int kind)
+  public static ushort GetMakeSuitItem(this ItemSaveData data, int kind = 1)
   {
     if (!Singleton<Data>.Inst.itemData.ContainsKey(data.itemId))
       return 0;

@@ -38,6 +38,16 @@ public class Mall : Singleton<Mall>
 
     public const int max_FreeCount = 5;
     public const int Black_LimitLv = 33;
+
+    /// <summary>
+    /// MallData.limitKind: how the purchases of a row are limited (see Check_SoldOut).
+    /// </summary>
+    public enum ELimitKind : byte { None = 0, Count, Once, BlackMarket, Vip }
+
+    /// <summary>
+    /// Store requests of the Sender.Market group; the answers come back under the same numbers.
+    /// </summary>
+    public enum Market : byte { Buy = 80, QueryBlackGoods = 82, BlackIsOpen = 83 }
     #endregion
 
     #region Black
@@ -268,6 +278,11 @@ public class Mall : Singleton<Mall>
         }
 
         ClientSocket.Send((byte)Sender.SellAndGet, (byte)Sell.Query, ClientSocket.sendPacket, true);
+    }
+
+    public void Send_UIQueryAndConsume(EUISell consumerId, UIQueryCallback callback)
+    {
+        Send_UIQueryAndConsume(new EUISell[] { consumerId }, callback);
     }
 
     /// <summary>

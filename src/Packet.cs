@@ -551,9 +551,10 @@ public class Packet
     /// defaultValue is the type template and also the starting object, whose fields are overwritten
     /// in place for class types.
     /// </summary>
-    public T Get<T>(T defaultValue)
+    public T Get<T>(T defaultValue = default(T))
     {
 	    object val = defaultValue;
+	    if (val == null) val = typeof(T) == typeof(string) ? (object)string.Empty : Activator.CreateInstance<T>();
         Get(ref val);
 	    return (T)val;
     }

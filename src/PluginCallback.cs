@@ -410,7 +410,7 @@ public class PluginCallback : MonoBehaviour
 		
 		Debug.Log("--------temp : "+accountType);
         Role.Inst.accountKind = EAccount.Chinese_LONGYU;
-        Role.Inst.longyuAccountKind = accountType;
+        Role.Inst.soldarexAccountKind = accountType;
         Role.Inst.loginAccount = account;
         Role.Inst.loginPassword = password;
         Role.Inst.loginKind = ELogin.ServerList;

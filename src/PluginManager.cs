@@ -1,11 +1,7 @@
 using System.Collections.Generic;
-using com.elravan;
 
 /* Cash Flow */
-using CashFlow_PlatformLibs;
-using com.TJC.WebService;
 
-using PrivateKeyLibrary;
 
 public class PluginManager : Singleton<PluginManager>
 {

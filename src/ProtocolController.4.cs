@@ -1,10 +1,8 @@
 #define DEBUG_LEVEL_LOG
 
 using UnityEngine;
-using Config = Language.Config;
 using System;
 using System.Linq;
-using Apprentice;
 
 /// <summary>
 /// 场景单位数据.

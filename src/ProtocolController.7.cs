@@ -161,7 +161,7 @@ public partial class ProtocolController
         ui.getReward = true;
         if (!ui.isVisible)
           break;
-        Effect.Play((ushort) 5004, false, 5f, ui.sprite_Reward.transform, Vector3.zero, Vector3.zero, 1f, 1f, 0.0f, 0.0f, (Effect.EndCallback) null, 0U);
+        Effect.Play((ushort) 5004, false, 5, ui.sprite_Reward.transform, Vector3.zero, Vector3.zero, 1f, 1f, 0.0f, 0.0f, (Effect.EndCallback) null, 0U);
         ui.UpdateReward();
         break;
       case 2:

@@ -1,4 +1,3 @@
-using P31;
 using UnityEngine;
 
 public partial class ProtocolController

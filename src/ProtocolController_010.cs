@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using P31;
 using UnityEngine;
 
 public partial class ProtocolController

@@ -1,5 +1,4 @@
 using System;
-using P31;
 using UnityEngine;
 
 public partial class ProtocolController

@@ -550,7 +550,7 @@ public class RMSData
 	// 不阻斷讀取
 	public IEnumerator LoadAsync(string name, EndAsyncEvent endAsyncEvent, System.Action endload)
 	{
-		if (RMSGlobal.LoadType == RMSGlobal.EnumLoadType.Local) /// selecy pc loadway in local or bundle.
+		if (RMSGlobal.LoadType == ELoadType.Resource) /// selecy pc loadway in local or bundle.
 		{
 			yield return null;
 
@@ -633,7 +633,7 @@ public class RMSData
 			yield break;
 		}
 
-		if( RMSGlobal.LoadType == RMSGlobal.EnumLoadType.Local) //select pc loadway use local.
+		if( RMSGlobal.LoadType == ELoadType.Resource) //select pc loadway use local.
 		{
 			yield return null;
 
@@ -743,7 +743,7 @@ public class RMSData
 
 				string downloadPath = string.Empty;
 
-				if (RMSGlobal.LoadType == RMSGlobal.EnumLoadType.Local)
+				if (RMSGlobal.LoadType == ELoadType.Resource)
 					downloadPath = "file://" + Application.dataPath + AssetsInfoList.Infos[name].Path.Replace("Assets", string.Empty);
 				else
 					downloadPath = RMSGlobal.GetUrlPath(aAssetsName);

@@ -22,7 +22,7 @@ public class RMSGlobal
 
 	public const string PROJECT_ENCRYPT_KEY				= "YOUR_KEY";
 	public const string PROJECT_ENCRYPT_IV				= "YOUR_IV_";
-	public const string HTTP_PATH						= "http://patch.example/HE/";
+	public static string HTTP_PATH						= "http://patch.example/HE/"; // the patch host; the Player sets it from --patch
 	public const string FTP_PATH						= "ftp://patch.example//tw//";
 	public const string PLATFORM_TEXT					= "Android";
 	public const string RESOURCES_PATH_FILENAME			= "ResourcePath_ANDROID.txt";

@@ -18,6 +18,7 @@ public class Role : Singleton<Role>
     public string otherUserId = string.Empty;							//第三方用户登录Id
     public string gameviewId = string.Empty;							//gameviewId
     public bool showFirstLoginUI = false;								//显示第一次登录提示界面
+    public const int MaxGearAmount = Consts.Warrior_Gear_Max;				//装备位置数
     public byte appFunctionSwitch = 0;									//程序功能开关，1-publish版, 2-启用SkyDragon, 3-openbeta, 4-活动结束退出
     public System.TimeSpan serverTimeSpan = System.TimeSpan.Zero;		//客户端时间与服务器时间差的TimeSpan
     public System.DateTime serverDateTime = System.DateTime.MinValue;	//服务器时间
@@ -393,7 +394,7 @@ public class Role : Singleton<Role>
     public IEnumerator SendLogin()
     {
 		yield return CoroutineMgr.StartCoroutineEx (RMSGlobal.LoadResourcePath ()).coroutine;
-        if (RMS.VersionState != RMS.EState.None)
+        if (RMS.VersionState != EVersionState.Normal)
         {
             yield break;
         }

@@ -473,7 +473,7 @@ public class Skill : Singleton<Skill>
     }
 
     // extraSkill
-    public byte GetExtraSkillCount(ushort skillId, byte skillLv)
+    public byte GetExtraSkillCount(ushort skillId, byte skillLv = 1)
     {
         // Returns 0 when no stack matches both id and level.
         byte stack = 0;

@@ -4,6 +4,46 @@ using System.Collections.Generic;
 
 public static class Text
 {
+	/// <summary>
+	/// Text table ids under names. The ones shared with other screens keep those screens' ids; the
+	/// mission screen's own texts are numbered from 39701.
+	/// </summary>
+	public static class Key
+	{
+		public const uint Mission_NoSpace = 164;
+		public const uint Common_Sure = 801;
+		public const uint Common_Cancel = 802;
+		public const uint Activity_Achieve = 39701;
+		public const uint Activity_Done = 39702;
+		public const uint Common_Button_Doing = 39703;
+		public const uint Common_Button_Go = 39704;
+		public const uint Common_Button_Receive = 39705;
+		public const uint Common_Button_Sure = 39706;
+		public const uint Common_Doing = 39707;
+		public const uint Common_Done = 39708;
+		public const uint Common_LimitTime = 39709;
+		public const uint Common_NoChance = 39710;
+		public const uint Common_Open_Daily = 39711;
+		public const uint Common_Open_Guild = 39712;
+		public const uint Consume_Special = 39713;
+		public const uint Daily_Complete = 39714;
+		public const uint Daily_Over = 39715;
+		public const uint Daily_Receive = 39716;
+		public const uint Daily_Refresh = 39717;
+		public const uint Daily_RefreshMission = 39718;
+		public const uint Daily_ResetChance = 39719;
+		public const uint Daily_ResetMission = 39720;
+		public const uint Guild_Compelete = 39721;
+		public const uint Guild_Receive = 39722;
+		public const uint Mission_EventHint = 39723;
+		public const uint Mission_NoMissionDone = 39724;
+		public const uint Mission_Rewawd = 39725;
+		public const uint Mission_VIPHint = 39726;
+		public const uint Role_VipError = 50628;
+		public const uint Common_Charge = 52204;
+		public const uint Consume_VIPEnable = 52207;
+	}
+
 	/// %編號=參數%
 	public const string TAG_MATCH_PATTERN = "%";
 

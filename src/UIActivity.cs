@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Message;
 using System.Collections.Generic;
 
 public class UIActivity : UIController
@@ -542,7 +541,7 @@ public class UIActivity : UIController
         UIs.OpenUI<UIActivity>();
     }
 
-    static public void OpenWithActivity(ushort activityId, bool autoStart, bool waitInTown = false)
+    static public void OpenWithActivity(ushort activityId, bool autoStart = false, bool waitInTown = false)
     {
         if (!Data.Inst.activityData.ContainsKey(activityId))
         {
@@ -594,26 +593,26 @@ public class UIActivity : UIController
             case EActivity.PVP33:
                 {
                     List<TryItemData> itemDataList;
-                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, _checkLack:true))
+                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, showMessage:true))
                     {
                         return;
                     }
                     ClientSocket.sendPacket.Clear();
                     ClientSocket.sendPacket.Add(activityId);
-                    ClientSocket.Send(20, 2, ClientSocket.sendPacket, _doubleCheck: true);
+                    ClientSocket.Send(20, 2, ClientSocket.sendPacket, waitForResponse: true);
                 }
                 break;
             case EActivity.TowerDefense:
                 {
                     List<TryItemData> itemDataList;
                     // Tower defense also checks the extra requirements.
-                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, _checkLack:true, _checkExtraLack:true))
+                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, showMessage:true, checkBagSpace:true))
                     {
                         return;
                     }
                     ClientSocket.sendPacket.Clear();
                     ClientSocket.sendPacket.Add(activityId);
-                    ClientSocket.Send(20, 2, ClientSocket.sendPacket, _doubleCheck:true);
+                    ClientSocket.Send(20, 2, ClientSocket.sendPacket, waitForResponse:true);
                 }
                 break;
             case EActivity.OXGame:
@@ -622,7 +621,7 @@ public class UIActivity : UIController
                     // OX game passes true to CheckActivity and sends the returned items. The
                     // packet holds a byte count, then each item's bag index, slot, ID and amount,
                     // then a trailing 0.
-                    if (!Activity.Inst.CheckActivity(activityId, true, out itemDataList, _checkLack:true))
+                    if (!Activity.Inst.CheckActivity(activityId, true, out itemDataList, showMessage:true))
                     {
                         return;
                     }
@@ -637,7 +636,7 @@ public class UIActivity : UIController
                         ClientSocket.sendPacket.Add(itemDataList[i].itemNum);
                     }
                     ClientSocket.sendPacket.Add(0);
-                    ClientSocket.Send(20, 1, ClientSocket.sendPacket, _doubleCheck:true);
+                    ClientSocket.Send(20, 1, ClientSocket.sendPacket, waitForResponse:true);
 					// This assumes the UIActivity_OOXX instance exists. The same applies to the
 					// Feast case and the gold draw case.
 					UIs.GetUI<UIActivity_OOXX>().mActivityID = activityId;
@@ -646,27 +645,27 @@ public class UIActivity : UIController
             case EActivity.Feast:
                 {
                     List<TryItemData> itemDataList;
-                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, _checkLack: true))
+                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, showMessage: true))
                     {
                         return;
                     }
                     ClientSocket.sendPacket.Clear();
                     ClientSocket.sendPacket.Add(activityId);
-                    ClientSocket.Send(22, 16, ClientSocket.sendPacket, _doubleCheck: true);
+                    ClientSocket.Send(22, 16, ClientSocket.sendPacket, waitForResponse: true);
                     UIs.GetUI<UIActivity_Feast>().mActivityID = activityId;
                 }
                 break;
             case EActivity.DrawLotsGold:
                 {
                     List<TryItemData> itemDataList;
-                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, _checkLack: true))
+                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, showMessage: true))
                     {
                         return;
                     }
                     ClientSocket.sendPacket.Clear();
                     // Draw lots sends a draw mode byte instead of the activity ID.
                     ClientSocket.sendPacket.Add((byte)1); //金币
-                    ClientSocket.Send(22, 23, ClientSocket.sendPacket, _doubleCheck: true);
+                    ClientSocket.Send(22, 23, ClientSocket.sendPacket, waitForResponse: true);
                     UIs.GetUI<UIActivity_DrawLots>().bGold = true;
                     UIs.GetUI<UIActivity_DrawLots>().mActivityID = activityId;
                 }
@@ -674,13 +673,13 @@ public class UIActivity : UIController
             case EActivity.DrawLotsMoney:
                 {
                     List<TryItemData> itemDataList;
-                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, _checkLack: true))
+                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, showMessage: true))
                     {
                         return;
                     }
                     ClientSocket.sendPacket.Clear();
                     ClientSocket.sendPacket.Add((byte)2); //元宝
-                    ClientSocket.Send(22, 23, ClientSocket.sendPacket, _doubleCheck: true);
+                    ClientSocket.Send(22, 23, ClientSocket.sendPacket, waitForResponse: true);
                     UIActivity_DrawLots instance = UIs.GetUI<UIActivity_DrawLots>();
                     if (instance != null)
                     {
@@ -692,7 +691,7 @@ public class UIActivity : UIController
             case EActivity.DropCup:
                 {
                     List<TryItemData> itemDataList;
-                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, _checkLack: true))
+                    if (!Activity.Inst.CheckActivity(activityId, false, out itemDataList, showMessage: true))
                     {
                         return;
                     }
@@ -704,7 +703,7 @@ public class UIActivity : UIController
                         instance.SetActivityID(activityId, UIActivity_DropCup.DropCupType.MaxTimes);
                         ClientSocket.sendPacket.Clear();
                         ClientSocket.sendPacket.Add(activityId);
-                        ClientSocket.Send(22, 1, ClientSocket.sendPacket, _doubleCheck: true);
+                        ClientSocket.Send(22, 1, ClientSocket.sendPacket, waitForResponse: true);
                     }
                 }
                 break;

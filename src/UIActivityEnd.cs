@@ -72,7 +72,7 @@ public class UIActivityEnd : UIController
 			}
 			else
 			{
-				itemWidget[i].UpdateWidget(true, _id:0);
+				itemWidget[i].UpdateWidget(true, itemId:0);
 			}
 		}
 		

@@ -496,7 +496,7 @@ public class UIBattle : UIController
         }
     }
 
-    public void UpdateExitButton(bool inUpdate)
+    public void UpdateExitButton(bool inUpdate = false)
     {
         if (inUpdate)
         {
@@ -507,7 +507,7 @@ public class UIBattle : UIController
     }
 
     //这个是服务器传过来的组队信息，这里只负责将本地获取的玩家的职业头像，玩家名称等显示出来
-    public void UpdateTeam(bool inUpdate)
+    public void UpdateTeam(bool inUpdate = false)
     {
         if (!inUpdate)
         {
@@ -548,7 +548,7 @@ public class UIBattle : UIController
     }
 
 
-    public void UpdateEnemy(bool inUpdate)
+    public void UpdateEnemy(bool inUpdate = false)
     {
         if (!inUpdate)
         {
@@ -695,7 +695,7 @@ public class UIBattle : UIController
         this.sprite_AttackCD.fillAmount = 0;
     }
 
-    public void UpdateTransform(bool inUpdate)
+    public void UpdateTransform(bool inUpdate = false)
     {
         if (inUpdate)
         {
@@ -759,7 +759,7 @@ public class UIBattle : UIController
         }
     }
 
-    public void UpdateWarrior(bool inUpdate)
+    public void UpdateWarrior(bool inUpdate = false)
     {
         DeploySaveData deployData = Singleton<Warrior>.Inst.GetDeploy(Singleton<Warrior>.Inst.deployIndex);
 
@@ -808,7 +808,7 @@ public class UIBattle : UIController
         this.UpdateFriendBG(inUpdate);
     }
 
-    public void UpdateFriend(bool inUpdate)
+    public void UpdateFriend(bool inUpdate = false)
     {
         if (!inUpdate)
         {

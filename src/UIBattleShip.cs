@@ -289,9 +289,9 @@ public class UIBattleShip : UIController
         if (flag == flag2)
         {
             ushort index = Singleton<Warrior>.Inst.GetWarriorIndex(b);
-            WarriorFightPoint warriorFightPoint = Singleton<Warrior>.Inst.GetWarriorFightPoint(index, false);
+            FightPoint warriorFightPoint = Singleton<Warrior>.Inst.GetWarriorFightPoint(index, false);
             ushort index2 = Singleton<Warrior>.Inst.GetWarriorIndex(a);
-            WarriorFightPoint warriorFightPoint2 = Singleton<Warrior>.Inst.GetWarriorFightPoint(index2, false);
+            FightPoint warriorFightPoint2 = Singleton<Warrior>.Inst.GetWarriorFightPoint(index2, false);
             result = warriorFightPoint.score.CompareTo(warriorFightPoint2.score);
         }
         else

@@ -1,7 +1,5 @@
 using DG.Tweening;
-using DG.Tweening.Plugins.Options;
 using UnityEngine;
-using FastBuf;
 
 /// <summary>
 /// Overlay that fades a sprite or texture in to a colour and back out again. Only one fade runs at

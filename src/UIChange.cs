@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using FastBuf;
 
 /// <summary>
 /// Exchange event window. Button indexes from the UI are 1-based, while mServerData slots are
@@ -411,7 +410,7 @@ public class UIChange : UIController
         tempData.pra1 = packet.Get<UInt32>((ushort)0);
         tempData.qty = packet.Get<UInt32>((ushort)0);
         tempData.convertCount = packet.Get<UInt16>((ushort)0);
-        tempData.convertLimit = packet.Get<byte>((ushort)0);
+        tempData.convertLimit = packet.Get<byte>((byte)0);
 
 
         // A result of 0 means failure. It only shows a message and leaves the stored data

@@ -171,6 +171,7 @@ public class UICheckBox : UIController
         False,
         /// <summary>关闭选择框</summary>
         Cancel,
+        OK = True, Ok = True, Yes = True, Confirm = True, CONFIRM = True, button1_Ok = True,
     }
     /// <summary>选择框回调代理</summary>
     /// <param name="result">选择结果</param>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PEUtility;
 /// <summary>UI观察其它玩家信息控制器</summary>
 public class UICheckOtherPlayer : UIController
 {

@@ -1,6 +1,4 @@
 using DG.Tweening;
-using P31RestKit;
-using Proto;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -339,7 +337,7 @@ public class UIComposite : UIController
 
         itemId = Singleton<Data>.Inst.compositeData[itemList[currentItem]].materialData[this.currentClip].id;
 
-        ItemData itemData = null;
+        ItemData itemData = default(ItemData);
         if (Singleton<Data>.Inst.itemData.TryGetValue(itemId, out itemData))
         {
             if (IsNPC(pName))
@@ -531,7 +529,7 @@ public class UIComposite : UIController
         bool will = mCompositeRecord[index].grabKind == 1 ? true : false;
         bool active = mCompositeRecord[index].active == 1 ? true : false;
         string name = string.Empty;
-        ItemData itemData = null;
+        ItemData itemData = default(ItemData);
         if(Singleton<Data>.Inst.itemData.TryGetValue(itemId, out itemData))
         {
             name = Text.Get(itemData.name);

@@ -71,7 +71,7 @@ public class UIController : MonoBehaviourEx {
 		}
 		return true;
 	}
-	public void SetVisible(bool isShow,  bool callByPrevius,  params object[] paramList) {
+	public void SetVisible(bool isShow,  bool callByPrevius = false,  params object[] parameters) {
 
 		if (gameObject == null) {
 			return;
@@ -87,14 +87,14 @@ public class UIController : MonoBehaviourEx {
 	
 		if (isShow) {
 			try {
-				OnOpenUI(callByPrevius,paramList);		
+				OnOpenUI(callByPrevius,parameters);		
 			} catch (System.Exception ex) {
 				Debug.LogException (ex);		
 			}
 		}
 		else {
 			try {
-				if(!OnCloseUI(paramList))
+				if(!OnCloseUI(parameters))
 				{
 					// An override returning false vetoes the close and keeps the panel visible.
 					visible = true;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
-using DarkTonic.MasterAudio;
 
 /// <summary>
 /// Character-creation screen. It holds the current choice of class, gender, weapon, hair style and

@@ -238,7 +238,7 @@ public class UIDungeonTeam : UIController
 	public void UpdateMate()
 	{
 		bool isActivity = Singleton<Data>.Inst.activityData.ContainsKey(activityId);
-		ActivityData activityData = null;
+		ActivityData activityData = default(ActivityData);
 		bool isPVPR = false;
 		if (isActivity)
 		{

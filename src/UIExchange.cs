@@ -276,7 +276,7 @@ public class UIExchange : UIController {
 		base.OnOpenUI(callByPrevius, paramList);
 	}
 
-	public void UpdateUI(bool init, bool tag = false)
+	public void UpdateUI(bool init = false, bool tag = false)
 	{
 		exchangePageDataList.Clear();
 		for(int i = 0; i < Singleton<Data>.Inst.exchangePageData.Length; i++){
@@ -503,7 +503,7 @@ public class UIExchange : UIController {
 		{//需道具兌換
 			foreach (byte binType in Singleton<Bag>.Inst.bags.Keys) 
 			{
-				foreach (ushort num in Singleton<Bag>.Inst.bags[binType].Keys) 
+				foreach (byte num in Singleton<Bag>.Inst.bags[binType].Keys) 
 				{
 					if(Singleton<Bag>.Inst.bags[binType][num].itemId == (ushort)mall.buyByItemId){
 						getbag += Singleton<Bag>.Inst.bags[binType][num].stackCount;

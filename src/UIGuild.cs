@@ -1415,7 +1415,7 @@ public class UIGuild : UIController
 			UIs.AddCenterMessage(Text.Get(50100));
 			return false;
 		}
-		if (!TextChecker.Check(GuildName, "^[\\u4E00-\\u9FA5a-zA-Z0-9_]*$", 0u, 14u))
+		if (!TextChecker.Check(GuildName, "^[\\u4E00-\\u9FA5a-zA-Z0-9_]*$", 0, 14))
 		{
 			UIs.AddCenterMessage(Text.Get(50970));
 			return false;

@@ -1,4 +1,3 @@
-using cc;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -273,7 +272,7 @@ public class UIItemHint : UIController
 		{
 			return;
 		}
-		RewardData rewardData = UIEventTrigger.current.triggerInfo as RewardData;
+		RewardData rewardData = (RewardData)UIEventTrigger.current.triggerInfo;
 		switch (rewardData.kind)
 		{
 		case EReward.ExtraSkillWithNum:
@@ -470,7 +469,7 @@ public class UIItemHint : UIController
 			return;
 		}
 		((Component)(object)panel_Compare).gameObject.SetActive(true);
-		compareHint.item.UpdateWidget(isShowItemName: false, compareItemSaveData, ECompare.None);
+		compareHint.item.UpdateWidget(emptyHideBG: false, compareItemSaveData, ECompare.None);
 		compareHint.label_Direction.text = Singleton<Hint>.Inst.Get_DirectionText(compareItemSaveData, true, warriorIndex);
 		for (int i = 0; i < compareHint.sprite_Stars.Length; i++)
 		{
@@ -578,7 +577,7 @@ public class UIItemHint : UIController
 			}
 			if (!isSkill)
 			{
-				hint.item.UpdateWidget(isShowItemName: false, mainItemSaveData, compare);
+				hint.item.UpdateWidget(emptyHideBG: false, mainItemSaveData, compare);
 			}
 			else
 			{
@@ -634,7 +633,7 @@ public class UIItemHint : UIController
 		else
 		{
 			hintInfo = Get_DetailText(hintInfo, rewardData);
-			hint.item.UpdateWidget(isShowItemName: false, rewardData);
+			hint.item.UpdateWidget(emptyHideBG: false, rewardData);
 			hint.label_Direction.text = Singleton<Hint>.Inst.Get_DirectionText(rewardData);
 			hint.label_Detail.text = hintInfo.source;
 			hint.item.transform.localPosition = position_Original;
@@ -864,7 +863,7 @@ public class UIItemHint : UIController
 			subFuncs.Add(Text.Get(174u), new EventDelegate(OffEquipTryOn_OnClick));
 		}
 		// Dismantling is offered only when an item with id + 1000 exists in the item table.
-		if (GUtil.Have<EHintFunc>(hintFunc, EHintFunc.GemDismantle) && ItemUtil.IsGem(mainItemSaveData) && Singleton<Data>.Inst.itemData.ContainsKey(mainItemSaveData.itemId + 1000))
+		if (GUtil.Have<EHintFunc>(hintFunc, EHintFunc.GemDismantle) && ItemUtil.IsGem(mainItemSaveData) && Singleton<Data>.Inst.itemData.ContainsKey((ushort)(mainItemSaveData.itemId + 1000)))
 		{
 			subFuncs.Add(Text.Get(52506u), new EventDelegate(DismantleGem_OnClick));
 		}

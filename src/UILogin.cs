@@ -183,7 +183,7 @@ public class UILogin : UIController
 		this.label_WarningForTencent.text = string.Empty;
 	}
 
-	public void UpdateUI(bool isLogin)
+	public void UpdateUI(bool isLogin = false)
 	{
 		this.login.SetActive(isLogin);
 		// sprite_SDKLogin may be unassigned. Unity's bool conversion also treats a destroyed

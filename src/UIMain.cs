@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using DarkTonic.MasterAudio;
-using enums;
-using enumV3;
 
 /// <summary>
 /// Main screen controller. It keeps labels in step with role data and runs the quest and chat
@@ -129,7 +126,7 @@ public class UIMain : UIController
         if (dataIndex < 0 || dataIndex >= functionUIList.Count)
             return false;
 
-        FunctionUIData functionData = null;
+        FunctionUIData functionData = default(FunctionUIData);
 
         if (!Singleton<Data>.Inst.functionUIData.TryGetValue(functionUIList[dataIndex], out functionData))
             return false;
@@ -185,7 +182,7 @@ public class UIMain : UIController
         if (dataIndex < 0 || dataIndex >= leftUIList.Count)
             return false;
 
-        FunctionUIData functionData = null;
+        FunctionUIData functionData = default(FunctionUIData);
 
         if (!Singleton<Data>.Inst.functionUIData.TryGetValue(leftUIList[dataIndex], out functionData))
             return false;
@@ -237,7 +234,7 @@ public class UIMain : UIController
         if (dataIndex < 0 || dataIndex >= topUIList.Count)
             return false;
 
-        FunctionUIData functionData = null;
+        FunctionUIData functionData = default(FunctionUIData);
 
         if (!Singleton<Data>.Inst.functionUIData.TryGetValue(topUIList[dataIndex], out functionData))
             return false;
@@ -276,7 +273,7 @@ public class UIMain : UIController
         if (dataIndex < 0 || dataIndex >= rightUIList.Count)
             return false;
 
-        FunctionUIData functionData = null;
+        FunctionUIData functionData = default(FunctionUIData);
 
         if (!Singleton<Data>.Inst.functionUIData.TryGetValue(rightUIList[dataIndex], out functionData))
             return false;
@@ -487,7 +484,7 @@ public class UIMain : UIController
     {
         Singleton<Setting>.Inst.CheckHotKey();
 
-        FunctionUIData functionData = null;
+        FunctionUIData functionData = default(FunctionUIData);
 
         // Exactly three hotkey slots, matching the sprite_HotKey and sprite_HotKeyRedDot arrays.
         // Slots without a key or with an unknown id are hidden.

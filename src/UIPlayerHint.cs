@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataTable;
 
 /// <summary>
 /// Pop-up of actions on one chosen player. Each row is shown or hidden per open and the visible

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using DataTable;
 
 /// <summary>
 /// Travel menu with three modes: towns of other stages, other zones of the current stage, and

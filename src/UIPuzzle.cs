@@ -533,7 +533,7 @@ public class UIPuzzle : UIController
 			sprite_Loading.gameObject.SetActive(false);
 	}
 	
-	public void UpdateAchieve(bool protocolCallback)
+	public void UpdateAchieve(bool protocolCallback = true)
 	{
 		for (int i = 0; i < sprite_Achievement.Length; i++)
 		{

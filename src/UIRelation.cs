@@ -90,7 +90,7 @@ public class UIRelation : UIController
     private int GeRelationCount(ushort npcId)
     {
         int result = 0;
-        NpcData npcData = null;
+        NpcData npcData = default(NpcData);
         if (Singleton<Data>.Inst.npcData.TryGetValue(npcId, out npcData))
         {
             for (int i = 0; i < npcData.relation.Length; ++i)

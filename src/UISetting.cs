@@ -59,7 +59,7 @@ public class UISetting : UIController {
 		sprite_OfficialSite.gameObject.SetActive(Singleton<Role>.Inst.appPublished);
 		sprite_FansClub.gameObject.SetActive(Singleton<Role>.Inst.appPublished);
 		sprite_9Card.gameObject.SetActive(false);
-		sprite_Ixmetor.gameObject.SetActive(Singleton<Role>.Inst.appEnableIxmeTor && Singleton<Role>.Inst.appOpenBeta);
+		sprite_Ixmetor.gameObject.SetActive(Singleton<Role>.Inst.appEnableSkyDragon && Singleton<Role>.Inst.appOpenBeta);
 		sprite_GV.gameObject.SetActive(false);
 		sprite_DL.gameObject.SetActive(false);
 		sprite_AccountBind.gameObject.SetActive(Singleton<Role>.Inst.appOpenBeta);

@@ -1493,7 +1493,7 @@ public class UIWarrior : UIController {
     /// 更新夥伴清單。
     /// </summary>
     /// <param name="init">是否重設列表位置。</param>
-    public void UpdateWarrior(bool init)
+    public void UpdateWarrior(bool init = false)
     {
         Update_PlayerHint();
 
@@ -2619,7 +2619,7 @@ public class UIWarrior : UIController {
         if (!(UIEventTrigger.current.triggerInfo is ItemSaveInfo))
             return;
         ItemSaveInfo itemInfo = (ItemSaveInfo)UIEventTrigger.current.triggerInfo;
-        ItemSaveData itemSaveData = null;
+        ItemSaveData itemSaveData = default(ItemSaveData);
         switch (currentFunction)
         {
             case EUIWarriorFunction.Bag:

@@ -17,7 +17,7 @@ public class UIWarriorFly : UIController
 	public UILabel label_Defense;
 
 	private ushort warriorIndex = 0;
-	private WarriorSaveData warriorSaveData = null;
+	private WarriorSaveData warriorSaveData = default(WarriorSaveData);
 
 	protected override void OnOpenUI(bool callByPrevius, params object[] paramList)
 	{

@@ -129,7 +129,7 @@ public class Warrior : Singleton<Warrior> {
 	}
 
 	public Dictionary<int, FightPoint> warriorFightPoint = new Dictionary<int, FightPoint>();
-	public FightPoint GetWarriorFightPoint(ushort warriorIndex, bool forceUpdate = false) {
+	public FightPoint GetWarriorFightPoint(ushort warriorIndex = 0, bool forceUpdate = false) {
 		WarriorSaveData warrior = GetWarrior(warriorIndex);
 		// A missing npc yields an empty score that is not cached.
 		if (warriorIndex != 0 && !Singleton<Data>.Inst.npcData.ContainsKey(warrior.npcId)) {

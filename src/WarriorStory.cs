@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ClientServiceCommonLib;
 
 /// <summary>
 /// Client-side state for hero stories: per-hero chapter progress from the server, the remaining
@@ -181,7 +180,7 @@ public class WarriorStory : Singleton<WarriorStory>{
             if((int)tag ==0){
                 tempList.Add(Singleton<Data>.Inst.warriorStoryData[i]);
             }
-            else if ((byte)tag == Singleton<Data>.Inst.warriorStoryData[i].kind){
+            else if ((byte)tag == (byte)Singleton<Data>.Inst.warriorStoryData[i].kind){
                 tempList.Add(Singleton<Data>.Inst.warriorStoryData[i]);
             }
         }

@@ -125,7 +125,7 @@ namespace ResourceManagement
         /// The loader's own coroutine registers the event before yielding, so only one load per key
         /// runs.
         /// </summary>
-        public IEnumerator AllocAsset(TKey key, ResAllocKind rkd, AllocAssetResult allocRes,OnAssetResign dlgResign, object parameter = null)
+        public IEnumerator AllocAsset(TKey key, ResAllocKind rkd, AllocAssetResult allocRes,OnAssetResign dlgResign = null, object parameter = null)
         {
             AssetResource assetResource = null;
             if (UseLoadedAsset(key, rkd, out assetResource,dlgResign))
@@ -217,7 +217,7 @@ namespace ResourceManagement
         }
         
 
-        public void ReleaseAsset(TKey key, OnAssetResign dlgResign)
+        public void ReleaseAsset(TKey key, OnAssetResign dlgResign = null)
         {
             AssetResource assetResource = null;
 

@@ -4,6 +4,56 @@ using System.Collections.Generic;
 
 namespace ResourceManagement
 {
+    /// <summary>
+    /// Keeps at most maxCached stored objects for reuse. The reset action runs on each object as it
+    /// is stored, the one-time init action on each object that New has to create.
+    /// </summary>
+    public class ObjectPool<T> where T : class, new()
+    {
+        private Stack<T> m_objectStack;
+        private int m_maxCached;
+        private Action<T> m_resetAction;
+        private Action<T> m_onetimeInitAction;
+
+        public ObjectPool(int initialBufferSize, int maxCached, Action<T> ResetAction = null, Action<T> OnetimeInitAction = null)
+        {
+            m_objectStack = new Stack<T>(initialBufferSize);
+            m_maxCached = maxCached;
+            m_resetAction = ResetAction;
+            m_onetimeInitAction = OnetimeInitAction;
+        }
+
+        public T New()
+        {
+            if (m_objectStack.Count > 0)
+            {
+                return m_objectStack.Pop();
+            }
+
+            T obj = new T();
+            if (m_onetimeInitAction != null)
+            {
+                m_onetimeInitAction(obj);
+            }
+            return obj;
+        }
+
+        /// <summary>
+        /// Past maxCached stored objects, the object is dropped for the collector.
+        /// </summary>
+        public void Store(T obj)
+        {
+            if (m_resetAction != null)
+            {
+                m_resetAction(obj);
+            }
+            if (m_objectStack.Count < m_maxCached)
+            {
+                m_objectStack.Push(obj);
+            }
+        }
+    }
+
 
     public class ObjectPoolWithReset<T> where T : class, IResetable, new()
     {

@@ -1,0 +1,157 @@
+// Stands in for the Unity engine: SystemInfo (this machine's processor count, memory and system; the graphics
+// values of a plain device that supports what the code asks about), Handheld (vibration and movies: nothing is
+// shown; the movies asked for are kept for the host), Input.location (there is no location service: not enabled
+// by the user) and Network.player (this machine's first IPv4 address, loopback included).
+using System;
+using System.Collections.Generic;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+	public enum NPOTSupport
+	{
+		None = 0,
+		Restricted = 1,
+		Full = 2
+	}
+
+	public enum DeviceType
+	{
+		Unknown = 0,
+		Handheld = 1,
+		Console = 2,
+		Desktop = 3
+	}
+
+	public sealed class SystemInfo
+	{
+		public static string deviceModel { get { return "PC"; } }
+		public static string deviceName { get { return Environment.MachineName; } }
+		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
+		public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
+		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
+		public static int processorCount { get { return Environment.ProcessorCount; } }
+		public static string processorType { get { return RuntimeInformation.ProcessArchitecture.ToString(); } }
+		public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
+		public static int graphicsMemorySize { get { return 512; } }
+		public static string graphicsDeviceName { get { return "None"; } }
+		public static string graphicsDeviceVendor { get { return "None"; } }
+		public static int graphicsDeviceID { get { return 0; } }
+		public static int graphicsDeviceVendorID { get { return 0; } }
+		public static string graphicsDeviceVersion { get { return "None"; } }
+		public static int graphicsShaderLevel { get { return 30; } }
+		public static int graphicsPixelFillrate { get { return -1; } }
+		public static int maxTextureSize { get { return 4096; } }
+		public static NPOTSupport npotSupport { get { return NPOTSupport.Full; } }
+		public static int supportedRenderTargetCount { get { return 1; } }
+		public static bool supports3DTextures { get { return true; } }
+		public static bool supportsAccelerometer { get { return false; } }
+		public static bool supportsComputeShaders { get { return false; } }
+		public static bool supportsImageEffects { get { return true; } }
+		public static bool supportsInstancing { get { return false; } }
+		public static bool supportsLocationService { get { return false; } }
+		public static bool supportsRenderTextures { get { return true; } }
+		public static bool supportsRenderToCubemap { get { return true; } }
+		public static bool supportsShadows { get { return true; } }
+		public static bool supportsSparseTextures { get { return false; } }
+		public static int supportsStencil { get { return 1; } }
+		public static bool supportsVertexPrograms { get { return true; } }
+		public static bool supportsVibration { get { return false; } }
+		public static bool supportsGyroscope { get { return false; } }
+	}
+
+	public enum FullScreenMovieControlMode
+	{
+		Full = 0,
+		Minimal = 1,
+		CancelOnInput = 2,
+		Hidden = 3
+	}
+
+	public enum FullScreenMovieScalingMode
+	{
+		None = 0,
+		AspectFit = 1,
+		AspectFill = 2,
+		Fill = 3
+	}
+
+	public sealed class Handheld
+	{
+		// The movies asked for, in order (the host may show them in its log).
+		internal static readonly List<string> s_Movies = new List<string>();
+
+		public static bool PlayFullScreenMovie(string path) { return PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
+		public static bool PlayFullScreenMovie(string path, Color bgColor) { return PlayFullScreenMovie(path, bgColor, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit); }
+
+		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
+		{
+			s_Movies.Add(path);
+			return true;
+		}
+
+		public static void Vibrate() { }
+		public static bool use32BitDisplayBuffer { get; set; } = true;
+		public static void StartActivityIndicator() { }
+		public static void StopActivityIndicator() { }
+	}
+
+	public enum LocationServiceStatus
+	{
+		Stopped = 0,
+		Initializing = 1,
+		Running = 2,
+		Failed = 3
+	}
+
+	public struct LocationInfo
+	{
+		public float latitude { get; set; }
+		public float longitude { get; set; }
+		public float altitude { get; set; }
+		public float horizontalAccuracy { get; set; }
+		public float verticalAccuracy { get; set; }
+		public double timestamp { get; set; }
+	}
+
+	public sealed class LocationService
+	{
+		public bool isEnabledByUser { get { return false; } }
+		public LocationServiceStatus status { get; private set; }
+		public LocationInfo lastData { get { return new LocationInfo(); } }
+
+		public void Start() { status = LocationServiceStatus.Failed; }
+		public void Start(float desiredAccuracyInMeters) { Start(); }
+		public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { Start(); }
+		public void Stop() { status = LocationServiceStatus.Stopped; }
+	}
+
+	public struct NetworkPlayer
+	{
+		public string ipAddress
+		{
+			get
+			{
+				try
+				{
+					foreach (NetworkInterface n in NetworkInterface.GetAllNetworkInterfaces())
+					{
+						if (n.OperationalStatus != OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback) continue;
+						foreach (UnicastIPAddressInformation a in n.GetIPProperties().UnicastAddresses)
+							if (a.Address.AddressFamily == AddressFamily.InterNetwork) return a.Address.ToString();
+					}
+				}
+				catch (NetworkInformationException) { }
+				return "0.0.0.0";
+			}
+		}
+	}
+
+	public class Network
+	{
+		public static NetworkPlayer player { get { return new NetworkPlayer(); } }
+	}
+}

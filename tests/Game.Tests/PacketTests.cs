@@ -1,0 +1,2 @@
+using Xunit;
+public class PacketTests { [Fact] public void Placeholder() { } }
