@@ -11,12 +11,13 @@ PATCH_PORT="${PATCH_PORT:-8100}"
 PLAYER_DATA="${PLAYER_DATA:-${TMPDIR:-/tmp}/player-data}"
 REPLIES="${REPLIES:-stubs/GameServer/replies.txt}"
 
-dotnet build stubs/Player/Player.csproj -nologo -v q
-dotnet build stubs/GameServer/GameServer.csproj -nologo -v q
+# The build's messages go to the error stream: the standard output is the Player's screen.
+dotnet build stubs/Player/Player.csproj -nologo -v q -clp:ErrorsOnly >&2
+dotnet build stubs/GameServer/GameServer.csproj -nologo -v q -clp:ErrorsOnly >&2
 
 python3 -m http.server --bind 127.0.0.1 "$PATCH_PORT" --directory src/PatchTree >/dev/null 2>&1 &
 PATCH_PID=$!
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$REPLIES" &
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$REPLIES" >&2 &
 SERVER_PID=$!
 trap 'kill $PATCH_PID $SERVER_PID 2>/dev/null' EXIT
 trap 'exit 130' INT TERM

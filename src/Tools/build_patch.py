@@ -7,8 +7,10 @@
   src/Tools/tables/<Table>.txt; a table without a file is written empty.
 - Loading/LoadingData_C goes to src/Assets/Resources (Data.LoadLoadingData reads it from there).
 - The bundles (a bundle is a zip of its assets, named by asset name): DATA holds the tables, UI the
-  views that UIs.StartLoad downloads (src/Tools/views/UI_*.prefab, or a plain root with UIPanel and
-  the UI's controller for a view without a file).
+  views that UIs.StartLoad downloads (src/Tools/views/UI_*.prefab; a UI without one gets a view made
+  from what its code asks of its fields, see default_view, followed by the lines of
+  src/Tools/views/UI_*.extra if there is one), and each folder src/Tools/bundles/<NAME> makes the
+  bundle NAME of the files in it (an asset is asked for by its file name without the extension).
 - The patch tree src/PatchTree, as RMSGlobal/RMSData fetch it from the patch host's root:
   ResourcePath_ANDROID.txt, and under the data version folder ResourcesAndroid/ResourceList.txt,
   LocalResourceList.txt, ServerList.txt, the zlib-packed bundles, and the base package
@@ -103,12 +105,16 @@ def parse_enums():
                         continue
                     if "=" in part:
                         key, expr = (x.strip() for x in part.split("=", 1))
-                        expr = re.sub(r"\(\w+\)|(?<=[0-9a-fA-F])[uUlL]+\b", "", expr)
-                        value = int(eval(expr.replace(m.group(1) + ".", ""), {}, dict(members)))
+                        expr = re.sub(r"\b(0x[0-9a-fA-F]+|\d+)[uUlL]+\b", r"\1", re.sub(r"\(\w+\)", "", expr))
+                        try:
+                            value = int(eval(expr.replace(m.group(1) + ".", ""), {}, dict(members)))
+                        except Exception:
+                            break  # a value this tool cannot work out: the enum's names stay unknown
                     else:
                         key, value = part, value + 1
                     members[key] = value
-                enums[m.group(1)] = members
+                else:
+                    enums[m.group(1)] = members
     return enums
 
 
@@ -197,8 +203,66 @@ def ui_names():
     return re.findall(r"LoadUI<(\w+)>\(\)", src[start:])
 
 
-def default_view(ui):
-    return "# %s: no parts of its own yet; the engine makes placeholders for its fields.\n%s: UIPanel, %s\n" % (ui, ui, ui)
+def behaviour_classes():
+    """The MonoBehaviour classes declared in src (by their bases, as far as src declares them)."""
+    bases = {}
+    for name in os.listdir(SRC):
+        if name.endswith(".cs"):
+            bases.update(re.findall(r"\bclass\s+(\w+)\s*(?:<[^>]*>)?\s*:\s*(\w+)", strip_comments(read(os.path.join(SRC, name)))))
+    def is_behaviour(c, depth=0):
+        return c in ("MonoBehaviour", "MonoBehaviourEx") or (depth < 20 and c in bases and is_behaviour(bases[c], depth + 1))
+    return {c for c in bases if is_behaviour(c)}
+
+
+def class_body(ui):
+    """The UI's source file and the text of its class at depth 1 (its own members, not nested classes)."""
+    path = os.path.join(SRC, ui + ".cs")
+    src = strip_comments(read(path)) if os.path.exists(path) else ""
+    m = re.search(r"\bclass\s+%s\b[^{]*\{" % ui, src)
+    top, depth = [], 1
+    for c in src[m.end():] if m else "":
+        depth += {"{": 1, "}": -1}.get(c, 0)
+        if depth == 0:
+            break
+        if depth == 1 and c not in "{}":
+            top.append(c)
+    return src, "".join(top)
+
+
+def default_view(ui, behaviours):
+    """The root with UIPanel and the controller, and what the controller's code asks of its fields' objects:
+    - a field of the project's own component types gets its object with that component, so that the
+      engine's placeholders fill that component's fields too (a UIScrollController also gets the template
+      child that its Awake takes);
+    - the elements of a fixed-size array field get objects with the components that the code gets from
+      them (`field[i].GetComponent<T>()`) and the children it finds under them;
+    - a field whose children the code finds by name (`field.transform.FindChild("X")`) gets them.
+    The engine makes placeholders for every other field."""
+    src, top = class_body(ui)
+    lines = ["# %s: made by src/Tools/build_patch.py from what src/%s.cs asks of its fields." % (ui, ui), "%s: UIPanel, %s" % (ui, ui)]
+    asked = lambda name, index: r"(?:this\.)?%s%s\.(?:gameObject\.)?" % (name, index)
+    children = lambda name, index: set(re.findall(asked(name, index) + r"transform\.Find(?:Child)?\s*\(\"([\w/]+)\"\)(?:\.gameObject)?(?:\.GetComponent<(\w+)>)?", src))
+    for kind, field in re.findall(r"\bpublic\s+(\w+)\s+(\w+)\s*(?:=[^;]*)?;", top):
+        found = children(field, "")
+        if kind in behaviours and not kind.startswith("UI") or kind in ("UIScrollController", "UIItemController") or found:
+            lines += ["%s: %s" % (field, "" if kind == "GameObject" else kind), "set . %s.%s = ref %s" % (ui, field, field)]
+            if kind == "UIScrollController":
+                lines.append("%s/Item:" % field)
+            lines += ["%s/%s: %s" % (field, child, comp) for child, comp in sorted(found)]
+    consts = dict(re.findall(r"\bconst\s+int\s+(\w+)\s*=\s*(\d+)\s*;", src))
+    for kind, field, count in re.findall(r"\bpublic\s+(\w+)\[\]\s+(\w+)\s*=\s*new\s+[\w.]+\[(\w+)\]", top):
+        count = consts.get(count, count)
+        if not count.isdigit():
+            continue
+        comps = set(re.findall(asked(field, r"\[[^\]]+\]") + r"GetComponent<(\w+)>", src)) - {kind}
+        found = children(field, r"\[[^\]]+\]")
+        if not comps and not found and kind not in behaviours:
+            continue
+        for i in range(int(count)):
+            lines.append("%s%d: %s" % (field, i, ", ".join(sorted(comps | ({kind} - {"GameObject"})))))
+            lines.append("set . %s.%s.%d = ref %s%d" % (ui, field, i, field, i))
+            lines += ["%s%d/%s: %s" % (field, i, child, comp) for child, comp in sorted(found)]
+    return "\n".join(lines) + "\n"
 
 
 def game_version():
@@ -246,14 +310,20 @@ def main():
     loading = arrays["ReadLoadingDataArray"]
     write(os.path.join(RESOURCES, "Loading", "LoadingData_C.bytes"), maker.build(loading, read_rows("LoadingData_C", loading, maker)))
 
-    ui_assets, ui_list = {}, []
+    ui_assets, ui_list, behaviours = {}, [], behaviour_classes()
     for ui in ui_names():
         name = "UI_" + ui[2:]
         path = os.path.join(TOOLS, "views", name + ".prefab")
-        ui_assets[name + ".prefab"] = read(path).encode("utf-8") if os.path.exists(path) else default_view(ui).encode("utf-8")
+        extra = os.path.join(TOOLS, "views", name + ".extra")
+        view = read(path) if os.path.exists(path) else default_view(ui, behaviours) + (read(extra) if os.path.exists(extra) else "")
+        ui_assets[name + ".prefab"] = view.encode("utf-8")
         ui_list.append((name, "Assets/ResourcesBuild/UI/%s.prefab" % name))
 
     bundles = {"DATA": (zip_assets(data_assets), data_list), "UI": (zip_assets(ui_assets), ui_list)}
+    for bundle in sorted(os.listdir(os.path.join(TOOLS, "bundles"))):
+        folder = os.path.join(TOOLS, "bundles", bundle)
+        assets = {name: open(os.path.join(folder, name), "rb").read() for name in sorted(os.listdir(folder))}
+        bundles[bundle] = (zip_assets(assets), [(os.path.splitext(n)[0], "Assets/ResourcesBuild/%s/%s" % (bundle, n)) for n in assets])
     base = {"DATA": bundles["DATA"]}
 
     version = game_version()

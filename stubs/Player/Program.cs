@@ -105,8 +105,9 @@ public static class Program
 
 	/// <summary>
 	/// What the start scene holds: the UI root (UIRoot with the UI camera, and UIs, which keeps the root across
-	/// scene loads and parents the UIs that it loads to UIRoot.list[0]), Main with its two logo textures, and the
-	/// main camera. Scenes are not written, so the main camera that each scene would bring is kept across loads.
+	/// scene loads and parents the UIs that it loads to UIRoot.list[0]), the main camera, the model builders and
+	/// Main with its two logo textures. Scenes are not written, so the main camera that each scene would bring is
+	/// kept across loads.
 	/// </summary>
 	static void MakeStartScene()
 	{
@@ -128,6 +129,21 @@ public static class Program
 		camera.tag = "MainCamera";
 		camera.AddComponent<Camera>();
 		UnityEngine.Object.DontDestroyOnLoad(camera);
+
+		// The model builders, which keep themselves across loads: CombineManager (its object holds the combined
+		// models) and HepAtlas (its camera draws the parts' textures into one atlas, with copies of its module).
+		new GameObject("CombineManager").AddComponent<CombineManager>();
+		GameObject atlas = new GameObject("HepAtlas");
+		GameObject atlasCamera = new GameObject("Camera");
+		atlasCamera.transform.parent = atlas.transform;
+		GameObject module = new GameObject("TextureModule");
+		module.transform.parent = atlas.transform;
+		module.AddComponent<MeshFilter>();
+		module.AddComponent<MeshRenderer>();
+		module.SetActive(false);
+		HepAtlas hepAtlas = atlas.AddComponent<HepAtlas>();
+		hepAtlas.myCamera = atlasCamera.AddComponent<Camera>();
+		hepAtlas.textureModule = module.transform;
 
 		GameObject main = new GameObject("Main");
 		Main component = main.AddComponent<Main>();

@@ -1,15 +1,10 @@
 // Stands in for the Unity engine: Android's Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy).
-// There is no Java here: objects keep their class name and the fields that the code sets on them, and every call
-// returns the default value of its type (null for AndroidJavaObject and strings, 0, false); nothing is called.
-using System;
-using System.Collections.Generic;
-
+// There is no Java here: objects keep their class name, nothing is called, and every call or field read returns
+// the default value of its type (null for AndroidJavaObject and strings, 0, false).
 namespace UnityEngine
 {
-	public class AndroidJavaObject : IDisposable
+	public class AndroidJavaObject
 	{
-		readonly Dictionary<string, object> m_Fields = new Dictionary<string, object>();
-
 		internal string m_ClassName;
 
 		public AndroidJavaObject(string className, params object[] args) { m_ClassName = className; }
@@ -20,22 +15,7 @@ namespace UnityEngine
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
 		public void CallStatic(string methodName, params object[] args) { }
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args) { return default(ReturnType); }
-
-		public FieldType Get<FieldType>(string fieldName)
-		{
-			object v;
-			return m_Fields.TryGetValue(fieldName, out v) && v is FieldType ? (FieldType)v : default(FieldType);
-		}
-
-		public void Set<FieldType>(string fieldName, FieldType val) { m_Fields[fieldName] = val; }
-
-		public FieldType GetStatic<FieldType>(string fieldName) { return Get<FieldType>(fieldName); }
-		public void SetStatic<FieldType>(string fieldName, FieldType val) { Set(fieldName, val); }
-
-		public IntPtr GetRawObject() { return IntPtr.Zero; }
-		public IntPtr GetRawClass() { return IntPtr.Zero; }
-
-		public void Dispose() { }
+		public FieldType GetStatic<FieldType>(string fieldName) { return default(FieldType); }
 	}
 
 	public class AndroidJavaClass : AndroidJavaObject
@@ -46,10 +26,8 @@ namespace UnityEngine
 	// A C# object that stands for a Java interface; Java never calls it here.
 	public class AndroidJavaProxy
 	{
-		public readonly string javaInterfaceName;
+		internal readonly string m_JavaInterfaceName;
 
-		public AndroidJavaProxy(string javaInterface) { javaInterfaceName = javaInterface; }
-
-		public virtual AndroidJavaObject Invoke(string methodName, object[] args) { return null; }
+		public AndroidJavaProxy(string javaInterface) { m_JavaInterfaceName = javaInterface; }
 	}
 }

@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: AssetBundle, in its plainest form: a zip file whose entries are the assets,
 // named "<AssetName>.<ext>" (in any folder of the zip). An asset is asked for by its name without the extension
 // (case is ignored); what an entry loads as goes by its extension as for Resources (.prefab a GameObject template,
-// .bytes/.txt a TextAsset, art a blank placeholder). mainAsset is the entry named "main.*", else the first entry.
+// .bytes/.txt a TextAsset, art a blank placeholder).
 // Loaded assets are kept per bundle, so the same name gives the same object until Unload.
 using System;
 using System.Collections.Generic;
@@ -50,42 +50,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static AssetBundle CreateFromMemoryImmediate(byte[] binary) { return FromBytes(binary, "memory"); }
-		public static AssetBundle LoadFromMemory(byte[] binary) { return FromBytes(binary, "memory"); }
-
-		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
-		{
-			AssetBundleCreateRequest r = new AssetBundleCreateRequest();
-			r.m_Bundle = FromBytes(binary, "memory");
-			r.Complete();
-			return r;
-		}
-
-		public static AssetBundleCreateRequest LoadFromMemoryAsync(byte[] binary) { return CreateFromMemory(binary); }
-
-		public static AssetBundle CreateFromFile(string path)
-		{
-			if (!File.Exists(path)) return null;
-			return FromBytes(File.ReadAllBytes(path), path);
-		}
-
-		public static AssetBundle LoadFromFile(string path) { return CreateFromFile(path); }
-
-		public Object mainAsset
-		{
-			get
-			{
-				if (m_Entries.ContainsKey("main")) return Load("main");
-				return m_Order.Count > 0 ? Load(m_Order[0]) : null;
-			}
-		}
-
-		public bool Contains(string name) { return m_Entries.ContainsKey(name); }
-
-		public string[] GetAllAssetNames() { return m_Order.ToArray(); }
-
-		public Object Load(string name) { return Load(name, typeof(Object)); }
-
 		public Object Load(string name, Type type)
 		{
 			if (m_Destroyed || name == null) return null;
@@ -101,39 +65,24 @@ namespace UnityEngine
 			return type == null || type.IsInstanceOfType(o) ? o : null;
 		}
 
-		public T Load<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
-		public Object LoadAsset(string name) { return Load(name); }
-		public Object LoadAsset(string name, Type type) { return Load(name, type); }
-		public T LoadAsset<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
-
 		public AssetBundleRequest LoadAsync(string name, Type type)
 		{
 			AssetBundleRequest r = new AssetBundleRequest();
 			r.m_Asset = Load(name, type);
-			r.m_AllAssets = r.m_Asset != null ? new[] { r.m_Asset } : new Object[0];
 			r.Complete();
 			return r;
 		}
 
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return LoadAsync(name, type); }
-		public AssetBundleRequest LoadAssetAsync<T>(string name) { return LoadAsync(name, typeof(T)); }
-
-		public Object[] LoadAll() { return LoadAll(typeof(Object)); }
-
-		public Object[] LoadAll(Type type)
+		public Object[] LoadAll()
 		{
 			List<Object> r = new List<Object>();
 			foreach (string n in m_Order)
 			{
-				Object o = Load(n, type);
+				Object o = Load(n, typeof(Object));
 				if (o != null) r.Add(o);
 			}
 			return r.ToArray();
 		}
-
-		public Object[] LoadAllAssets() { return LoadAll(); }
-		public Object[] LoadAllAssets(Type type) { return LoadAll(type); }
-		public T[] LoadAllAssets<T>() where T : Object { return Array.ConvertAll(LoadAll(typeof(T)), o => (T)o); }
 
 		// Drops the bundle; with true also destroys the assets loaded from it.
 		public void Unload(bool unloadAllLoadedObjects)

@@ -7,9 +7,7 @@ namespace UnityEngine
 		bool m_Done;
 
 		public bool isDone { get { return m_Done; } }
-		public float progress { get { return m_Done ? 1f : allowSceneActivation ? 0f : 0.9f; } }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
+		public float progress { get { return m_Done ? 1f : 0f; } }
 
 		internal void Complete() { m_Done = true; }
 	}
@@ -24,16 +22,7 @@ namespace UnityEngine
 	public class AssetBundleRequest : AsyncOperation
 	{
 		internal Object m_Asset;
-		internal Object[] m_AllAssets;
 
 		public Object asset { get { return m_Asset; } }
-		public Object[] allAssets { get { return m_AllAssets; } }
-	}
-
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		internal AssetBundle m_Bundle;
-
-		public AssetBundle assetBundle { get { return m_Bundle; } }
 	}
 }

@@ -15,7 +15,7 @@ namespace UnityEngine
 {
 	internal static class Cloner
 	{
-		internal static Object Clone(Object original, Transform parent, bool setPose, Vector3 position, Quaternion rotation, bool worldSpace)
+		internal static Object Clone(Object original, bool setPose, Vector3 position, Quaternion rotation)
 		{
 			if (Object.IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
 			Component comp = original as Component;
@@ -39,23 +39,9 @@ namespace UnityEngine
 			Scene.ChangeActivation(root, delegate
 			{
 				foreach (GameObject g in t.SubtreeObjects()) g.m_InScene = true;
-				if (parent != null && !parent.m_Destroyed)
-				{
-					t.m_Parent = parent;
-					parent.m_Children.Add(t);
-					foreach (GameObject g in t.SubtreeObjects()) g.m_InScene = parent.m_GameObject.m_InScene;
-				}
-				else Scene.AddRoot(root);
-				if (setPose)
-				{
-					t.position = position;
-					t.rotation = rotation;
-				}
-				else if (parent == null || worldSpace)
-				{
-					t.position = wp;
-					t.rotation = wr;
-				}
+				Scene.AddRoot(root);
+				t.position = setPose ? position : wp;
+				t.rotation = setPose ? rotation : wr;
 			});
 			if (comp != null) return (Object)map[comp];
 			return root;
@@ -70,8 +56,6 @@ namespace UnityEngine
 			go.m_ActiveSelf = src.m_ActiveSelf;
 			go.layer = src.layer;
 			go.tag = src.tag;
-			go.isStatic = src.isStatic;
-			go.hideFlags = src.hideFlags;
 			Transform st = src.m_Transform, t = go.m_Transform;
 			t.m_LocalPosition = st.m_LocalPosition;
 			t.m_LocalRotation = st.m_LocalRotation;

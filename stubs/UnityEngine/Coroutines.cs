@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: coroutines and what they may yield (null, WaitForSeconds, WaitForEndOfFrame,
-// a nested IEnumerator or Coroutine, WWW, AsyncOperation, CustomYieldInstruction). The frame loop steps them.
+// a nested IEnumerator or Coroutine, WWW, AsyncOperation). The frame loop steps them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,15 +17,6 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
 
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float m_WaitUntil;
-
-		public WaitForSecondsRealtime(float time) { m_WaitUntil = Time.realtimeSinceStartup + time; }
-
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_WaitUntil; } }
-	}
-
 	public sealed class WaitForEndOfFrame : YieldInstruction
 	{
 	}
@@ -34,22 +25,9 @@ namespace UnityEngine
 	{
 	}
 
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-
-		public object Current { get { return null; } }
-
-		public bool MoveNext() { return keepWaiting; }
-
-		public void Reset() { }
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;
-		internal IEnumerator m_Root;
-		internal string m_MethodName;
 		internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		internal bool m_Done;
 		// What it waits for.
@@ -63,23 +41,16 @@ namespace UnityEngine
 	{
 		internal static readonly List<Coroutine> s_Running = new List<Coroutine>();
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			Coroutine c = new Coroutine();
 			c.m_Owner = owner;
-			c.m_Root = routine;
-			c.m_MethodName = methodName;
 			c.m_Stack.Push(routine);
 			s_Running.Add(c);
 			Step(c);
 			return c;
 		}
 
-		internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> match)
-		{
-			foreach (Coroutine c in s_Running.ToArray())
-				if (c.m_Owner == (object)owner && match(c)) Finish(c);
-		}
 
 		static void Finish(Coroutine c)
 		{
@@ -110,7 +81,7 @@ namespace UnityEngine
 				}
 				catch (Exception ex)
 				{
-					Debug.LogException(ex, c.m_Owner);
+					Debug.LogException(ex);
 					Finish(c);
 					return;
 				}
@@ -122,7 +93,7 @@ namespace UnityEngine
 				}
 				object y = top.Current;
 				c.m_YieldFrame = Time.frameCount;
-				if (y is IEnumerator && !(y is CustomYieldInstruction))
+				if (y is IEnumerator)
 				{
 					c.m_Stack.Push((IEnumerator)y);
 					continue;
@@ -134,7 +105,7 @@ namespace UnityEngine
 				}
 				else if (y is WaitForSeconds) c.m_WaitUntil = Time.time + ((WaitForSeconds)y).m_Seconds;
 				else if (y is WaitForEndOfFrame) c.m_EndOfFrame = true;
-				else if (y is WWW || y is AsyncOperation || y is CustomYieldInstruction) c.m_WaitOn = y;
+				else if (y is WWW || y is AsyncOperation) c.m_WaitOn = y;
 				return;
 			}
 		}
@@ -155,7 +126,6 @@ namespace UnityEngine
 			if (w is Coroutine) return ((Coroutine)w).m_Done;
 			if (w is WWW) return ((WWW)w).isDone;
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
-			if (w is CustomYieldInstruction) return !((CustomYieldInstruction)w).keepWaiting;
 			return true;
 		}
 
@@ -187,7 +157,11 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void StopOwner(MonoBehaviour owner) { Stop(owner, c => true); }
+		internal static void StopOwner(MonoBehaviour owner)
+		{
+			foreach (Coroutine c in s_Running.ToArray())
+				if (c.m_Owner == (object)owner) Finish(c);
+		}
 
 		internal static void Clear()
 		{

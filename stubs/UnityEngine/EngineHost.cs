@@ -28,9 +28,6 @@ namespace UnityEngine
 		// Set by Application.Quit; at the end of that frame every behaviour hears OnApplicationQuit.
 		public static bool QuitRequested { get { return Application.s_Quit; } }
 
-		// The URLs that Application.OpenURL was given, in order.
-		public static IList<string> OpenedURLs { get { return Application.s_OpenedURLs; } }
-
 		// The root objects of the scene, in the order they became roots (made, or taken from their parent).
 		public static GameObject[] RootObjects() { return Scene.Roots().ToArray(); }
 
@@ -61,17 +58,6 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++) Frame();
 		}
 
-		// Runs frames until done() answers true or maxFrames have run; true when done() did.
-		public static bool RunUntil(Func<bool> done, int maxFrames)
-		{
-			for (int i = 0; i < maxFrames; i++)
-			{
-				if (done()) return true;
-				Frame();
-			}
-			return done();
-		}
-
 		// Back to an empty scene at time zero: every object destroyed (with OnDisable/OnDestroy), coroutines, Invokes and
 		// pending loads dropped, the quit flag cleared, PlayerPrefs read again from the data folder on next use.
 		public static void Reset()
@@ -81,9 +67,6 @@ namespace UnityEngine
 			Time.Reset();
 			Application.s_Quit = false;
 			s_QuitSent = false;
-			Application.s_OpenedURLs.Clear();
-			Application.s_LoadedLevelName = "";
-			Application.s_LoadedLevel = 0;
 			PlayerPrefs.Forget();
 			Resources.Forget();
 		}

@@ -5,20 +5,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum SendMessageOptions
-	{
-		RequireReceiver = 0,
-		DontRequireReceiver = 1
-	}
-
 	public enum PrimitiveType
 	{
-		Sphere = 0,
 		Capsule = 1,
 		Cylinder = 2,
-		Cube = 3,
-		Plane = 4,
-		Quad = 5
+		Cube = 3
 	}
 
 	public sealed class GameObject : Object
@@ -33,11 +24,6 @@ namespace UnityEngine
 		public GameObject() : this("New Game Object") { }
 
 		public GameObject(string name) : this(name, true) { }
-
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 
 		// An object made outside the scene (a prefab's or an asset bundle's template) runs no messages.
 		internal GameObject(string name, bool inScene)
@@ -56,23 +42,13 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public bool isStatic { get; set; }
-
 		public string tag
 		{
 			get { return m_Tag; }
 			set { m_Tag = value ?? "Untagged"; }
 		}
 
-		public bool CompareTag(string tag) { return m_Tag == tag; }
-
 		public bool activeSelf { get { return m_ActiveSelf; } }
-
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
-		}
 
 		// Active itself and all of its parents (a template outside the scene answers the same way).
 		public bool activeInHierarchy
@@ -94,23 +70,14 @@ namespace UnityEngine
 			Scene.ChangeActivation(this, delegate { m_ActiveSelf = value; });
 		}
 
-		public void SetActiveRecursively(bool state)
-		{
-			Scene.ChangeActivation(this, delegate
-			{
-				foreach (GameObject g in m_Transform.SubtreeObjects()) g.m_ActiveSelf = state;
-			});
-		}
-
 		// Components.
 
 		public Component AddComponent(Type componentType)
 		{
 			foreach (object a in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				RequireComponent r = (RequireComponent)a;
-				foreach (Type t in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (t != null && GetComponent(t) == null) AddComponent(t);
+				Type t = ((RequireComponent)a).m_Type;
+				if (t != null && GetComponent(t) == null) AddComponent(t);
 			}
 			Component c = (Component)Activator.CreateInstance(componentType, true);
 			c.m_GameObject = this;
@@ -170,65 +137,32 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> r = new List<Component>();
-			foreach (Component c in m_Components)
-				if (type.IsInstanceOfType(c)) r.Add(c);
-			return r.ToArray();
-		}
-
-		public T[] GetComponents<T>()
+		// Also what Component.GetComponents<T> hands on to.
+		internal T[] GetComponents<T>()
 		{
 			List<T> r = new List<T>();
-			GetComponents<T>(r);
+			foreach (Component c in m_Components)
+				if (c is T) r.Add((T)(object)c);
 			return r.ToArray();
 		}
 
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
-			foreach (Component c in m_Components)
-				if (c is T) results.Add((T)(object)c);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentInChildren(type, false);
-		}
-
-		public Component GetComponentInChildren(Type type, bool includeInactive)
+		public T GetComponentInChildren<T>()
 		{
 			foreach (GameObject g in m_Transform.SubtreeObjects())
 			{
-				if (!includeInactive && !g.activeInHierarchy) continue;
-				Component c = g.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-
-		public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-		public T GetComponentInChildren<T>(bool includeInactive)
-		{
-			foreach (GameObject g in m_Transform.SubtreeObjects())
-			{
-				if (!includeInactive && !g.activeInHierarchy) continue;
+				if (!g.activeInHierarchy) continue;
 				foreach (Component c in g.m_Components)
 					if (c is T) return (T)(object)c;
 			}
 			return default(T);
 		}
 
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
+		public Component[] GetComponentsInChildren(Type type)
 		{
 			List<Component> r = new List<Component>();
 			foreach (GameObject g in m_Transform.SubtreeObjects())
 			{
-				if (!includeInactive && !g.activeInHierarchy) continue;
+				if (!g.activeInHierarchy) continue;
 				foreach (Component c in g.m_Components)
 					if (type.IsInstanceOfType(c)) r.Add(c);
 			}
@@ -240,52 +174,10 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive)
 		{
 			List<T> r = new List<T>();
-			GetComponentsInChildren<T>(includeInactive, r);
-			return r.ToArray();
-		}
-
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
 			foreach (GameObject g in m_Transform.SubtreeObjects())
 			{
 				if (!includeInactive && !g.activeInHierarchy) continue;
 				foreach (Component c in g.m_Components)
-					if (c is T) results.Add((T)(object)c);
-			}
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (!t.m_GameObject.activeInHierarchy) continue;
-				Component c = t.m_GameObject.GetComponent(type);
-				if (c != null) return c;
-			}
-			return null;
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (!t.m_GameObject.activeInHierarchy) continue;
-				T c = t.m_GameObject.GetComponent<T>();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-
-		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> r = new List<T>();
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (!includeInactive && !t.m_GameObject.activeInHierarchy) continue;
-				foreach (Component c in t.m_GameObject.m_Components)
 					if (c is T) r.Add((T)(object)c);
 			}
 			return r.ToArray();
@@ -293,49 +185,26 @@ namespace UnityEngine
 
 		// The old engine's shortcuts to a component.
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		// Messages: each MonoBehaviour of the object that has a method of that name (any access) gets the call.
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+		public void SendMessage(string methodName) { SendMessage(methodName, null); }
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
+		public void SendMessage(string methodName, object value)
 		{
-			if (!Messages.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
+			if (!Messages.Send(this, methodName, value)) Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
+		// To this object and every active one below it.
+		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null); }
 
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
+		public void BroadcastMessage(string methodName, object parameter)
 		{
 			bool any = false;
 			foreach (GameObject g in m_Transform.SubtreeObjects())
 				if (g.activeInHierarchy && Messages.Send(g, methodName, parameter)) any = true;
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool any = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				if (Messages.Send(t.m_GameObject, methodName, value)) any = true;
-			if (!any && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
+			if (!any) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		// Finding objects of the scene (active ones only, as the engine does).
@@ -362,30 +231,12 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> r = new List<GameObject>();
-			foreach (GameObject root in Scene.Roots())
-				foreach (GameObject g in root.m_Transform.SubtreeObjects())
-					if (g.m_Tag == tag && g.activeInHierarchy) r.Add(g);
-			return r.ToArray();
-		}
-
 		public static GameObject CreatePrimitive(PrimitiveType type)
 		{
 			GameObject go = new GameObject(type.ToString());
 			go.AddComponent<MeshFilter>().sharedMesh = new Mesh();
 			go.AddComponent<MeshRenderer>();
-			if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-			else if (type == PrimitiveType.Capsule) go.AddComponent<CapsuleCollider>();
+			if (type == PrimitiveType.Capsule || type == PrimitiveType.Cylinder) go.AddComponent<CapsuleCollider>();
 			else go.AddComponent<BoxCollider>();
 			return go;
 		}

@@ -5,18 +5,18 @@ namespace UnityEngine
 {
 	public struct Matrix4x4
 	{
-		public float m00, m10, m20, m30;
-		public float m01, m11, m21, m31;
-		public float m02, m12, m22, m32;
-		public float m03, m13, m23, m33;
+		internal float m00, m10, m20, m30;
+		internal float m01, m11, m21, m31;
+		internal float m02, m12, m22, m32;
+		internal float m03, m13, m23, m33;
 
-		public float this[int row, int column]
+		internal float this[int row, int column]
 		{
 			get { return this[row + column * 4]; }
 			set { this[row + column * 4] = value; }
 		}
 
-		public float this[int index]
+		float this[int index]
 		{
 			get
 			{
@@ -42,9 +42,9 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
+		static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
-		public static Matrix4x4 identity
+		internal static Matrix4x4 identity
 		{
 			get
 			{
@@ -53,14 +53,6 @@ namespace UnityEngine
 				return m;
 			}
 		}
-
-		public bool isIdentity { get { return this == identity; } }
-
-		public Vector4 GetColumn(int i) { return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]); }
-		public Vector4 GetRow(int i) { return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]); }
-
-		public void SetColumn(int i, Vector4 v) { this[0, i] = v.x; this[1, i] = v.y; this[2, i] = v.z; this[3, i] = v.w; }
-		public void SetRow(int i, Vector4 v) { this[i, 0] = v.x; this[i, 1] = v.y; this[i, 2] = v.z; this[i, 3] = v.w; }
 
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
@@ -75,7 +67,7 @@ namespace UnityEngine
 			return r;
 		}
 
-		public static Vector4 operator *(Matrix4x4 m, Vector4 v)
+		static Vector4 Mul(Matrix4x4 m, Vector4 v)
 		{
 			return new Vector4(
 				m.m00 * v.x + m.m01 * v.y + m.m02 * v.z + m.m03 * v.w,
@@ -84,17 +76,9 @@ namespace UnityEngine
 				m.m30 * v.x + m.m31 * v.y + m.m32 * v.z + m.m33 * v.w);
 		}
 
-		public static bool operator ==(Matrix4x4 a, Matrix4x4 b)
-		{
-			for (int i = 0; i < 16; i++) if (a[i] != b[i]) return false;
-			return true;
-		}
-
-		public static bool operator !=(Matrix4x4 a, Matrix4x4 b) { return !(a == b); }
-
 		public Vector3 MultiplyPoint(Vector3 v)
 		{
-			Vector4 r = this * new Vector4(v.x, v.y, v.z, 1f);
+			Vector4 r = Mul(this, new Vector4(v.x, v.y, v.z, 1f));
 			float w = r.w == 0f ? 1f : 1f / r.w;
 			return new Vector3(r.x * w, r.y * w, r.z * w);
 		}
@@ -115,23 +99,10 @@ namespace UnityEngine
 				m20 * v.x + m21 * v.y + m22 * v.z);
 		}
 
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				Matrix4x4 r = new Matrix4x4();
-				for (int i = 0; i < 4; i++)
-					for (int j = 0; j < 4; j++) r[i, j] = this[j, i];
-				return r;
-			}
-		}
-
-		public static Matrix4x4 Transpose(Matrix4x4 m) { return m.transpose; }
-
-		public Matrix4x4 inverse { get { return Inverse(this); } }
+		internal Matrix4x4 inverse { get { return Inverse(this); } }
 
 		// Gauss-Jordan elimination; a singular matrix gives zero.
-		public static Matrix4x4 Inverse(Matrix4x4 m)
+		static Matrix4x4 Inverse(Matrix4x4 m)
 		{
 			float[,] a = new float[4, 8];
 			for (int i = 0; i < 4; i++)
@@ -162,21 +133,21 @@ namespace UnityEngine
 			return res;
 		}
 
-		public static Matrix4x4 Scale(Vector3 v)
+		internal static Matrix4x4 Scale(Vector3 v)
 		{
 			Matrix4x4 m = new Matrix4x4();
 			m.m00 = v.x; m.m11 = v.y; m.m22 = v.z; m.m33 = 1f;
 			return m;
 		}
 
-		public static Matrix4x4 Translate(Vector3 v)
+		static Matrix4x4 Translate(Vector3 v)
 		{
 			Matrix4x4 m = identity;
 			m.m03 = v.x; m.m13 = v.y; m.m23 = v.z;
 			return m;
 		}
 
-		public static Matrix4x4 Rotate(Quaternion q)
+		static Matrix4x4 Rotate(Quaternion q)
 		{
 			Matrix4x4 m = identity;
 			Vector3 c0 = q * Vector3.right, c1 = q * Vector3.up, c2 = q * Vector3.forward;
@@ -191,9 +162,7 @@ namespace UnityEngine
 			return Translate(pos) * Rotate(q) * Scale(s);
 		}
 
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
+		internal static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
 		{
 			Matrix4x4 m = identity;
 			m.m00 = 2f / (right - left);
@@ -205,7 +174,7 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
+		internal static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
 		{
 			float f = 1f / Mathf.Tan(fov * Mathf.Deg2Rad * 0.5f);
 			Matrix4x4 m = new Matrix4x4();
@@ -215,16 +184,6 @@ namespace UnityEngine
 			m.m23 = 2f * zFar * zNear / (zNear - zFar);
 			m.m32 = -1f;
 			return m;
-		}
-
-		public override bool Equals(object other) { return other is Matrix4x4 && this == (Matrix4x4)other; }
-
-		public override int GetHashCode() { return GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1); }
-
-		public override string ToString()
-		{
-			return string.Format("{0:F5}\t{1:F5}\t{2:F5}\t{3:F5}\n{4:F5}\t{5:F5}\t{6:F5}\t{7:F5}\n{8:F5}\t{9:F5}\t{10:F5}\t{11:F5}\n{12:F5}\t{13:F5}\t{14:F5}\t{15:F5}\n",
-				m00, m01, m02, m03, m10, m11, m12, m13, m20, m21, m22, m23, m30, m31, m32, m33);
 		}
 	}
 }

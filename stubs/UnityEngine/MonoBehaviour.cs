@@ -14,8 +14,6 @@ namespace UnityEngine
 		internal bool m_Started;
 		internal bool m_Registered;
 
-		public bool useGUILayout { get; set; }
-
 		internal void CallAwake()
 		{
 			if (m_Awoken) return;
@@ -34,37 +32,8 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			return Coroutines.Start(this, routine, null);
+			return Coroutines.Start(this, routine);
 		}
-
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo m = Messages.Find(GetType(), methodName, value != null ? 1 : 0);
-			if (m == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			IEnumerator routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
-			if (m_GameObject == null || !m_GameObject.IsLive)
-			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
-				return null;
-			}
-			return Coroutines.Start(this, routine, methodName);
-		}
-
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
-
-		public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.m_Root == routine); }
-
-		public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
-
-		public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_MethodName == methodName); }
-
-		public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }
 
 		// Invoke: a method of this behaviour by name, after a time (scaled), once or repeating.
 
@@ -76,11 +45,7 @@ namespace UnityEngine
 
 		public void CancelInvoke(string methodName) { Scene.CancelInvoke(this, methodName); }
 
-		public bool IsInvoking() { return Scene.IsInvoking(this, null); }
-
 		public bool IsInvoking(string methodName) { return Scene.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	// Finds and calls the message methods by name (cached per type), logging what they throw.
@@ -108,8 +73,6 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static bool Has(MonoBehaviour mb, string name) { return Find(mb.GetType(), name, 0) != null; }
-
 		// Calls a message with no argument; a Start that is a coroutine runs as one.
 		internal static void Call(MonoBehaviour mb, string name)
 		{
@@ -117,7 +80,7 @@ namespace UnityEngine
 			if (m == null) return;
 			object r = Invoke(mb, m, null);
 			IEnumerator e = r as IEnumerator;
-			if (e != null && name == "Start" && mb.m_GameObject != null && mb.m_GameObject.IsLive) Coroutines.Start(mb, e, null);
+			if (e != null && name == "Start" && mb.m_GameObject != null && mb.m_GameObject.IsLive) Coroutines.Start(mb, e);
 		}
 
 		internal static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
@@ -128,11 +91,11 @@ namespace UnityEngine
 			}
 			catch (TargetInvocationException ex)
 			{
-				Debug.LogException(ex.InnerException ?? ex, mb);
+				Debug.LogException(ex.InnerException ?? ex);
 			}
 			catch (ArgumentException ex)
 			{
-				Debug.LogException(ex, mb);
+				Debug.LogException(ex);
 			}
 			return null;
 		}
@@ -150,7 +113,7 @@ namespace UnityEngine
 				any = true;
 				object r = Invoke(mb, m, m.GetParameters().Length == 1 ? new[] { value } : null);
 				IEnumerator e = r as IEnumerator;
-				if (e != null && go.IsLive) Coroutines.Start(mb, e, null);
+				if (e != null && go.IsLive) Coroutines.Start(mb, e);
 			}
 			return any;
 		}

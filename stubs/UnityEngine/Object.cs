@@ -5,20 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	[Flags]
-	public enum HideFlags
-	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61
-	}
-
 	public class Object
 	{
 		static int s_NextId = 1;
@@ -43,8 +29,6 @@ namespace UnityEngine
 			}
 		}
 
-		public HideFlags hideFlags { get; set; }
-
 		// A field-by-field copy with its own identity (Instantiate of an asset).
 		internal Object ShallowCopy()
 		{
@@ -53,8 +37,6 @@ namespace UnityEngine
 			o.m_Destroyed = false;
 			return o;
 		}
-
-		public int GetInstanceID() { return m_InstanceId; }
 
 		public override string ToString()
 		{
@@ -108,40 +90,24 @@ namespace UnityEngine
 			obj.DestroyNow();
 		}
 
-		public static void DestroyObject(Object obj) { Destroy(obj); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject;
 			if (go == null && target is Component) go = ((Component)target).gameObject;
 			if (go == null) return;
-			go.transform.root.gameObject.m_DontDestroyOnLoad = true;
+			Transform t = go.m_Transform;
+			while (t.m_Parent != null) t = t.m_Parent;
+			t.m_GameObject.m_DontDestroyOnLoad = true;
 		}
 
 		public static Object Instantiate(Object original)
 		{
-			return Cloner.Clone(original, null, false, default(Vector3), default(Quaternion), false);
+			return Cloner.Clone(original, false, default(Vector3), default(Quaternion));
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Cloner.Clone(original, null, true, position, rotation, false);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Cloner.Clone(original, parent, true, position, rotation, true);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.Clone(original, parent, false, default(Vector3), default(Quaternion), false);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return Cloner.Clone(original, parent, false, default(Vector3), default(Quaternion), instantiateInWorldSpace);
+			return Cloner.Clone(original, true, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
@@ -149,35 +115,10 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original);
 		}
 
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation, parent);
-		}
-
-		public static Object FindObjectOfType(Type type)
-		{
-			foreach (Object o in Scene.FindObjects(type, true)) return o;
-			return null;
-		}
-
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return (T)FindObjectOfType(typeof(T));
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return Scene.FindObjects(type, true).ToArray();
+			foreach (Object o in Scene.FindObjects(typeof(T), true)) return (T)o;
+			return null;
 		}
 
 		public static T[] FindObjectsOfType<T>() where T : Object

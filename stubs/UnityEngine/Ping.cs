@@ -33,7 +33,5 @@ namespace UnityEngine
 		public string ip { get; private set; }
 		public bool isDone { get { return m_Task.IsCompleted; } }
 		public int time { get { return m_Task.IsCompleted ? m_Task.Result : -1; } }
-
-		public void DestroyPing() { }
 	}
 }

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: PlayerPrefs, kept in the file PlayerPrefs.txt under the data folder that
-// EngineHost sets. Each line is `kind<TAB>key<TAB>value` (kind i, f or s; tab, newline and backslash escaped with a
+// EngineHost sets. Each line is `kind<TAB>key<TAB>value` (kind i or s; tab, newline and backslash escaped with a
 // backslash). The file is written on Save and on each change.
 using System;
 using System.Collections.Generic;
@@ -9,11 +9,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class PlayerPrefsException : Exception
-	{
-		public PlayerPrefsException(string error) : base(error) { }
-	}
-
 	public sealed class PlayerPrefs
 	{
 		static Dictionary<string, object> s_Values;
@@ -43,7 +38,6 @@ namespace UnityEngine
 				if (p.Length != 3) continue;
 				string key = Unescape(p[1]), value = Unescape(p[2]);
 				if (p[0] == "i") s_Values[key] = int.Parse(value, CultureInfo.InvariantCulture);
-				else if (p[0] == "f") s_Values[key] = float.Parse(value, CultureInfo.InvariantCulture);
 				else s_Values[key] = value;
 			}
 		}
@@ -75,8 +69,8 @@ namespace UnityEngine
 			StringBuilder b = new StringBuilder();
 			foreach (KeyValuePair<string, object> p in v)
 			{
-				string kind = p.Value is int ? "i" : p.Value is float ? "f" : "s";
-				string val = p.Value is float ? ((float)p.Value).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(p.Value, CultureInfo.InvariantCulture);
+				string kind = p.Value is int ? "i" : "s";
+				string val = Convert.ToString(p.Value, CultureInfo.InvariantCulture);
 				b.Append(kind).Append('\t').Append(Escape(p.Key)).Append('\t').Append(Escape(val)).Append('\n');
 			}
 			Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
@@ -90,10 +84,7 @@ namespace UnityEngine
 		}
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
-
-		public static int GetInt(string key) { return GetInt(key, 0); }
 
 		public static int GetInt(string key, int defaultValue)
 		{
@@ -101,23 +92,11 @@ namespace UnityEngine
 			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-
-		public static float GetFloat(string key, float defaultValue)
-		{
-			object v;
-			return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-		}
-
-		public static string GetString(string key) { return GetString(key, ""); }
-
 		public static string GetString(string key, string defaultValue)
 		{
 			object v;
 			return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
 		}
-
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
 		public static void DeleteKey(string key)
 		{

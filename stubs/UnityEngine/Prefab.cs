@@ -9,9 +9,10 @@
 //       to the root, names joined by '/' (they may also start with the root's name); '.' is the root itself. Objects
 //       on the way are made as needed. A path made again gets the further components. `path:` makes a bare object.
 //   set path Type.member = value
-//       (Run after every object of the file is made, in their order.) Sets a field or property (any access) of the object's component of that type. Type GameObject sets the
-//       object's own `active` (activeSelf), `layer`, `tag` and `name`. `member.N` (or `member[N]`) sets element N of
-//       an array or List, growing it as needed. The value, by the member's type:
+//       Sets a field or property (any access) of the object's component of that type; the set lines run after
+//       every object of the file is made, in their order. Type GameObject sets the object's own `active`
+//       (activeSelf), `layer`, `tag` and `name`. `member.N` (or `member[N]`) sets element N of an array or List,
+//       growing it as needed. The value, by the member's type:
 //         numbers; true/false; enum names (or numbers); text to the line's end for strings (\n is a new line,
 //         \\ a backslash); vectors, quaternions (x y z w, or three Euler angles), rects and colours as numbers parted
 //         by spaces or commas (a colour may also be #RRGGBB or #RRGGBBAA); `null`;
@@ -26,9 +27,8 @@
 // GameObject gets a blank placeholder: a child object named after the field (`field[i]` for an element) holding a
 // component of the field's type (a concrete one for an abstract type); a null field (or element) of an art asset
 // type (Texture, Material, AudioClip, Mesh, Shader, AnimationClip, ...) gets a blank asset named after the field.
-// That stands in for the missing art. The
-// placeholders' own fields are not filled in the same way, but their null strings become "", and a null `text`
-// property of theirs (a UI label's) starts as "".
+// That stands in for the missing art. The placeholders' own fields are not filled in the same way, but their null
+// strings become "", and a null `text` property of theirs (a UI label's) starts as "".
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,41 +5,13 @@ namespace UnityEngine
 {
 	public struct Quaternion
 	{
-		public const float kEpsilon = 1E-06f;
+		const float kEpsilon = 1E-06f;
 		public float x;
 		public float y;
 		public float z;
 		public float w;
 
-		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					case 3: return w;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					case 3: w = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-		}
-
-		public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
+		internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
@@ -67,13 +39,20 @@ namespace UnityEngine
 		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - kEpsilon; }
 		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
 
-		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+		internal static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
-		public static Quaternion Inverse(Quaternion q)
+		internal static Quaternion Inverse(Quaternion q)
 		{
 			float n = Dot(q, q);
 			if (n == 0f) return q;
 			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+		}
+
+		static Quaternion Normalize(Quaternion q)
+		{
+			float m = Mathf.Sqrt(Dot(q, q));
+			if (m < float.Epsilon) return identity;
+			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
 		}
 
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
@@ -82,14 +61,6 @@ namespace UnityEngine
 			float h = angle * Mathf.Deg2Rad * 0.5f;
 			float s = Mathf.Sin(h);
 			return new Quaternion(a.x * s, a.y * s, a.z * s, Mathf.Cos(h));
-		}
-
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			angle = 2f * Mathf.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-			float s = Mathf.Sqrt(1f - q.w * q.w);
-			axis = s < 0.0001f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
 		}
 
 		// The engine applies z, then x, then y.
@@ -105,27 +76,26 @@ namespace UnityEngine
 			get
 			{
 				Quaternion q = Normalize(this);
-				// Rotation matrix entries of q.
-				float m12 = 2f * (q.y * q.z - q.w * q.x);
-				float sx = -m12;
+				// Entries of the rotation matrix of q.
+				float sx = -2f * (q.y * q.z - q.w * q.x);
 				float ex, ey, ez;
 				if (sx >= 0.99999f || sx <= -0.99999f)
 				{
 					ex = sx > 0 ? 90f : -90f;
 					float m20 = 2f * (q.x * q.z - q.w * q.y);
 					float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-					ey = Mathf.Atan2(-m20, m00) * Mathf.Rad2Deg;
+					ey = (float)Math.Atan2(-m20, m00) * Mathf.Rad2Deg;
 					ez = 0f;
 				}
 				else
 				{
-					ex = Mathf.Asin(sx) * Mathf.Rad2Deg;
+					ex = (float)Math.Asin(sx) * Mathf.Rad2Deg;
 					float m02 = 2f * (q.x * q.z + q.w * q.y);
 					float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
 					float m10 = 2f * (q.x * q.y + q.w * q.z);
 					float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-					ey = Mathf.Atan2(m02, m22) * Mathf.Rad2Deg;
-					ez = Mathf.Atan2(m10, m11) * Mathf.Rad2Deg;
+					ey = (float)Math.Atan2(m02, m22) * Mathf.Rad2Deg;
+					ez = (float)Math.Atan2(m10, m11) * Mathf.Rad2Deg;
 				}
 				return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
 			}
@@ -139,38 +109,22 @@ namespace UnityEngine
 			return a >= 359.9999f ? 0f : a;
 		}
 
-		public static Quaternion Normalize(Quaternion q)
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
 		{
-			float m = Mathf.Sqrt(Dot(q, q));
-			if (m < Mathf.Epsilon) return identity;
-			return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-		}
-
-		public Quaternion normalized { get { return Normalize(this); } }
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-			return dot > 1f - kEpsilon ? 0f : Mathf.Acos(dot) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
-		{
+			t = Mathf.Clamp01(t);
 			float dot = Dot(a, b);
 			if (dot < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); dot = -dot; }
 			float ka, kb;
 			if (dot > 0.9995f) { ka = 1f - t; kb = t; }
 			else
 			{
-				float theta = Mathf.Acos(dot);
+				float theta = (float)Math.Acos(dot);
 				float s = Mathf.Sin(theta);
 				ka = Mathf.Sin((1f - t) * theta) / s;
 				kb = Mathf.Sin(t * theta) / s;
 			}
 			return Normalize(new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb));
 		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
 		{
@@ -179,41 +133,17 @@ namespace UnityEngine
 			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
 		}
 
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f) return to;
-			return SlerpUnclamped(from, to, Mathf.Min(1f, maxDegreesDelta / angle));
-		}
-
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			Vector3 f = fromDirection.normalized, t = toDirection.normalized;
-			float d = Vector3.Dot(f, t);
-			if (d >= 1f - kEpsilon) return identity;
-			if (d <= -1f + kEpsilon)
-			{
-				Vector3 axis = Vector3.Cross(Vector3.right, f);
-				if (axis.sqrMagnitude < kEpsilon) axis = Vector3.Cross(Vector3.up, f);
-				return AngleAxis(180f, axis);
-			}
-			Vector3 c = Vector3.Cross(f, t);
-			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
-		}
-
-		public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
-
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
 
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		internal static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
 			Vector3 f = forward.normalized;
 			if (f.sqrMagnitude < kEpsilon) return identity;
 			Vector3 r = Vector3.Cross(upwards, f);
-			if (r.sqrMagnitude < kEpsilon) return FromToRotation(Vector3.forward, f);
-			r.Normalize();
+			if (r.sqrMagnitude < kEpsilon) r = Vector3.Cross(Mathf.Abs(f.z) < 0.9f ? Vector3.forward : Vector3.right, f);
+			r = r.normalized;
 			Vector3 u = Vector3.Cross(f, r);
-			// Matrix with columns r, u, f to a quaternion.
+			// The matrix with the columns r, u, f as a quaternion.
 			float m00 = r.x, m01 = u.x, m02 = f.x;
 			float m10 = r.y, m11 = u.y, m12 = f.y;
 			float m20 = r.z, m21 = u.z, m22 = f.z;
@@ -241,9 +171,6 @@ namespace UnityEngine
 			}
 			return Normalize(q);
 		}
-
-		public void SetLookRotation(Vector3 view) { this = LookRotation(view); }
-		public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
 
 		public override bool Equals(object other)
 		{

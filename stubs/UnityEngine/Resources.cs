@@ -45,44 +45,17 @@ namespace UnityEngine
 
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 
-		public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
-		public static Object[] LoadAll(string path, Type systemTypeInstance)
-		{
-			List<Object> r = new List<Object>();
-			string root = EngineHost.ResourcesFolder;
-			string dir = Path.Combine(root ?? "", path ?? "");
-			if (!string.IsNullOrEmpty(root) && Directory.Exists(dir))
-			{
-				List<string> files = new List<string>(Directory.GetFiles(dir, "*", SearchOption.AllDirectories));
-				files.Sort(StringComparer.Ordinal);
-				foreach (string f in files)
-				{
-					if (f.EndsWith(".meta")) continue;
-					string rel = Path.GetRelativePath(root, f).Replace('\\', '/');
-					Object o = Load(rel.Substring(0, rel.Length - Path.GetExtension(rel).Length), systemTypeInstance);
-					if (o != null) r.Add(o);
-				}
-			}
-			return r.ToArray();
-		}
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			return Array.ConvertAll(LoadAll(path, typeof(T)), o => (T)o);
-		}
-
 		public static ResourceRequest LoadAsync(string path) { return LoadAsync(path, typeof(Object)); }
 
-		public static ResourceRequest LoadAsync(string path, Type type)
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
+
+		static ResourceRequest LoadAsync(string path, Type type)
 		{
 			ResourceRequest r = new ResourceRequest();
 			r.m_Asset = Load(path, type);
 			r.Complete();
 			return r;
 		}
-
-		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return LoadAsync(path, typeof(T)); }
 
 		public static void UnloadAsset(Object assetToUnload)
 		{

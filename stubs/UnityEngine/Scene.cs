@@ -30,8 +30,6 @@ namespace UnityEngine
 
 		internal static void RemoveRoot(GameObject go) { s_Roots.Remove(go); }
 
-		internal static int RootIndex(GameObject go) { return s_Roots.IndexOf(go); }
-
 		internal static List<GameObject> Roots()
 		{
 			s_Roots.RemoveAll(g => g.m_Destroyed);

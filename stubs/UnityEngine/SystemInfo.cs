@@ -1,9 +1,8 @@
 // Stands in for the Unity engine: SystemInfo (this machine's processor count, memory and system; the graphics
 // values of a plain device that supports what the code asks about), Handheld (vibration and movies: nothing is
-// shown; the movies asked for are kept for the host), Input.location (there is no location service: not enabled
+// shown, a movie asked for goes to the log), Input.location (there is no location service: not enabled
 // by the user) and Network.player (this machine's first IPv4 address, loopback included).
 using System;
-using System.Collections.Generic;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
@@ -19,9 +18,6 @@ namespace UnityEngine
 
 	public enum DeviceType
 	{
-		Unknown = 0,
-		Handheld = 1,
-		Console = 2,
 		Desktop = 3
 	}
 
@@ -30,7 +26,6 @@ namespace UnityEngine
 		public static string deviceModel { get { return "PC"; } }
 		public static string deviceName { get { return Environment.MachineName; } }
 		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
-		public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
 		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
 		public static string processorType { get { return RuntimeInformation.ProcessArchitecture.ToString(); } }
@@ -40,7 +35,6 @@ namespace UnityEngine
 		public static string graphicsDeviceVendor { get { return "None"; } }
 		public static int graphicsDeviceID { get { return 0; } }
 		public static int graphicsDeviceVendorID { get { return 0; } }
-		public static string graphicsDeviceVersion { get { return "None"; } }
 		public static int graphicsShaderLevel { get { return 30; } }
 		public static int graphicsPixelFillrate { get { return -1; } }
 		public static int maxTextureSize { get { return 4096; } }
@@ -58,52 +52,35 @@ namespace UnityEngine
 		public static bool supportsSparseTextures { get { return false; } }
 		public static int supportsStencil { get { return 1; } }
 		public static bool supportsVertexPrograms { get { return true; } }
-		public static bool supportsVibration { get { return false; } }
-		public static bool supportsGyroscope { get { return false; } }
 	}
 
 	public enum FullScreenMovieControlMode
 	{
-		Full = 0,
-		Minimal = 1,
 		CancelOnInput = 2,
 		Hidden = 3
 	}
 
 	public enum FullScreenMovieScalingMode
 	{
-		None = 0,
 		AspectFit = 1,
-		AspectFill = 2,
-		Fill = 3
+		AspectFill = 2
 	}
 
 	public sealed class Handheld
 	{
-		// The movies asked for, in order (the host may show them in its log).
-		internal static readonly List<string> s_Movies = new List<string>();
-
-		public static bool PlayFullScreenMovie(string path) { return PlayFullScreenMovie(path, Color.black, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
-		public static bool PlayFullScreenMovie(string path, Color bgColor) { return PlayFullScreenMovie(path, bgColor, FullScreenMovieControlMode.Full, FullScreenMovieScalingMode.AspectFit); }
-		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode) { return PlayFullScreenMovie(path, bgColor, controlMode, FullScreenMovieScalingMode.AspectFit); }
-
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
 		{
-			s_Movies.Add(path);
+			Debug.Log("PlayFullScreenMovie: " + path);
 			return true;
 		}
 
 		public static void Vibrate() { }
-		public static bool use32BitDisplayBuffer { get; set; } = true;
-		public static void StartActivityIndicator() { }
-		public static void StopActivityIndicator() { }
 	}
 
 	public enum LocationServiceStatus
 	{
 		Stopped = 0,
 		Initializing = 1,
-		Running = 2,
 		Failed = 3
 	}
 
@@ -111,10 +88,6 @@ namespace UnityEngine
 	{
 		public float latitude { get; set; }
 		public float longitude { get; set; }
-		public float altitude { get; set; }
-		public float horizontalAccuracy { get; set; }
-		public float verticalAccuracy { get; set; }
-		public double timestamp { get; set; }
 	}
 
 	public sealed class LocationService
@@ -124,8 +97,6 @@ namespace UnityEngine
 		public LocationInfo lastData { get { return new LocationInfo(); } }
 
 		public void Start() { status = LocationServiceStatus.Failed; }
-		public void Start(float desiredAccuracyInMeters) { Start(); }
-		public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters) { Start(); }
 		public void Stop() { status = LocationServiceStatus.Stopped; }
 	}
 

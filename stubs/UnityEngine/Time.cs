@@ -8,7 +8,6 @@ namespace UnityEngine
 		internal static float s_UnscaledTime;
 		internal static float s_DeltaTime;
 		internal static float s_UnscaledDeltaTime;
-		internal static float s_LevelLoadTime;
 		internal static float s_FixedTime;
 		internal static int s_FrameCount;
 		static float s_TimeScale = 1f;
@@ -17,15 +16,9 @@ namespace UnityEngine
 		public static float deltaTime { get { return s_DeltaTime; } }
 		public static float unscaledTime { get { return s_UnscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
-		public static float smoothDeltaTime { get { return s_DeltaTime; } }
 		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-		public static float timeSinceLevelLoad { get { return s_Time - s_LevelLoadTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
-		public static int renderedFrameCount { get { return s_FrameCount; } }
-		public static float fixedTime { get { return s_FixedTime; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float maximumDeltaTime { get; set; } = 0.333333f;
-		public static int captureFramerate { get; set; }
 
 		public static float timeScale
 		{
@@ -44,7 +37,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			s_Time = s_UnscaledTime = s_DeltaTime = s_UnscaledDeltaTime = s_LevelLoadTime = s_FixedTime = 0f;
+			s_Time = s_UnscaledTime = s_DeltaTime = s_UnscaledDeltaTime = s_FixedTime = 0f;
 			s_FrameCount = 0;
 			s_TimeScale = 1f;
 		}

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: WWW and WWWForm. An http(s) URL is fetched with HttpClient in the background (GET,
-// or POST with form or bytes); a file URL (file://, with any number of slashes before an absolute path) is read
+// or POST of a form); a file URL (file://, with any number of slashes before an absolute path) is read
 // from the disk at once. isDone turns true when the answer is in; a coroutine that yields the WWW resumes then.
 // text, bytes, texture and assetBundle throw until it is done, as the engine's do; error is null on success.
 using System;
@@ -12,10 +12,9 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class UnityException : Exception
+	internal class UnityException : Exception
 	{
-		public UnityException() { }
-		public UnityException(string message) : base(message) { }
+		internal UnityException(string message) : base(message) { }
 	}
 
 	public sealed class WWW : IDisposable
@@ -32,31 +31,17 @@ namespace UnityEngine
 		{
 			public byte[] bytes = new byte[0];
 			public string error;
-			public Dictionary<string, string> headers = new Dictionary<string, string>();
 		}
 
-		public WWW(string url) : this(url, null, (Dictionary<string, string>)null) { }
+		public WWW(string url) : this(url, null) { }
 
-		public WWW(string url, WWWForm form) : this(url, form != null ? form.data : null, form != null ? form.headers : null) { }
-
-		public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>)null) { }
-
-		public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, ToDict(headers)) { }
-
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
+		// A form is posted as application/x-www-form-urlencoded.
+		public WWW(string url, WWWForm form)
 		{
 			m_Url = url ?? "";
 			string lower = m_Url.ToLowerInvariant();
-			if (lower.StartsWith("http://") || lower.StartsWith("https://")) m_Task = Fetch(m_Url, postData, headers);
+			if (lower.StartsWith("http://") || lower.StartsWith("https://")) m_Task = Fetch(m_Url, form != null ? form.Data() : null);
 			else m_Answer = ReadFile(m_Url);
-		}
-
-		static Dictionary<string, string> ToDict(Hashtable h)
-		{
-			if (h == null) return null;
-			Dictionary<string, string> d = new Dictionary<string, string>();
-			foreach (DictionaryEntry e in h) d[e.Key.ToString()] = e.Value != null ? e.Value.ToString() : "";
-			return d;
 		}
 
 		// A local path from a file URL (or a bare path).
@@ -88,30 +73,20 @@ namespace UnityEngine
 			return a;
 		}
 
-		static async Task<Answer> Fetch(string url, byte[] postData, Dictionary<string, string> headers)
+		static async Task<Answer> Fetch(string url, byte[] postData)
 		{
 			Answer a = new Answer();
 			try
 			{
 				HttpRequestMessage req = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, url);
-				string contentType = null;
-				if (headers != null)
-					foreach (KeyValuePair<string, string> h in headers)
-					{
-						if (h.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) contentType = h.Value;
-						else req.Headers.TryAddWithoutValidation(h.Key, h.Value);
-					}
 				if (postData != null)
 				{
 					req.Content = new ByteArrayContent(postData);
-					req.Content.Headers.TryAddWithoutValidation("Content-Type", contentType ?? "application/x-www-form-urlencoded");
+					req.Content.Headers.TryAddWithoutValidation("Content-Type", "application/x-www-form-urlencoded");
 				}
 				using (HttpResponseMessage res = await s_Client.SendAsync(req).ConfigureAwait(false))
 				{
 					a.bytes = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in res.Headers) a.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in res.Content.Headers) a.headers[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					a.headers["STATUS"] = "HTTP/1.1 " + (int)res.StatusCode + " " + res.ReasonPhrase;
 					if (!res.IsSuccessStatusCode) a.error = (int)res.StatusCode + " " + res.ReasonPhrase;
 				}
 			}
@@ -142,12 +117,8 @@ namespace UnityEngine
 			}
 		}
 
-		public string url { get { return m_Url; } }
 		public bool isDone { get { return Done != null; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public float uploadProgress { get { return isDone ? 1f : 0f; } }
-		public int bytesDownloaded { get { Answer a = Done; return a != null ? a.bytes.Length : 0; } }
-		public ThreadPriority threadPriority { get; set; }
 
 		public string error
 		{
@@ -160,8 +131,6 @@ namespace UnityEngine
 
 		public byte[] bytes { get { return Ready.bytes; } }
 
-		public int size { get { return Ready.bytes.Length; } }
-
 		public string text
 		{
 			get
@@ -169,15 +138,6 @@ namespace UnityEngine
 				byte[] b = Ready.bytes;
 				int start = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
 				return Encoding.UTF8.GetString(b, start, b.Length - start);
-			}
-		}
-
-		public Dictionary<string, string> responseHeaders
-		{
-			get
-			{
-				Answer a = Done;
-				return a != null ? a.headers : new Dictionary<string, string>();
 			}
 		}
 
@@ -201,34 +161,22 @@ namespace UnityEngine
 			get
 			{
 				Texture2D t = new Texture2D(2, 2);
-				LoadImageIntoTexture(t);
+				byte[] b = Ready.bytes;
+				if (b.Length >= 24 && b[0] == 0x89 && b[1] == (byte)'P')
+					t.Resize((b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19], (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23]);
 				return t;
 			}
 		}
 
-		public Texture2D textureNonReadable { get { return texture; } }
-
-		public void LoadImageIntoTexture(Texture2D tex)
-		{
-			byte[] b = Ready.bytes;
-			if (b.Length >= 24 && b[0] == 0x89 && b[1] == (byte)'P')
-				tex.Resize((b[16] << 24) | (b[17] << 16) | (b[18] << 8) | b[19], (b[20] << 24) | (b[21] << 16) | (b[22] << 8) | b[23]);
-		}
-
-		public AudioClip audioClip { get { Ready.ToString(); return new AudioClip { name = Path.GetFileNameWithoutExtension(m_Url) }; } }
-		public AudioClip GetAudioClip(bool threeD) { return audioClip; }
-		public AudioClip GetAudioClip(bool threeD, bool stream) { return audioClip; }
-
 		public void Dispose() { }
 
-		public static string EscapeURL(string s) { return EscapeURL(s, Encoding.UTF8); }
-
-		// Form-style escaping: a space becomes '+', other reserved bytes %xx (lower-case hex, as the engine's).
-		public static string EscapeURL(string s, Encoding e)
+		// Form-style escaping of the UTF-8 bytes: a space becomes '+', other reserved bytes %xx (lower-case hex, as
+		// the engine's).
+		public static string EscapeURL(string s)
 		{
 			if (s == null) return null;
 			StringBuilder b = new StringBuilder();
-			foreach (byte c in e.GetBytes(s))
+			foreach (byte c in Encoding.UTF8.GetBytes(s))
 			{
 				if ((c >= 'a' && c <= 'z') || (c >= 'A' && c <= 'Z') || (c >= '0' && c <= '9') || c == '-' || c == '_' || c == '.' || c == '*')
 					b.Append((char)c);
@@ -238,9 +186,7 @@ namespace UnityEngine
 			return b.ToString();
 		}
 
-		public static string UnEscapeURL(string s) { return UnEscapeURL(s, Encoding.UTF8); }
-
-		public static string UnEscapeURL(string s, Encoding e)
+		public static string UnEscapeURL(string s)
 		{
 			if (s == null) return null;
 			List<byte> bytes = new List<byte>();
@@ -249,84 +195,25 @@ namespace UnityEngine
 				char c = s[i];
 				if (c == '+') bytes.Add((byte)' ');
 				else if (c == '%' && i + 2 < s.Length) { bytes.Add(System.Convert.ToByte(s.Substring(i + 1, 2), 16)); i += 2; }
-				else bytes.AddRange(e.GetBytes(c.ToString()));
+				else bytes.AddRange(Encoding.UTF8.GetBytes(c.ToString()));
 			}
-			return e.GetString(bytes.ToArray());
+			return Encoding.UTF8.GetString(bytes.ToArray());
 		}
-
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc) { return new WWW(url); }
 	}
 
-	// A form posted as application/x-www-form-urlencoded, or multipart/form-data once binary data is added.
+	// A form of text fields, posted as application/x-www-form-urlencoded.
 	public sealed class WWWForm
 	{
-		readonly List<KeyValuePair<string, byte[]>> m_Fields = new List<KeyValuePair<string, byte[]>>();
-		readonly List<string> m_FileNames = new List<string>();
-		readonly List<string> m_Types = new List<string>();
-		bool m_Multipart;
-		readonly string m_Boundary = "----WWWFormBoundary" + Guid.NewGuid().ToString("N");
+		readonly List<KeyValuePair<string, string>> m_Fields = new List<KeyValuePair<string, string>>();
 
-		public void AddField(string fieldName, string value) { AddField(fieldName, value, Encoding.UTF8); }
+		public void AddField(string fieldName, string value) { m_Fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 
-		public void AddField(string fieldName, string value, Encoding e)
+		internal byte[] Data()
 		{
-			m_Fields.Add(new KeyValuePair<string, byte[]>(fieldName, e.GetBytes(value ?? "")));
-			m_FileNames.Add(null);
-			m_Types.Add("text/plain; charset=\"utf-8\"");
-		}
-
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, null, null); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, null); }
-
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
-		{
-			m_Multipart = true;
-			m_Fields.Add(new KeyValuePair<string, byte[]>(fieldName, contents ?? new byte[0]));
-			m_FileNames.Add(fileName ?? fieldName + ".dat");
-			m_Types.Add(mimeType ?? "application/octet-stream");
-		}
-
-		public Dictionary<string, string> headers
-		{
-			get
-			{
-				Dictionary<string, string> h = new Dictionary<string, string>();
-				h["Content-Type"] = m_Multipart ? "multipart/form-data; boundary=\"" + m_Boundary + "\"" : "application/x-www-form-urlencoded";
-				return h;
-			}
-		}
-
-		public byte[] data
-		{
-			get
-			{
-				MemoryStream s = new MemoryStream();
-				if (!m_Multipart)
-				{
-					for (int i = 0; i < m_Fields.Count; i++)
-					{
-						string part = (i > 0 ? "&" : "") + WWW.EscapeURL(m_Fields[i].Key) + "=" + WWW.EscapeURL(Encoding.UTF8.GetString(m_Fields[i].Value));
-						byte[] b = Encoding.ASCII.GetBytes(part);
-						s.Write(b, 0, b.Length);
-					}
-					return s.ToArray();
-				}
-				for (int i = 0; i < m_Fields.Count; i++)
-				{
-					string head = "--" + m_Boundary + "\r\nContent-Type: " + m_Types[i] + "\r\nContent-disposition: form-data; name=\"" + m_Fields[i].Key + "\""
-						+ (m_FileNames[i] != null ? "; filename=\"" + m_FileNames[i] + "\"" : "") + "\r\n\r\n";
-					byte[] hb = Encoding.UTF8.GetBytes(head);
-					s.Write(hb, 0, hb.Length);
-					s.Write(m_Fields[i].Value, 0, m_Fields[i].Value.Length);
-					s.Write(new byte[] { 13, 10 }, 0, 2);
-				}
-				byte[] end = Encoding.UTF8.GetBytes("--" + m_Boundary + "--\r\n");
-				s.Write(end, 0, end.Length);
-				return s.ToArray();
-			}
+			StringBuilder b = new StringBuilder();
+			foreach (KeyValuePair<string, string> f in m_Fields)
+				b.Append(b.Length > 0 ? "&" : "").Append(WWW.EscapeURL(f.Key)).Append('=').Append(WWW.EscapeURL(f.Value));
+			return Encoding.ASCII.GetBytes(b.ToString());
 		}
 	}
 }
