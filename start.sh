@@ -3,13 +3,13 @@
 # serving src/PatchTree) and the game server stand-in (stubs/GameServer on 127.0.0.1:9100, answering from its
 # reply file), then the Player, which takes the user's commands (screen, click, type, wait, quit: see
 # stubs/Player/Program.cs). The two servers end when the Player quits.
-# Settings: PATCH_PORT (default 8100), PLAYER_DATA (the game's data folder), REPLIES (the reply file);
+# Settings: PATCH_PORT (default 8100), PLAYER_DATA (the game's data folder), REPLIES (the reply file or folder);
 # further arguments go to the Player, e.g. ./start.sh --input commands.txt
 set -e
 cd "$(dirname "$0")"
 PATCH_PORT="${PATCH_PORT:-8100}"
 PLAYER_DATA="${PLAYER_DATA:-${TMPDIR:-/tmp}/player-data}"
-REPLIES="${REPLIES:-stubs/GameServer/replies.txt}"
+REPLIES="${REPLIES:-stubs/GameServer/replies}"
 
 # The build's messages go to the error stream: the standard output is the Player's screen.
 dotnet build stubs/Player/Player.csproj -nologo -v q -clp:ErrorsOnly >&2

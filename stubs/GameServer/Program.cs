@@ -1,5 +1,5 @@
 // Stand-in for the game's server. It listens on 127.0.0.1, frames commands as src/ClientSocket.cs does,
-// prints every command that it receives and answers from a reply file (replies.txt, whose top describes
+// prints every command that it receives and answers from a reply file (replies/00-login.txt, whose top describes
 // the format). It computes nothing of the game: the reply file is the input of a run.
 using System;
 using System.Collections.Generic;
@@ -127,7 +127,7 @@ namespace GameServer
     }
 
     /// <summary>
-    /// The reply file (format at the top of stubs/GameServer/replies.txt). Values are written as
+    /// The reply file (format at the top of stubs/GameServer/replies/00-login.txt). Values are written as
     /// src/Packet.cs writes them: integers and floats little-endian, bool one byte, a string as a UInt16
     /// count of UTF-16 units then the units (UTF-16LE), a date as its OLE Automation date (a double).
     /// </summary>
@@ -135,9 +135,17 @@ namespace GameServer
     {
         public List<Entry> entries = new List<Entry>();
 
+        /// <summary>A reply file, or a folder whose .txt files are read in name order as one file.</summary>
         public static ReplyFile Load(string path)
         {
-            return Parse(File.ReadAllLines(path, Encoding.UTF8));
+            if (!Directory.Exists(path))
+                return Parse(File.ReadAllLines(path, Encoding.UTF8));
+            string[] files = Directory.GetFiles(path, "*.txt");
+            Array.Sort(files, StringComparer.Ordinal);
+            List<string> lines = new List<string>();
+            foreach (string file in files)
+                lines.AddRange(File.ReadAllLines(file, Encoding.UTF8));
+            return Parse(lines.ToArray());
         }
 
         public static ReplyFile Parse(string[] lines)
@@ -382,11 +390,11 @@ namespace GameServer
         static ReplyFile replies;
         static int clientCount = 0;
 
-        /// <summary>Arguments, in any order: the port (a number) and the reply file's path (default: replies.txt beside the program).</summary>
+        /// <summary>Arguments, in any order: the port (a number) and the reply file's or folder's path (default: the folder replies beside the program).</summary>
         public static int Main(string[] args)
         {
             int port = DefaultPort;
-            string path = Path.Combine(AppContext.BaseDirectory, "replies.txt");
+            string path = Path.Combine(AppContext.BaseDirectory, "replies");
             foreach (string arg in args)
             {
                 int value;
