@@ -222,6 +222,7 @@ public static class Program
 			if (actions.Length > 0)
 				Console.WriteLine("  (methods:" + actions + ")");
 		}
+		Console.WriteLine("-- end");
 	}
 
 	static string PathOf(Transform t, Transform top)

@@ -1,0 +1,206 @@
+// Runs the program as the start command joins it: a patch host serving src/PatchTree, the game server stand-in
+// with the reply files, and the Player, driven one command at a time as a user drives it. Each run has its own
+// ports and data folder, so runs go side by side. The server list that the patch host serves names this run's
+// game server; any other file of the tree can be replaced for a run.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+public sealed class GameRun : IDisposable
+{
+    public static readonly string Root = FindRoot();
+    static readonly string Bin = AppContext.BaseDirectory;
+
+    readonly HttpListener patchHost;
+    readonly Process server, player;
+    readonly string data;
+    readonly List<string> received = new List<string>();
+    readonly StringBuilder log = new StringBuilder();
+    public readonly Dictionary<string, byte[]> patchFiles = new Dictionary<string, byte[]>();
+    public string Screen { get; private set; } = string.Empty;
+
+    public GameRun(string replies = null, bool patchHostUp = true)
+    {
+        int serverPort = FreePort(), patchPort = FreePort();
+        data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(data);
+        patchFiles["1/ResourcesAndroid/ServerList.txt"] = Encoding.UTF8.GetBytes(
+            File.ReadAllText(Path.Combine(Root, "src/PatchTree/1/ResourcesAndroid/ServerList.txt")).Replace("9100", serverPort.ToString()));
+        if (patchHostUp)
+        {
+            patchHost = new HttpListener();
+            patchHost.Prefixes.Add("http://127.0.0.1:" + patchPort + "/");
+            patchHost.Start();
+            new Thread(ServePatches) { IsBackground = true }.Start();
+        }
+        server = Start("GameServer.dll", serverPort + " " + Quote(replies ?? Path.Combine(Root, "stubs/GameServer/replies")));
+        server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (received) received.Add(e.Data.StartsWith("recv ") ? e.Data.Substring(5) : e.Data); };
+        server.ErrorDataReceived += (s, e) => { };
+        server.BeginOutputReadLine();
+        server.BeginErrorReadLine();
+        player = Start("Player.dll", "--patch http://127.0.0.1:" + patchPort + "/ --data " + Quote(data) + " --resources " + Quote(Path.Combine(Root, "src/Assets/Resources")));
+        player.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.AppendLine(e.Data); };
+        player.BeginErrorReadLine();
+    }
+
+    /// <summary>A run started to the town with the account that has a role.</summary>
+    public static GameRun InTown(string replies = null)
+    {
+        GameRun run = new GameRun(replies);
+        run.WaitFor("[UIContract]");
+        run.Do("click UIContract.Yes_OnClick");
+        run.Login("hero", "secret1");
+        run.WaitFor("[UIMain]");
+        return run;
+    }
+
+    public void Login(string account, string password)
+    {
+        WaitFor("[UILogin]");
+        Do("type UILogin.login/input_Account " + account);
+        Do("type UILogin.login/input_Password " + password);
+        Do("click UILogin.Login_OnClick");
+        WaitFor("serverList/");
+        Do("click UILogin.ServerListLogin_OnClick");
+    }
+
+    /// <summary>Runs a command, then prints the screen; gives back what the Player printed (errors start with "!").</summary>
+    public string Do(string command)
+    {
+        player.StandardInput.WriteLine(command);
+        player.StandardInput.WriteLine("screen");
+        player.StandardInput.Flush();
+        StringBuilder output = new StringBuilder();
+        string line;
+        while ((line = player.StandardOutput.ReadLine()) != null && line != "-- end")
+            output.AppendLine(line);
+        if (line == null)
+            throw new Xunit.Sdk.XunitException("the Player ended\n" + output + "\nlog:\n" + Log);
+        string text = output.ToString();
+        int screenAt = text.LastIndexOf("-- screen");
+        Screen = screenAt >= 0 ? text.Substring(screenAt) : string.Empty;
+        return text;
+    }
+
+    /// <summary>Lets frames pass until the screen shows the text; fails after the given number of frames.</summary>
+    public string WaitFor(string text, int frames = 900)
+    {
+        for (int waited = 0; !Screen.Contains(text); waited += 10)
+        {
+            if (waited >= frames)
+                throw new Xunit.Sdk.XunitException("no \"" + text + "\" on the screen after " + frames + " frames:\n" + Screen + "\nlog:\n" + Log);
+            Do("wait 10");
+        }
+        return Screen;
+    }
+
+    /// <summary>The commands that the server received so far: "MAIN SUB HEX" each.</summary>
+    public List<string> Received
+    {
+        get { lock (received) return received.ToList(); }
+    }
+
+    /// <summary>Lets frames pass until the server has received a command of that main and sub; gives back its body's hex.</summary>
+    public string WaitReceived(int main, int sub, int frames = 300)
+    {
+        string prefix = main + " " + sub + " ";
+        for (int waited = 0; ; waited += 10)
+        {
+            string found = Received.LastOrDefault(r => r.StartsWith(prefix));
+            if (found != null)
+                return found.Substring(prefix.Length);
+            if (waited >= frames)
+                throw new Xunit.Sdk.XunitException("the server received no " + main + " " + sub + "; it received:\n" + string.Join("\n", Received) + "\nlog:\n" + Log);
+            Do("wait 10");
+        }
+    }
+
+    /// <summary>The engine's log (the Player's error output).</summary>
+    public string Log
+    {
+        get { lock (log) return log.ToString(); }
+    }
+
+    public void Dispose()
+    {
+        try
+        {
+            player.StandardInput.WriteLine("quit");
+            player.StandardInput.Flush();
+            if (!player.WaitForExit(5000))
+                player.Kill(true);
+        }
+        catch (Exception)
+        {
+        }
+        try { server.Kill(true); } catch (Exception) { }
+        patchHost?.Close();
+        try { Directory.Delete(data, true); } catch (Exception) { }
+    }
+
+    void ServePatches()
+    {
+        while (patchHost.IsListening)
+        {
+            HttpListenerContext context;
+            try { context = patchHost.GetContext(); }
+            catch (Exception) { return; }
+            string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath.TrimStart('/'));
+            byte[] body;
+            if (!patchFiles.TryGetValue(path, out body))
+            {
+                string file = Path.GetFullPath(Path.Combine(Root, "src/PatchTree", path));
+                body = File.Exists(file) ? File.ReadAllBytes(file) : null;
+            }
+            if (body == null)
+                context.Response.StatusCode = 404;
+            else
+            {
+                context.Response.ContentLength64 = body.Length;
+                context.Response.OutputStream.Write(body, 0, body.Length);
+            }
+            context.Response.Close();
+        }
+    }
+
+    static Process Start(string program, string arguments)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", Quote(Path.Combine(Bin, program)) + " " + arguments)
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            UseShellExecute = false,
+            StandardOutputEncoding = Encoding.UTF8,
+        };
+        return Process.Start(info);
+    }
+
+    static string Quote(string text)
+    {
+        return "\"" + text + "\"";
+    }
+
+    static int FreePort()
+    {
+        TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        listener.Start();
+        int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+        listener.Stop();
+        return port;
+    }
+
+    // The tree that this file was built from.
+    static string FindRoot([CallerFilePath] string source = "")
+    {
+        return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
+    }
+}

@@ -1,2 +1,0 @@
-using Xunit;
-public class PacketTests { [Fact] public void Placeholder() { } }
