@@ -233,7 +233,8 @@ def default_view(ui, behaviours):
     """The root with UIPanel and the controller, and what the controller's code asks of its fields' objects:
     - a field of the project's own component types gets its object with that component, so that the
       engine's placeholders fill that component's fields too (a UIScrollController also gets the template
-      child that its Awake takes);
+      child that its Awake takes), and so does a field that the code gets other components from
+      (`field.GetComponent<T>()`), with them;
     - the elements of a fixed-size array field get objects with the components that the code gets from
       them (`field[i].GetComponent<T>()`) and the children it finds under them;
     - a field whose children the code finds by name (`field.transform.FindChild("X")`) gets them.
@@ -244,8 +245,9 @@ def default_view(ui, behaviours):
     children = lambda name, index: set(re.findall(asked(name, index) + r"transform\.Find(?:Child)?\s*\(\"([\w/]+)\"\)(?:\.gameObject)?(?:\.GetComponent<(\w+)>)?", src))
     for kind, field in re.findall(r"\bpublic\s+(\w+)\s+(\w+)\s*(?:=[^;]*)?;", top):
         found = children(field, "")
-        if kind in behaviours and not kind.startswith("UI") or kind in ("UIScrollController", "UIItemController") or found:
-            lines += ["%s: %s" % (field, "" if kind == "GameObject" else kind), "set . %s.%s = ref %s" % (ui, field, field)]
+        comps = set(re.findall(asked(field, "") + r"GetComponent<(\w+)>", src)) - {kind, "Transform"}
+        if kind in behaviours and not kind.startswith("UI") or kind in ("UIScrollController", "UIItemController") or found or comps:
+            lines += ["%s: %s" % (field, ", ".join(sorted(comps | ({kind} - {"GameObject"})))), "set . %s.%s = ref %s" % (ui, field, field)]
             if kind == "UIScrollController":
                 lines.append("%s/Item:" % field)
             lines += ["%s/%s: %s" % (field, child, comp) for child, comp in sorted(found)]

@@ -1,5 +1,5 @@
 // Stand-in for the game's server. It listens on 127.0.0.1, frames commands as src/ClientSocket.cs does,
-// prints every command that it receives and answers from a reply file (replies/00-login.txt, whose top describes
+// prints every command that it receives and answers from a reply file (replies/50-login.txt, whose top describes
 // the format). It computes nothing of the game: the reply file is the input of a run.
 using System;
 using System.Collections.Generic;
@@ -127,7 +127,7 @@ namespace GameServer
     }
 
     /// <summary>
-    /// The reply file (format at the top of stubs/GameServer/replies/00-login.txt). Values are written as
+    /// The reply file (format at the top of stubs/GameServer/replies/50-login.txt). Values are written as
     /// src/Packet.cs writes them: integers and floats little-endian, bool one byte, a string as a UInt16
     /// count of UTF-16 units then the units (UTF-16LE), a date as its OLE Automation date (a double).
     /// </summary>
