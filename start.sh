@@ -19,7 +19,7 @@ python3 -m http.server --bind 127.0.0.1 "$PATCH_PORT" --directory src/PatchTree 
 PATCH_PID=$!
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll "$REPLIES" >&2 &
 SERVER_PID=$!
-trap 'kill $PATCH_PID $SERVER_PID 2>/dev/null' EXIT
+trap 'kill $PATCH_PID $SERVER_PID 2>/dev/null || true' EXIT
 trap 'exit 130' INT TERM
 
 # The Player fetches the version file at once, so the patch host must be listening first.
@@ -28,4 +28,6 @@ for _ in range(100):
     try: socket.create_connection(('127.0.0.1', $PATCH_PORT), 1).close(); break
     except OSError: time.sleep(0.1)"
 
-dotnet stubs/Player/bin/Debug/net10.0/Player.dll --patch "http://127.0.0.1:$PATCH_PORT/" --data "$PLAYER_DATA" "$@"
+status=0
+dotnet stubs/Player/bin/Debug/net10.0/Player.dll --patch "http://127.0.0.1:$PATCH_PORT/" --data "$PLAYER_DATA" "$@" || status=$?
+exit $status

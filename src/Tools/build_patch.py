@@ -1,8 +1,8 @@
 #!/usr/bin/env python3
 """Builds the data that start-up reads and writes it where the code looks for it.
 
-- The data tables: src/Data.cs names the tables (83; its count waits for 73 of them) and the StructReader method that reads each one;
-  each record's layout is taken from its Read method in src/StructReader.cs (Int32 count, then the
+- The data tables: src/Data.cs names the tables (83; its count waits for 73 of them) and the
+  StructReader method that reads each one; each record's layout is taken from its Read method in src/StructReader.cs (Int32 count, then the
   records field by field; strings as a UInt16 byte length and UTF-16LE text). The rows come from
   src/Tools/tables/<Table>.txt; a table without a file is written empty.
 - Loading/LoadingData_C goes to src/Assets/Resources (Data.LoadLoadingData reads it from there).
@@ -32,8 +32,6 @@ RESOURCES = os.path.join(SRC, "Assets", "Resources")
 
 DATA_VERSION = "1"
 SERVERS = [{"Id": 1, "address": "127.0.0.1", "port": 9100, "name": "本機伺服器", "state": 1}]
-# UIs.LoadLocalUI loads these from Resources/LocalUI; every other UI in UIs.StartLoad is downloaded.
-LOCAL_UIS = {"UIWaiting", "UICheckBox", "UIInputBox", "UIMessage", "UICountBox", "UIImageBox", "UILogin"}
 
 PRIMS = {"Byte": "<B", "Boolean": "<?", "Int16": "<h", "UInt16": "<H", "Int32": "<i", "UInt32": "<I"}
 
@@ -204,14 +202,14 @@ def ui_names():
 
 
 def behaviour_classes():
-    """The MonoBehaviour classes declared in src (by their bases, as far as src declares them)."""
+    """The MonoBehaviour classes declared in src (by their bases, as far as src declares them), but the UIs."""
     bases = {}
     for name in os.listdir(SRC):
         if name.endswith(".cs"):
             bases.update(re.findall(r"\bclass\s+(\w+)\s*(?:<[^>]*>)?\s*:\s*(\w+)", strip_comments(read(os.path.join(SRC, name)))))
-    def is_behaviour(c, depth=0):
-        return c in ("MonoBehaviour", "MonoBehaviourEx") or (depth < 20 and c in bases and is_behaviour(bases[c], depth + 1))
-    return {c for c in bases if is_behaviour(c)}
+    def derives(c, roots, depth=0):
+        return c in roots or (depth < 20 and c in bases and derives(bases[c], roots, depth + 1))
+    return {c for c in bases if derives(c, ("MonoBehaviour", "MonoBehaviourEx")) and not derives(c, ("UIController",))}
 
 
 def class_body(ui):
@@ -246,7 +244,7 @@ def default_view(ui, behaviours):
     for kind, field in re.findall(r"\bpublic\s+(\w+)\s+(\w+)\s*(?:=[^;]*)?;", top):
         found = children(field, "")
         comps = set(re.findall(asked(field, "") + r"GetComponent<(\w+)>", src)) - {kind, "Transform"}
-        if kind in behaviours and not kind.startswith("UI") or kind in ("UIScrollController", "UIItemController") or found or comps:
+        if kind in behaviours or found or comps:
             lines += ["%s: %s" % (field, ", ".join(sorted(comps | ({kind} - {"GameObject"})))), "set . %s.%s = ref %s" % (ui, field, field)]
             if kind == "UIScrollController":
                 lines.append("%s/Item:" % field)
