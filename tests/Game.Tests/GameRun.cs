@@ -3,6 +3,7 @@
 // ports and data folder, so runs go side by side. The server list that the patch host serves names this run's
 // game server; any other file of the tree can be replaced for a run.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -21,19 +22,25 @@ public sealed class GameRun : IDisposable
 
     readonly HttpListener patchHost;
     readonly Process server, player;
-    readonly string data;
+    public readonly string data;
+    readonly bool keepData;
     readonly List<string> received = new List<string>();
     readonly StringBuilder log = new StringBuilder();
-    public readonly Dictionary<string, byte[]> patchFiles = new Dictionary<string, byte[]>();
+    // Files of the patch tree that this run's patch host serves in place of the tree's own (null: not found).
+    public readonly ConcurrentDictionary<string, byte[]> patchFiles = new ConcurrentDictionary<string, byte[]>();
     public string Screen { get; private set; } = string.Empty;
 
-    public GameRun(string replies = null, bool patchHostUp = true)
+    /// <summary>A new player's run, or one that goes on with the data folder of an earlier run (kept, then).</summary>
+    public GameRun(string replies = null, bool patchHostUp = true, Action<GameRun> beforeStart = null, string data = null)
     {
         int serverPort = FreePort(), patchPort = FreePort();
-        data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(data);
+        keepData = data != null;
+        this.data = data ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(this.data);
         patchFiles["1/ResourcesAndroid/ServerList.txt"] = Encoding.UTF8.GetBytes(
             File.ReadAllText(Path.Combine(Root, "src/PatchTree/1/ResourcesAndroid/ServerList.txt")).Replace("9100", serverPort.ToString()));
+        if (beforeStart != null)
+            beforeStart(this);
         if (patchHostUp)
         {
             patchHost = new HttpListener();
@@ -46,7 +53,7 @@ public sealed class GameRun : IDisposable
         server.ErrorDataReceived += (s, e) => { };
         server.BeginOutputReadLine();
         server.BeginErrorReadLine();
-        player = Start("Player.dll", "--patch http://127.0.0.1:" + patchPort + "/ --data " + Quote(data) + " --resources " + Quote(Path.Combine(Root, "src/Assets/Resources")));
+        player = Start("Player.dll", "--patch http://127.0.0.1:" + patchPort + "/ --data " + Quote(this.data) + " --resources " + Quote(Path.Combine(Root, "src/Assets/Resources")));
         player.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.AppendLine(e.Data); };
         player.BeginErrorReadLine();
     }
@@ -143,7 +150,8 @@ public sealed class GameRun : IDisposable
         }
         try { server.Kill(true); } catch (Exception) { }
         patchHost?.Close();
-        try { Directory.Delete(data, true); } catch (Exception) { }
+        if (!keepData)
+            try { Directory.Delete(data, true); } catch (Exception) { }
     }
 
     void ServePatches()
