@@ -21,7 +21,10 @@ public sealed class GameRun : IDisposable
     static readonly string Bin = AppContext.BaseDirectory;
 
     readonly HttpListener patchHost;
-    readonly Process server, player;
+    readonly Process player;
+    Process server;
+    readonly string replies;
+    readonly int serverPort;
     public readonly string data;
     readonly bool keepData;
     readonly List<string> received = new List<string>();
@@ -48,11 +51,9 @@ public sealed class GameRun : IDisposable
             patchHost.Start();
             new Thread(ServePatches) { IsBackground = true }.Start();
         }
-        server = Start("GameServer.dll", serverPort + " " + Quote(replies ?? Path.Combine(Root, "stubs/GameServer/replies")));
-        server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (received) received.Add(e.Data.StartsWith("recv ") ? e.Data.Substring(5) : e.Data); };
-        server.ErrorDataReceived += (s, e) => { };
-        server.BeginOutputReadLine();
-        server.BeginErrorReadLine();
+        this.replies = replies ?? Path.Combine(Root, "stubs/GameServer/replies");
+        this.serverPort = serverPort;
+        StartServer();
         player = Start("Player.dll", "--patch http://127.0.0.1:" + patchPort + "/ --data " + Quote(this.data) + " --resources " + Quote(Path.Combine(Root, "src/Assets/Resources")));
         player.ErrorDataReceived += (s, e) => { if (e.Data != null) lock (log) log.AppendLine(e.Data); };
         player.BeginErrorReadLine();
@@ -128,6 +129,23 @@ public sealed class GameRun : IDisposable
                 throw new Xunit.Sdk.XunitException("the server received no " + main + " " + sub + "; it received:\n" + string.Join("\n", Received) + "\nlog:\n" + Log);
             Do("wait 10");
         }
+    }
+
+    /// <summary>Starts the game server stand-in on this run's port; what it receives goes on into Received.</summary>
+    public void StartServer()
+    {
+        server = Start("GameServer.dll", serverPort + " " + Quote(replies));
+        server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (received) received.Add(e.Data.StartsWith("recv ") ? e.Data.Substring(5) : e.Data); };
+        server.ErrorDataReceived += (s, e) => { };
+        server.BeginOutputReadLine();
+        server.BeginErrorReadLine();
+    }
+
+    /// <summary>Ends the game server stand-in, as when the server goes down.</summary>
+    public void StopServer()
+    {
+        server.Kill(true);
+        server.WaitForExit();
     }
 
     /// <summary>The engine's log (the Player's error output).</summary>
