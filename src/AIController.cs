@@ -259,7 +259,9 @@ public class AIController : MonoBehaviourEx
         ClientSocket.sendPacket.Add(skillId);
         ClientSocket.sendPacket.Add(targetRole ? targetRole.roleId : 0u);
         ClientSocket.sendPacket.Add(Vector3Util.ToHEVector3(position));
-        ClientSocket.Send(7, 1, ClientSocket.sendPacket);
+        // No waiting mask: the server answers only a skill that it lets start, and the stage's
+        // shows wait while the mask is up.
+        ClientSocket.Send(7, 1, ClientSocket.sendPacket, false);
     }
 
     /// <summary>
@@ -296,7 +298,8 @@ public class AIController : MonoBehaviourEx
         }
         ClientSocket.sendPacket.Clear();
         ClientSocket.sendPacket.Add((byte)(index + 2));
-        ClientSocket.Send(7, 3, ClientSocket.sendPacket);
+        // Answered by the warrior's cooldown (7 103), not by a 7 3: no waiting mask.
+        ClientSocket.Send(7, 3, ClientSocket.sendPacket, false);
     }
 
     /// <summary>

@@ -386,6 +386,9 @@ public class AsynpriroRaSocket
         {
             socket = (Socket)ar.AsyncState;
             int received = socket.EndReceive(ar);
+            // No bytes: the server closed the connection, which ends the connection as a reset does.
+            if (received == 0)
+                throw new SocketException((int)SocketError.ConnectionReset);
             if (received > 0)
             {
                 lock (receiveBufferLock)

@@ -193,13 +193,14 @@ public enum ActivityMsg : byte
 }
 
 /// <summary>
-/// Requests of the exchange event (Protocal.Activity); ChangeOpen is answered under 52.
+/// Requests of the exchange event (Protocal.Activity), each answered under its own number: ChangeOpen by
+/// UIChange.OpenUI, the others by UIChange.UpdateServerData.
 /// </summary>
 public enum ActivityProtocal : byte
 {
-    ChangeOpen = 52,
-    ChangeItem = 53,
-    ChangeItemRemovePlus = 54,
+    ChangeItem = 55,
+    ChangeOpen = 56,
+    ChangeItemRemovePlus = 57,
 }
 
 /// <summary>
@@ -680,11 +681,12 @@ public enum CommandBag : byte
 }
 
 /// <summary>
-/// Furnace requests (CommandHeader.FurnaceBagItem).
+/// Furnace requests (CommandHeader.FurnaceBagItem): smelting bag items, answered by 6 61 as UIFurnace's
+/// warriors' smelting is (UIFurnace.FurnaceResult).
 /// </summary>
 public enum CommandFurnaceBagItem : byte
 {
-    Quest = 62,
+    Quest = 61,
 }
 
 /// <summary>

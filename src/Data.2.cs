@@ -956,18 +956,20 @@ public enum EHintFunc : uint
     MosaicLvUp = 1048576u,
     Mosaic = 2097152u,
     MosaicTransform = 4194304u,
-    // Names that other screens use for the functions above.
-    GearUp = Equip,
+    // Names that other screens use for the functions above. UIWarrior's bag item offers GearUp (put on, or
+    // use on the warrior shown) and BagEnhance (improve the gear); its worn gear adds BagIn (back into the bag).
+    GearUp = Equip | UseItem,
     OnEquip = TryOn,
-    BagIn = UseItem,
-    BagEnhance = Evolution,
+    BagIn = OffEquip,
+    BagEnhance = Evolution | EvolutionTransform | EvolutionChangeValue | Identify | MakeSuit | Mosaic | MosaicLvUp | MosaicTransform,
     BagGemMouth = EquipGem,
     BagGemThink = GemLevelUp,
     Learn = EquipGem,
     BagGemLearn = GemLevelUp,
     PlugOut = OffGem,
-    Mosaic_Gear_Equip_Info = Mosaic,
-    Mosaic_Bag_Equip_Mosaic_Ok = Mosaic,
+    // UIMosaic: a stone set in a socket (take it off, raise or change it), and a stone of the bag (set it).
+    Mosaic_Gear_Equip_Info = OffEquip | MosaicLvUp | MosaicTransform,
+    Mosaic_Bag_Equip_Mosaic_Ok = Equip,
 }
 
 public enum EHurt : byte

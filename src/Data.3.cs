@@ -2661,12 +2661,12 @@ public enum eFunctionKind : byte
 }
 
 /// <summary>
-/// Skill requests (eFunctionKind): SetPartHotKey and WarriorSkillLvUp as their replies.
+/// Skill requests (eFunctionKind): SkillLvUp (6 1, as UIGuild sends it), SetPartHotKey and WarriorSkillLvUp as their replies.
 /// </summary>
 public enum eFunctionOrder : byte
 {
     SetPartHotKey = 2,
-    SkillLvUp = 3,
+    SkillLvUp = 1,
     WarriorSkillLvUp = 5,
     EquiptWarriorExtraSkill = 13,
     WarriorExtraSkillLvUp = 14,

@@ -73,6 +73,10 @@ public partial class ProtocolController
 					Singleton<Role>.Inst.showFirstLoginUI = false;
 					UILoginAward ui = UIs.GetUI<UILoginAward>();
 					if (ui) ui.InitUIInLogin();
+					// The scratch card's timer, now that the role's tutorial flags are known (Role.Reset's
+					// UIScratch.LoginReset ran before them).
+					UIScratch scratch = UIs.GetUI<UIScratch>();
+					if (scratch) scratch.RandomTimeSendStage();
 
 					//如果第一次登入已領取獎勵，或者跳過教學任務，開啟公告
 					if (Function.GetFlag(Singleton<Role>.Inst.commonFlag, 28) ||

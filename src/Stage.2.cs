@@ -8,9 +8,9 @@ public partial class Stage
 	/// Second half of ChangeStage, run as a coroutine tied to this stage (a newer ChangeStage stops
 	/// it). On a stage or zone change the scene loads first and then the plant placed on it; then
 	/// the camera takes the stage's view, the roles already there settle on the new floor, the
-	/// stage's music starts and the stage opens for play. A town opens the main screen; a battle
-	/// stage opens its screens from Update. Last the loading mask closes, which also tells the
-	/// server that the stage has loaded.
+	/// stage's music starts and the stage opens for play. A town opens the main screen, the joystick
+	/// and the HUD, the role creation stage its screen; a battle stage opens its screens from
+	/// Update. Last the loading mask closes, which also tells the server that the stage has loaded.
 	/// </summary>
 	private IEnumerator LoadStage(StageData stageData, bool stageChange, bool zoneChange)
 	{
@@ -46,7 +46,13 @@ public partial class Stage
 			Audio.PlayMusic(stageData.BGM);
 
 		if (kind == EStage.Town)
+		{
 			UIs.OpenUI<UIMain>();
+			UIs.OpenUI<UIJoystick>();
+			UIs.OpenUI<UIHUD>();
+		}
+		else if (kind == EStage.CreateRole)
+			UIs.OpenUI<UICreateRole>();
 
 		if (stageChange || zoneChange)
 			CloseLoadStageMask();

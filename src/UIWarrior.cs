@@ -1767,36 +1767,36 @@ public class UIWarrior : UIController {
 
                 if (Singleton<Data>.Inst.itemData.ContainsKey(itemSaveData.itemId))
                 {
-                    // Gear slots start at EGear.Weapon, so the array index is the gear kind minus
-                    // Weapon. That gives 0–9 for the ten slots.
-                    gearItems[(byte)gearKind - (byte)EGear.Weapon].gameObject.SetActive(true);
-                    positions[(byte)gearKind - (byte)EGear.Weapon].gameObject.SetActive(false);
-                    gearItems[(byte)gearKind - (byte)EGear.Weapon].UpdateWidget(false, itemSaveData.itemId, (uint)itemSaveData.stackCount, ItemUtil.IsLinkFiveElement(itemSaveData, currentWarriorIndex),
+                    // Gear slots start at EGear.Helm, so the array index is the gear kind minus
+                    // Helm. That gives 0–9 for the ten slots.
+                    gearItems[(byte)gearKind - (byte)EGear.Helm].gameObject.SetActive(true);
+                    positions[(byte)gearKind - (byte)EGear.Helm].gameObject.SetActive(false);
+                    gearItems[(byte)gearKind - (byte)EGear.Helm].UpdateWidget(false, itemSaveData.itemId, (uint)itemSaveData.stackCount, ItemUtil.IsLinkFiveElement(itemSaveData, currentWarriorIndex),
                         new EventDelegate(Gear_OnClick), new ItemSaveInfo(currentWarriorIndex, (byte)gearKind, itemSaveData.stackCount),
                         currentFunction == EUIWarriorFunction.Enhance ? gearKind : EGear.None, true, 0);
                 }
                 else
                 {
-                    gearItems[(byte)gearKind - (byte)EGear.Weapon].gameObject.SetActive(false);
-                    positions[(byte)gearKind - (byte)EGear.Weapon].gameObject.SetActive(true);
-                    positions[(byte)gearKind - (byte)EGear.Weapon].sprite_Choice.gameObject.SetActive(false);
-                    positions[(byte)gearKind - (byte)EGear.Weapon].sprite_BG.color = Text.darkgold;
-                    positions[(byte)gearKind - (byte)EGear.Weapon].label_Caption.gameObject.SetActive(false);
+                    gearItems[(byte)gearKind - (byte)EGear.Helm].gameObject.SetActive(false);
+                    positions[(byte)gearKind - (byte)EGear.Helm].gameObject.SetActive(true);
+                    positions[(byte)gearKind - (byte)EGear.Helm].sprite_Choice.gameObject.SetActive(false);
+                    positions[(byte)gearKind - (byte)EGear.Helm].sprite_BG.color = Text.darkgold;
+                    positions[(byte)gearKind - (byte)EGear.Helm].label_Caption.gameObject.SetActive(false);
                 }
             }
             else
             {
                 for (byte i = 0; i < 10; i++)
                 {
-                    ItemSaveData itemSaveData = Gear.GetWarriorGear(currentWarriorIndex, (EGear)(byte)(i + (byte)EGear.Weapon));
+                    ItemSaveData itemSaveData = Gear.GetWarriorGear(currentWarriorIndex, (EGear)(byte)(i + (byte)EGear.Helm));
 
                     if (Singleton<Data>.Inst.itemData.ContainsKey(itemSaveData.itemId))
                     {
                         gearItems[i].gameObject.SetActive(true);
                         positions[i].gameObject.SetActive(false);
                         gearItems[i].UpdateWidget(false, itemSaveData.itemId, (uint)itemSaveData.stackCount, ItemUtil.IsLinkFiveElement(itemSaveData, currentWarriorIndex),
-                            new EventDelegate(Gear_OnClick), new ItemSaveInfo(currentWarriorIndex, (byte)(i + (byte)EGear.Weapon), itemSaveData.stackCount),
-                            currentFunction == EUIWarriorFunction.Enhance ? (EGear)(byte)(i + (byte)EGear.Weapon) : 0, true, 0);
+                            new EventDelegate(Gear_OnClick), new ItemSaveInfo(currentWarriorIndex, (byte)(i + (byte)EGear.Helm), itemSaveData.stackCount),
+                            currentFunction == EUIWarriorFunction.Enhance ? (EGear)(byte)(i + (byte)EGear.Helm) : 0, true, 0);
                     }
                     else
                     {
@@ -1823,11 +1823,11 @@ public class UIWarrior : UIController {
                 positions[i].sprite_Choice.gameObject.SetActive(true);
                 positions[i].label_Caption.gameObject.SetActive(true);
                 positions[i].sprite_BG.color = Text.darkgold;
-                // This compares i+1 with the gear kind, which holds because EGear.Weapon is 1 (see
+                // This compares i+1 with the gear kind, which holds because EGear.Helm is 1 (see
                 // the EGear-starts-at-1 note in RecEnhanceStart).
                 positions[i].sprite_Choice.gameObject.SetActive((byte)(i + 1) == (byte)currentEnhanceGear);
 
-                ushort gearLv = Gear.GetWarriorGearLv(warriorSaveData, (EGear)(byte)(i + (byte)EGear.Weapon));
+                ushort gearLv = Gear.GetWarriorGearLv(warriorSaveData, (EGear)(byte)(i + (byte)EGear.Helm));
                 // Below Limit_EnhanceLv every slot shows the red level-required caption instead of
                 // the enhance level.
                 if (warriorSaveData.level >= Limit_EnhanceLv)
@@ -1971,7 +1971,7 @@ public class UIWarrior : UIController {
             return;
         if (Singleton<Warrior>.Inst.GetWarrior(currentWarriorIndex).level < Limit_EnhanceLv)
             return;
-        currentEnhanceGear = (EGear)(byte)(index + (byte)EGear.Weapon);
+        currentEnhanceGear = (EGear)(byte)(index + (byte)EGear.Helm);
         UpdateEnhance();
         UpdateGear();
     }
@@ -3937,7 +3937,7 @@ public class UIWarrior : UIController {
             bool redDot = false;
             for (int j = 0; j < 10; j++)
             {
-                ushort gearLv = Gear.GetWarriorGearLv(warriorSaveData, (EGear)(byte)(j + (byte)EGear.Weapon));
+                ushort gearLv = Gear.GetWarriorGearLv(warriorSaveData, (EGear)(byte)(j + (byte)EGear.Helm));
                 if (gearLv < warriorSaveData.level)
                 {
                     redDot = true;
@@ -4085,7 +4085,7 @@ public class UIWarrior : UIController {
         {
             if (enhanceLv != 0)
             {
-                // EGear starts at 1, so Weapon maps to position 0.
+                // EGear starts at 1, so Helm maps to position 0.
                 int enhanceIndex = (byte)currentEnhanceGear - 1;//EGear從1開始
                 if (GUtil.CheckIndex(positions, enhanceIndex))
                 {
@@ -4271,27 +4271,27 @@ public class UIWarrior : UIController {
                 ItemSaveData itemSaveData = warriorSaveData.gear[i];
                 if (itemSaveData.itemId != 0)
                 {
-                    equipGear.Add((EGear)(byte)(i + (byte)EGear.Weapon), 1);
-                    ushort gearLv = Gear.GetWarriorGearLv(warriorSaveData, (EGear)(byte)(i + (byte)EGear.Weapon));
+                    equipGear.Add((EGear)(byte)(i + (byte)EGear.Helm), 1);
+                    ushort gearLv = Gear.GetWarriorGearLv(warriorSaveData, (EGear)(byte)(i + (byte)EGear.Helm));
                     if (gearLv < warriorSaveData.level)
                     {
-                        enhanceMaxGear.Add((EGear)(byte)(i + (byte)EGear.Weapon), 0);
+                        enhanceMaxGear.Add((EGear)(byte)(i + (byte)EGear.Helm), 0);
                         if (bestGearKind == 0)
                         {
-                            bestGearKind = (EGear)(byte)(i + (byte)EGear.Weapon);
+                            bestGearKind = (EGear)(byte)(i + (byte)EGear.Helm);
                         }
                         // 查最低等級
                         playerLv = gearLv < playerLv ? gearLv : playerLv;
                     }
                     else
                     {
-                        enhanceMaxGear.Add((EGear)(byte)(i + (byte)EGear.Weapon), 1);
+                        enhanceMaxGear.Add((EGear)(byte)(i + (byte)EGear.Helm), 1);
                     }
                 }
                 else
                 {
-                    equipGear.Add((EGear)(byte)(i + (byte)EGear.Weapon), 0);
-                    enhanceMaxGear.Add((EGear)(byte)(i + (byte)EGear.Weapon), 0);
+                    equipGear.Add((EGear)(byte)(i + (byte)EGear.Helm), 0);
+                    enhanceMaxGear.Add((EGear)(byte)(i + (byte)EGear.Helm), 0);
                 }
             }
         }
@@ -4376,7 +4376,7 @@ public class UIWarrior : UIController {
             ItemSaveData itemSaveData = warriorSaveData.gear[i];
             if (itemSaveData.itemId != 0)
             {
-                ushort gearLv = Gear.GetWarriorGearLv(warriorSaveData, (EGear)(byte)(i + (byte)EGear.Weapon));
+                ushort gearLv = Gear.GetWarriorGearLv(warriorSaveData, (EGear)(byte)(i + (byte)EGear.Helm));
                 if (Singleton<Data>.Inst.lvData.TryGetValue((ushort)(gearLv + 1), out lvData) && Singleton<Data>.Inst.itemData.ContainsKey(lvData.enhanceItem))
                 {
                     List<TryItemData> swapItemList = null;

@@ -494,7 +494,7 @@ public class UIWarriorStory : UIController
         {
             //没有此武将
             UIs.OpenWaitUI<UICheckBox>(string.Empty, Text.Get(75550), Text.Get(320),string.Empty,Text.Get(802),
-                OpenWarriorSource, npcId);
+                new UICheckBox.CheckCallback(OpenWarriorSource), npcId);
             return;
         }
 
@@ -594,7 +594,7 @@ public class UIWarriorStory : UIController
         }
 
         UIs.OpenUI<UICheckBox>(Text.Get(38875), string.Format(Text.Get(38876), stageData.passItemCount), Text.Get(801),
-            string.Empty, Text.Get(802), PassStage, true, string.Format(Text.Get(38877), Singleton<Bag>.Inst.GetItemCount(31078)));
+            string.Empty, Text.Get(802), new UICheckBox.CheckCallback(PassStage), true, string.Format(Text.Get(38877), Singleton<Bag>.Inst.GetItemCount(31078)));
     }
 
     private void PassStage(UICheckBox.ECheckResult result, object param, bool extraCheck)
@@ -630,7 +630,7 @@ public class UIWarriorStory : UIController
             }
 
             int price = Singleton<Mall>.Inst.uiConsumer[EUISell.WarriorStory].nextPrice;
-            UIs.OpenWaitUI<UICheckBox>(Text.Get(38436), string.Format(Text.Get(75584), price), Text.Get(801), string.Empty, Text.Get(802), BuyUiSell);
+            UIs.OpenWaitUI<UICheckBox>(Text.Get(38436), string.Format(Text.Get(75584), price), Text.Get(801), string.Empty, Text.Get(802), new UICheckBox.CheckCallback(BuyUiSell));
             return;
         }
 
@@ -638,7 +638,7 @@ public class UIWarriorStory : UIController
         if (Singleton<WarriorStory>.Inst.IsGetChapterFlag(currentNpcId, currentBookIndex, currentBookChapterIndex))
         {
             string contentStr = isPassStage ? Text.Get(75563) : Text.Get(75565);
-            UIs.OpenUI<UICheckBox>(Text.Get(52255), contentStr, Text.Get(801), string.Empty, Text.Get(802), GoStage, isPassStage);
+            UIs.OpenUI<UICheckBox>(Text.Get(52255), contentStr, Text.Get(801), string.Empty, Text.Get(802), new UICheckBox.CheckCallback(GoStage), isPassStage);
         }
         else
         {

@@ -10,7 +10,8 @@
   views that UIs.StartLoad downloads (src/Tools/views/UI_*.prefab; a UI without one gets a view made
   from what its code asks of its fields, see default_view, followed by the lines of
   src/Tools/views/UI_*.extra if there is one), and each folder src/Tools/bundles/<NAME> makes the
-  bundle NAME of the files in it (an asset is asked for by its file name without the extension).
+  bundle NAME of the files in it (an asset is asked for by its file name without the extension), with
+  the MainAvatar of each base body prefab there (see main_avatars).
 - The patch tree src/PatchTree, as RMSGlobal/RMSData fetch it from the patch host's root:
   ResourcePath_ANDROID.txt, and under the data version folder ResourcesAndroid/ResourceList.txt,
   LocalResourceList.txt, ServerList.txt, the zlib-packed bundles, and the base package
@@ -23,7 +24,7 @@ the field's enum, or text (a literal \\n stays as the two characters, as the tab
 
 Run: python3 src/Tools/build_patch.py
 """
-import hashlib, io, json, os, re, struct, sys, zipfile, zlib
+import base64, hashlib, io, json, os, re, struct, sys, zipfile, zlib
 
 SRC = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 TOOLS = os.path.join(SRC, "Tools")
@@ -265,6 +266,52 @@ def default_view(ui, behaviours):
     return "\n".join(lines) + "\n"
 
 
+def main_avatars(assets):
+    """For each prefab whose root holds a Bip01 (a base body that CombineManager dresses), its MainAvatar
+    <Name>_mainAv.asset: serializedChunk as MainAvatar.Init and Serialize write it (src/MainAvatar.cs), the
+    objects from the root, then those from Bip01, depth first in the prefab's order, each in its rest pose
+    (the prefabs set no Transform: position 0, rotation identity, scale 1)."""
+    avatars = {}
+    for name, data in assets.items():
+        if not name.endswith(".prefab"):
+            continue
+        children, root = {}, None
+        for line in data.decode("utf-8-sig").split("\n"):
+            line = line.strip()
+            if not line or line.startswith("#") or line.startswith("set ") or ":" not in line:
+                continue
+            path = line.split(":", 1)[0].strip()
+            if root is None:
+                root = path
+                continue
+            parts = [p for p in path.split("/") if p and p != "."]
+            parts = parts[1:] if parts[:1] == [root] else parts
+            for i in range(len(parts)):
+                siblings = children.setdefault("/".join(parts[:i]), [])
+                if parts[i] not in siblings:
+                    siblings.append(parts[i])
+        if "Bip01" not in children.get("", []):
+            continue
+        def walk(path, label):
+            yield label
+            for child in children.get(path, []):
+                yield from walk(path + "/" + child if path else child, child)
+        def bones(names):
+            out = struct.pack("<i", len(names))
+            for bone in names:
+                text = bone.encode("utf-8")
+                n, prefix = len(text), b""
+                while n >= 0x80:
+                    prefix, n = prefix + bytes([n & 0x7F | 0x80]), n >> 7
+                out += prefix + bytes([n]) + text + struct.pack("<3f4f3fi", 0, 0, 0, 0, 0, 0, 1, 1, 1, 1, 1)
+            return out
+        chunk = bones(list(walk("Bip01", "Bip01"))) + bones(list(walk("", root)))
+        asset = os.path.splitext(name)[0] + "_mainAv"
+        avatars[asset + ".asset"] = ("# Made by src/Tools/build_patch.py from %s.\n%s: MainAvatar\nset . MainAvatar.serializedChunk = %s\n"
+                                     % (name, asset, base64.b64encode(chunk).decode())).encode("utf-8")
+    return avatars
+
+
 def game_version():
     """VersionConfig.VERSION, following constants it is set from (a string constant of any class in src)."""
     sources = "".join(strip_comments(read(os.path.join(SRC, f))) for f in sorted(os.listdir(SRC)) if f.endswith(".cs"))
@@ -323,6 +370,7 @@ def main():
     for bundle in sorted(os.listdir(os.path.join(TOOLS, "bundles"))):
         folder = os.path.join(TOOLS, "bundles", bundle)
         assets = {name: open(os.path.join(folder, name), "rb").read() for name in sorted(os.listdir(folder))}
+        assets.update(main_avatars(assets))
         bundles[bundle] = (zip_assets(assets), [(os.path.splitext(n)[0], "Assets/ResourcesBuild/%s/%s" % (bundle, n)) for n in assets])
     base = {"DATA": bundles["DATA"]}
 

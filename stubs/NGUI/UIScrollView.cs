@@ -3,6 +3,7 @@
 // amount of 0 is where the view started; 1 is scrolled to the far end of its content (its active widgets).
 using UnityEngine;
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement

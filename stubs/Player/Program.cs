@@ -4,8 +4,11 @@
 //   screen                      each visible UI under the UI root, with the text of its active labels and inputs
 //   click UIName.Method [path]  what a tap on the prefab's wiring does: the trigger or button at path under that UI
 //                               is made current (UIEventTrigger.current / UIButton.current) and the UI's public
-//                               method runs
+//                               method runs; a method of one parameter gets what the wiring passes (see ArgumentOf),
+//                               or its default value when it has one (as an unset event parameter)
 //   type UIName.path text       sets the value of the input at path under that UI
+//   drag UIName.path dx dy      a finger drag of the draggable object (UIDragObject) at path under that UI: it
+//                               moves by dx, dy when its UIDragObject is enabled
 //   wait N                      lets N frames pass
 //   quit
 // A few frames pass after each command, so that what it started goes on. End of input quits too.
@@ -172,6 +175,9 @@ public static class Program
 				case "type":
 					TypeText(rest);
 					break;
+				case "drag":
+					Drag(rest);
+					break;
 				case "wait":
 					int frames;
 					if (!int.TryParse(rest, out frames) || frames < 0)
@@ -181,7 +187,7 @@ public static class Program
 				case "quit":
 					return false;
 				default:
-					throw new ArgumentException("unknown command " + words[0] + " (screen, click, type, wait, quit)");
+					throw new ArgumentException("unknown command " + words[0] + " (screen, click, type, drag, wait, quit)");
 			}
 		}
 		catch (Exception e)
@@ -256,6 +262,8 @@ public static class Program
 		string methodName = words[0].Substring(dot + 1);
 		MethodInfo method = controller.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
 		if (method == null)
+			method = Array.Find(controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance), m => m.Name == methodName && m.GetParameters().Length == 1 && (words.Length > 1 || m.GetParameters()[0].IsOptional));
+		if (method == null)
 			throw new ArgumentException(controller.GetType().Name + " has no public method " + methodName + "()");
 
 		UIEventTrigger trigger = null;
@@ -276,13 +284,58 @@ public static class Program
 		UIButton.current = button;
 		try
 		{
-			method.Invoke(controller, null);
+			ParameterInfo[] parameters = method.GetParameters();
+			method.Invoke(controller, parameters.Length == 0 ? null : new[] { parameters[0].IsOptional ? parameters[0].DefaultValue : ArgumentOf(ui.Find(words[1].Trim()), parameters[0].ParameterType, controller.GetType().Assembly) });
 		}
 		finally
 		{
 			UIEventTrigger.current = previousTrigger;
 			UIButton.current = previousButton;
 		}
+	}
+
+	/// <summary>
+	/// The argument that the prefab's wiring passes (an event delegate's parameter naming a component or its
+	/// field): from the tapped object up, the first component of the parameter's type, or the value of the first
+	/// public field or property of that type of a component of the game's own classes.
+	/// </summary>
+	static object ArgumentOf(Transform target, Type type, Assembly game)
+	{
+		for (Transform t = target; t != null; t = t.parent)
+		{
+			foreach (Component c in t.GetComponents<Component>())
+			{
+				if (type.IsInstanceOfType(c))
+					return c;
+				if (c.GetType().Assembly != game)
+					continue;
+				foreach (MemberInfo member in c.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance))
+				{
+					if (member is FieldInfo && ((FieldInfo)member).FieldType == type)
+						return ((FieldInfo)member).GetValue(c);
+					if (member is PropertyInfo && ((PropertyInfo)member).PropertyType == type && ((PropertyInfo)member).GetIndexParameters().Length == 0)
+						return ((PropertyInfo)member).GetValue(c);
+				}
+			}
+		}
+		throw new ArgumentException("nothing at " + target.name + " or above holds a " + type.Name);
+	}
+
+	static void Drag(string rest)
+	{
+		string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		int dot = words.Length == 3 ? words[0].IndexOf('.') : -1;
+		float dx, dy;
+		if (dot <= 0 || !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dx) || !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dy))
+			throw new ArgumentException("drag UIName.path dx dy");
+		Component controller;
+		Transform ui = FindUI(words[0].Substring(0, dot), out controller);
+		Transform target = ui.Find(words[0].Substring(dot + 1));
+		UIDragObject drag = target != null ? target.GetComponent<UIDragObject>() : null;
+		if (drag == null)
+			throw new ArgumentException("nothing draggable at " + words[0].Substring(dot + 1) + " under " + ui.name);
+		if (drag.enabled)
+			target.localPosition += new Vector3(dx, dy, 0);
 	}
 
 	static void TypeText(string rest)

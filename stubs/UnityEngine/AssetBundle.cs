@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: AssetBundle, in its plainest form: a zip file whose entries are the assets,
 // named "<AssetName>.<ext>" (in any folder of the zip). An asset is asked for by its name without the extension
 // (case is ignored); what an entry loads as goes by its extension as for Resources (.prefab a GameObject template,
-// .bytes/.txt a TextAsset, art a blank placeholder).
+// .asset a ScriptableObject, .bytes/.txt a TextAsset, art a blank placeholder).
 // Loaded assets are kept per bundle, so the same name gives the same object until Unload.
 using System;
 using System.Collections.Generic;

@@ -15,7 +15,8 @@
 //       growing it as needed. The value, by the member's type:
 //         numbers; true/false; enum names (or numbers); text to the line's end for strings (\n is a new line,
 //         \\ a backslash); vectors, quaternions (x y z w, or three Euler angles), rects and colours as numbers parted
-//         by spaces or commas (a colour may also be #RRGGBB or #RRGGBBAA); `null`;
+//         by spaces or commas (a colour may also be #RRGGBB or #RRGGBBAA); a byte array as base64; `null`;
+//         for an art asset (Texture, Material, Mesh, ...) a name: a blank asset of that name (the missing art);
 //         `ref otherPath`: that object, its Transform, or its component of the member's type (for an array or list
 //         element: of the element's type);
 //         `call otherPath Type.Method`: adds a callback to an event list (a List of a class with a constructor
@@ -29,6 +30,15 @@
 // type (Texture, Material, AudioClip, Mesh, Shader, AnimationClip, ...) gets a blank asset named after the field.
 // That stands in for the missing art. The placeholders' own fields are not filled in the same way, but their null
 // strings become "", and a null `text` property of theirs (a UI label's) starts as "".
+//
+// An asset that is a ScriptableObject is a UTF-8 text file <Name>.asset of the same form, loaded (from the Resources
+// folder or an asset bundle) as the asset itself:
+//   Name: TypeName
+//       The first object line: ScriptableObject.CreateInstance of that type, named Name (there are no others).
+//   set . TypeName.member = value
+//       As above, on the asset (path '.'); `ref` and `call` have no objects to name here.
+// Then its null serialized strings become "", null arrays and Lists empty ones, and null fields (or elements) of an
+// art asset type blank assets; fields that hold a Component or a GameObject stay null.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -111,6 +121,46 @@ namespace UnityEngine
 			return root;
 		}
 
+		internal static ScriptableObject ParseAsset(string name, byte[] data)
+		{
+			string text = Encoding.UTF8.GetString(data);
+			if (text.Length > 0 && text[0] == '\uFEFF') text = text.Substring(1);
+			ScriptableObject asset = null;
+			int lineNo = 0;
+			foreach (string raw in text.Split('\n'))
+			{
+				lineNo++;
+				string line = raw.TrimEnd('\r').Trim();
+				if (line.Length == 0 || line[0] == '#') continue;
+				try
+				{
+					if (line.StartsWith("set "))
+					{
+						if (asset == null) throw new FormatException("set before `Name: TypeName`");
+						SetAssetLine(asset, line.Substring(4));
+						continue;
+					}
+					int colon = line.IndexOf(':');
+					if (colon < 0 || asset != null) throw new FormatException("an asset is one `Name: TypeName` line and `set` lines");
+					Type t = TypeFinder.Find(line.Substring(colon + 1).Trim());
+					if (t == null || !typeof(ScriptableObject).IsAssignableFrom(t) || t.IsAbstract) throw new FormatException("no ScriptableObject type " + line.Substring(colon + 1).Trim());
+					asset = ScriptableObject.CreateInstance(t);
+					asset.m_Name = line.Substring(0, colon).Trim();
+				}
+				catch (Exception ex)
+				{
+					Debug.LogWarning("Asset " + name + " line " + lineNo + ": " + (ex is TargetInvocationException && ex.InnerException != null ? ex.InnerException.Message : ex.Message));
+				}
+			}
+			if (asset == null)
+			{
+				Debug.LogWarning("Asset " + name + ": no `Name: TypeName` line");
+				return null;
+			}
+			FillSerialized(asset, true);
+			return asset;
+		}
+
 		static string Relative(GameObject root, string path)
 		{
 			path = path.Trim();
@@ -161,11 +211,8 @@ namespace UnityEngine
 			int sp = left.LastIndexOf(' ');
 			if (sp < 0) throw new FormatException("no path");
 			GameObject go = Find(root, left.Substring(0, sp));
-			string target = left.Substring(sp + 1).Replace("[", ".").Replace("]", "");
-			int dot = target.IndexOf('.');
-			if (dot < 0) throw new FormatException("no Type.member");
-			string typeName = target.Substring(0, dot);
-			string[] members = target.Substring(dot + 1).Split('.');
+			string typeName;
+			string[] members = Members(left.Substring(sp + 1), out typeName);
 			if (typeName == "GameObject")
 			{
 				SetGameObject(go, members[0], value);
@@ -173,6 +220,40 @@ namespace UnityEngine
 			}
 			object comp = go.GetComponent(typeName);
 			if (comp == null) throw new FormatException("no component " + typeName + " on " + go.m_Name);
+			SetOn(root, comp, typeName, members, value);
+		}
+
+		// "Type.member[.N]": the type's name, and the member with its index if there is one.
+		static string[] Members(string target, out string typeName)
+		{
+			target = target.Replace("[", ".").Replace("]", "");
+			int dot = target.IndexOf('.');
+			if (dot < 0) throw new FormatException("no Type.member");
+			typeName = target.Substring(0, dot);
+			return target.Substring(dot + 1).Split('.');
+		}
+
+		// ". Type.member[.N] = value" of an asset.
+		static void SetAssetLine(ScriptableObject asset, string rest)
+		{
+			int eq = rest.IndexOf(" =");
+			if (eq < 0) throw new FormatException("no ` = `");
+			string left = rest.Substring(0, eq).Trim();
+			string value = rest.Substring(eq + 2);
+			if (value.StartsWith(" ")) value = value.Substring(1);
+			int sp = left.LastIndexOf(' ');
+			if (sp < 0 || left.Substring(0, sp).Trim() != ".") throw new FormatException("an asset's set lines name it as `.`");
+			string typeName;
+			string[] members = Members(left.Substring(sp + 1), out typeName);
+			bool named = false;
+			for (Type t = asset.GetType(); t != null && !named; t = t.BaseType) named = t.Name == typeName || t.FullName == typeName;
+			if (!named) throw new FormatException("the asset is no " + typeName);
+			if (value.Trim().StartsWith("ref ") || value.StartsWith("call ")) throw new FormatException("an asset has no objects for ref or call");
+			SetOn(null, asset, typeName, members, value);
+		}
+
+		static void SetOn(GameObject root, object comp, string typeName, string[] members, string value)
+		{
 			string member = members[0];
 			int index = -1;
 			if (members.Length > 1 && !int.TryParse(members[1], out index)) throw new FormatException("bad index " + members[1]);
@@ -329,6 +410,8 @@ namespace UnityEngine
 			}
 			if (v == "null" && !t.IsValueType) return null;
 			if (t == typeof(string)) return Unescape(value);
+			if (IsArt(t) && t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Assets.Blank(Unescape(value).Trim(), t);
+			if (t == typeof(byte[])) return System.Convert.FromBase64String(v);
 			if (t == typeof(bool)) return bool.Parse(v);
 			if (t.IsEnum)
 			{
@@ -398,9 +481,11 @@ namespace UnityEngine
 		}
 
 		// The serializer's defaults, and the placeholders for missing art (see the top of the file).
-		static void FillSerialized(Component c, bool placeholders)
+		// c is a component, or an asset (whose Component/GameObject fields stay null: it has no object to hang them on).
+		static void FillSerialized(Object c, bool placeholders)
 		{
 			if (c == null || c.m_Destroyed) return;
+			Component owner = c as Component;
 			foreach (FieldInfo f in Cloner.Fields(c.GetType()))
 			{
 				if (!IsSerialized(f)) continue;
@@ -414,31 +499,38 @@ namespace UnityEngine
 				if (!placeholders) continue;
 				if (IsArt(t))
 				{
-					if (Object.IsNull((Object)v)) f.SetValue(c, Placeholder(c.m_GameObject, f.Name, t));
+					if (Object.IsNull((Object)v) && Fillable(owner, t)) f.SetValue(c, Placeholder(owner, f.Name, t));
 				}
 				else if (t.IsArray && t.GetArrayRank() == 1)
 				{
 					Array a = (Array)v;
 					if (a == null) f.SetValue(c, a = Array.CreateInstance(t.GetElementType(), 0));
-					if (IsArt(t.GetElementType()))
+					if (IsArt(t.GetElementType()) && Fillable(owner, t.GetElementType()))
 						for (int i = 0; i < a.Length; i++)
-							if (Object.IsNull((Object)a.GetValue(i))) a.SetValue(Placeholder(c.m_GameObject, f.Name + "[" + i + "]", t.GetElementType()), i);
+							if (Object.IsNull((Object)a.GetValue(i))) a.SetValue(Placeholder(owner, f.Name + "[" + i + "]", t.GetElementType()), i);
 				}
 				else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
 				{
 					IList l = (IList)v;
 					if (l == null) f.SetValue(c, l = (IList)Activator.CreateInstance(t));
 					Type et = t.GetGenericArguments()[0];
-					if (IsArt(et))
+					if (IsArt(et) && Fillable(owner, et))
 						for (int i = 0; i < l.Count; i++)
-							if (Object.IsNull((Object)l[i])) l[i] = Placeholder(c.m_GameObject, f.Name + "[" + i + "]", et);
+							if (Object.IsNull((Object)l[i])) l[i] = Placeholder(owner, f.Name + "[" + i + "]", et);
 				}
 			}
 		}
 
-		static Object Placeholder(GameObject owner, string name, Type t)
+		// An asset (no owner) gets blank art assets only.
+		static bool Fillable(Component owner, Type t)
+		{
+			return owner != null || (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t));
+		}
+
+		static Object Placeholder(Component ownerComponent, string name, Type t)
 		{
 			if (t != typeof(GameObject) && !typeof(Component).IsAssignableFrom(t)) return Assets.Blank(name, t);
+			GameObject owner = ownerComponent.m_GameObject;
 			GameObject g = new GameObject(name, false);
 			g.m_Transform.m_Parent = owner.m_Transform;
 			owner.m_Transform.m_Children.Add(g.m_Transform);

@@ -1,8 +1,9 @@
 // Stands in for the Unity engine: Resources, loading from the folder that EngineHost.ResourcesFolder names (the
 // project's src/Assets/Resources). A path is the file's path under it without the extension. What a file loads as
-// goes by its extension (see Assets.Load): .prefab a GameObject template (Prefab.cs), .bytes/.txt and other text a
-// TextAsset, art a blank placeholder of the asked type. A missing file asked for as art (Texture, Material,
-// AudioClip, ...) also gives a blank placeholder; a missing prefab or text gives null. Loads are cached by path.
+// goes by its extension (see Assets.Load): .prefab a GameObject template (Prefab.cs), .asset a ScriptableObject (its
+// text form, Prefab.cs), .bytes/.txt and other text a TextAsset, art a blank placeholder of the asked type. A missing
+// file asked for as art (Texture, Material, AudioClip, ...) also gives a blank placeholder; a missing prefab or text
+// gives null. Loads are cached by path.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -82,6 +83,7 @@ namespace UnityEngine
 		{
 			ext = (ext ?? "").ToLowerInvariant();
 			if (ext == ".prefab") return Prefab.Parse(name, data);
+			if (ext == ".asset") return Prefab.ParseAsset(name, data);
 			if (Array.IndexOf(s_ImageExt, ext) >= 0)
 			{
 				Type t = type != null && typeof(Texture).IsAssignableFrom(type) ? type : typeof(Texture2D);

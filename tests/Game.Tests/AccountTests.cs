@@ -1,0 +1,360 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+// Jobs 3-5 (login, role creation, the town), run as a player runs them, and the rules they rest on.
+public class AccountTests
+{
+    // The screen refuses an empty and a short account; the server refuses a well-formed wrong password
+    // (Protocol_001_001 kind 0, cause 1).
+    [Fact]
+    public void LoginIsRefused()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick");
+            run.WaitFor("[UILogin]");
+            run.Do("click UILogin.Login_OnClick");
+            Assert.Contains("label_Message: 帳號不可為空白", run.Screen);
+            run.Do("type UILogin.login/input_Account abc");
+            run.Do("click UILogin.Login_OnClick");
+            Assert.Contains("label_Message: 帳號至少需要4個字元", run.Screen);
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("1 1 "));
+
+            run.Do("type UILogin.login/input_Account hero");
+            run.Do("type UILogin.login/input_Password wrongpw1");
+            run.Do("click UILogin.Login_OnClick");
+            Assert.Equal(LoginBody(0, "hero", "wrongpw1"), run.WaitReceived(1, 1));
+            run.WaitFor("label_Message: 密碼需為6到20個英文字母、數字或底線");
+            Assert.Contains("login/input_Account = \"hero\"", run.Screen);
+            Assert.DoesNotContain("serverList/", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void LoginChoosesAServerReachesTheTownAndReconnects()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick");
+            run.WaitFor("[UILogin]");
+            run.Do("type UILogin.login/input_Account Hero");
+            run.Do("type UILogin.login/input_Password secret1");
+            run.Do("click UILogin.Login_OnClick");
+            run.WaitFor("serverList/label_Choosed: 本機伺服器");
+            run.Do("click UILogin.Choose_OnClick");
+            run.Do("click UILogin.Server_OnClick serverList/sprite_ServerBG/scrollView_Server/Grid/Item0/Sprite_BG");
+            run.Do("click UILogin.ServerListLogin_OnClick");
+            run.WaitFor("[UIMain]");
+            run.WaitFor("_HUD/label_Name: Hero");
+            Assert.Contains("label_Level: Lv.1", run.Screen);
+            // SendLogin: u32 20200, u8 3, u32 check code, u8 ELogin, u8 EAccount (RMS), the account (lower-cased), the password.
+            List<string> logins = run.Received.Where(r => r.StartsWith("1 1 ")).ToList();
+            Assert.Equal(new[] { "1 1 " + LoginBody(0, "hero", "secret1"), "1 1 " + LoginBody(2, "hero", "secret1") }, logins);
+
+            // The server goes down: the client sees the connection close, fails to connect again and asks.
+            Process server = (Process)typeof(GameRun).GetField("server", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run);
+            server.Kill(true);
+            server.WaitForExit();
+            run.WaitFor("label_Content: 與伺服器的連線中斷，是否重新連線？");
+            Assert.Contains("label_Button_1: 重新連線", run.Screen);
+            // It comes back on the same port; 重新連線 logs in again (ELogin.Reconnect) and enters the town.
+            string port = Regex.Match(Encoding.UTF8.GetString(run.patchFiles["1/ResourcesAndroid/ServerList.txt"]), "\"port\": (\\d+)").Groups[1].Value;
+            using (Process again = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\" " + port + " \"" + Path.Combine(GameRun.Root, "stubs/GameServer/replies") + "\"")
+                { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false }))
+            {
+                try
+                {
+                    Assert.True(again.StandardError.ReadLineAsync().Wait(20000), "the server did not start");
+                    run.Do("click UICheckBox.Button_1_OnClick");
+                    Assert.Equal("recv 1 1 " + LoginBody(3, "hero", "secret1"), ReadLine(again));
+                    // The town is entered again: its stage loads and the client says so (4 12).
+                    while (!ReadLine(again).StartsWith("recv 4 12 "))
+                    {
+                    }
+                    Assert.DoesNotContain("[UICheckBox]", run.Do("wait 3"));
+                }
+                finally
+                {
+                    again.Kill(true);
+                }
+            }
+        }
+    }
+
+    static string ReadLine(Process server)
+    {
+        Task<string> line = server.StandardOutput.ReadLineAsync();
+        Assert.True(line.Wait(20000), "the server received nothing more");
+        return line.Result;
+    }
+
+    static string LoginBody(byte loginKind, string account, string password)
+    {
+        Packet packet = new Packet();
+        packet.Add(20200u);
+        packet.Add((byte)3);
+        packet.Add(loginKind == 3 ? 1u : 0u);
+        packet.Add(loginKind);
+        packet.Add((byte)EAccount.RMS);
+        packet.Add(account);
+        packet.Add(password);
+        return Convert.ToHexString(packet.GetData(), packet.ReadIndex, packet.Length);
+    }
+
+    [Fact]
+    public void GuestCreatesARoleWithARandomNameButNotAnIllegalOne()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick");
+            run.WaitFor("[UILogin]");
+            run.Do("click UILogin.Quick_OnClick");
+            run.WaitFor("serverList/");
+            run.Do("click UILogin.ServerListLogin_OnClick");
+            run.WaitFor("[UICreateRole]");
+            // The guest's server list answer gave it an account, which its login sends.
+            Assert.Contains(LoginBody(2, "guest0001", "guest0001pw"), run.WaitReceived(1, 1));
+
+            run.Do("type UICreateRole.Basic/input_Name GM小明");
+            run.Do("click UICreateRole.Create_OnClick Basic/Sprite_Create");
+            Assert.Contains("label_Message: 名稱含有不允許使用的文字", run.Screen);
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("2 4 "));
+
+            run.Do("click UICreateRole.Taoism_OnClick Basic/sprite_Taoism");
+            run.Do("click UICreateRole.RandomName_OnClick Basic/Sprite_Random");
+            string name = Regex.Match(run.Screen, "Basic/input_Name = \"(.+)\"").Groups[1].Value;
+            Assert.NotEqual("GM小明", name);
+            run.Do("click UICreateRole.Create_OnClick Basic/Sprite_Create");
+            Packet packet = new Packet();
+            packet.Add(name);
+            string nameHex = Convert.ToHexString(packet.GetData(), packet.ReadIndex, packet.Length);
+            Assert.Equal(nameHex, run.WaitReceived(2, 4));
+            // 2 2: career (ECareer.Taoism), gender, hair style, hair colour, tutorial, weapon, the name.
+            Assert.Equal(((byte)ECareer.Taoism).ToString("X2") + "0100000001" + nameHex, run.WaitReceived(2, 2));
+            run.WaitFor("[UIMain]");
+            Assert.Contains("label_Level: Lv.1", run.Screen);
+            // A new role that skipped the tutorial is shown the notices.
+            run.WaitFor("label_Title: 歡迎來到江湖");
+        }
+    }
+
+    // The server's side of the town run, before the reply files: a position (the role walking) is answered with
+    // level 2 (3 0, field 4) and an offer of stage 1's two zones (4 9).
+    const string TownReplies = @"
+on 4 2
+    send 3 0 u16 4 u16 2
+    send 4 9 u16 1 u16 2
+";
+
+    [Fact]
+    public void TownWalkLevelUpNewFunctionAndZoneChange()
+    {
+        string replies = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(replies);
+        try
+        {
+            foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
+                File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
+            File.WriteAllText(Path.Combine(replies, "00-town.txt"), TownReplies);
+            using (GameRun run = GameRun.InTown(replies))
+            {
+                run.WaitFor("_HUD/label_Name: Hero");
+                Assert.Contains("label_Level: Lv.1", run.Screen);
+                Assert.DoesNotContain("NPC導引", run.Screen);
+
+                // A tap on the ground walks the role there; the joystick sends where it is.
+                run.Do("click UIJoystick.Joystick_OnClick");
+                Assert.NotEqual("000000000000000000000000", run.WaitReceived(4, 2));
+                run.WaitFor("Label_CurLv: 2");
+                Assert.Contains("label_Level: Lv.2", run.Screen);
+                Assert.Contains("Label_CurrentLevelOpen[0]: NPC導引", run.Screen);
+                Assert.Contains("label_Title: 目前位於第0線", run.Screen);
+
+                // Closed, the level-up gives way to the function it opened, which then takes its place on UIMain.
+                run.Do("wait 20");
+                run.Do("click UILevelUp.Close_OnClick");
+                run.WaitFor("Function/label_Name: NPC導引");
+                run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
+
+                run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item1/Sprite_BG");
+                Assert.Equal("01000200", run.WaitReceived(4, 1));
+                run.WaitFor("label_Title: 目前位於第2線");
+                Assert.Equal(2, run.Received.Count(r => r.StartsWith("4 12 ")));
+
+                run.Do("click UIPortal.Close_OnClick");
+                run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
+                Assert.Contains("label_Kind: NPC導引", run.Screen);
+            }
+        }
+        finally
+        {
+            Directory.Delete(replies, true);
+        }
+    }
+
+    // TextChecker.Check, as login checks a password (6 to 20 word characters) and role creation a name (4 to 14
+    // wide, a Chinese character counting two; Chinese, letters, digits, underscore).
+    [Theory]
+    [InlineData("^\\w*$", "secret1", true)]
+    [InlineData("^\\w*$", "short", false)]
+    [InlineData("^\\w*$", "sec ret1", false)]
+    [InlineData("^\\w*$", "123456789012345678901", false)]
+    [InlineData(TextChecker.Name, "王建", true)]
+    [InlineData(TextChecker.Name, "王", false)]
+    [InlineData(TextChecker.Name, "abc", false)]
+    [InlineData(TextChecker.Name, "司馬承恩欣怡子", true)]
+    [InlineData(TextChecker.Name, "司馬承恩欣怡子軒", false)]
+    [InlineData(TextChecker.Name, "he ro", false)]
+    public void TextChecks(string pattern, string text, bool accepted)
+    {
+        int min = pattern == TextChecker.Name ? 4 : 6, max = pattern == TextChecker.Name ? 14 : 20;
+        Assert.Equal(accepted, TextChecker.Check(text, pattern, min, max));
+    }
+
+    // The illegal-name table (IllegalNameData_C) refuses a name holding any of its words; chat masks each dirty
+    // word (DirtywordData_C) with as many stars as it has characters, four at most.
+    [Fact]
+    public void IllegalNamesAndDirtyWords()
+    {
+        List<string> illegal = Text.illegalNames, dirty = Text.dirtyWords;
+        try
+        {
+            Text.illegalNames = new List<string> { "GM", "管理員" };
+            Text.dirtyWords = new List<string> { "笨蛋", "x", "壞壞壞壞壞" };
+
+            Assert.False("小GM明".IsIllegalName());
+            Assert.False("管理員一號".IsIllegalName());
+            Assert.True("gm小明".IsIllegalName());
+            Assert.Equal("你這***, ****", "你這笨蛋x, 壞壞壞壞壞".ParseDirtyWord());
+        }
+        finally
+        {
+            Text.illegalNames = illegal;
+            Text.dirtyWords = dirty;
+        }
+    }
+
+    [Fact]
+    public void EveryHandlerIsRegisteredUnderItsOwnNumber()
+    {
+        ProtocolController controller = new ProtocolController();
+        List<string> wrong = new List<string>();
+        int registered = 0;
+        for (int main = 0; main < 256; main++)
+        {
+            for (int sub = 0; sub < 256; sub++)
+            {
+                ProtocolController.ProtocolHandler handler = controller[main, sub];
+                if (handler == null)
+                    continue;
+                registered++;
+                string expected = string.Format("Protocol_{0:000}_{1:000}", main, sub);
+                if (handler.Method.Name != expected || handler.Target != controller)
+                    wrong.Add(expected + " -> " + handler.Method.Name);
+            }
+        }
+        IEnumerable<MethodInfo> methods = typeof(ProtocolController).GetMethods()
+            .Where(m => Regex.IsMatch(m.Name, "^Protocol_\\d{3}_\\d{3}$") && m.GetParameters().Length == 1);
+        foreach (MethodInfo method in methods)
+        {
+            int main = int.Parse(method.Name.Substring(9, 3)), sub = int.Parse(method.Name.Substring(13, 3));
+            if (main > 255 || sub > 255 || controller[main, sub] == null)
+                wrong.Add(method.Name + " is not registered");
+        }
+        Assert.Empty(wrong);
+        Assert.NotEqual(0, registered);
+    }
+}
+
+// The command framing both ends share: header bytes 123 125, a UInt16 length counting the 6-byte header, main, sub,
+// body, every byte XOR 168. The client's reader (src/ClientSocket.cs) and the server stand-in's Frame.
+public class AccountFramingTests : IDisposable
+{
+    readonly ClientSocket socket = new GameObject("ClientSocket").AddComponent<ClientSocket>();
+
+    public void Dispose()
+    {
+        UnityEngine.Object.DestroyImmediate(socket.gameObject);
+    }
+
+    /// <summary>Hands wire bytes to the client's reader as the socket does; gives back the commands it decoded.</summary>
+    List<Command> Receive(byte[] wire)
+    {
+        typeof(ClientSocket).GetMethod("OnSocketRecieve", BindingFlags.NonPublic | BindingFlags.Instance)
+            .Invoke(socket, new object[] { null, (byte[])wire.Clone(), wire.Length });
+        Command[] commands = (Command[])typeof(ClientSocket).GetField("commands", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(socket);
+        int written = (int)typeof(ClientSocket).GetField("commandWriteIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(socket);
+        return commands.Take(written).ToList();
+    }
+
+    static byte[] Body(Command command)
+    {
+        return command.packet.Length == 0 ? new byte[0] : command.packet.GetBytes(command.packet.Length, false);
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(5)]
+    [InlineData(6)]
+    [InlineData(9)]
+    public void ASplitCommandIsReadWhenItsLastPartComes(int split)
+    {
+        byte[] body = { 1, 0xE9, 0x03, 0, 0, 0xA8 };
+        byte[] wire = GameServer.Frame.Encode(4, 3, body);
+        Assert.Equal(new byte[] { 123 ^ 168, 125 ^ 168, 12 ^ 168, 0 ^ 168, 4 ^ 168, 3 ^ 168 }, wire.Take(6).ToArray());
+
+        Assert.Empty(Receive(wire.Take(split).ToArray()));
+        List<Command> commands = Receive(wire.Skip(split).ToArray());
+
+        Assert.Single(commands);
+        Assert.Equal(4, commands[0].mainKind);
+        Assert.Equal(3, commands[0].subKind);
+        Assert.Equal(body, Body(commands[0]));
+        // The server stand-in reads the same bytes the same way, and waits for the rest of a split one.
+        byte main, sub;
+        byte[] read;
+        Assert.Equal(0, GameServer.Frame.Decode(wire, 0, split, out main, out sub, out read));
+        Assert.Equal(wire.Length, GameServer.Frame.Decode(wire, 0, wire.Length, out main, out sub, out read));
+        Assert.Equal(body, read);
+    }
+
+    [Fact]
+    public void TwoCommandsInOneReadAreBothRead()
+    {
+        byte[] wire = GameServer.Frame.Encode(1, 0, null).Concat(GameServer.Frame.Encode(1, 10, new byte[] { 5 })).ToArray();
+
+        List<Command> commands = Receive(wire);
+
+        Assert.Equal(new[] { "1 0 ", "1 10 05" }, commands.Select(c => c.mainKind + " " + c.subKind + " " + Convert.ToHexString(Body(c))));
+    }
+
+    [Fact]
+    public void ABadHeaderDropsWhatIsBufferedAndTheNextCommandIsRead()
+    {
+        byte[] good = GameServer.Frame.Encode(1, 10, new byte[] { 5 });
+        byte[] bad = (byte[])good.Clone();
+        bad[1] ^= 0xFF;
+
+        Assert.Empty(Receive(bad.Concat(good).ToArray()));
+        Assert.Single(Receive(good));
+        byte main, sub;
+        byte[] body;
+        Assert.Equal(-1, GameServer.Frame.Decode(bad, 0, bad.Length, out main, out sub, out body));
+        // A length below the header's own is refused too.
+        byte[] shortLength = (byte[])good.Clone();
+        shortLength[2] = 5 ^ 168;
+        Assert.Equal(-1, GameServer.Frame.Decode(shortLength, 0, shortLength.Length, out main, out sub, out body));
+    }
+}

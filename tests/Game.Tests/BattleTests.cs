@@ -1,0 +1,217 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Jobs 6-8 (the stage battle with its formation, the dungeon, the cut-scenes), run as a player runs them,
+// and the rules they rest on. The replies are stubs/GameServer/replies/20-battle.txt; hero enters the town
+// with one star on stage 1001 (town 1, puzzle 1), warrior npc 1 out of his formation, skill 14 on hot key 1.
+public class BattleTests
+{
+    /// <summary>Taps the town's function menu item that shows the name (UIMain.Function_OnClick).</summary>
+    static void Menu(GameRun run, string name)
+    {
+        run.WaitFor("Label_Name: " + name);
+        Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name);
+        run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
+    }
+
+    static int Count(GameRun run, string command)
+    {
+        return run.Received.Count(r => r.StartsWith(command + " ") || r == command);
+    }
+
+    [Fact]
+    public void StageIsFoughtFromThePuzzleMapToItsEndWithTheCutScene()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Menu(run, "關卡");
+            run.WaitFor("[UIPuzzle]");
+            Assert.Contains("Town_1/Label_TownName: 新手村", run.Screen);
+            Assert.Contains("Puzzle_1/Label_PuzzleName: 青石小徑", run.Screen);
+            Assert.Contains("Puzzle_1/Label_PuzzleAchieve: 1/6", run.Screen);
+
+            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
+            run.WaitFor("[UIStageStart]");
+            Assert.Contains("Item0/Label_Title: 第一章　山賊出沒", run.Screen);
+            Assert.Contains("label_EnergyRequire: -5", run.Screen);
+
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            // stage 1001, no deploy, friend or assistant, EMission.Main, index 0.
+            Assert.Equal("E9030100000000000000", run.WaitReceived(10, 1));
+            run.WaitFor("label_EnemyLeft: 剩餘敵人：1");
+            Assert.Contains("label_StageName: 青石小徑", run.Screen);
+            Assert.Contains("label_PlayerHP: 100/100", run.Screen);
+            Assert.Contains("50001(Npc)_HUD/label_Name: 山賊", run.Screen);
+
+            // Skill 14 on hot key 1 at the bandit; a second tap within its 3 s cooldown sends nothing.
+            run.Do("click UIBattle.Skill_OnClick Skill1");
+            Assert.StartsWith("E90300000E0051C30000", run.WaitReceived(7, 1));
+            run.WaitFor("label_PlayerHP: 85/100");
+            run.Do("click UIBattle.Skill_OnClick Skill1");
+            Assert.Single(run.Received, r => r.StartsWith("7 1 E90300000E00"));
+
+            // The attack (skill 13) kills him; the beaten bandit begs in the stage's sequence 1.
+            run.Do("click UIBattle.Attack_OnClick Attack");
+            run.WaitFor("Label_Content: 好漢饒命！小的再也不敢了！");
+            Assert.Contains("label_EnemyLeft: 剩餘敵人：0", run.Screen);
+            Assert.Contains("object_title/Label_Title: 山賊", run.Screen);
+            run.Do("click UIDialog.Mask_OnClick Mask");
+            Assert.Contains("Label_Content: 滾吧，別再讓我看見你作惡。", run.Screen);
+            Assert.Contains("object_title/Label_Title: Hero", run.Screen);
+            Assert.Equal(0, Count(run, "10 3"));
+            run.Do("click UIDialog.Mask_OnClick Mask");
+
+            run.WaitFor("[UIStageEnd]");
+            Assert.Equal(1, Count(run, "10 3"));
+            Assert.Contains("label_Time: 00:35", run.Screen);
+            Assert.Contains("label_Money: 120", run.Screen);
+            Assert.Contains("label_Exp: 80", run.Screen);
+            Assert.Contains("label_Hint: 請翻開3張卡牌（可得3張）", run.Screen);
+
+            // Leaving waits for the three picks; a fourth card stays shut.
+            run.Do("click UIStageEnd.Exit_OnClick");
+            Assert.Equal(0, Count(run, "10 9"));
+            run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask2");
+            Assert.Contains("itemWidget_Reward2/label_Name: Money", run.Screen);
+            run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask0");
+            run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask4");
+            run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask1");
+            Assert.Equal(3, Count(run, "10 7"));
+            Assert.Contains("label_CountDown: 翻牌完畢", run.Screen);
+            run.Do("click UIStageEnd.Exit_OnClick");
+            run.WaitReceived(10, 9);
+
+            run.WaitFor("[UIMain]");
+            Assert.Contains("label_Money: 1,120", run.Screen);
+            Assert.Contains("label_Energy: 95/100", run.Screen);
+
+            // Three stars open the puzzle's Nightmare, which the stage list now shows first; at level 1
+            // its level 10 turns the start away.
+            Menu(run, "關卡");
+            run.WaitFor("Puzzle_1/Label_PuzzleAchieve: 3/6");
+            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
+            run.WaitFor("Item1/Label_Title: 第一章　山賊出沒·惡夢");
+            Assert.Contains("label_EnergyRequire: -8", run.Screen);
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            run.WaitFor("label_Message: 需要等級10才能進入");
+            Assert.Equal(1, Count(run, "10 1"));
+        }
+    }
+
+    [Fact]
+    public void WarriorJoinsTheFormationAndTakesAFormationSlot()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Menu(run, "武將");
+            run.WaitFor("[UIDeploy]");
+
+            run.Do("click UIDeploy.DeployTag_OnClick sprite_TeamTag");
+            Assert.Contains("scrollController_Warrior/Item0/Label_Name: [ebe6d7]石敢當[-]", run.Screen);
+            run.Do("click UIDeploy.Warrior_OnClick scrollView_Warrior/scrollController_Warrior/Item0/Sprite_BG");
+            // formation 1: warrior 1 on the first guard, no backups.
+            Assert.Equal("0101000000000000000000", run.WaitReceived(8, 11));
+            // Already in the formation: a second tap sends nothing.
+            run.Do("click UIDeploy.Warrior_OnClick scrollView_Warrior/scrollController_Warrior/Item0/Sprite_BG");
+            Assert.Single(run.Received, r => r.StartsWith("8 11 "));
+
+            run.Do("click UIDeploy.TeamFormatTag_OnClick sprite_TeamFormat_Tag");
+            string slots = "rootObj_TeamFormat/panel_TeamFormat/scrollController_TeamFormat/Item0/";
+            Assert.Contains(slots + "WarriorWidget1/Label_Value: 天樞位 [dcb42d]攻擊[-]", run.Screen);
+            Assert.Contains(slots + "WarriorWidget2/Label_RequireLv: Lv.10", run.Screen);
+            Assert.Contains("rootObj_TeamFormat/Detail/Label: 請選擇陣位", run.Screen);
+
+            run.Do("click UIDeploy.OnClick_TeamFormatIcon " + slots + "WarriorWidget1");
+            run.Do("click UIDeploy.OnClick_TeamFormatChangeBtn rootObj_TeamFormat/Change");
+            Assert.Contains("rootObj_TeamFormat/ChangeBtn/Random/Label: 1 / 1", run.Screen);
+            run.Do("click UIDeploy.OnClick_RamdonChange rootObj_TeamFormat/ChangeBtn/Random");
+            // random, slot 1, one item: bag 1, slot 2, 布陣令 31100, 1.
+            Assert.Equal("01010101027C790100", run.WaitReceived(8, 22));
+            run.WaitFor("rootObj_TeamFormat/Detail/Label: 石敢當駐守天樞位，強化0%");
+        }
+    }
+
+    [Fact]
+    public void DungeonTeamIsMadeStartedAndItsEndShown()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Menu(run, "副本");
+            run.WaitFor("[UIDungeon]");
+            Assert.Contains("Item0/Label_Name: 山賊營寨", run.Screen);
+            Assert.Contains("Item0/Label_Score: 推薦戰力 1500", run.Screen);
+            Assert.Contains("label_Count: 今日剩餘次數 3", run.Screen);
+
+            run.Do("click UIDungeon.Create_OnClick Create");
+            // no activity, stage 3001, 0, formation 1.
+            Assert.Equal("0000B90B0000000001", run.WaitReceived(10, 41));
+            run.WaitFor("[UIDungeonTeam]");
+            Assert.Contains("Item0/Label_LeaderName: Hero", run.Screen);
+            Assert.Contains("Item0/Label_Number: 2/3", run.Screen);
+            Assert.Contains("label_MateName[1]: Lin", run.Screen);
+            Assert.Contains("sprite_Ready/Label: 開始挑戰", run.Screen);
+
+            run.Do("click UIDungeonTeam.ReadySwitch_OnClick sprite_Ready");
+            Assert.Equal("0101", run.WaitReceived(10, 34));
+            run.WaitFor("label_EnemyLeft: 第1階段");
+            Assert.Contains("label_GeneralName: 山賊頭目", run.Screen);
+            Assert.Contains("2001(Player)_HUD/label_Name: Lin", run.Screen);
+
+            run.Do("click UIBattle.Attack_OnClick Attack");
+            run.WaitFor("[UIStageEnd]");
+            Assert.Contains("label_DungeonName: 山賊營寨", run.Screen);
+            Assert.Contains("label_DungeonTime: 01:35", run.Screen);
+            Assert.Contains("label_DungeonChance: 今日剩餘次數 2", run.Screen);
+            Assert.Contains("label_MVPName: Hero", run.Screen);
+            Assert.Contains("label_DonePhase: 擊敗山賊頭目", run.Screen);
+            Assert.Contains("label_Achieve[0]: 擊敗山賊頭目", run.Screen);
+            Assert.Contains("label_MateName[0]: Lin", run.Screen);
+        }
+    }
+
+    // A puzzle's achieve counts the stars of its Normal, Nightmare and Hell stages in turn, three each.
+    [Theory]
+    [InlineData(2, EStageDifficulty.Normal, 2)]
+    [InlineData(5, EStageDifficulty.Normal, 3)]
+    [InlineData(5, EStageDifficulty.Nightmare, 2)]
+    [InlineData(5, EStageDifficulty.Hell, 0)]
+    [InlineData(9, EStageDifficulty.Hell, 3)]
+    public void StageStarsComeFromThePuzzleAchieve(byte achieve, EStageDifficulty difficulty, byte stars)
+    {
+        if (Data.Inst.stageData == null)
+            Data.Inst.stageData = new Dictionary<ushort, StageData>();
+        ushort stageId = (ushort)(65000 + (int)difficulty);
+        StageData stage = new StageData();
+        stage.Id = stageId;
+        stage.kind = EStage.Quest;
+        stage.townId = 1;
+        stage.puzzleId = 7;
+        stage.difficulty = difficulty;
+        lock (Data.Inst.stageData)
+            Data.Inst.stageData[stageId] = stage;
+
+        TownSaveData town = new TownSaveData();
+        town.AddPuzzleAchieve(7, achieve);
+
+        Assert.Equal(stars, town.GetStageAchieve(stageId));
+    }
+
+    // Flags (the role's common flags behind the battle buttons, the dungeon achievements) are 1-based over
+    // the whole array: bit (index - 1) % 8 of byte (index - 1) / 8.
+    [Theory]
+    [InlineData(1, 0, 0x01, true)]
+    [InlineData(8, 0, 0x80, true)]
+    [InlineData(10, 1, 0x02, true)]
+    [InlineData(10, 1, 0x01, false)]
+    [InlineData(0, 0, 0xFF, false)]
+    [InlineData(17, 1, 0xFF, false)]
+    public void FlagsAreOneBasedBitsOfTheArray(int index, int byteIndex, byte value, bool set)
+    {
+        byte[] flags = new byte[2];
+        flags[byteIndex] = value;
+
+        Assert.Equal(set, Function.GetFlag(flags, index));
+    }
+}

@@ -1,0 +1,246 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Jobs 9-11 (the bag and its items, improving gear, the furnace), run as a player runs them from the town, on the
+// replies of stubs/GameServer/replies/10-items.txt.
+public class ItemsTests
+{
+    const string Bag = "panel_Bag/scrollController_Bag/Page0/Item";
+
+    // The menu's items follow FunctionUIData_C's rows of group 1.
+    static string Menu(EUIFunction kind)
+    {
+        string[] rows = File.ReadAllLines(Path.Combine(GameRun.Root, "src/Tools/tables/FunctionUIData_C.txt"));
+        List<string> group1 = rows.Where(r => !r.StartsWith("#") && r.Split('\t').Length > 2 && r.Split('\t')[2] == "1").Select(r => r.Split('\t')[1]).ToList();
+        return "click UIMain.Function_OnClick Function/scrollView_Function/Grid/Item" + group1.IndexOf(kind.ToString()) + "/Sprite_BG";
+    }
+
+    // The bag's cell that shows the item of that name (the bag shows its items sorted, not by slot).
+    static string Cell(GameRun run, string name)
+    {
+        Match cell = new Regex(Regex.Escape(Bag) + @"(\d+)/label_Name: " + Regex.Escape(name) + "\n").Match(run.Screen.Replace("\r", ""));
+        Assert.True(cell.Success, name + " is not in the bag:\n" + run.Screen);
+        return Bag + cell.Groups[1].Value;
+    }
+
+    // A copy of the reply files in which the role is level 20 (enhancing needs 11), wears gem 33001 and has a bag
+    // of the items the other jobs need: slot 0 the knife 61003, 1 five 31042, 2 two lucky bags 32001, 3 three
+    // energy tonics 32002, 4 the wrist guard 62001 with two sockets, 5 two stones 64001, 6 the purple boots 62002
+    // (level 71), 7 three identify charms 31012.
+    sealed class SmithReplies : IDisposable
+    {
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
+
+        public SmithReplies()
+        {
+            Directory.CreateDirectory(Folder);
+            foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
+            {
+                string text = File.ReadAllText(file).Replace("\r", "");
+                if (Path.GetFileName(file) == "50-login.txt")
+                {
+                    text = new Regex(@"u16 1(\s+# level)").Replace(text, "u16 20$1", 1);
+                    text = new Regex(@"u16\*6 0(\s+# gem\[6\])").Replace(text, "u16 1 u16*5 0$1", 1);
+                    string bag = "    send 2 3 u8 20 u16 40 u8 1\n        u8 8\n" + string.Concat(new[] {
+                        (61003, 1, 1), (31042, 5, 1), (32001, 2, 0), (32002, 3, 0), (62001, 1, 1), (64001, 2, 0), (62002, 1, 3), (31012, 3, 0) }
+                        .Select((item, slot) => string.Format("        u8 {0} u16 {1} u16 {2} u32 {3} u8 {4} u8 0 u16 0 u16 0 u8 0 u16*3 0 u8*8 0 u8*6 0\n", slot, item.Item1, item.Item2, slot + 1, item.Item3)));
+                    text = new Regex(@"    send 2 3 u8 20 u16 40 u8 1\n.*?(?=    # Kind 22)", RegexOptions.Singleline).Replace(text, bag, 1);
+                    Assert.Contains("u8 7 u16 31012", text);
+                }
+                File.WriteAllText(Path.Combine(Folder, Path.GetFileName(file)), text);
+            }
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(Folder, true); } catch (Exception) { }
+        }
+    }
+
+    static GameRun InTownAsSmith(SmithReplies replies)
+    {
+        GameRun run = new GameRun(replies.Folder);
+        run.WaitFor("[UIContract]");
+        run.Do("click UIContract.Yes_OnClick");
+        run.Login("hero", "secret1");
+        run.WaitFor("[UIMain]");
+        return run;
+    }
+
+    static void OpenBag(GameRun run)
+    {
+        run.Do(Menu(EUIFunction.Bag));
+        run.WaitFor("[UIWarrior]");
+        run.WaitFor(Bag + "0/label_Name");
+    }
+
+    [Fact]
+    public void TheBagsItemsAreEquippedSoldAndTakenOff()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            OpenBag(run);
+            Assert.Contains("label_Bag: 2/40", run.Screen);
+            Assert.Contains(Bag + "1/label_Stack: 5", run.Screen);
+
+            // The knife's hint offers what a bag's gear allows; equipping sends 5 55 (bag 1, slot 0, item 61003,
+            // warrior 0, npc 0, EGear 6 the weapon, last), and the answer moves it to the weapon slot.
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "青鋼刀"));
+            run.WaitFor("[UIItemHint]");
+            Assert.Contains("攻擊 20", run.Screen);
+            Assert.Contains("label_subFuncs[0]: 刪除\n  label_subFuncs[1]: 出售\n  label_subFuncs[2]: 裝備", run.Screen.Replace("\r", ""));
+            run.Do("click UIItemHint.Equip_OnClick");
+            Assert.Equal("01004BEE000000000601", run.WaitReceived(5, 55));
+            run.WaitFor("label_Bag: 1/40");
+            Assert.Contains("gearItems5/label_Name: 青鋼刀", run.Screen);
+
+            // Selling one of the five 31042 (price 10) through UICountBox: 5 60 (1 entry: bag 1, slot 1, item, 1).
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "淬體丹"));
+            run.Do("click UIItemHint.Sell_OnClick");
+            Assert.Contains("sprite_BG/label_Content: 可獲得金幣：10", run.Screen);
+            run.Do("click UICountBox.Submit_OnClick");
+            Assert.Equal("01010142790100", run.WaitReceived(5, 60));
+            run.WaitFor("label_Money: 1,010");
+            Assert.Contains(Cell(run, "淬體丹") + "/label_Stack: 4", run.Screen);
+
+            // The worn knife's hint offers to take it off (5 56: warrior 0, npc 0, EGear 6, item 61003); it comes
+            // back to the bag.
+            run.Do("click UIWarrior.Gear_OnClick gearItems5/eventTrigger");
+            run.WaitFor("label_subFuncs[2]: 卸下");
+            run.Do("click UIItemHint.OffEquip_OnClick");
+            Assert.Equal("00000000064BEE", run.WaitReceived(5, 56));
+            run.WaitFor("label_Bag: 2/40");
+            Assert.DoesNotContain("gearItems5/label_Name", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void UsingALuckyBagShowsWhatItGaveAndOffersTheBetterHelm()
+    {
+        using (SmithReplies replies = new SmithReplies())
+        using (GameRun run = InTownAsSmith(replies))
+        {
+            OpenBag(run);
+
+            // An energy tonic is refused while the energy is full (100/100): a message, nothing sent.
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "體力丹"));
+            Assert.Contains("label_subFuncs[2]: 使用", run.Screen);
+            run.Do("click UIItemHint.UseItem_OnClick");
+            run.WaitFor("體力已滿");
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("6 31 "));
+
+            // One lucky bag (6 31: last, 1, item 32001, bag 1, slot 2): the server's rewards open UIGetItemBox.
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "如意福袋"));
+            run.Do("click UIItemHint.UseItem_OnClick");
+            Assert.Equal("010100017D0102", run.WaitReceived(6, 31));
+            run.WaitFor("[UIGetItemBox]");
+            Assert.Contains("label_Name: 鐵盔", run.Screen);
+            Assert.Contains("label_Name: 體力丹", run.Screen);
+            Assert.Contains(Cell(run, "體力丹") + "/label_Stack: 5", run.Screen);
+
+            // The helm beats the empty head slot: UIQuickEquip offers it, and equipping sends 5 55 for bag 1 slot 8.
+            run.Do("click UIGetItemBox.Submit_OnClick");
+            run.WaitFor("[UIQuickEquip]");
+            Assert.Contains("item/label_Name: 鐵盔", run.Screen);
+            run.Do("click UIQuickEquip.Equip_OnClick");
+            Assert.Equal("010833F2000000000101", run.WaitReceived(5, 55));
+            run.WaitFor("gearItems0/label_Name: 鐵盔");
+            Assert.DoesNotContain("[UIQuickEquip]", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void StonesAreSetInAGearsSocketsAndTakenOff()
+    {
+        using (SmithReplies replies = new SmithReplies())
+        using (GameRun run = InTownAsSmith(replies))
+        {
+            OpenBag(run);
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
+            run.Do("click UIItemHint.Mosaic_OnClick");
+            run.WaitFor("[UIMosaic]");
+            Assert.Contains("mosaicGear/label_Title: 玄鐵護腕", run.Screen);
+
+            // The bag's stone, set in socket 1 of the guard in bag 1 slot 4: 5 54 (stone: bag 1, slot 5, item
+            // 64001; gear: bag 1, npc 0, slot 4; socket 1).
+            run.Do("click UIMosaic.BagItem_OnClick " + Bag + "0");
+            Assert.Contains("label_subFuncs[0]: 鑲嵌", run.Screen);
+            run.Do("click UIItemHint.Equip_OnClick");
+            Assert.Equal("010501FA010000000401", run.WaitReceived(5, 54));
+            run.WaitFor("mosaic1/label_Title: 赤血石");
+            Assert.DoesNotContain(Bag + "0/label_Stack", run.Screen);
+
+            // The set stone's hint takes it off: 5 53 (gear's bag 1, npc 0, slot 4, item 62001, socket 1).
+            run.Do("click UIMosaic.GearItem_OnClick mosaic1/item");
+            Assert.Contains("卸下", run.Screen);
+            run.Do("click UIItemHint.OffEquip_OnClick");
+            Assert.Equal("010000000431F201", run.WaitReceived(5, 53));
+            run.WaitFor(Bag + "0/label_Stack: 2");
+            Assert.DoesNotContain("mosaic1/label_Title: 赤血石", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void TheFurnaceSmeltsTheKnifeIntoGearSplinters()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(Menu(EUIFunction.Furnace));
+            run.WaitFor("[UIFurnace]");
+            Assert.Contains("Tab0/Label_Caption: 裝備熔煉", run.Screen);
+            Assert.Contains(Bag + "0/label_Name: 青鋼刀", run.Screen);
+            Assert.Contains("label_HavePrice: 0", run.Screen);
+
+            run.Do("click UIFurnace.BagItem_OnClick " + Bag + "0");
+            run.Do("click UICountBox.Submit_OnClick");
+            run.WaitFor("label_SellMoney: 可獲得5裝備碎片");
+            run.Do("click UIFurnace.BagSell_OnClick");
+            run.WaitFor("[UICheckBox]");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            // 6 61: gear page (1), 1 entry: bag 1, slot 0, item 61003, 1.
+            Assert.Equal("010101004BEE0100", run.WaitReceived(6, 61));
+            run.WaitFor("label_HavePrice: 5");
+            Assert.DoesNotContain(Bag + "0/label_Name: 青鋼刀", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void ImprovingLeadsToEnhancingTheWeapon()
+    {
+        using (SmithReplies replies = new SmithReplies())
+        using (GameRun run = InTownAsSmith(replies))
+        {
+            run.Do("click UIMain.GearScore_OnClick");
+            run.WaitFor("[UIImprove]");
+            Match enhance = new Regex(@"scrollController/Item(\d+)/Label_Name: 強化裝備").Match(run.Screen);
+            Assert.True(enhance.Success, run.Screen);
+            run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item" + enhance.Groups[1].Value + "/Sprite_BG");
+            run.WaitFor("[UIWarrior]");
+            Assert.Contains("label_RequireMoneyNumber: 1000/10", run.Screen);
+
+            // Once, the weapon slot (6 21: mode 1, npc 0, warrior 0, EGear 6, no materials): level 1 for 10.
+            run.Do("click UIWarrior.EnhanceOne_OnClick");
+            Assert.Equal("01000000000600", run.WaitReceived(6, 21));
+            run.WaitFor("label_Action: 強化成功");
+            run.WaitFor("label_RequireMoneyNumber: 990/20");
+        }
+    }
+
+    [Fact]
+    public void TheGemEffectListsTheWornGems()
+    {
+        using (SmithReplies replies = new SmithReplies())
+        using (GameRun run = InTownAsSmith(replies))
+        {
+            run.Do("click UIMain.Career_OnClick");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.GemEffect_OnClick");
+            run.WaitFor("[UIGemEffect]");
+            Assert.Contains("label_Description: 攻擊 20", run.Screen);
+        }
+    }
+}

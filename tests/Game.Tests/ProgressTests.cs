@@ -1,0 +1,329 @@
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+// Jobs 16-19 (missions, achievements, teaching, hints), run as a player runs them from the town.
+public class ProgressTests
+{
+    const string MenuItem = "click UIMain.Function_OnClick Function/scrollView_Function/Grid/Item";
+    const string MissionRow = "scrollView_Mission/scrollController/Item0/";
+    const string AchievementRow = "achievementObject/sprite_AchievementBG/scrollView_Achievement/scrollController_Achievement/Item0/";
+
+    // The menu's items follow FunctionUIData_C's rows of group 1.
+    static string Menu(EUIFunction kind)
+    {
+        return MenuItem + MenuIndex(kind) + "/Sprite_BG";
+    }
+
+    static int MenuIndex(EUIFunction kind)
+    {
+        string[] rows = System.IO.File.ReadAllLines(System.IO.Path.Combine(GameRun.Root, "src/Tools/tables/FunctionUIData_C.txt"));
+        List<string> group1 = rows.Where(r => !r.StartsWith("#") && r.Split('\t').Length > 2 && r.Split('\t')[2] == "1").Select(r => r.Split('\t')[1]).ToList();
+        return group1.IndexOf(kind.ToString());
+    }
+
+    // Takes event mission 4001 on UIMission's Event tab and finishes it (11 2, then 11 4 after the confirmation).
+    static void DoEventMission(GameRun run)
+    {
+        run.Do(Menu(EUIFunction.Mission));
+        run.WaitFor("[UIMission]");
+        run.Do("click UIMission.EventTag_OnClick");
+        Assert.Contains(MissionRow + "Label_Name: 江湖傳聞", run.Screen);
+        Assert.Contains("sprite_TitleBG/label_Done: 進行中 0/5", run.Screen);
+        run.Do("click UIMission.MissionGo_OnClick " + MissionRow + "Sprite_Go");
+        run.WaitFor(MissionRow + "Label_Go: 進行中");
+        Assert.Equal("0400A10F", run.WaitReceived(11, 2));
+        Assert.Contains("sprite_TitleBG/label_Done: 進行中 1/5", run.Screen);
+        run.Do("click UIMission.MissionDone_OnClick " + MissionRow + "Sprite_Done");
+        run.WaitFor("label_Content: 確定完成此活動任務嗎？");
+        run.Do("click UICheckBox.Button_1_OnClick");
+        run.WaitFor("label_NoMission: 目前沒有活動任務");
+        Assert.Equal("0401A10F", run.WaitReceived(11, 4));
+    }
+
+    [Fact]
+    public void MissionsAreTakenAndHandedIn()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            // The main mission from UIMain's quest button: taken (11 2), done, handed in (11 1) for its reward.
+            run.Do("click UIMain.GetQuest_OnClick");
+            Assert.Contains("label_Quest: 拜見師父：前往接取", run.Screen);
+            Assert.Equal("0001E903", run.WaitReceived(11, 2));
+            run.Do("wait 10");
+            run.Do("click UIMain.GetQuest_OnClick");
+            Assert.Equal("0001E903", run.WaitReceived(11, 1));
+            run.WaitFor("label_Message: 完成任務：拜見師父");
+            run.WaitFor("label_Title: 拜見師父");
+            Assert.Contains("itemWidget/label_Stack: 500", run.Screen);
+            run.Do("click UIGetItemBox.Close_OnClick");
+            // The next main mission needs level 2: the button offers the stages and takes nothing.
+            run.Do("click UIMain.GetQuest_OnClick");
+            run.WaitFor("label_Content: 主線任務需要等級2，是否前往關卡提升等級？");
+            run.Do("click UICheckBox.Button_2_OnClick");
+            Assert.DoesNotContain("[UICheckBox]", run.Screen);
+            Assert.Single(run.Received, r => r.StartsWith("11 2 "));
+
+            // UIMission opens on its Activity tab: the activity missions and points that the town entry sent.
+            run.Do(Menu(EUIFunction.Mission));
+            run.WaitFor("[UIMission]");
+            Assert.Contains("sprite_ActivityBG/label_ActivityDone: 歷練值 20", run.Screen);
+            Assert.Contains("Label_Name: 每日登入", run.Screen);
+            Assert.Contains("Label_Progress: 1/1", run.Screen);
+            Assert.Contains("Label_Reward: 歷練+15", run.Screen);
+            // Daily missions wait for main mission 109, guild missions for level 23.
+            run.Do("click UIMission.DailyTag_OnClick");
+            Assert.Contains("label_Message: 完成主線「步兵學校」後開放", run.Screen);
+            run.Do("click UIMission.GuildTag_OnClick");
+            Assert.Contains("label_Message: 等級23開放", run.Screen);
+            Assert.Contains("sprite_ActivityBG/label_ActivityDone: 歷練值 20", run.Screen);
+            // The first chest (15 points) is claimed: 11 6 with its number.
+            run.Do("click UIMission.ActivityReward_OnClick progressBar_Activity/sprite_ActivityReward0");
+            Assert.Equal("01", run.WaitReceived(11, 6));
+            run.Do("click UIMission.Close_OnClick");
+
+            DoEventMission(run);
+            run.WaitFor("label_Message: 完成任務：江湖傳聞");
+            Assert.Contains("label_Title: 江湖傳聞", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void AnAchievementIsReachedAndItsRewardClaimed()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("17 1 "));
+            // Finishing event mission 4001 sets its flag (11 25): achievement 101 is reached (17 1), the server
+            // confirms it (17 4) and the notice shows.
+            DoEventMission(run);
+            Assert.Equal("6500", run.WaitReceived(17, 1));
+            run.WaitFor("label_Achievement: 江湖百曉生");
+            // ... and the server tells every player (17 7, the marquee).
+            run.WaitFor("label_Marquee: 恭喜Hero達成「江湖百曉生」：完成活動任務「江湖傳聞」");
+            run.Do("click UIMission.Close_OnClick");
+            run.Do("click UIGetItemBox.Close_OnClick");
+
+            // The menu opens the tab with the red dot: the row has its claim button and no state yet.
+            run.Do(Menu(EUIFunction.Achievement));
+            run.WaitFor("[UIAchievement]");
+            Assert.Contains("sprite_SpecialTag/sprite_SpecialRedDot/Label_Dot: ●", run.Screen);
+            Assert.Contains(AchievementRow + "Label_Name: 江湖百曉生", run.Screen);
+            Assert.Contains(AchievementRow + "Sprite_GetReward/Label: 領取", run.Screen);
+            Assert.DoesNotContain(AchievementRow + "Label_State", run.Screen);
+            run.Do("click UIAchievement.GetReward_OnClick " + AchievementRow + "Sprite_GetReward");
+            Assert.Equal("650000", run.WaitReceived(17, 2));
+            run.WaitFor(AchievementRow + "Label_State: 已領取");
+            Assert.DoesNotContain("Sprite_GetReward/Label", run.Screen);
+            Assert.DoesNotContain("sprite_SpecialRedDot", run.Screen);
+            run.WaitFor("label_Title: 成就獎勵");
+            Assert.Contains("itemWidget/label_Stack: 1000", run.Screen);
+
+            run.Do("click UIAchievement.OverviewTag_OnClick");
+            Assert.Contains("achievementObject/label_Progress_Overview: 1/2", run.Screen);
+            Assert.Contains("sprite_OverviewBG/label_Progress_Special: 1/1", run.Screen);
+            Assert.Contains("sprite_OverviewBG/label_AchievementProgress: 1/15", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void TheTutorialTeachesTheFirstMissionAndTheHelpPagesOpen()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick");
+            run.Login("pupil", "secret1");
+            // The server's tutorial flag at login: the first new-hand lesson opens with its dialog.
+            run.WaitFor("MissMaTeach_Title: 新手教學");
+            Assert.Contains("MissMaTeach_Message: 少俠初入江湖，先去拜見師父吧！", run.Screen);
+            run.Do("click UITeach.MissMaButton1_OnClick");
+            Assert.Contains("MaskTeach_Message: 點這裡接取主線任務", run.Screen);
+            Assert.DoesNotContain("MissMaTeach_Title", run.Screen);
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("17 10 "));
+            // Taking the mission ends the lesson: its flag goes to the server (17 10), which confirms it, and no
+            // lesson is left.
+            run.Do("click UIMain.GetQuest_OnClick");
+            Assert.Equal("0B00", run.WaitReceived(17, 10));
+            run.Do("wait 10");
+            Assert.DoesNotContain("[UITeach]", run.Screen);
+
+            // The help pages, from the skill screen's help button.
+            run.Do(Menu(EUIFunction.Skill));
+            run.WaitFor("[UISkill]");
+            run.Do("click UISkill.Tutorial_OnClick");
+            run.WaitFor("[UITutorial]");
+            Assert.Contains("label_Title: 技能", run.Screen);
+            Assert.Contains("scrollView_Tag/scrollController/Item1/Label_Name: 連擊", run.Screen);
+            run.Do("click UITutorial.Tutorial_OnClick scrollView_Tag/scrollController/Item1/Sprite_BG");
+            Assert.Contains("label_Title: 連擊", run.Screen);
+            Assert.Contains("label_Content: 連續攻擊敵人", run.Screen);
+            run.Do("click UITutorial.SocialTag_OnClick");
+            Assert.Contains("label_Title: 好友", run.Screen);
+            Assert.DoesNotContain("Label_Name: 連擊", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void RedDotsFollowWhatIsLeftToDoAndAPlayerHintActsOnAFriend()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            // The mission menu item has a dot: a chest is claimable and the event mission is open.
+            string missionDot = "Grid/Item" + MenuIndex(EUIFunction.Mission) + "/Sprite_Dot/Label_Dot: ●";
+            Assert.Contains(missionDot, run.Screen);
+            run.Do(Menu(EUIFunction.Mission));
+            run.WaitFor("[UIMission]");
+            Assert.Contains("sprite_ActivityRedDot/Label_Dot: ●", run.Screen);
+            Assert.Contains("sprite_EventRedDot/Label_Dot: ●", run.Screen);
+            Assert.DoesNotContain("sprite_DailyRedDot", run.Screen);
+            run.Do("click UIMission.ActivityReward_OnClick progressBar_Activity/sprite_ActivityReward0");
+            run.WaitFor("[UIMission]");
+            run.Do("wait 10");
+            Assert.DoesNotContain("sprite_ActivityRedDot", run.Screen);
+            Assert.Contains("sprite_EventRedDot/Label_Dot: ●", run.Screen);
+            run.Do("click UIMission.Close_OnClick");
+
+            // A friend's row opens the player hint: the rows for a friend, and Info asks for the player (15 1:
+            // u16 server 1, u8 0, u32 role 2001).
+            run.Do("click UIMain.Mail_OnClick");
+            run.WaitFor("[UISocial]");
+            run.Do("click UISocial.FriendTag_OnClick");
+            run.Do("click UISocial.Friend_OnClick friend/scrollView_Friend/Grid/Item0/Sprite_BG");
+            run.WaitFor("[UIPlayerHint]");
+            string hint = run.Screen.Substring(run.Screen.IndexOf("[UIPlayerHint]"));
+            Assert.Contains("label_Name: LinYi", hint);
+            Assert.Contains("label_Whisper: 私聊", hint);
+            Assert.Contains("label_Invite: 刪除好友", hint);
+            Assert.Contains("label_Black: 加入黑名單", hint);
+            run.Do("click UIPlayerHint.Info_OnClick");
+            Assert.Equal("010000D1070000", run.WaitReceived(15, 1));
+            run.WaitFor("[UICheckOtherPlayer]");
+            Assert.DoesNotContain("[UIPlayerHint]", run.Screen);
+        }
+    }
+}
+
+// The rules that the mission screen's red dots rest on (Mission's *HaveRedDot), called directly.
+public class ProgressRuleTests
+{
+    static Mission NewMission(byte level = 30)
+    {
+        Singleton<Role>.Inst.roleData.level = level;
+        Mission mission = new Mission();
+        mission.Reset();
+        return mission;
+    }
+
+    // Activity points against the six chests (15, 40, 70, 110, 150, 200), chest n claimed when bit n-1 is set.
+    [Theory]
+    [InlineData(14, 0, false)]
+    [InlineData(15, 0, true)]
+    [InlineData(15, 1, false)]
+    [InlineData(40, 1, true)]
+    [InlineData(69, 3, false)]
+    [InlineData(200, 63, false)]
+    [InlineData(200, 31, true)]
+    public void AnActivityChestReachedAndUnclaimedShowsADot(byte points, byte claimed, bool dot)
+    {
+        Mission mission = NewMission();
+        mission.SetMissionCount(EMission.Activity, points, false);
+        mission.activityRewardFlag = claimed;
+        Assert.Equal(dot, mission.ActivityHaveRedDot());
+    }
+
+    // Daily missions open after main mission 109 and show a dot until ten are done.
+    [Theory]
+    [InlineData(108, 0, false)]
+    [InlineData(109, 9, true)]
+    [InlineData(109, 10, false)]
+    public void DailyMissionsShowADotOnceOpenUntilTenAreDone(ushort lastMain, byte done, bool dot)
+    {
+        Mission mission = NewMission();
+        mission.lastMainMissionId = lastMain;
+        mission.SetMissionCount(EMission.Daily, done, false);
+        Assert.Equal(dot, mission.DailyHaveRedDot());
+    }
+
+    // An event mission shows a dot while its level is reached, its prerequisite's flag is set and its own is
+    // not, and fewer than five events are done.
+    [Theory]
+    [InlineData(30, true, false, 0, true)]
+    [InlineData(9, true, false, 0, false)]
+    [InlineData(30, false, false, 0, false)]
+    [InlineData(30, true, true, 0, false)]
+    [InlineData(30, true, false, 5, false)]
+    public void AnOpenEventMissionShowsADot(byte level, bool prerequisiteDone, bool ownDone, byte eventsDone, bool dot)
+    {
+        Mission mission = NewMission(level);
+        Data data = Singleton<Data>.Inst;
+        data.missionData = new Dictionary<ushort, MissionData>
+        {
+            { 4001, new MissionData { Id = 4001, kind = EMission.Event, isDailyFlag = true, flagId = 1 } },
+            { 4002, new MissionData { Id = 4002, kind = EMission.Event, isDailyFlag = false, flagId = 3, requireLv = 10, requireMission = 4001 } },
+        };
+        data.eventMissionList = new List<ushort> { 4002 };
+        if (prerequisiteDone)
+            mission.eventDailyFlag = Function.SetFlag(mission.eventDailyFlag, 1, true);
+        if (ownDone)
+            mission.eventForeverFlag = Function.SetFlag(mission.eventForeverFlag, 3, true);
+        mission.SetMissionCount(EMission.Event, eventsDone, false);
+        Assert.Equal(dot, mission.EventHaveRedDot());
+    }
+}
+
+// The rules of the achievements' red dots (Achievement.AchieveRankHaveRedDot, AchieveHaveRedDot), called directly.
+public class ProgressAchievementRuleTests
+{
+    // Sixteen Normal achievements (ids 1-16) and one limit reward (20), the first `done` of them done and
+    // claimed, the limit reward done too.
+    static Achievement WithDone(byte rank, int done)
+    {
+        Dictionary<ushort, AchievementData> table = new Dictionary<ushort, AchievementData>();
+        for (ushort id = 1; id <= 16; id++)
+            table.Add(id, new AchievementData { Id = id, tagKind = EAchievementTag.Normal, conditionKind = EAchievement.PlayerLv, parameter = new uint[4] });
+        table.Add(20, new AchievementData { Id = 20, tagKind = EAchievementTag.LimitReward_Lv, conditionKind = EAchievement.PlayerLv, parameter = new uint[4] });
+        Singleton<Data>.Inst.achievementData = table;
+        byte[] flags = new byte[125];
+        for (int id = 1; id <= done; id++)
+            flags = Function.SetFlag(flags, id, true);
+        flags = Function.SetFlag(flags, 20, true);
+        Achievement achievement = new Achievement();
+        achievement.rank = rank;
+        achievement.SetDoneFlag((byte[])flags.Clone());
+        achievement.SetRewardFlag((byte[])flags.Clone());
+        return achievement;
+    }
+
+    // The rank reward waits for the rank's count of done achievements (0, 15, 45, ...); limit rewards don't
+    // count, and rank 11 has no reward left.
+    [Theory]
+    [InlineData(0, 0, true)]
+    [InlineData(1, 14, false)]
+    [InlineData(1, 15, true)]
+    [InlineData(2, 16, false)]
+    [InlineData(11, 16, false)]
+    public void TheRankRewardWaitsForEnoughAchievements(byte rank, int done, bool dot)
+    {
+        Assert.Equal(dot, WithDone(rank, done).AchieveRankHaveRedDot());
+    }
+
+    // A tab has a dot while one of its achievements is done and its reward not claimed.
+    [Fact]
+    public void ATabHasADotForADoneUnclaimedAchievement()
+    {
+        Achievement achievement = WithDone(1, 3);
+        Assert.False(achievement.AchieveHaveRedDot());
+        Assert.Empty(achievement.redDotHash);
+
+        byte[] done = new byte[125];
+        foreach (int id in new[] { 1, 2, 3, 4, 20 })
+            done = Function.SetFlag(done, id, true);
+        achievement.SetDoneFlag(done);
+        Assert.True(achievement.AchieveHaveRedDot());
+        Assert.Equal(new[] { EAchievementTag.Normal }, achievement.redDotHash);
+        Assert.True(achievement.GetDoneFlag(4));
+        Assert.False(achievement.GetRewardFlag(4));
+        Assert.False(achievement.GetDoneFlag(30));
+    }
+}

@@ -1,0 +1,306 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Jobs 20-24 (the store, VIP and paying, the exchange, the market, the rewards), run as a player runs them from the
+// town, on the replies of stubs/GameServer/replies/15-shops.txt.
+public class ShopsTests
+{
+    const string Goods = "panel_MallItem/scrollController_MallItem/Page0/Item";
+
+    // The menu's items follow FunctionUIData_C's rows of group 1.
+    static string Menu(EUIFunction kind)
+    {
+        string[] rows = File.ReadAllLines(Path.Combine(GameRun.Root, "src/Tools/tables/FunctionUIData_C.txt"));
+        List<string> group1 = rows.Where(r => !r.StartsWith("#") && r.Split('\t').Length > 2 && r.Split('\t')[2] == "1").Select(r => r.Split('\t')[1]).ToList();
+        return "click UIMain.Function_OnClick Function/scrollView_Function/Grid/Item" + group1.IndexOf(kind.ToString()) + "/Sprite_BG";
+    }
+
+    // A copy of the reply files in which the account with a role ("hero") is a paying, long-standing one: the
+    // login answer turns open beta on (appFunctionSwitch flag 3, which shows the payment pages), its role is VIP 2
+    // with 10000 money (what the market asks of a trader) and has logged in 2 days, day 1's reward taken (role
+    // data kind 5, added when the town entry lacks it).
+    sealed class PayingReplies : IDisposable
+    {
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
+
+        public PayingReplies()
+        {
+            Directory.CreateDirectory(Folder);
+            foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
+            {
+                string text = File.ReadAllText(file);
+                if (Path.GetFileName(file) == "50-login.txt")
+                {
+                    text = text.Replace("str \"hero\" str \"secret1\" u8 0 date now", "str \"hero\" str \"secret1\" u8 4 date now");
+                    text = new Regex(@"u32 1000(\s+# money)").Replace(text, "u32 10000$1", 1);
+                    text = new Regex(@"u8 0(\s+# vip)").Replace(text, "u8 2$1", 1);
+                    if (!text.Contains("send 2 3 u8 5 "))
+                        text = text.Replace("    send 2 3 u8 0\n", "    send 2 3 u8 5 u32 0 u8 0 u8 2 u8 1 u8 0 u8 0 u8*4 0\n    send 2 3 u8 0\n");
+                }
+                File.WriteAllText(Path.Combine(Folder, Path.GetFileName(file)), text);
+            }
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(Folder, true); } catch (Exception) { }
+        }
+    }
+
+    static GameRun InTownPaying(PayingReplies replies)
+    {
+        GameRun run = new GameRun(replies.Folder);
+        run.WaitFor("[UIContract]");
+        run.Do("click UIContract.Yes_OnClick");
+        run.Login("hero", "secret1");
+        run.WaitFor("[UIMain]");
+        return run;
+    }
+
+    [Fact]
+    public void TheStoreSellsForTheRolesMoney()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(Menu(EUIFunction.Store));
+            run.WaitFor("[UIStore]");
+            Assert.Contains("Tag0/label_Caption: 金幣商店", run.Screen);
+            Assert.Contains("Tag1/label_Caption: 元寶商店", run.Screen);
+            Assert.Contains(Goods + "/item/label_Name: 淬體丹", run.Screen);
+            Assert.Contains(Goods + "/label_Prece2: 100", run.Screen);
+            Assert.Contains("label_Time: 五顆淬體丹，每人限購兩次。\n    （可購買2/2）", run.Screen);
+
+            // One of goods 1 for 100 money: 5 80 (u16 id, u16 count, u8 money, u32 total, no items); the answer
+            // leaves 900.
+            run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
+            Assert.Contains("sprite_BG/label_Title: 購買數量", run.Screen);
+            run.Do("click UICountBox.Submit_OnClick");
+            Assert.Equal("010001000264000000" + "00", run.WaitReceived(5, 80));
+            run.WaitFor("label_MyMoney: 900");
+            Assert.Contains("label_Money: 900", run.Screen);
+
+            // The limited goods: once bought, the buy record that the server sends leaves one of two.
+            run.Do("click UIStore.Buy_OnClick " + Goods + "(Clone)/sprite_Buy");
+            run.Do("click UICountBox.Submit_OnClick");
+            run.WaitFor("（可購買1/2）");
+            Assert.Contains("label_MyMoney: 450", run.Screen);
+
+            // The cash page: three of goods 3 cost 150, more than the role's 100 cash; nothing is sent.
+            run.Do("click UIStore.Tag_OnClick panel_Tags/scrollController_Tags/Tag1");
+            Assert.Contains(Goods + "/label_Time: 十顆淬體丹。", run.Screen);
+            int sent = run.Received.Count(r => r.StartsWith("5 80 "));
+            run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
+            run.Do("click UICountBox.Add_OnClick");
+            run.Do("click UICountBox.Add_OnClick");
+            run.Do("click UICountBox.Submit_OnClick");
+            run.WaitFor("label_Content: 元寶不足");
+            Assert.Equal(sent, run.Received.Count(r => r.StartsWith("5 80 ")));
+        }
+    }
+
+    [Theory]
+    [InlineData(Mall.ELimitKind.Count, 0, false, 2)]
+    [InlineData(Mall.ELimitKind.Count, 1, false, 1)]
+    [InlineData(Mall.ELimitKind.Count, 2, true, 0)]
+    [InlineData(Mall.ELimitKind.Once, 0, false, 1)]
+    [InlineData(Mall.ELimitKind.Once, 1, true, 0)]
+    public void LimitedGoodsSellOutAfterTheirLimit(Mall.ELimitKind limitKind, int bought, bool soldOut, int canBuy)
+    {
+        Mall mall = Singleton<Mall>.Inst;
+        MallData mallData = new MallData { id = 901, limitKind = (byte)limitKind, limitNum = 2, limitFlag = 1 };
+        mall.buyRecords.Clear();
+        mall.oneMallItems.Clear();
+        if (limitKind == Mall.ELimitKind.Count)
+            mall.buyRecords.Add((ushort)bought);
+        else
+            mall.oneMallItems[901] = new Mall.OneMallItem { storeId = 901, haved = (byte)bought };
+
+        Assert.Equal(soldOut, mall.Check_SoldOut(mallData, 0));
+        Assert.Equal(canBuy, mall.Get_CanBuyMaxNum(mallData, 0));
+    }
+
+    [Fact]
+    public void VipLevelsShowAndSellTheirGoodsForCash()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(Menu(EUIFunction.Vip));
+            run.WaitFor("label_StoredValue: 再儲值350元寶即可成為VIP2");
+            Assert.Contains("Page0/label_VipLv: VIP 1", run.Screen);
+            Assert.Contains("Page0/goodsitem/label_Name: 淬體丹", run.Screen);
+            Assert.Contains("Page1/label_NotBuy: VIP2可購買", run.Screen);
+            // Outside open beta there are no payment pages.
+            Assert.DoesNotContain("panel_Prepaid", run.Screen);
+
+            // VIP 1's goods for 50 cash: 2 41 (u8 level, u8 1 buy, i32 price).
+            run.Do("click UIVIP.Buy_OnClick panel_Vip/scrollController_Vip/Page0/BuyBtn");
+            Assert.Equal("010132000000", run.WaitReceived(2, 41));
+            run.WaitFor("label_Message: 購買成功");
+            Assert.Contains("label_NowCashCount: 50", run.Screen);
+
+            // The market asks for VIP 2.
+            run.Do("click UIVIP.Close_OnClick");
+            run.Do(Menu(EUIFunction.Market));
+            run.WaitFor("[UIMarket]");
+            run.Do("click UIMarket.Buy_OnClick");
+            run.WaitFor("label_Content: 需要VIP2才能使用，是否前往儲值？");
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("16 7 "));
+        }
+    }
+
+    [Fact]
+    public void PayingThroughTheBillingStandInsIsNotPaid()
+    {
+        using (PayingReplies replies = new PayingReplies())
+        using (GameRun run = InTownPaying(replies))
+        {
+            run.Do(Menu(EUIFunction.Vip));
+            run.WaitFor("[UIVIP]");
+            run.Do("click UIVIP.Tag_OnClick tag_Prepaid");
+            string package = "panel_Prepaid_MyCard/scrollController_Prepaid_MyCard/Page0/Item";
+            Assert.Contains(package + "/payNum: NT$ 150", run.Screen);
+            Assert.Contains(package + "/getNum: 300", run.Screen);
+            Assert.Contains("label_NowCashCount: 100", run.Screen);
+
+            int received = run.Received.Count;
+            run.Do("click UIVIP.MCBuyBtn_OnClick " + package + "/button_Buy");
+            run.Do("wait 30");
+            Assert.Contains("[CashFlow] buy with MyCard: 300元寶 for 150", run.Log);
+            // Nothing is credited and nothing of the purchase reaches the game server.
+            Assert.Contains("label_NowCashCount: 100", run.Screen);
+            Assert.Contains("label_Cash: 100", run.Screen);
+            Assert.Equal(received, run.Received.Count);
+        }
+    }
+
+    [Fact]
+    public void TheExchangeTradesItemsForGoods()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(Menu(EUIFunction.Activity));
+            run.WaitFor("[UIActivity]");
+            run.Do("click UIActivity.ActivityStor_OnClick");
+            run.WaitFor("[UIExchange]");
+            // The prestige page opens at level 17.
+            Assert.Contains("label_NoOpen: 等級達到17級開放", run.Screen);
+
+            run.Do("click UIExchange.Tag_OnClick panel_Tags/scrollController_Tags/Tag1");
+            Assert.Contains("label_MyCash: 5", run.Screen);
+            Assert.Contains(Goods + "/item/label_Name: 青鋼刀", run.Screen);
+
+            // Two knives need 6 pills, more than the 5 in the bag: refused, nothing sent.
+            run.Do("click UIExchange.Exchange_OnClick " + Goods + "/sprite_Buy");
+            Assert.Contains("label_Content: 需要3個淬體丹", run.Screen);
+            run.Do("click UICountBox.Add_OnClick");
+            run.Do("click UICountBox.Submit_OnClick");
+            run.WaitFor("label_Message: 淬體丹不足");
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("5 80 "));
+
+            // One knife: 5 80 with the pills it is paid with (bag 1 slot 1, item 31042, 3).
+            run.Do("click UIExchange.Exchange_OnClick " + Goods + "/sprite_Buy");
+            run.Do("click UICountBox.Submit_OnClick");
+            Assert.Equal("0C00010005030000000101014279" + "0300", run.WaitReceived(5, 80));
+            run.WaitFor("label_MyCash: 2");
+        }
+    }
+
+    [Fact]
+    public void TheExchangeEventExchangesWhatIsDue()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(Menu(EUIFunction.Change));
+            run.WaitFor("[UIChange]");
+            Assert.Contains("changeController0/limitText: 5/3", run.Screen);
+            Assert.Contains("changeController0/lotteryText: 已兌換0/1", run.Screen);
+            Assert.Contains("changeController3/limitText: 淬體丹", run.Screen);
+
+            // Not reached (1 of 3) and used up (1 of 1): refused on the client.
+            run.Do("click UIChange.Lottery changeController1");
+            run.WaitFor("label_Message: 關卡兌換的條件尚未達成");
+            run.Do("click UIChange.Lottery changeController2");
+            run.WaitFor("label_Message: 任務兌換的兌換次數已用完");
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("20 55 "));
+
+            run.Do("click UIChange.Lottery changeController0");
+            Assert.Equal("01", run.WaitReceived(20, 55));
+            run.WaitFor("changeController0/lotteryText: 已兌換1/1");
+        }
+    }
+
+    [Fact]
+    public void TheMarketBuysAndListsGoods()
+    {
+        using (PayingReplies replies = new PayingReplies())
+        using (GameRun run = InTownPaying(replies))
+        {
+            run.Do(Menu(EUIFunction.Market));
+            run.WaitFor("[UIMarket]");
+            Assert.Contains("panel_Buy/label_Tip: 目前沒有商品", run.Screen);
+            // Weapons, then knives: 16 1 for main 1, sub 1, the level band of level 1.
+            run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag0");
+            Assert.Contains("Tag1/label_Caption: 刀", run.Screen);
+            run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag1");
+            Assert.Equal("010101", run.WaitReceived(16, 1));
+            string goods = "panel_Buy/scrollController_Buy/Goods0";
+            run.WaitFor(goods + "/label_Name: Smith");
+            Assert.Contains(goods + "/item/label_Name: 青鋼刀", run.Screen);
+            Assert.Contains(goods + "/label_Price: 300", run.Screen);
+
+            run.Do("click UIMarket.MarketGoods_OnClick " + goods);
+            run.Do("click UIMarket.Buy_OnClick");
+            Assert.Equal("010101" + "0100" + "4BEE" + "591B0000" + "2C010000", run.WaitReceived(16, 7));
+            run.WaitFor("label_Message: 購買成功");
+            Assert.Contains("label_Money: 9700", run.Screen);
+            Assert.Contains("panel_Buy/label_Tip: 目前沒有商品", run.Screen);
+
+            // Selling one pill for 200: 16 5 (u16 item, u8 bag, u16 slot, u8 main 4, u8 sub 2, u8 band 1, u32 price,
+            // u16 count).
+            run.Do("click UIMarket.SellTag_OnClick");
+            run.Do("click UIMarket.SellSubTag_OnClick panel_SellTag/scrollController_SellSubTag/Line1/Item");
+            Assert.Contains("BagItem0/item/label_Name: 淬體丹", run.Screen);
+            run.Do("click UIMarket.BagItem_OnClick panel_Sell/scrollController_Bag/BagItem0");
+            run.Do("type UIMarket.panel_SellInfo/marketSellInfo/input_Price 200");
+            run.Do("click UIMarket.AddGoods_OnClick");
+            Assert.Equal("4279" + "01" + "0100" + "040201" + "C8000000" + "0100", run.WaitReceived(16, 5));
+            run.WaitFor("label_Message: 上架成功");
+
+            run.Do("click UIMarket.SellingTag_OnClick");
+            run.WaitFor("MyGoods0/label_Caption: 淬體丹");
+            Assert.Contains("MyGoods0/label_Price: 200", run.Screen);
+            Assert.Contains("label_SellingCount: 1/20", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void TheDailyLoginRewardIsClaimedOnce()
+    {
+        using (PayingReplies replies = new PayingReplies())
+        using (GameRun run = InTownPaying(replies))
+        {
+            run.Do(Menu(EUIFunction.LoginAward));
+            run.WaitFor("[UILoginAward]");
+            string award = "LoginAward/panel_Award/awardController/Award";
+            Assert.Contains("tabButton1/tabLabel: 連續登入", run.Screen);
+            Assert.Contains(award + "0/ItemWidget_Reward/Label_Name: 第1天", run.Screen);
+            Assert.Contains(award + "0/Sprite_MonthGet/Label_Got: 已領取", run.Screen);
+            Assert.Contains(award + "1/ItemWidget_Reward/label_ItemName: 淬體丹", run.Screen);
+            Assert.Contains(award + "1/Sprite_Light/Label_Light: 領取", run.Screen);
+            // Day 3 is not reached yet.
+            Assert.DoesNotContain(award + "2/Sprite_Light", run.Screen);
+
+            // Day 2: 2 30 (u16 DailyLoginReward_C id, u8 1 daily, u8 day).
+            int month = DateTime.Now.Month;
+            run.Do("click UILoginAward.Award_OnClick " + award + "1/Sprite_Button");
+            Assert.Equal(((ushort)(month * 10 + 2)).ToString("X2") + "00" + "0102", run.WaitReceived(2, 30));
+            run.WaitFor("label_Message: 領取成功");
+            Assert.Contains(award + "1/Sprite_MonthGet/Label_Got: 已領取", run.Screen);
+            Assert.DoesNotContain("Sprite_Light/Label_Light", run.Screen);
+        }
+    }
+}
