@@ -746,13 +746,13 @@ public class CompositeColnum
 /// </summary>
 public enum CompositeProto : byte
 {
-    MSG_RECORD = 49,
-    MSG_FIGHT = 50,
-    MSG_COMPOSITE = 51,
-    MSG_OPEN_CHALLENGE = 52,
-    MSG_FIGHT_AGAIN = 53,
-    MSG_COMPOSITE_COMMIT = 54,
-    MSG_MERGE = 55,
+    MSG_RECORD = 50,
+    MSG_FIGHT = 51,
+    MSG_COMPOSITE = 52,
+    MSG_OPEN_CHALLENGE = 53,
+    MSG_FIGHT_AGAIN = 54,
+    MSG_COMPOSITE_COMMIT = 55,
+    MSG_MERGE = 60,
 }
 
 /// <summary>

@@ -1353,7 +1353,7 @@ public class PVPRoomSimpleInfo
 /// </summary>
 public enum PacketType : byte
 {
-    PLAYER_QUERY = 4,
+    PLAYER_QUERY = 15,
     LEADERBOARD_QUERY = 19,
     ACTIVITY_TASK_INFO = 20,
 }

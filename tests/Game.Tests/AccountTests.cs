@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading.Tasks;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -63,40 +63,40 @@ public class AccountTests
             Assert.Equal(new[] { "1 1 " + LoginBody(0, "hero", "secret1"), "1 1 " + LoginBody(2, "hero", "secret1") }, logins);
 
             // The server goes down: the client sees the connection close, fails to connect again and asks.
-            Process server = (Process)typeof(GameRun).GetField("server", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(run);
-            server.Kill(true);
-            server.WaitForExit();
+            run.StopServer();
             run.WaitFor("label_Content: 與伺服器的連線中斷，是否重新連線？");
             Assert.Contains("label_Button_1: 重新連線", run.Screen);
-            // It comes back on the same port; 重新連線 logs in again (ELogin.Reconnect) and enters the town.
+            // It comes back; 重新連線 logs in again (ELogin.Reconnect) and enters the town again: its stage loads and
+            // the client says so (4 12).
+            run.StartServer();
             string port = Regex.Match(Encoding.UTF8.GetString(run.patchFiles["1/ResourcesAndroid/ServerList.txt"]), "\"port\": (\\d+)").Groups[1].Value;
-            using (Process again = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\" " + port + " \"" + Path.Combine(GameRun.Root, "stubs/GameServer/replies") + "\"")
-                { RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false }))
+            WaitListening(int.Parse(port));
+            run.Do("click UICheckBox.Button_1_OnClick");
+            for (int waited = 0; run.Received.Count(r => r.StartsWith("4 12 ")) < 2; waited += 10)
             {
-                try
-                {
-                    Assert.True(again.StandardError.ReadLineAsync().Wait(20000), "the server did not start");
-                    run.Do("click UICheckBox.Button_1_OnClick");
-                    Assert.Equal("recv 1 1 " + LoginBody(3, "hero", "secret1"), ReadLine(again));
-                    // The town is entered again: its stage loads and the client says so (4 12).
-                    while (!ReadLine(again).StartsWith("recv 4 12 "))
-                    {
-                    }
-                    Assert.DoesNotContain("[UICheckBox]", run.Do("wait 3"));
-                }
-                finally
-                {
-                    again.Kill(true);
-                }
+                Assert.True(waited < 600, "the town was not entered again; the server received:\n" + string.Join("\n", run.Received));
+                run.Do("wait 10");
             }
+            Assert.Equal("1 1 " + LoginBody(3, "hero", "secret1"), run.Received.Last(r => r.StartsWith("1 1 ")));
+            Assert.DoesNotContain("[UICheckBox]", run.Screen);
         }
     }
 
-    static string ReadLine(Process server)
+    static void WaitListening(int port)
     {
-        Task<string> line = server.StandardOutput.ReadLineAsync();
-        Assert.True(line.Wait(20000), "the server received nothing more");
-        return line.Result;
+        for (int tries = 0; ; tries++)
+        {
+            try
+            {
+                using (TcpClient client = new TcpClient("127.0.0.1", port))
+                    return;
+            }
+            catch (SocketException)
+            {
+                Assert.True(tries < 200, "the game server did not start");
+                Thread.Sleep(100);
+            }
+        }
     }
 
     static string LoginBody(byte loginKind, string account, string password)

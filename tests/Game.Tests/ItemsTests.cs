@@ -27,46 +27,16 @@ public class ItemsTests
         return Bag + cell.Groups[1].Value;
     }
 
-    // A copy of the reply files in which the role is level 20 (enhancing needs 11), wears gem 33001 and has a bag
-    // of the items the other jobs need: slot 0 the knife 61003, 1 five 31042, 2 two lucky bags 32001, 3 three
-    // energy tonics 32002, 4 the wrist guard 62001 with two sockets, 5 two stones 64001, 6 the purple boots 62002
-    // (level 71), 7 three identify charms 31012.
-    sealed class SmithReplies : IDisposable
+    // Account "smith" (50-login.txt) has a role of level 20 (enhancing needs 11) that wears gem 33001, with a bag of
+    // the items these jobs need: slot 0 the knife 61003, 1 five 31042, 2 two lucky bags 32001, 3 three energy
+    // tonics 32002, 4 the wrist guard 62001 with two sockets, 5 two stones 64001, 6 the purple boots 62002 (level
+    // 71), 7 three identify charms 31012.
+    static GameRun InTownAsSmith()
     {
-        public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
-
-        public SmithReplies()
-        {
-            Directory.CreateDirectory(Folder);
-            foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
-            {
-                string text = File.ReadAllText(file).Replace("\r", "");
-                if (Path.GetFileName(file) == "50-login.txt")
-                {
-                    text = new Regex(@"u16 1(\s+# level)").Replace(text, "u16 20$1", 1);
-                    text = new Regex(@"u16\*6 0(\s+# gem\[6\])").Replace(text, "u16 1 u16*5 0$1", 1);
-                    string bag = "    send 2 3 u8 20 u16 40 u8 1\n        u8 8\n" + string.Concat(new[] {
-                        (61003, 1, 1), (31042, 5, 1), (32001, 2, 0), (32002, 3, 0), (62001, 1, 1), (64001, 2, 0), (62002, 1, 3), (31012, 3, 0) }
-                        .Select((item, slot) => string.Format("        u8 {0} u16 {1} u16 {2} u32 {3} u8 {4} u8 0 u16 0 u16 0 u8 0 u16*3 0 u8*8 0 u8*6 0\n", slot, item.Item1, item.Item2, slot + 1, item.Item3)));
-                    text = new Regex(@"    send 2 3 u8 20 u16 40 u8 1\n.*?(?=    # Kind 22)", RegexOptions.Singleline).Replace(text, bag, 1);
-                    Assert.Contains("u8 7 u16 31012", text);
-                }
-                File.WriteAllText(Path.Combine(Folder, Path.GetFileName(file)), text);
-            }
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(Folder, true); } catch (Exception) { }
-        }
-    }
-
-    static GameRun InTownAsSmith(SmithReplies replies)
-    {
-        GameRun run = new GameRun(replies.Folder);
+        GameRun run = new GameRun();
         run.WaitFor("[UIContract]");
         run.Do("click UIContract.Yes_OnClick");
-        run.Login("hero", "secret1");
+        run.Login("smith", "secret1");
         run.WaitFor("[UIMain]");
         return run;
     }
@@ -84,8 +54,8 @@ public class ItemsTests
         using (GameRun run = GameRun.InTown())
         {
             OpenBag(run);
-            Assert.Contains("label_Bag: 2/40", run.Screen);
-            Assert.Contains(Bag + "1/label_Stack: 5", run.Screen);
+            Assert.Contains("label_Bag: 4/40", run.Screen);
+            Assert.Contains(Cell(run, "淬體丹") + "/label_Stack: 5", run.Screen);
 
             // The knife's hint offers what a bag's gear allows; equipping sends 5 55 (bag 1, slot 0, item 61003,
             // warrior 0, npc 0, EGear 6 the weapon, last), and the answer moves it to the weapon slot.
@@ -95,7 +65,7 @@ public class ItemsTests
             Assert.Contains("label_subFuncs[0]: 刪除\n  label_subFuncs[1]: 出售\n  label_subFuncs[2]: 裝備", run.Screen.Replace("\r", ""));
             run.Do("click UIItemHint.Equip_OnClick");
             Assert.Equal("01004BEE000000000601", run.WaitReceived(5, 55));
-            run.WaitFor("label_Bag: 1/40");
+            run.WaitFor("label_Bag: 3/40");
             Assert.Contains("gearItems5/label_Name: 青鋼刀", run.Screen);
 
             // Selling one of the five 31042 (price 10) through UICountBox: 5 60 (1 entry: bag 1, slot 1, item, 1).
@@ -113,7 +83,7 @@ public class ItemsTests
             run.WaitFor("label_subFuncs[2]: 卸下");
             run.Do("click UIItemHint.OffEquip_OnClick");
             Assert.Equal("00000000064BEE", run.WaitReceived(5, 56));
-            run.WaitFor("label_Bag: 2/40");
+            run.WaitFor("label_Bag: 4/40");
             Assert.DoesNotContain("gearItems5/label_Name", run.Screen);
         }
     }
@@ -121,8 +91,7 @@ public class ItemsTests
     [Fact]
     public void UsingALuckyBagShowsWhatItGaveAndOffersTheBetterHelm()
     {
-        using (SmithReplies replies = new SmithReplies())
-        using (GameRun run = InTownAsSmith(replies))
+        using (GameRun run = InTownAsSmith())
         {
             OpenBag(run);
 
@@ -156,8 +125,7 @@ public class ItemsTests
     [Fact]
     public void StonesAreSetInAGearsSocketsAndTakenOff()
     {
-        using (SmithReplies replies = new SmithReplies())
-        using (GameRun run = InTownAsSmith(replies))
+        using (GameRun run = InTownAsSmith())
         {
             OpenBag(run);
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
@@ -209,10 +177,71 @@ public class ItemsTests
     }
 
     [Fact]
+    public void TheCompositeFusesALuckyBagAndWinsAPieceInAChallenge()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            // Opening asks the server (6 52), which sends the pieces held (5 72) and opens the screen.
+            run.Do(Menu(EUIFunction.Composite));
+            run.WaitFor("[UIComposite]");
+            Assert.Equal("-", run.WaitReceived(6, 52));
+
+            // The composite tag fuses the bag's materials: 2 of 31042 and 100 money make a lucky bag (6 60:
+            // composite 1, once, 1 material: 31042 of bag 1 slot 1, 2).
+            run.Do("click UIComposite.Tag_OnClick panel_Tag/mTagScroll/Tag2/Sprite_BG");
+            Assert.Contains("mTitleLab: 合成融合", run.Screen);
+            Assert.Contains("clipData0/stack: 5/2", run.Screen);
+            Assert.Contains("mDemandLab: 1000/100", run.Screen);
+            run.Do("click UIComposite.DoComposite");
+            Assert.Equal("0100010142790101000200", run.WaitReceived(6, 60));
+            run.WaitFor("合成成功");
+            Assert.Contains("clipData0/stack: 3/2", run.Screen);
+            Assert.Contains("mDemandLab: 900/100", run.Screen);
+
+            // The items tag makes 體力丹 of pieces: the missing one (64001) is won by challenging npc 1
+            // (6 53 for the material, then 6 51: challenger 1, role 1, once, formation 0); UICompositeFightEnd
+            // shows the win.
+            run.Do("click UIComposite.Tag_OnClick panel_Tag/mTagScroll/Tag1/Sprite_BG");
+            Assert.Contains("panel_Item/mItemScroll/Item0/Label_Name: 體力丹", run.Screen);
+            Assert.Contains("clipData1/stack: 0", run.Screen);
+            run.Do("click UIComposite.Clip_OnClick clipData1/eventTrigger");
+            Assert.Equal("01FA", run.WaitReceived(6, 53));
+            run.WaitFor("Role0/Label_Name: 石敢當");
+            run.Do("click UIComposite.ChallengeRole_OnClick mFight/panel_Challenge/scrollController_Challenge/Role0/Sprite_BG");
+            run.Do("click UIComposite.SendFight");
+            Assert.Equal("01010000000101", run.WaitReceived(6, 51));
+            run.WaitFor("[UICompositeFightEnd]");
+            Assert.Contains("label_Result: 第1場挑戰勝利", run.Screen);
+            Assert.Contains("itemName: 赤血石", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void AStarOnTheWristGuardShowsItBeforeAndAfter()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            OpenBag(run);
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
+            Assert.Contains("升星", run.Screen);
+            run.Do("click UIItemHint.Evolution_OnClick");
+            Assert.Contains("label_Evolution_Money: [ebe6d7]1000[-]/50", run.Screen);
+            Assert.Contains("label_Evolution_Rate: 成功率：100%", run.Screen);
+
+            // 6 27: item 62001, npc 0, bag 1, slot 4, 50 money, no materials, no stone; star 1 makes it 10% stronger.
+            run.Do("click UIItemHint.DoEvolutionLvUp");
+            Assert.Equal("31F20000010004320000000000", run.WaitReceived(6, 27));
+            run.WaitFor("[UIResultItem]");
+            Assert.Contains("compareHint/label_Detail: 內功 10", run.Screen);
+            Assert.Contains("hint/label_Detail: 內功 11", run.Screen);
+            run.WaitFor("label_Money: 950");
+        }
+    }
+
+    [Fact]
     public void ImprovingLeadsToEnhancingTheWeapon()
     {
-        using (SmithReplies replies = new SmithReplies())
-        using (GameRun run = InTownAsSmith(replies))
+        using (GameRun run = InTownAsSmith())
         {
             run.Do("click UIMain.GearScore_OnClick");
             run.WaitFor("[UIImprove]");
@@ -233,8 +262,7 @@ public class ItemsTests
     [Fact]
     public void TheGemEffectListsTheWornGems()
     {
-        using (SmithReplies replies = new SmithReplies())
-        using (GameRun run = InTownAsSmith(replies))
+        using (GameRun run = InTownAsSmith())
         {
             run.Do("click UIMain.Career_OnClick");
             run.WaitFor("[UIWarrior]");

@@ -22,6 +22,16 @@ public class ProgressTests
         return group1.IndexOf(kind.ToString());
     }
 
+    // Lets frames pass until the server has received that command ("MAIN SUB HEX").
+    static void WaitReceived(GameRun run, string command)
+    {
+        for (int waited = 0; !run.Received.Contains(command); waited += 10)
+        {
+            Assert.True(waited < 300, "the server received no " + command + ":\n" + string.Join("\n", run.Received));
+            run.Do("wait 10");
+        }
+    }
+
     // Takes event mission 4001 on UIMission's Event tab and finishes it (11 2, then 11 4 after the confirmation).
     static void DoEventMission(GameRun run)
     {
@@ -46,13 +56,24 @@ public class ProgressTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            // The main mission from UIMain's quest button: taken (11 2), done, handed in (11 1) for its reward.
+            // The main mission from UIMain's quest button: the role goes to the master, whose story sequence
+            // shows two lines of UIDialog; then the mission is taken (11 2: Main, slot 1, 101) and is done.
             run.Do("click UIMain.GetQuest_OnClick");
+            run.WaitFor("Label_Content: 你來了。江湖險惡，先把基本功練好再說。");
+            Assert.Contains("object_title/Label_Title: 師父", run.Screen);
             Assert.Contains("label_Quest: 拜見師父：前往接取", run.Screen);
-            Assert.Equal("0001E903", run.WaitReceived(11, 2));
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("11 2 "));
+            run.Do("click UIDialog.Mask_OnClick");
+            Assert.Contains("Label_Content: 是，師父！", run.Screen);
+            run.Do("click UIDialog.Mask_OnClick");
+            Assert.Equal("00016500", run.WaitReceived(11, 2));
+            Assert.DoesNotContain("[UIDialog]", run.Screen);
+            // Handed in to the master after his line (11 1) for its reward.
             run.Do("wait 10");
             run.Do("click UIMain.GetQuest_OnClick");
-            Assert.Equal("0001E903", run.WaitReceived(11, 1));
+            run.WaitFor("Label_Content: 不錯，有長進。這些盤纏你拿去吧。");
+            run.Do("click UIDialog.Mask_OnClick");
+            Assert.Equal("00016500", run.WaitReceived(11, 1));
             run.WaitFor("label_Message: 完成任務：拜見師父");
             run.WaitFor("label_Title: 拜見師父");
             Assert.Contains("itemWidget/label_Stack: 500", run.Screen);
@@ -73,9 +94,9 @@ public class ProgressTests
             Assert.Contains("Label_Reward: 歷練+15", run.Screen);
             // Daily missions wait for main mission 109, guild missions for level 23.
             run.Do("click UIMission.DailyTag_OnClick");
-            Assert.Contains("label_Message: 完成主線「步兵學校」後開放", run.Screen);
+            run.WaitFor("label_Message: 完成主線「步兵學校」後開放");
             run.Do("click UIMission.GuildTag_OnClick");
-            Assert.Contains("label_Message: 等級23開放", run.Screen);
+            run.WaitFor("label_Message: 等級23開放");
             Assert.Contains("sprite_ActivityBG/label_ActivityDone: 歷練值 20", run.Screen);
             // The first chest (15 points) is claimed: 11 6 with its number.
             run.Do("click UIMission.ActivityReward_OnClick progressBar_Activity/sprite_ActivityReward0");
@@ -93,11 +114,11 @@ public class ProgressTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            Assert.DoesNotContain(run.Received, r => r.StartsWith("17 1 "));
+            Assert.DoesNotContain("17 1 6500", run.Received);
             // Finishing event mission 4001 sets its flag (11 25): achievement 101 is reached (17 1), the server
             // confirms it (17 4) and the notice shows.
             DoEventMission(run);
-            Assert.Equal("6500", run.WaitReceived(17, 1));
+            WaitReceived(run, "17 1 6500");
             run.WaitFor("label_Achievement: 江湖百曉生");
             // ... and the server tells every player (17 7, the marquee).
             run.WaitFor("label_Marquee: 恭喜Hero達成「江湖百曉生」：完成活動任務「江湖傳聞」");
@@ -144,6 +165,9 @@ public class ProgressTests
             // Taking the mission ends the lesson: its flag goes to the server (17 10), which confirms it, and no
             // lesson is left.
             run.Do("click UIMain.GetQuest_OnClick");
+            run.WaitFor("[UIDialog]");
+            run.Do("click UIDialog.Mask_OnClick");
+            run.Do("click UIDialog.Mask_OnClick");
             Assert.Equal("0B00", run.WaitReceived(17, 10));
             run.Do("wait 10");
             Assert.DoesNotContain("[UITeach]", run.Screen);

@@ -19,15 +19,16 @@ public class ShopsTests
         return "click UIMain.Function_OnClick Function/scrollView_Function/Grid/Item" + group1.IndexOf(kind.ToString()) + "/Sprite_BG";
     }
 
-    // A copy of the reply files in which the account with a role ("hero") is a paying, long-standing one: the
-    // login answer turns open beta on (appFunctionSwitch flag 3, which shows the payment pages), its role is VIP 2
-    // with 10000 money (what the market asks of a trader) and has logged in 2 days, day 1's reward taken (role
-    // data kind 5, added when the town entry lacks it).
-    sealed class PayingReplies : IDisposable
+    // A copy of the reply files for a role that has been playing a while: its town entry (50-login.txt) brings
+    // the role's login days (kind 5: logged in 2 days, day 1's reward taken) and its achievements (kind 11:
+    // progress PlayerLv 1, which reaches the limited reward 601). A paying role's login turns open beta on
+    // (appFunctionSwitch flag 3: the payment pages) and its role is VIP 2 with 10000 money (what the market asks of
+    // a trader); a role past the tutorial has common flag 28 (the scratch card comes only then).
+    sealed class Replies : IDisposable
     {
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
 
-        public PayingReplies()
+        public Replies(bool paying = false, bool pastTutorial = false)
         {
             Directory.CreateDirectory(Folder);
             foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
@@ -35,11 +36,17 @@ public class ShopsTests
                 string text = File.ReadAllText(file);
                 if (Path.GetFileName(file) == "50-login.txt")
                 {
-                    text = text.Replace("str \"hero\" str \"secret1\" u8 0 date now", "str \"hero\" str \"secret1\" u8 4 date now");
-                    text = new Regex(@"u32 1000(\s+# money)").Replace(text, "u32 10000$1", 1);
-                    text = new Regex(@"u8 0(\s+# vip)").Replace(text, "u8 2$1", 1);
-                    if (!text.Contains("send 2 3 u8 5 "))
-                        text = text.Replace("    send 2 3 u8 0\n", "    send 2 3 u8 5 u32 0 u8 0 u8 2 u8 1 u8 0 u8 0 u8*4 0\n    send 2 3 u8 0\n");
+                    if (paying)
+                    {
+                        text = text.Replace("str \"hero\" str \"secret1\" u8 0 date now", "str \"hero\" str \"secret1\" u8 4 date now");
+                        text = new Regex(@"u32 1000(\s+# money)").Replace(text, "u32 10000$1", 1);
+                        text = new Regex(@"u8 0(\s+# vip)").Replace(text, "u8 2$1", 1);
+                    }
+                    text = new Regex(@"\n\s*send 2 3 u8 (5|11) [^\n]*").Replace(text, string.Empty);
+                    text = text.Replace("    send 2 3 u8 0\n",
+                        "    send 2 3 u8 5 u32 0 u8 0 u8 2 u8 1 u8 0 u8 0 u8*4 0\n" +
+                        "    send 2 3 u8 11 u8 1 u8 1 u8 1 u32 1 u8*125 0 u8*125 0 u8 92 u8 0 u8 0 u8 " + (pastTutorial ? 8 : 0) + " u8*56 0 u8*13 0\n" +
+                        "    send 2 3 u8 0\n");
                 }
                 File.WriteAllText(Path.Combine(Folder, Path.GetFileName(file)), text);
             }
@@ -51,7 +58,7 @@ public class ShopsTests
         }
     }
 
-    static GameRun InTownPaying(PayingReplies replies)
+    static GameRun InTown(Replies replies)
     {
         GameRun run = new GameRun(replies.Folder);
         run.WaitFor("[UIContract]");
@@ -155,8 +162,8 @@ public class ShopsTests
     [Fact]
     public void PayingThroughTheBillingStandInsIsNotPaid()
     {
-        using (PayingReplies replies = new PayingReplies())
-        using (GameRun run = InTownPaying(replies))
+        using (Replies replies = new Replies(paying: true))
+        using (GameRun run = InTown(replies))
         {
             run.Do(Menu(EUIFunction.Vip));
             run.WaitFor("[UIVIP]");
@@ -236,8 +243,8 @@ public class ShopsTests
     [Fact]
     public void TheMarketBuysAndListsGoods()
     {
-        using (PayingReplies replies = new PayingReplies())
-        using (GameRun run = InTownPaying(replies))
+        using (Replies replies = new Replies(paying: true))
+        using (GameRun run = InTown(replies))
         {
             run.Do(Menu(EUIFunction.Market));
             run.WaitFor("[UIMarket]");
@@ -280,8 +287,8 @@ public class ShopsTests
     [Fact]
     public void TheDailyLoginRewardIsClaimedOnce()
     {
-        using (PayingReplies replies = new PayingReplies())
-        using (GameRun run = InTownPaying(replies))
+        using (Replies replies = new Replies(paying: true))
+        using (GameRun run = InTown(replies))
         {
             run.Do(Menu(EUIFunction.LoginAward));
             run.WaitFor("[UILoginAward]");
@@ -301,6 +308,98 @@ public class ShopsTests
             run.WaitFor("label_Message: 領取成功");
             Assert.Contains(award + "1/Sprite_MonthGet/Label_Got: 已領取", run.Screen);
             Assert.DoesNotContain("Sprite_Light/Label_Light", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void TheLittleMaryWheelSpinsForFreeThenForCash()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(Menu(EUIFunction.LittleMary));
+            run.WaitFor("[UILittleMary]");
+            Assert.Contains("freeTimeLab: 免費次數：1", run.Screen);
+            Assert.Contains("rewardItem1/label_Name: 淬體丹", run.Screen);
+            Assert.Contains("rewardItem7/label_Name: 青鋼刀", run.Screen);
+
+            // The free spin: asked (5 98, EUISell 80), bought (5 90: u8 80, u8 kind, u32 price 0), the prize shown.
+            run.Do("click UILittleMary.Start_OnClick");
+            Assert.Equal("0150", run.WaitReceived(5, 98));
+            Assert.Equal("500000000000", run.WaitReceived(5, 90));
+            run.WaitFor("[UIGetItemBox]");
+            Assert.Contains("itemWidget/label_Name: 淬體丹", run.Screen);
+            Assert.Contains("freeTimeLab: 免費次數：0", run.Screen);
+            run.Do("click UIGetItemBox.Close_OnClick");
+
+            // No free spin left: the paid one (81) asks before spending 50 cash; declined, nothing is bought.
+            run.Do("click UILittleMary.Start_OnClick");
+            Assert.Equal("0151", run.WaitReceived(5, 98));
+            run.WaitFor("label_Content: 是否花費50元寶轉一次？");
+            run.Do("click UICheckBox.Button_2_OnClick");
+            run.Do("wait 10");
+            Assert.Single(run.Received, r => r.StartsWith("5 90 "));
+        }
+    }
+
+    [Fact]
+    public void TheGodOfWealthGivesMoneyForCash()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(Menu(EUIFunction.MoneyCome));
+            run.WaitFor("tabPage0/label_Play: 拉下金幣：20元寶");
+            Assert.Contains("tabPage0/label_Explain: 花費20元寶，最多可得300金幣", run.Screen);
+
+            // The coin dragged part way comes back by itself; dragged to the bottom it plays stage 1 (22 21).
+            run.Do("drag UIMoneyCome.tabPage0/texture_Money 0 -50");
+            run.Do("wait 10");
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("22 21 "));
+            run.Do("drag UIMoneyCome.tabPage0/texture_Money 0 -100");
+            Assert.Equal("01", run.WaitReceived(22, 21));
+            run.WaitFor("label_Message: 獲得250金幣");
+            Assert.Contains("label_Cash: 80", run.Screen);
+            Assert.Contains("tabPage0/label_Play: 拉下金幣：50元寶", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void ALimitedRewardIsClaimedOnceReached()
+    {
+        using (Replies replies = new Replies())
+        using (GameRun run = InTown(replies))
+        {
+            // Reaching it at town entry: 17 1 with its id (601).
+            Assert.Equal("5902", run.WaitReceived(17, 1));
+            run.Do(Menu(EUIFunction.LimitReward));
+            string row = "panel_Reward/scrollController_Reward/Row0/Item";
+            run.WaitFor(row + "/label_Title: 等級1/1");
+            Assert.Contains(row + "/reward_Item0/label_Name: 淬體丹", run.Screen);
+            Assert.Contains(row + "/btn/label_Caption: 領取", run.Screen);
+
+            run.Do("click UILimitReward.GetReward_OnClick " + row + "/btn");
+            Assert.Equal("5902" + "00", run.WaitReceived(17, 2));
+            run.WaitFor("[UIGetItemBox]");
+            run.WaitFor(row + "/label_Complete: 已領取");
+            Assert.DoesNotContain(row + "/btn/label_Caption", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void TheScratchCardComesAfterAMinuteInTown()
+    {
+        using (Replies replies = new Replies(pastTutorial: true))
+        using (GameRun run = InTown(replies))
+        {
+            // The card's timer (a minute) ends with 22 7; the server's 22 8 opens it, and its card swings in.
+            run.WaitFor("[UIScratch]", 2400);
+            run.WaitFor("swingCardRootObj/swinger/Label_Tap: 點一下卡片");
+            run.Do("click UIScratch.OnClickSwingingCard swingCardRootObj/swinger");
+            run.WaitReceived(22, 6);
+            run.WaitFor("scratchRootObj/label_ResultMoney: ？？？");
+            run.Do("click UIScratch.SkipToEnd scratchRootObj/autoScratchButton");
+            run.WaitFor("scratchRootObj/label_ResultMoney: 淬體丹 5");
+            Assert.Contains("scratchRootObj/label_ResultInfo: 恭喜獲得", run.Screen);
+            Assert.Equal("-", run.WaitReceived(22, 8));
         }
     }
 }

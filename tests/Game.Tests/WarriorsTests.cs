@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -12,6 +14,65 @@ public class WarriorsTests
         run.WaitFor("Label_Name: " + name);
         Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name);
         run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
+    }
+
+    /// <summary>The list item (of a scroll controller at prefix) whose label shows the text: its path.</summary>
+    static string Item(GameRun run, string prefix, string label, string text)
+    {
+        Match item = Regex.Match(run.Screen, "(" + Regex.Escape(prefix) + @"Item\d+)/" + label + ": " + Regex.Escape(text));
+        Assert.True(item.Success, text + " is not listed:\n" + run.Screen);
+        return item.Groups[1].Value;
+    }
+
+    // A copy of the reply files in which the town entry also gives the role's bag what the warriors' items need (bag 1:
+    // slot 10 the pass-power potion 31062, 11 the rebirth pill 31091, 12 the suit helm 63001, 13 the suit stone 31201),
+    // its wardrobe (錦衣 owned) when the town entry lacks it, and its warrior npc 1 at level 10.
+    sealed class WarriorReplies : IDisposable
+    {
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
+
+        public WarriorReplies()
+        {
+            Directory.CreateDirectory(Folder);
+            foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
+            {
+                string text = File.ReadAllText(file).Replace("\r", "");
+                if (Path.GetFileName(file) == "50-login.txt")
+                {
+                    int bag = text.IndexOf("block herobag");
+                    int end = text.IndexOf("\nblock ", bag + 1);
+                    string block = text.Substring(bag, end - bag);
+                    Match count = Regex.Match(block, @"send 2 3 u8 20 u16 40 u8 1\n\s+u8 (\d+)");
+                    block = block.Substring(0, count.Groups[1].Index) + (int.Parse(count.Groups[1].Value) + 4) + block.Substring(count.Groups[1].Index + count.Groups[1].Length);
+                    int last = block.LastIndexOf("\n        ");
+                    last = block.IndexOf('\n', last + 1);
+                    string items = string.Concat(new[] { (10, 31062, 1), (11, 31091, 1), (12, 63001, 2), (13, 31201, 1) }.Select(item =>
+                        string.Format("\n        u8 {0} u16 {1} u16 1 u32 {2} u8 {3} u8 0 u16 0 u16 0 u8 0 u16*3 0 u8*8 0 u8*6 0", item.Item1, item.Item2, 20 + item.Item1, item.Item3)));
+                    block = block.Substring(0, last) + items + block.Substring(last);
+                    text = text.Substring(0, bag) + block + text.Substring(end);
+                    if (!text.Contains("send 2 3 u8 37 "))
+                        text = new Regex(@"    send 2 3 u8 0\n").Replace(text, "    send 2 3 u8 37 u8 31 u8 1 u8*9 0\n    send 2 3 u8 0\n", 1);
+                    text = new Regex(@"u16 1( u32 0 u8 1 u8 0 u32 0\s+#\s+level, exp, star)").Replace(text, "u16 10$1", 1);
+                    Assert.Contains("u16 10 u32 0 u8 1 u8 0 u32 0", text);
+                }
+                File.WriteAllText(Path.Combine(Folder, Path.GetFileName(file)), text);
+            }
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(Folder, true); } catch (Exception) { }
+        }
+    }
+
+    static GameRun InTown(WarriorReplies replies)
+    {
+        GameRun run = new GameRun(replies.Folder);
+        run.WaitFor("[UIContract]");
+        run.Do("click UIContract.Yes_OnClick");
+        run.Login("hero", "secret1");
+        run.WaitFor("[UIMain]");
+        return run;
     }
 
     [Fact]
@@ -32,6 +93,131 @@ public class WarriorsTests
             Assert.Contains("label_Hp: 1200", run.Screen);
             Assert.Contains("label_Atk: 120", run.Screen);
             Assert.DoesNotContain("label_RoleId", run.Screen);
+
+            // The tonics the role took, against the most it may (CountTonicData_C, ItemData_C effects.0.value).
+            run.Do("click UIWarrior.PlayerCareer_OnClcik");
+            run.Do("click UIWarrior.CountTonic_OnClick");
+            run.WaitFor("[UICountTonic]");
+            Assert.Contains("Page0/Item/lable_Title: 氣血丹服用數", run.Screen);
+            Assert.Contains("Page0/Item/label_Detail: 0 / 20", run.Screen);
+            Assert.Contains("Page0/Item(Clone)/lable_Title: 力氣丹服用數", run.Screen);
+            run.Do("click UICountTonic.Close_OnClick");
+            Assert.DoesNotContain("[UICountTonic]", run.Screen);
+            Assert.Contains("[UIWarrior]", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void WarriorIsHiredRaisedAStarAndFlies()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            const string list = "scrollView_Warrior/scrollController_Warrior/";
+            Function(run, "武將");
+            run.WaitFor("[UIDeploy]");
+            // The town entry's coins: npc 2 (30, its hire price), npc 1 (60 of 20 for its next star), npc 3 (400 of 330).
+            string liu = Item(run, list, "Label_Name", "[be55cd]柳如煙[-]");
+            Assert.Contains(liu + "/Label_MaxCoin: /30", run.Screen);
+            run.Do("click UIDeploy.Hire_OnClick " + liu + "/Sprite_Hire");
+            Assert.Equal("0200", run.WaitReceived(8, 1));
+            run.WaitFor("[UINewWarrior]");
+            Assert.Contains("label_Name: 柳如煙", run.Screen);
+            run.Do("click UINewWarrior.Exit_OnClick");
+
+            string shi = Item(run, list, "Label_Name", "[ebe6d7]石敢當[-]");
+            Assert.Contains(shi + "/Label_Hire: 升星", run.Screen);
+            run.Do("click UIDeploy.Hire_OnClick " + shi + "/Sprite_Hire");
+            // warrior 1, no items (star 1 needs none).
+            Assert.Equal("010000", run.WaitReceived(8, 4));
+            run.WaitFor("[UIWarriorStarUp]");
+            Assert.Contains("label_PreHp: 1200", run.Screen);
+            Assert.Contains("label_AfterHp: 1500", run.Screen);
+            Assert.Contains("label_SkillName: 蠻牛衝撞", run.Screen);
+            run.Do("click UIWarriorStarUp.CloseUI_OnClick");
+            Assert.Contains(Item(run, list, "Label_Name", "[ebe6d7]石敢當[-]") + "/Label_Coin:  40", run.Screen);
+
+            // npc 3 has five stars: hired, it may fly (50 coins and one 淬體丹 a level, FormulaData_C 20078, 20079).
+            run.Do("click UIDeploy.Hire_OnClick " + Item(run, list, "Label_Name", "[dcb42d]燕北飛[-]") + "/Sprite_Hire");
+            run.WaitFor("[UINewWarrior]");
+            run.Do("click UINewWarrior.Exit_OnClick");
+            string yan = Item(run, list, "Label_Name", "[dcb42d]燕北飛[-]");
+            Assert.Contains(yan + "/Label_Hire: 飛升", run.Screen);
+            run.Do("click UIDeploy.Hire_OnClick " + yan + "/Sprite_Hire");
+            run.WaitFor("[UIWarriorFly]");
+            Assert.Contains("label_Attack: 攻擊 +30", run.Screen);
+            Assert.Contains("label_Life: 生命 +300", run.Screen);
+            run.Do("click UIWarriorFly.Yes_OnClick");
+            // warrior 3, one item: bag 1, slot 1, 31042, 1.
+            Assert.Equal("030001010142790100", run.WaitReceived(8, 16));
+            run.WaitFor("label_Message: [dcb42d]燕北飛[-]飛升成功");
+            Assert.Contains(yan + "/Label_FlyLevel: +1", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void PotionPassesAWarriorsPowerWithinItsLevelAndPillChangesTheCareer()
+    {
+        using (WarriorReplies replies = new WarriorReplies())
+        using (GameRun run = InTown(replies))
+        {
+            const string bag = "panel_Bag/scrollController_Bag/Page0/";
+            const string warriors = "panel_Warrior/scrollController_Warrior/";
+            Function(run, "武將");
+            run.WaitFor("[UIDeploy]");
+            run.Do("click UIDeploy.Hire_OnClick " + Item(run, "scrollView_Warrior/scrollController_Warrior/", "Label_Name", "[be55cd]柳如煙[-]") + "/Sprite_Hire");
+            run.WaitFor("[UINewWarrior]");
+            run.Do("click UINewWarrior.Exit_OnClick");
+            run.Do("click UIDeploy.Close_OnClick");
+            run.Do("click UIMain.Career_OnClick");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.BagTag_OnClick");
+
+            // For 柳如煙 (level 1) the potion may take no more than 80% of its level from the giver: 石敢當 (level 10) is
+            // refused before anything is sent.
+            run.Do("click UIWarrior.Warrior_OnClick " + Item(run, warriors, "Label_Name", "柳如煙"));
+            run.Do("click UIWarrior.BagItem_OnClick " + Item(run, bag, "label_Name", "普通傳功丹"));
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.UseItem_OnClick");
+            run.WaitFor("[UIPassPowerMed]");
+            Assert.Contains("label_targetInfo: 選擇要將功力傳給[be55cd]柳如煙[-]的武將", run.Screen);
+            run.Do("click UIPassPowerMed.Warrior_OnClick " + Item(run, "panel_WarriorSource/scrollController_Warrior/", "Label_Name", "[ebe6d7]石敢當[-]") + "/Sprite_BG");
+            run.Do("click UIPassPowerMed.Confirm_OnClick");
+            Assert.Contains("label_Message: 傳功武將的等級過高", run.Screen);
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("6 31 "));
+            run.Do("click UIPassPowerMed.Cancel_OnClick");
+
+            // For 石敢當 (level 10: up to level 8) 柳如煙 (level 1) may.
+            run.Do("click UIWarrior.Warrior_OnClick " + Item(run, warriors, "Label_Name", "石敢當"));
+            run.Do("click UIWarrior.BagItem_OnClick " + Item(run, bag, "label_Name", "普通傳功丹"));
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.UseItem_OnClick");
+            run.WaitFor("[UIPassPowerMed]");
+            run.Do("click UIPassPowerMed.Warrior_OnClick " + Item(run, "panel_WarriorSource/scrollController_Warrior/", "Label_Name", "[be55cd]柳如煙[-]") + "/Sprite_BG");
+            run.Do("click UIPassPowerMed.Confirm_OnClick");
+            // open 1, one potion 31062 of bag 1 slot 10, taken by npc 2 from npc 1.
+            Assert.Equal("0101005679010A02000100", run.WaitReceived(6, 31));
+            run.WaitFor("label_Message: 使用成功");
+            Assert.Contains("warrior_nameLabel: 柳如煙", run.Screen);
+            Assert.Contains("skillLabels[0]: Lv.1", run.Screen);
+            run.Do("click UIPassPowerMed.Cancel_OnClick");
+            Assert.DoesNotContain("label_Name: 普通傳功丹", run.Screen);
+
+            run.Do("click UIWarrior.BagItem_OnClick " + Item(run, bag, "label_Name", "轉生丹"));
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.ToUseUI_OnClick");
+            run.WaitFor("[UISelectReincarnationCareer]");
+            // Nothing chosen, or the role's own career (佛門): not taken.
+            run.Do("click UISelectReincarnationCareer.OKButton_OnClick");
+            Assert.Contains("label_Message: 請選擇轉生後的門派", run.Screen);
+            run.Do("click UISelectReincarnationCareer.BuddhismButton_OnClick");
+            run.Do("click UISelectReincarnationCareer.OKButton_OnClick");
+            Assert.DoesNotContain("[UICheckBox]", run.Screen);
+            run.Do("click UISelectReincarnationCareer.TaoismButton_OnClick");
+            run.Do("click UISelectReincarnationCareer.OKButton_OnClick");
+            run.WaitFor("label_Content: 確定轉生為道家嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            // open 1, one pill 31091 of bag 1 slot 11, ECareer Taoism 2.
+            Assert.Equal("0101007379010B02", run.WaitReceived(6, 31));
         }
     }
 
@@ -45,12 +231,12 @@ public class WarriorsTests
             Assert.Equal("1B00", run.WaitReceived(20, 70));
             Assert.Contains("warriorController/Item0/Label_Compelete: 1 / 2", run.Screen);
 
-            run.Do("click UIWarriorStory.OpenWarriorBook_OnClick panel_Warrior/warriorController/Item0/Sprite_Button");
+            run.Do("click UIWarriorStory.OpenWarriorBook_OnClick tag_warrior/panel_Warrior/warriorController/Item0/Sprite_Button");
             Assert.Contains("label_BookTitle: 石敢當傳·卷一（未完成）", run.Screen);
             Assert.Contains("Chapter2/Label_ChapterName: 第2章 追賊", run.Screen);
             Assert.Contains("label_LeftCount: 剩餘次數：3", run.Screen);
 
-            run.Do("click UIWarriorStory.Chapter_OnClcik chapterGroup/Chapter2/Sprite_ItemBG");
+            run.Do("click UIWarriorStory.Chapter_OnClcik warriorBookWindow/chapterGroup/Chapter2/Sprite_ItemBG");
             run.Do("click UIWarriorStory.GoStage_OnClick");
             // activity 27, no items, npc 1, chapter 2 (book 0 x 4 + 1 + 1), not passed.
             Assert.Equal("1B000001000200", run.WaitReceived(20, 69));
@@ -59,6 +245,13 @@ public class WarriorsTests
             run.Do("click UICheckBox.Button_1_OnClick");
             run.Do("click UIWarriorStory.CloseWarriorBook_OnClick");
             Assert.Contains("warriorController/Item0/Label_Compelete: （已完成）", run.Screen);
+
+            // The collection: each book's reward, then the collection's own (CollectData_C 2: one book, attack +10).
+            run.Do("click UIWarriorStory.Tag_OnClick eventTrigger_Tag[5]");
+            Assert.DoesNotContain("warriorController/Item0", run.Screen);
+            Assert.Contains("collectController/Item0/Label_CollectTarget: 石敢當傳·卷一", run.Screen);
+            Assert.Contains("collectController/Item2/Label_CollectTarget: 收藏名將傳1本", run.Screen);
+            Assert.Contains("label_CollectedBookCount: 已收藏0本", run.Screen);
         }
     }
 
@@ -70,7 +263,7 @@ public class WarriorsTests
             // A story's warrior that the role lacks leads to where it is found: the store's warrior search.
             Function(run, "名將傳");
             run.WaitFor("[UIWarriorStory]");
-            run.Do("click UIWarriorStory.OpenWarriorBook_OnClick panel_Warrior/warriorController/Item1/Sprite_Button");
+            run.Do("click UIWarriorStory.OpenWarriorBook_OnClick tag_warrior/panel_Warrior/warriorController/Item1/Sprite_Button");
             run.WaitFor("label_Content: 尚未擁有此名將，是否前往尋訪？");
             run.Do("click UICheckBox.Button_1_OnClick");
             run.WaitFor("[UIWarriorInfo]");
@@ -120,12 +313,67 @@ public class WarriorsTests
             Assert.Contains("label_Message: 等級不足，無法升級", run.Screen);
             Assert.Single(run.Received, r => r.StartsWith("6 1 "));
 
+            // The warriors' tab: 石敢當's seven skills (attack, backup, normal, three passives, the fly skill).
+            run.Do("click UISkill.Tab_OnClick tabButton[2]");
+            Assert.Contains("panel_Tab/weaponController/Item0/Label_Weapon: 石敢當", run.Screen);
+            Assert.Contains("skillController/Item6/Sprite_Skill/label_SkillName: 力拔山河", run.Screen);
+            run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item0/Button_BG");
+            run.Do("click UISkill.SkillLvUp_OnClick");
+            // warrior 1, slot 1 (its attack), no items.
+            Assert.Equal("01000100", run.WaitReceived(8, 5));
+            run.WaitFor("skillController/Item0/Sprite_Skill/label_SkillLv: Lv: 1");
+
             run.Do("click UISkill.Close_OnClick");
             run.Do("click UIMain.HotKeySetting_OnClick");
             run.WaitFor("[UIHotkeySetting]");
             for (int i = 0; i < 4; i++)
                 run.Do("click UIHotkeySetting.Function_OnClick panel_Function/scrollController/Item" + i + "/Sprite_BG");
             Assert.Contains("label_Message: 最多只能設定三個快捷鍵", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void WardrobeTriesOnAFashionAndAHelmIsMadeASuit()
+    {
+        using (WarriorReplies replies = new WarriorReplies())
+        using (GameRun run = InTown(replies))
+        {
+            run.Do("click UIMain.Career_OnClick");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.BagTag_OnClick");
+            run.Do("click UIWarrior.Wardrobe_OnClick");
+            run.WaitFor("[UIWardrobe]");
+            // 錦衣 owned: one fashion piece, the collection's reward (CollectData_C 1: one piece, life +50).
+            Assert.Contains("label_TotalClothes: 1", run.Screen);
+            Assert.Contains("label_GetBuff: 生命50", run.Screen);
+            run.Do("click UIWardrobe.Item_OnClick " + Item(run, "panel_Bag/scrollController_ShowBag/Page0/", "label_Name", "青衫"));
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.TryOn_OnClick");
+            Assert.Contains("item_CashClothes/label_Name: 青衫", run.Screen);
+            Assert.Contains("label_GearAbility_Top: 攻擊20", run.Screen);
+            run.Do("click UIWardrobe.Close_OnClick");
+
+            // The helm of dress group 1 shows its suits, then becomes the second with the suit stone.
+            string helm = Item(run, "panel_Bag/scrollController_Bag/Page0/", "label_Name", "青銅盔");
+            run.Do("click UIWarrior.BagItem_OnClick " + helm);
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.SuitView_OnClick");
+            run.WaitFor("[UISuitView]");
+            Assert.Contains("label_suits[1]: 玄鐵套裝", run.Screen);
+            Assert.Contains("label_effects[1]: 攻擊20", run.Screen);
+            Assert.Contains("label_effects[9]: 內功20", run.Screen);
+            run.Do("click UISuitView.Close_OnClick");
+            run.Do("click UIWarrior.BagItem_OnClick " + helm);
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.MakeSuit_OnClick");
+            Assert.Contains("label_EffectItemNum_Assign: 1/1", run.Screen);
+            run.Do("click UIItemHint.AssignMakeSuit_OnClick");
+            run.WaitFor("[UISuit]");
+            run.Do("click UISuit.MakeSuit_OnClick suitIndexs1");
+            run.WaitFor("label_Content: 確定將青銅盔打造成玄鐵套裝嗎？將消耗一個鑄裝石。");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            // one stone 31201 of bag 1 slot 13, the helm 63001 of bag 1 slot 12 (npc 0: in the bag), suit 2.
+            Assert.Equal("0100E179010D19F6000001000C02", run.WaitReceived(6, 30));
         }
     }
 

@@ -1,0 +1,318 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Jobs 25-30 (friends, chat, guild, leaderboard, inn, plants), run as a player runs them, and the rules they
+// rest on. The replies are stubs/GameServer/replies/25-people.txt: hero has friends LinYi and MeiLing,
+// ZhaoYun on his black list and BaiLu's invitation; he is a member of LinYi's guild 青龍幫; "innkeeper" is a
+// level-32 role with an inn.
+public class PeopleTests
+{
+    const string FriendRow = "friend/scrollView_Friend/Grid/Item";
+
+    /// <summary>Taps the town's function menu item that shows the name (UIMain.Function_OnClick).</summary>
+    static void Menu(GameRun run, string name)
+    {
+        run.WaitFor("Label_Name: " + name);
+        Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name + "\n");
+        run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
+    }
+
+    static string Hex(params object[] values)
+    {
+        Packet packet = new Packet();
+        foreach (object value in values)
+            packet.Add(value);
+        return BitConverter.ToString(packet.GetData(), 0, packet.Length).Replace("-", string.Empty);
+    }
+
+    static int Count(GameRun run, string command)
+    {
+        return run.Received.Count(r => r.StartsWith(command + " "));
+    }
+
+    [Fact]
+    public void FriendsAreInvitedSearchedAndLookedAt()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            // BaiLu's invitation lights Social's red dot, so the screen opens on the invitations.
+            Menu(run, "社交");
+            run.WaitFor("[UISocial]");
+            Assert.Contains(FriendRow + "0/Label_Name: BaiLu", run.Screen);
+            Assert.Contains("friend/label_FriendLimit: 好友數量 2/20", run.Screen);
+
+            run.Do("click UISocial.InviteYes_OnClick " + FriendRow + "0/Sprite_Yes");
+            Assert.Equal(Hex((byte)1, (uint)2004), run.WaitReceived(15, 3));
+            run.Do("wait 20");
+            Assert.DoesNotContain(FriendRow + "0/Label_Name", run.Screen);
+
+            // With no invitation left, Social asks for the friends (15 5) and opens on them, online
+            // first: LinYi, BaiLu, then MeiLing with the day she left.
+            run.Do("click UISocial.Close_OnClick sprite_Close");
+            Menu(run, "社交");
+            run.WaitFor("[UISocial]");
+            Assert.Equal(2, Count(run, "15 5"));
+            Assert.Contains("friend/label_FriendLimit: 好友數量 3/20", run.Screen);
+            Assert.Contains(FriendRow + "0/Label_Name: LinYi", run.Screen);
+            Assert.Contains(FriendRow + "0/Label_Level: 等級 12", run.Screen);
+            Assert.Contains(FriendRow + "1/Label_Name: BaiLu", run.Screen);
+            Assert.Contains(FriendRow + "2/Label_State: 3月5日離線", run.Screen);
+
+            run.Do("type UISocial.friend/input_Search WuSong");
+            run.Do("click UISocial.Search_OnClick");
+            Assert.Equal(Hex("WuSong"), run.WaitReceived(15, 7));
+            run.WaitFor(FriendRow + "0/Label_Name: WuSong");
+            Assert.Contains(FriendRow + "0/Label_Score: 9,100", run.Screen);
+            Assert.DoesNotContain(FriendRow + "1/", run.Screen);
+
+            // Back to the friends; a friend's card and his details.
+            run.Do("click UISocial.FunctionTag1_OnClick");
+            run.Do("click UISocial.Friend_OnClick " + FriendRow + "0/Sprite_BG");
+            run.WaitFor("[UIPlayerHint]");
+            Assert.Contains("label_Name: LinYi", run.Screen);
+            run.Do("click UIPlayerHint.Info_OnClick");
+            Assert.Equal(Hex((ushort)1, (byte)0, (uint)2001), run.WaitReceived(15, 1));
+            run.WaitFor("[UICheckOtherPlayer]");
+            Assert.Contains("label_OtherPlayerLv: Lv.12", run.Screen);
+            Assert.Contains("label_Power: 戰力3400", run.Screen);
+            Assert.Contains("Cell0/Item/label_Lv: Lv.10", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void ChatSendsALineWithAnEmojiAndShowsTheChannel()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do("click UIMain.Chat_OnClick");
+            run.WaitFor("[UIChat]");
+            run.Do("click UIChat.Team_OnClick");
+            run.Do("type UIChat.sprite_InputBG/input_Message Hello");
+            run.Do("click UIChat.Emoji_OnClick");
+            run.Do("click UIChat.ChooseEmoji_OnClick panel_Emoji/Grid/Item0/Sprite_Emoji");
+            Assert.Contains("input_Message = \"Hello[img=Emoji_Smile]\"", run.Screen);
+            Assert.DoesNotContain("panel_Emoji/", run.Screen);
+
+            run.Do("click UIChat.Send_OnClick");
+            Assert.Equal(Hex((byte)3, "Hello[img=Emoji_Smile]", false), run.WaitReceived(9, 1));
+            // Newest first; the answer's dirty word is masked, and the main screen shows it too. ZhaoYun,
+            // on the black list, is not heard.
+            run.WaitFor("Item0/Label_Message: Hi **");
+            Assert.Contains("Item0/Label_Name: [隊伍] LinYi:", run.Screen);
+            Assert.Contains("Item1/Label_Name: [隊伍] Hero:", run.Screen);
+            Assert.Contains("Item1/Label_Message: Hello[img=Emoji_Smile]", run.Screen);
+            Assert.DoesNotContain("ZhaoYun", run.Screen);
+            Assert.Contains("label_Chat: LinYi：Hi **", run.Screen);
+            Assert.Contains("input_Message = \"\"", run.Screen);
+        }
+    }
+
+    // World chat needs level 10 and a whisper a well-formed name; both refusals send nothing. A whisper to
+    // nobody is answered by a notice in the whisper channel.
+    [Fact]
+    public void ChatRefusesLowLevelWorldAndBadWhisperNames()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do("click UIMain.Chat_OnClick");
+            run.WaitFor("[UIChat]");
+            run.Do("click UIChat.World_OnClick");
+            run.Do("type UIChat.sprite_InputBG/input_Message Hi all");
+            run.Do("click UIChat.Send_OnClick");
+            Assert.Contains("label_Message: 等級達到10級才能在世界頻道發言", run.Screen);
+
+            run.Do("click UIChat.Whisper_OnClick");
+            run.Do("type UIChat.sprite_InputBG/input_Name Wu");
+            run.Do("click UIChat.Send_OnClick");
+            Assert.Contains("label_Message: 名稱需為4到14個中文、英文字母、數字或底線", run.Screen);
+            Assert.Equal(0, Count(run, "9 1"));
+
+            run.Do("type UIChat.sprite_InputBG/input_Name Nobody");
+            run.Do("click UIChat.Send_OnClick");
+            Assert.Equal(Hex((byte)2, (uint)0, "Nobody", "Hi all", false), run.WaitReceived(9, 1));
+            run.WaitFor("Item0/Label_Name: 找不到玩家Nobody");
+        }
+    }
+
+    [Fact]
+    public void GuildShowsItsMembersTheServersGuildsAndTheHorseCars()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            // Donations are left today (OrganizeData_C buschMaxNum), so the guild opens on its money activity.
+            Menu(run, "家族");
+            run.WaitFor("label_DonateCount: 今日運鏢次數：0/3");
+            Assert.Equal(1, Count(run, "21 56"));
+
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab0");
+            run.WaitFor("TabGroup/tab0/label_GuildName: 青龍幫");
+            Assert.Contains("label_GuildMenber: 3 / 20", run.Screen);
+            Assert.Contains("Grid/Item0/Label_GuildJob: 族長", run.Screen);
+            Assert.Contains("Grid/Item1/Label_Online: 2月10日離線", run.Screen);
+            Assert.Contains("Grid/Item2/Label_Name: Hero", run.Screen);
+            // A plain member may leave, and the applications' tab is the bosses'.
+            Assert.Contains("label_BtnQuitGuild: 退出家族", run.Screen);
+            Assert.DoesNotContain("Tabs/Tab3/", run.Screen);
+
+            run.Do("click UIGuild.GuildLook_OnClick");
+            run.WaitFor("GuildApply/scrollView_Guild/Grid/Item0/Label_GuildName: 白虎堂");
+            Assert.Contains("Item1/Label_GuildMemberNum: 3 / 20", run.Screen);
+            run.Do("click UIGuild.Close_OnClick");
+            Assert.Contains("TabGroup/tab0/label_GuildName: 青龍幫", run.Screen);
+
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+            run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab1");
+            run.WaitFor("label_Self: 個人貢獻：[FFFFFF]300[-]/1000");
+            run.Do("click UIGuild.RobTransport_OnClick TabGroup/tab1/activityLocation/button_RobTransport");
+            Assert.Equal(Hex((ushort)2701), run.WaitReceived(20, 2));
+            run.WaitFor("[UIGuildActivity_RobTransport]");
+            Assert.Contains("Page0/Item0/Label_GuildName: 白虎堂", run.Screen);
+            Assert.Contains("Page0/Item1/Label_GuildName: 朱雀門", run.Screen);
+            Assert.DoesNotContain("Page0/Item2/", run.Screen);
+
+            // A robbed car is refused; the other shows its guard, and robbing it names car, guild and guard.
+            run.Do("click UIGuildActivity_RobTransport.HourseCar_OnClick scrollView_Car/Grid/Page0/Item1/Sprite_HourseCar");
+            Assert.Contains("label_Message: 這輛鏢車已經被劫走了", run.Screen);
+            run.Do("click UIGuildActivity_RobTransport.HourseCar_OnClick scrollView_Car/Grid/Page0/Item0/Sprite_HourseCar");
+            Assert.Contains("protectPeopleWindow/label_protectPeopleName: WuSong", run.Screen);
+            Assert.Contains("protectPeopleWindow/label_GuildLv: 家族等級：2", run.Screen);
+            run.Do("click UIGuildActivity_RobTransport.RobHourseCar_OnClick protectPeopleWindow/sprite_Rob");
+            Assert.Equal(Hex((ushort)2701, (byte)0, (byte)1, (uint)3002, (uint)2005, (byte)1), run.WaitReceived(20, 1));
+        }
+    }
+
+    [Fact]
+    public void LeaderboardShowsTheWinnersTheOthersAndAnotherBoard()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Menu(run, "排行榜");
+            Assert.Equal(Hex((byte)0), run.WaitReceived(19, 1));
+            run.WaitFor("[UILeaderboard]");
+            Assert.Contains("label_Description: 江湖中戰力最高的高手", run.Screen);
+            Assert.Contains("label_CurrentRank: 我的排名： 4", run.Screen);
+            Assert.Contains("Winner0/label_WinnerName: WuSong\n    本機伺服器", run.Screen);
+            Assert.Contains("Winner2/label_WinnerInfo: 戰力：3,400", run.Screen);
+            Assert.Contains("scrollView_Kind/Grid/Item1/Label_Name: 等級排行", run.Screen);
+
+            // The others, from rank 4.
+            run.Do("click UILeaderboard.Loser_OnClick sprite_WinnerBG/sprite_Loser");
+            Assert.Equal(Hex((byte)1, (byte)0), run.WaitReceived(19, 2));
+            run.WaitFor("Grid/Item1/Label_Rank: 5");
+            Assert.Contains("Grid/Item1/Label_Name: MeiLing - 本機伺服器", run.Screen);
+            Assert.Contains("Grid/Item1/Label_Info: 戰力：1,500", run.Screen);
+            Assert.DoesNotContain("Winner0/", run.Screen);
+
+            run.Do("click UILeaderboard.KindTag_OnClick scrollView_Kind/Grid/Item1/Sprite_BG");
+            run.WaitFor("label_Description: 江湖中等級最高的高手");
+            Assert.Contains("label_CurrentRank: 我的排名： ---", run.Screen);
+            Assert.Contains("Winner0/label_WinnerInfo: 等級：30", run.Screen);
+            Assert.DoesNotContain("Winner1/", run.Screen);
+
+            // A group without an open board asks nothing.
+            run.Do("click UILeaderboard.GroupTag3_OnClick Groups/sprite_GroupTag3");
+            Assert.Contains("label_Message: 目前沒有開放的排行榜", run.Screen);
+            Assert.Equal(2, Count(run, "19 1"));
+        }
+    }
+
+    [Fact]
+    public void InnServesItsGuestsAndCallsNewOnes()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick");
+            run.Login("innkeeper", "secret1");
+            Menu(run, "客棧");
+            run.WaitFor("[UIInn]");
+            run.Do("click UIInn.Tab_OnClick Tabs/Tab0");
+            Assert.Contains("tab0/label_InnStar: 3", run.Screen);
+            Assert.Contains("tab0/label_CustomGetNum: 今日招攬：2 / 3", run.Screen);
+            Assert.Contains("Grid/Item0/Label_Function: 泡溫泉", run.Screen);
+            Assert.Contains("Grid/Item1/Label_Hint: 想喝一杯好酒", run.Screen);
+            Assert.Matches(@"HotSpring2/Label: \d+:\d\d", run.Screen);
+
+            // The hot spring guest takes spring 1 (2 is in use), pays and leaves.
+            run.Do("click UIInn.Costom_Onclick tab0/scrollView_Custom/Grid/Item0/Button_BG");
+            Assert.Equal(Hex((byte)1, (byte)1), run.WaitReceived(18, 8));
+            run.WaitFor("label_Message: 淬體丹2");
+            run.WaitFor("Grid/Item0/Label_Function: 喝酒");
+            Assert.Matches(@"HotSpring1/Label: \d+:\d\d", run.Screen);
+
+            // The wine guest gets the free wine.
+            run.Do("click UIInn.Costom_Onclick tab0/scrollView_Custom/Grid/Item0/Button_BG");
+            Assert.Contains("WineWindow/Wine1/Label: 免費", run.Screen);
+            Assert.Contains("WineWindow/Wine2/Label: 剩餘2", run.Screen);
+            run.Do("click UIInn.Wine_OnClcik tab0/WineWindow/Wine1");
+            Assert.Equal(Hex((byte)2, (byte)0), run.WaitReceived(18, 10));
+            run.WaitFor("label_Message: 淬體丹1");
+
+            run.Do("click UIInn.GetComstom_OnClick tab0/OpenInMyInn/sprite_GetComstom");
+            run.WaitFor("label_Message: 新的客人上門了");
+            run.WaitFor("Grid/Item0/Label_Function: 打賞");
+            Assert.Contains("tab0/label_CustomGetNum: 今日招攬：1 / 3", run.Screen);
+        }
+    }
+
+    // Town 1 stands on plant 1: its npc is placed as a role of the stage. The inn stays shut below level 32
+    // (Inn.IsInnOpen): the book of beauties is all that opens.
+    [Fact]
+    public void TownPlantPlacesItsNpcAndTheInnWaitsForLevel32()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.WaitFor("(Npc)_HUD/label_Name: 客棧掌櫃");
+            Menu(run, "客棧");
+            run.WaitFor("[UIInn]");
+            Assert.Contains("Tabs/Tab1/Label: 美人圖鑑", run.Screen);
+            Assert.DoesNotContain("Tabs/Tab0/", run.Screen);
+            Assert.DoesNotContain("tab0/", run.Screen);
+        }
+    }
+
+    // Guild members: by career (boss, second boss, member), then online first, higher level, more
+    // contribution.
+    [Fact]
+    public void GuildMembersAreSortedByCareerOnlineLevelAndContribution()
+    {
+        Guild guild = new Guild();
+        Func<string, EGuildCareer, bool, ushort, uint, GuildMemberData> member = (name, career, online, level, contribute) =>
+            new GuildMemberData { GuildCareer = career, CountContribute = contribute, FriendData = new FriendSaveData { name = name, isOnline = online, level = level } };
+        guild.playerGuildData.GuildMemberList.AddRange(new[]
+        {
+            member("a", EGuildCareer.Normal, false, 30, 5),
+            member("b", EGuildCareer.Normal, true, 10, 1),
+            member("c", EGuildCareer.Normal, true, 10, 9),
+            member("d", EGuildCareer.Boss, false, 1, 0),
+            member("e", EGuildCareer.Normal, true, 20, 0),
+            member("f", EGuildCareer.SecondBoss, true, 5, 0),
+        });
+        guild.SortGuildMember();
+        Assert.Equal("dfecba", string.Concat(guild.playerGuildData.GuildMemberList.Select(m => m.FriendData.name)));
+    }
+
+    // A board is open only inside its dates (years from 2000, both ends counted) and, when durationDays is
+    // set, on the days from startDays after the server's start.
+    [Theory]
+    [InlineData(0, 0, "2024-06-01 12:00", true)]
+    [InlineData(0, 0, "2099-12-31 23:59", true)]
+    [InlineData(0, 0, "2100-01-01 00:00", false)]
+    [InlineData(2, 3, "2024-01-02 23:00", false)]
+    [InlineData(2, 3, "2024-01-03 00:30", true)]
+    [InlineData(2, 3, "2024-01-05 23:00", true)]
+    [InlineData(2, 3, "2024-01-06 00:00", false)]
+    public void LeaderboardIsOpenInsideItsWindow(byte startDays, byte durationDays, string now, bool open)
+    {
+        LeaderboardData board = new LeaderboardData
+        {
+            startYear = 0, startMonth = 1, startDay = 1,
+            endYear = 99, endMonth = 12, endDay = 31, endHour = 23, endMinute = 59,
+            startDays = startDays, durationDays = durationDays,
+        };
+        Assert.Equal(open, board.CheckInTime(new DateTime(2024, 1, 1, 20, 0, 0), DateTime.Parse(now)));
+    }
+}
