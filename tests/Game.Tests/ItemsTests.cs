@@ -111,12 +111,12 @@ public class ItemsTests
             Assert.Contains("label_Name: 體力丹", run.Screen);
             Assert.Contains(Cell(run, "體力丹") + "/label_Stack: 5", run.Screen);
 
-            // The helm beats the empty head slot: UIQuickEquip offers it, and equipping sends 5 55 for bag 1 slot 8.
+            // The helm beats the empty head slot: UIQuickEquip offers it, and equipping sends 5 55 for bag 1 slot 9.
             run.Do("click UIGetItemBox.Submit_OnClick");
             run.WaitFor("[UIQuickEquip]");
             Assert.Contains("item/label_Name: 鐵盔", run.Screen);
             run.Do("click UIQuickEquip.Equip_OnClick");
-            Assert.Equal("010833F2000000000101", run.WaitReceived(5, 55));
+            Assert.Equal("010933F2000000000101", run.WaitReceived(5, 55));
             run.WaitFor("gearItems0/label_Name: 鐵盔");
             Assert.DoesNotContain("[UIQuickEquip]", run.Screen);
         }
@@ -149,6 +149,49 @@ public class ItemsTests
             Assert.Equal("010000000431F201", run.WaitReceived(5, 53));
             run.WaitFor(Bag + "0/label_Stack: 2");
             Assert.DoesNotContain("mosaic1/label_Title: 赤血石", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void GearAboveTheLevelCannotBeWornAndAPreciousSaleIsConfirmedFirst()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            OpenBag(run);
+
+            // The purple boots need level 71 (the role is 20): the hint offers no 裝備.
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "龍紋戰靴"));
+            Assert.Contains("需要等級：71", run.Screen);
+            Assert.Contains("label_subFuncs[1]: 出售", run.Screen);
+            Assert.DoesNotContain("裝備", run.Screen.Substring(run.Screen.IndexOf("[UIItemHint]")));
+
+            // Selling a purple item asks again; saying no sends nothing.
+            run.Do("click UIItemHint.Sell_OnClick");
+            run.Do("click UICountBox.Submit_OnClick");
+            run.WaitFor("這件物品很珍貴，確定要出售嗎？");
+            run.Do("click UICheckBox.Button_2_OnClick");
+            run.Do("wait 10");
+            Assert.DoesNotContain("[UICheckBox]", run.Screen);
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("5 60 "));
+        }
+    }
+
+    [Fact]
+    public void EnhancingWaitsForLevel11()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            // At level 1 UIImprove does not offer enhancing, and the enhance tab refuses with a message.
+            run.Do("click UIMain.GearScore_OnClick");
+            run.WaitFor("[UIImprove]");
+            Assert.Contains("Label_Name: 更換裝備", run.Screen);
+            Assert.DoesNotContain("強化裝備", run.Screen);
+            run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item0/Sprite_BG");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.Tag_OnClick");
+            run.Do("click UIWarrior.EnhanceOne_OnClick");
+            run.WaitFor("等級11開放強化");
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("6 21 "));
         }
     }
 
@@ -213,6 +256,27 @@ public class ItemsTests
             run.WaitFor("[UICompositeFightEnd]");
             Assert.Contains("label_Result: 第1場挑戰勝利", run.Screen);
             Assert.Contains("itemName: 赤血石", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void ChallengeTonicsAreOfferedAndUsedToAddChallenges()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            run.Do(Menu(EUIFunction.Composite));
+            run.WaitFor("[UIComposite]");
+
+            // Adding challenges offers the bag's challenge tonics (UIUseItemBox); using one sends 6 31 (last, 1,
+            // item 31065, bag 1, slot 8) and the server raises the challenges left to 10.
+            run.Do("click UIComposite.AddFightCount");
+            run.WaitFor("[UIUseItemBox]");
+            Assert.Contains("itemWidget/label_Name: 挑戰令", run.Screen);
+            Assert.Contains("itemWidget/label_Stack: 3", run.Screen);
+            run.Do("click UIUseItemBox.Submit_OnClick");
+            Assert.Equal("01010059790108", run.WaitReceived(6, 31));
+            run.WaitFor("itemWidget/label_Stack: 2");
+            Assert.Contains("mFightLab2: 剩餘挑戰次數：10", run.Screen);
         }
     }
 

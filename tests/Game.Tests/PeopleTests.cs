@@ -11,6 +11,7 @@ using Xunit;
 public class PeopleTests
 {
     const string FriendRow = "friend/scrollView_Friend/Grid/Item";
+    const string Beauty = "tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Panel_Info/";
 
     /// <summary>Taps the town's function menu item that shows the name (UIMain.Function_OnClick).</summary>
     static void Menu(GameRun run, string name)
@@ -255,11 +256,20 @@ public class PeopleTests
             run.WaitFor("label_Message: 新的客人上門了");
             run.WaitFor("Grid/Item0/Label_Function: 打賞");
             Assert.Contains("tab0/label_CustomGetNum: 今日招攬：1 / 3", run.Screen);
+
+            // The book: the beauty he has met (star 2, feel 300 of the 600 to star 3), and her page.
+            run.Do("click UIInn.Tab_OnClick Tabs/Tab1");
+            Assert.Contains(Beauty + "Label_Name: 柳如煙", run.Screen);
+            Assert.Contains(Beauty + "Label_Feel: 300 / 600", run.Screen);
+            Assert.DoesNotContain(Beauty + "Label_NoGet", run.Screen);
+            run.Do("click UIInn.IllustratedNpc_OnClick tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Point");
+            Assert.Contains("functionTab0/lable_NpcDescription: 江南名妓，琴藝無雙。", run.Screen);
+            Assert.Contains("functionTab0/label_NextStar: 3 / 20", run.Screen);
         }
     }
 
     // Town 1 stands on plant 1: its npc is placed as a role of the stage. The inn stays shut below level 32
-    // (Inn.IsInnOpen): the book of beauties is all that opens.
+    // (Inn.IsInnOpen): the book of beauties is all that opens, with the beauty he has not met.
     [Fact]
     public void TownPlantPlacesItsNpcAndTheInnWaitsForLevel32()
     {
@@ -271,6 +281,7 @@ public class PeopleTests
             Assert.Contains("Tabs/Tab1/Label: 美人圖鑑", run.Screen);
             Assert.DoesNotContain("Tabs/Tab0/", run.Screen);
             Assert.DoesNotContain("tab0/", run.Screen);
+            Assert.Contains(Beauty + "Label_NoGet: 未獲得", run.Screen);
         }
     }
 

@@ -12,7 +12,7 @@ public class ShopsTests
     const string Goods = "panel_MallItem/scrollController_MallItem/Page0/Item";
 
     // The menu's items follow FunctionUIData_C's rows of group 1.
-    static string Menu(EUIFunction kind)
+    internal static string Menu(EUIFunction kind)
     {
         string[] rows = File.ReadAllLines(Path.Combine(GameRun.Root, "src/Tools/tables/FunctionUIData_C.txt"));
         List<string> group1 = rows.Where(r => !r.StartsWith("#") && r.Split('\t').Length > 2 && r.Split('\t')[2] == "1").Select(r => r.Split('\t')[1]).ToList();
@@ -24,7 +24,7 @@ public class ShopsTests
     // progress PlayerLv 1, which reaches the limited reward 601). A paying role's login turns open beta on
     // (appFunctionSwitch flag 3: the payment pages) and its role is VIP 2 with 10000 money (what the market asks of
     // a trader); a role past the tutorial has common flag 28 (the scratch card comes only then).
-    sealed class Replies : IDisposable
+    internal sealed class Replies : IDisposable
     {
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
 
@@ -58,7 +58,7 @@ public class ShopsTests
         }
     }
 
-    static GameRun InTown(Replies replies)
+    internal static GameRun InTown(Replies replies)
     {
         GameRun run = new GameRun(replies.Folder);
         run.WaitFor("[UIContract]");
@@ -284,11 +284,18 @@ public class ShopsTests
         }
     }
 
+}
+
+// Job 24, the rewards: the daily login, the limited rewards, the god of wealth, the little Mary wheel.
+public class ShopsRewardsTests
+{
+    static string Menu(EUIFunction kind) { return ShopsTests.Menu(kind); }
+
     [Fact]
     public void TheDailyLoginRewardIsClaimedOnce()
     {
-        using (Replies replies = new Replies(paying: true))
-        using (GameRun run = InTown(replies))
+        using (ShopsTests.Replies replies = new ShopsTests.Replies())
+        using (GameRun run = ShopsTests.InTown(replies))
         {
             run.Do(Menu(EUIFunction.LoginAward));
             run.WaitFor("[UILoginAward]");
@@ -365,8 +372,8 @@ public class ShopsTests
     [Fact]
     public void ALimitedRewardIsClaimedOnceReached()
     {
-        using (Replies replies = new Replies())
-        using (GameRun run = InTown(replies))
+        using (ShopsTests.Replies replies = new ShopsTests.Replies())
+        using (GameRun run = ShopsTests.InTown(replies))
         {
             // Reaching it at town entry: 17 1 with its id (601).
             Assert.Equal("5902", run.WaitReceived(17, 1));
@@ -383,12 +390,16 @@ public class ShopsTests
             Assert.DoesNotContain(row + "/btn/label_Caption", run.Screen);
         }
     }
+}
 
+// Job 24, the scratch card: it comes by itself, after a minute in town.
+public class ShopsScratchTests
+{
     [Fact]
     public void TheScratchCardComesAfterAMinuteInTown()
     {
-        using (Replies replies = new Replies(pastTutorial: true))
-        using (GameRun run = InTown(replies))
+        using (ShopsTests.Replies replies = new ShopsTests.Replies(pastTutorial: true))
+        using (GameRun run = ShopsTests.InTown(replies))
         {
             // The card's timer (a minute) ends with 22 7; the server's 22 8 opens it, and its card swings in.
             run.WaitFor("[UIScratch]", 2400);

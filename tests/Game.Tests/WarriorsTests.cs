@@ -25,8 +25,8 @@ public class WarriorsTests
     }
 
     // A copy of the reply files in which the town entry also gives the role's bag what the warriors' items need (bag 1:
-    // slot 10 the pass-power potion 31062, 11 the rebirth pill 31091, 12 the suit helm 63001, 13 the suit stone 31201),
-    // its wardrobe (錦衣 owned) when the town entry lacks it, and its warrior npc 1 at level 10.
+    // slot 10 the pass-power potion 31062, 11 the rebirth pill 31091, 12 the suit helm 63001, 13 the suit stone 31201)
+    // and its warrior npc 1 at level 10.
     sealed class WarriorReplies : IDisposable
     {
         public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
@@ -50,8 +50,6 @@ public class WarriorsTests
                         string.Format("\n        u8 {0} u16 {1} u16 1 u32 {2} u8 {3} u8 0 u16 0 u16 0 u8 0 u16*3 0 u8*8 0 u8*6 0", item.Item1, item.Item2, 20 + item.Item1, item.Item3)));
                     block = block.Substring(0, last) + items + block.Substring(last);
                     text = text.Substring(0, bag) + block + text.Substring(end);
-                    if (!text.Contains("send 2 3 u8 37 "))
-                        text = new Regex(@"    send 2 3 u8 0\n").Replace(text, "    send 2 3 u8 37 u8 31 u8 1 u8*9 0\n    send 2 3 u8 0\n", 1);
                     text = new Regex(@"u16 1( u32 0 u8 1 u8 0 u32 0\s+#\s+level, exp, star)").Replace(text, "u16 10$1", 1);
                     Assert.Contains("u16 10 u32 0 u8 1 u8 0 u32 0", text);
                 }
@@ -83,7 +81,8 @@ public class WarriorsTests
             run.Do("click UIMain.Career_OnClick");
             run.WaitFor("[UIWarrior]");
             Assert.Contains("label_RoleId: ID：1001", run.Screen);
-            Assert.Contains("label_Hp: 300", run.Screen);
+            // The role's base life 300, and 50 of the fashion collection (Collect: CollectData_C 1, one piece owned).
+            Assert.Contains("label_Hp: 350", run.Screen);
             Assert.Contains("scrollController_Warrior/Item0/Label_Name: 石敢當", run.Screen);
 
             run.Do("click UIWarrior.Warrior_OnClick panel_Warrior/scrollController_Warrior/Item0");
