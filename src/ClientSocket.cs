@@ -89,7 +89,7 @@ public class ClientSocket : MonoSingleton<ClientSocket>
     {
         public const byte ArathiBasin_Open = 71;
         public const byte ArathiBasin_Request = 72;
-        public const byte ArathiBasin_SignUp = 74;
+        public const byte ArathiBasin_SignUp = 73;
         public const byte ArathiBasin_Contribute = 75;
     }
 

@@ -343,6 +343,8 @@ public partial class ProtocolController
     /// <param name="packet"></param>
     public void Protocol_001_012(Packet packet)
     {
+        // The logout (UISetting.Relogin_OnClick) is done: back to the login screen.
+        CoroutineMgr.StartCoroutineEx(Main.Login());
     }
     
     public void Protocol_001_015(Packet packet)

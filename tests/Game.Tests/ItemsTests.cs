@@ -1,12 +1,11 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 9-11 (the bag and its items, improving gear, the furnace), run as a player runs them from the town, on the
-// replies of stubs/GameServer/replies/10-items.txt.
+// Jobs 9-11 (the bag and its items, improving gear, the composite and the furnace), run as a player runs them from
+// the town, on the replies of stubs/GameServer/replies/10-items.txt.
 public class ItemsTests
 {
     const string Bag = "panel_Bag/scrollController_Bag/Page0/Item";
@@ -30,7 +29,7 @@ public class ItemsTests
     // Account "smith" (50-login.txt) has a role of level 20 (enhancing needs 11) that wears gem 33001, with a bag of
     // the items these jobs need: slot 0 the knife 61003, 1 five 31042, 2 two lucky bags 32001, 3 three energy
     // tonics 32002, 4 the wrist guard 62001 with two sockets, 5 two stones 64001, 6 the purple boots 62002 (level
-    // 71), 7 three identify charms 31012.
+    // 71), 7 three identify charms 31012, 8 three challenge tonics 31065.
     static GameRun InTownAsSmith()
     {
         GameRun run = new GameRun();
@@ -192,6 +191,28 @@ public class ItemsTests
             run.Do("click UIWarrior.EnhanceOne_OnClick");
             run.WaitFor("等級11開放強化");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("6 21 "));
+        }
+    }
+
+    [Fact]
+    public void TheStageMapListsTheGearItsStagesDrop()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(Menu(EUIFunction.Puzzle));
+            run.WaitFor("[UIPuzzle]");
+            run.Do("click UIPuzzle.EquipInfo_OnClick");
+            run.WaitFor("[UIDropEquipInfo]");
+            // Town 1's stages of levels 1-10 that drop a helm (the first kind): 青石小徑's general drops 鐵盔.
+            Assert.Contains("equips0/label_Caption: 頭盔", run.Screen);
+            Assert.Contains("distributions0/label_Caption: LV.1~10", run.Screen);
+            Assert.Contains("scrollController_SubTags/Item0/item/label_Name: 鐵盔", run.Screen);
+            Assert.Contains("scrollController_SubTags/Item0/sprite_Btn/label_Caption: 青石小徑", run.Screen);
+
+            // The wrist guards (the seventh kind) that the same stage drops.
+            run.Do("click UIDropEquipInfo.Equip_OnClick equips6");
+            Assert.Contains("scrollController_SubTags/Item0/item/label_Name: 玄鐵護腕", run.Screen);
+            Assert.DoesNotContain("label_Name: 鐵盔", run.Screen);
         }
     }
 

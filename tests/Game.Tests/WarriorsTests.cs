@@ -129,8 +129,9 @@ public class WarriorsTests
             // warrior 1, no items (star 1 needs none).
             Assert.Equal("010000", run.WaitReceived(8, 4));
             run.WaitFor("[UIWarriorStarUp]");
-            Assert.Contains("label_PreHp: 1200", run.Screen);
-            Assert.Contains("label_AfterHp: 1500", run.Screen);
+            // Stars 1 and 2 of grow 1: attack 120, 150.
+            Assert.Contains("label_PreAtk: 120", run.Screen);
+            Assert.Contains("label_AfterAtk: 150", run.Screen);
             Assert.Contains("label_SkillName: 蠻牛衝撞", run.Screen);
             run.Do("click UIWarriorStarUp.CloseUI_OnClick");
             Assert.Contains(Item(run, list, "Label_Name", "[ebe6d7]石敢當[-]") + "/Label_Coin:  40", run.Screen);
@@ -171,8 +172,8 @@ public class WarriorsTests
             run.WaitFor("[UIWarrior]");
             run.Do("click UIWarrior.BagTag_OnClick");
 
-            // For 柳如煙 (level 1) the potion may take no more than 80% of its level from the giver: 石敢當 (level 10) is
-            // refused before anything is sent.
+            // The potion used for a warrior passes its power to the warrior chosen, which may be at most at 80% of the
+            // giver's level: 石敢當 (level 10) can't take 柳如煙's (level 1); refused before anything is sent.
             run.Do("click UIWarrior.Warrior_OnClick " + Item(run, warriors, "Label_Name", "柳如煙"));
             run.Do("click UIWarrior.BagItem_OnClick " + Item(run, bag, "label_Name", "普通傳功丹"));
             run.WaitFor("[UIItemHint]");
@@ -185,7 +186,7 @@ public class WarriorsTests
             Assert.DoesNotContain(run.Received, r => r.StartsWith("6 31 "));
             run.Do("click UIPassPowerMed.Cancel_OnClick");
 
-            // For 石敢當 (level 10: up to level 8) 柳如煙 (level 1) may.
+            // 柳如煙 (level 1) may take 石敢當's (level 10: up to 8).
             run.Do("click UIWarrior.Warrior_OnClick " + Item(run, warriors, "Label_Name", "石敢當"));
             run.Do("click UIWarrior.BagItem_OnClick " + Item(run, bag, "label_Name", "普通傳功丹"));
             run.WaitFor("[UIItemHint]");
@@ -197,6 +198,7 @@ public class WarriorsTests
             Assert.Equal("0101005679010A02000100", run.WaitReceived(6, 31));
             run.WaitFor("label_Message: 使用成功");
             Assert.Contains("warrior_nameLabel: 柳如煙", run.Screen);
+            Assert.Contains("levelLabel: Lv.8", run.Screen);
             Assert.Contains("skillLabels[0]: Lv.1", run.Screen);
             run.Do("click UIPassPowerMed.Cancel_OnClick");
             Assert.DoesNotContain("label_Name: 普通傳功丹", run.Screen);
@@ -280,13 +282,13 @@ public class WarriorsTests
             Assert.Contains("label_Talk: 既然有緣相遇，如煙便陪你走一程。", run.Screen);
             Assert.Contains("label_Cash: 0", run.Screen);
 
-            // The new warrior (star 2) previewed one star up: NpcGrowData_C grow 1, stars 2 and 3; star 3 opens its first
-            // passive skill.
+            // The new warrior (star 2) previewed one star up: NpcGrowData_C grow 1, stars 2 and 3 (attack 150, 180); star 3
+            // opens its first passive skill.
             run.Do("click UINewWarrior.Exit_OnClick");
             run.Do("click UIWarriorInfo.StarUp_OnClick");
             run.WaitFor("[UIWarriorStarUp]");
-            Assert.Contains("label_PreHp: 1500", run.Screen);
-            Assert.Contains("label_AfterHp: 1800", run.Screen);
+            Assert.Contains("label_PreAtk: 150", run.Screen);
+            Assert.Contains("label_AfterAtk: 180", run.Screen);
             Assert.Contains("label_SkillName: 身輕如燕", run.Screen);
         }
     }
