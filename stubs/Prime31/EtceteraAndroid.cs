@@ -1,6 +1,7 @@
 // Stands in for Prime31's Etcetera plugin for Android (EtceteraAndroid): local notifications. There is no
-// device here, so a scheduled notification is only kept in a list until it is cancelled; none is shown.
+// device here, so a scheduled notification is only kept in a list until it is cancelled, and logged; none is shown.
 using System.Collections.Generic;
+using UnityEngine;
 
 public static class EtceteraAndroid
 {
@@ -12,6 +13,7 @@ public static class EtceteraAndroid
     {
         ++lastId;
         scheduled[lastId] = title;
+        Debug.Log("[EtceteraAndroid] notification " + lastId + " in " + secondsFromNow + " s: " + title + " / " + subtitle);
         return lastId;
     }
 

@@ -1,9 +1,35 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
+// Jobs 33-36 (the settings, the assistant, the notifications and Facebook), run as a player runs them, and the
+// rules they rest on. The replies are stubs/GameServer/replies/45-device.txt; "binder" is a role whose server has
+// opened its beta (UISetting's binding buttons). Hero's town has the master (50101, 師父); hero has the friends
+// LinYi (Lv.12, power 3,400) and MeiLing (25-people.txt).
 public class DeviceTests
 {
+    const string Master = "50101(Npc)_HUD/label_Name: 師父";
+
+    /// <summary>A new player's run, or one on the data folder of an earlier run, logged in to the town.</summary>
+    static GameRun Town(string account, string data = null)
+    {
+        GameRun run = new GameRun(data: data);
+        if (data == null)
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick");
+        }
+        run.Login(account, "secret1");
+        run.WaitFor("[UIMain]");
+        return run;
+    }
+
+    /// <summary>Taps the town's function menu item that shows the name (UIMain.Function_OnClick).</summary>
     static void Menu(GameRun run, string name)
     {
         run.WaitFor("Label_Name: " + name);
@@ -11,32 +37,307 @@ public class DeviceTests
         run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
     }
 
-    [Fact]
-    public void Explore()
+    static int Count(GameRun run, string command)
     {
-        string o = "";
-        GameRun run = new GameRun();
+        return run.Received.Count(r => r.StartsWith(command + " ") || r == command);
+    }
+
+    /// <summary>Packet.cs's form of a string: UInt16 count of UTF-16 units, then UTF-16LE, as hex.</summary>
+    static string Str(string text)
+    {
+        return BitConverter.ToString(BitConverter.GetBytes((ushort)text.Length)).Replace("-", "")
+            + Convert.ToHexString(Encoding.Unicode.GetBytes(text));
+    }
+
+    static Dictionary<string, string> Prefs(GameRun run)
+    {
+        return File.ReadAllLines(Path.Combine(run.data, "PlayerPrefs.txt")).Select(l => l.Split('\t'))
+            .Where(p => p.Length == 3).ToDictionary(p => p[1], p => p[2]);
+    }
+
+    // Job 33: the settings screen from the town's menu; a setting shows at once, is saved, and is read back at the
+    // next start.
+    [Fact]
+    public void SettingsShowAtOnceAndAreReadBackAtTheNextStart()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
         try
         {
-            run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick");
-            run.Login("hero", "secret1");
-            run.WaitFor("[UIMain]");
-            Menu(run, "關卡");
-            run.WaitFor("[UIPuzzle]");
-            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
-            run.WaitFor("[UIStageStart]");
-            o += run.Do("wait 30");
-            o += run.Do("click UIAssistant.Friend_OnClick");
-            o += run.Do("wait 10");
-            o += run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
-            o += run.Do("wait 10");
-            o += run.Do("click UIStageStart.Start_OnClick sprite_Start");
-            o += run.Do("wait 10");
+            using (GameRun run = Town("hero", data))
+            {
+                run.WaitFor(Master);
+                Menu(run, "設定");
+                run.WaitFor("[UISetting]");
+                // Other roles' names off: the master's goes, the role's own stays.
+                run.Do("click UISetting.ShowName_OnClick");
+                Assert.DoesNotContain(Master, run.Screen);
+                Assert.Contains("1001(Role)_HUD/label_Name: Hero", run.Screen);
+                run.Do("click UISetting.Music_OnClick");
+                // A quality picked by hand ends the automatic one; high quality warns of the battery.
+                run.Do("click UISetting.QualityLow_OnClick");
+                Assert.DoesNotContain("label_Message", run.Screen);
+                run.Do("click UISetting.QualityHigh_OnClick");
+                Assert.Contains("label_Message: 高畫質會使裝置較耗電", run.Screen);
+                run.Do("click UISetting.Close_OnClick");
+                Assert.DoesNotContain("[UISetting]", run.Screen);
+
+                Dictionary<string, string> prefs = Prefs(run);
+                Assert.Equal("0", prefs["Setting.showPlayerName"]);
+                Assert.Equal("0", prefs["Setting.musicEnable"]);
+                Assert.Equal(((int)EQuality.High).ToString(), prefs["Setting.quality"]);
+                Assert.Equal("0", prefs["Setting.autoQuality"]);
+            }
+            using (GameRun again = Town("hero", data))
+            {
+                again.WaitFor("1001(Role)_HUD/label_Name: Hero");
+                again.Do("wait 20");
+                Assert.DoesNotContain(Master, again.Screen);
+            }
         }
         finally
         {
-            run.Dispose();
+            Directory.Delete(data, true);
         }
+    }
+
+    // UISetting's server requests: a gift card (empty: refused at once; used: the server's refusal), the start
+    // point and the log out (each asked first; No sends nothing), the zones of the town.
+    [Fact]
+    public void GiftCardStartPointZonesAndLogOut()
+    {
+        using (GameRun run = Town("hero"))
+        {
+            Menu(run, "設定");
+            run.WaitFor("[UISetting]");
+            run.Do("click UISetting.GiftCard_OnClick");
+            Assert.Contains("sprite_BG/label_Title: 禮品卡", run.Screen);
+            run.Do("click UIInputBox.Yes_OnClick");
+            Assert.Contains("label_Message: 請輸入正確的序號", run.Screen);
+            Assert.Equal(0, Count(run, "2 7"));
+            run.Do("click UISetting.GiftCard_OnClick");
+            run.Do("type UIInputBox.sprite_BG/input_Value USED0001");
+            run.Do("click UIInputBox.Yes_OnClick");
+            Assert.Equal("01" + Str("USED0001"), run.WaitReceived(2, 7));
+            run.WaitFor("label_Message: 此序號已被使用");
+            Assert.DoesNotContain("[UIInputBox]", run.Screen);
+
+            // The zones of stage 1 (4 9 with its id): the other one is offered.
+            run.Do("click UISetting.SwitchZone_OnClick");
+            Assert.Equal("0100", run.WaitReceived(4, 9));
+            run.WaitFor("scrollView/Grid/Item1/Label_Name: 第2線");
+            Assert.Contains("label_Title: 目前位於第0線", run.Screen);
+            run.Do("click UIPortal.Close_OnClick");
+
+            run.Do("click UISetting.StartPoint_OnClick");
+            run.WaitFor("label_Content: 確定要回到城鎮的起點嗎？");
+            run.Do("click UICheckBox.Button_2_OnClick");
+            Assert.Equal(0, Count(run, "4 10"));
+            run.Do("click UISetting.StartPoint_OnClick");
+            run.WaitFor("label_Content: 確定要回到城鎮的起點嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            run.WaitReceived(4, 10);
+            // The server sends the role into the town again, which loads anew (4 12).
+            for (int waited = 0; Count(run, "4 12") < 2; waited += 10)
+            {
+                Assert.True(waited < 300, "the town was not loaded again:\n" + string.Join("\n", run.Received));
+                run.Do("wait 10");
+            }
+            run.WaitFor(Master);
+
+            Menu(run, "設定");
+            run.WaitFor("[UISetting]");
+            run.Do("click UISetting.Relogin_OnClick");
+            run.WaitFor("label_Content: 確定要登出，回到登入畫面嗎？");
+            run.Do("click UICheckBox.Button_2_OnClick");
+            Assert.Equal(0, Count(run, "1 12"));
+            run.Do("click UISetting.Relogin_OnClick");
+            run.WaitFor("label_Content: 確定要登出，回到登入畫面嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            run.WaitReceived(1, 12);
+            run.WaitFor("[UILogin]");
+            Assert.DoesNotContain("[UIMain]", run.Screen);
+            Assert.Contains("login/input_Account = \"hero\"", run.Screen);
+        }
+    }
+
+    // Account binding (UISetting.AccountBinding_OnClick, shown once the server's beta is open): the account of 4 to 10
+    // word characters and the password of 6 to 20 are checked, then the password is typed again; a taken account is
+    // refused by the server; a bound one becomes the device's login.
+    [Fact]
+    public void AccountBindingChecksItsInputAndTheBoundAccountBecomesTheLogin()
+    {
+        using (GameRun run = Town("binder"))
+        {
+            Menu(run, "設定");
+            run.WaitFor("[UISetting]");
+            run.Do("click UISetting.AccountBinding_OnClick");
+            run.WaitFor("sprite_BG/label_Title: 帳號綁定");
+            foreach (string[] typed in new[] { new[] { "ab", "newpass1", "帳號至少需要4個字元" }, new[] { "new-name", "newpass1", "帳號至少需要4個字元" }, new[] { "newname", "pw1", "密碼需為6到20個英文字母、數字或底線" } })
+            {
+                run.Do("type UIInputBox.sprite_BG/input_Value " + typed[0]);
+                run.Do("type UIInputBox.sprite_BG/input_Check " + typed[1]);
+                run.Do("click UIInputBox.Yes_OnClick");
+                Assert.Contains("label_Message: " + typed[2], run.Screen);
+                Assert.Contains("sprite_BG/input_Value = \"" + typed[0] + "\"", run.Screen);
+            }
+            // Taken: the server refuses "hero".
+            run.Do("type UIInputBox.sprite_BG/input_Value hero");
+            run.Do("type UIInputBox.sprite_BG/input_Check newpass1");
+            run.Do("click UIInputBox.Yes_OnClick");
+            run.WaitFor("sprite_BG/label_Description: 請再輸入一次密碼");
+            run.Do("type UIInputBox.sprite_BG/input_Value newpass2");
+            run.Do("click UIInputBox.Yes_OnClick");
+            Assert.Contains("label_Message: 兩次輸入的密碼不一致", run.Screen);
+            run.Do("type UIInputBox.sprite_BG/input_Value newpass1");
+            run.Do("click UIInputBox.Yes_OnClick");
+            // 1 (bind), the login password, the account (lower-cased), its password.
+            Assert.Equal("01" + Str("secret1") + Str("hero") + Str("newpass1"), run.WaitReceived(2, 11));
+            run.WaitFor("label_Message: 此帳號已被使用");
+            run.Do("click UIInputBox.No_OnClick");
+
+            run.Do("click UISetting.AccountBinding_OnClick");
+            run.WaitFor("sprite_BG/label_Title: 帳號綁定");
+            run.Do("type UIInputBox.sprite_BG/input_Value NewName");
+            run.Do("type UIInputBox.sprite_BG/input_Check newpass1");
+            run.Do("click UIInputBox.Yes_OnClick");
+            run.WaitFor("sprite_BG/label_Description: 請再輸入一次密碼");
+            run.Do("type UIInputBox.sprite_BG/input_Value newpass1");
+            run.Do("click UIInputBox.Yes_OnClick");
+            run.WaitFor("label_Message: 帳號綁定成功");
+            Assert.Equal("01" + Str("secret1") + Str("newname") + Str("newpass1"), run.WaitReceived(2, 11));
+            Assert.DoesNotContain("[UIInputBox]", run.Screen);
+            Assert.Contains("\"account\":\"newname\",\"password\":\"newpass1\"", Prefs(run)["Setting.accounts"]);
+            Assert.DoesNotContain("binder", Prefs(run)["Setting.accounts"]);
+
+            // Logged out, the login screen offers the bound account.
+            run.Do("click UISetting.Relogin_OnClick");
+            run.WaitFor("[UICheckBox]");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            run.WaitFor("[UILogin]");
+            Assert.Contains("login/input_Account = \"newname\"", run.Screen);
+            Assert.Contains("login/input_Password = \"newpass1\"", run.Screen);
+        }
+    }
+
+    // Job 34: the stage start shows the assistant panel, the formation and the friend who helps: a friend chosen
+    // there goes into the stage (10 1: stage 1001, formation 1, friend 1, LinYi's role id 2001) and adds his power.
+    [Fact]
+    public void AFriendChosenOnTheAssistantPanelGoesIntoTheStage()
+    {
+        using (GameRun run = Town("hero"))
+        {
+            Menu(run, "關卡");
+            run.WaitFor("[UIPuzzle]");
+            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
+            run.WaitFor("[UIAssistant]");
+            Assert.Contains("label_DeployIndex: 1", run.Screen);
+            string power = Regex.Match(run.Screen, @"label_DeployScore: 戰力 (\d+)").Groups[1].Value;
+            Assert.DoesNotContain("label_Friend:", run.Screen);
+
+            run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
+            run.WaitFor("[UIChooseFriend]");
+            Assert.Contains("scrollView/Grid/Item0/Label_Name: LinYi", run.Screen);
+            run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
+            Assert.DoesNotContain("[UIChooseFriend]", run.Screen);
+            Assert.Contains("label_Friend: Lv.12", run.Screen);
+            Assert.Contains("label_DeployScore: 戰力 " + (int.Parse(power) + 3400), run.Screen);
+
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            Assert.Equal("E9030101D10700000000", run.WaitReceived(10, 1));
+        }
+    }
+
+    // The assistant panel's rules: on the formation screen it shows the formation without the friend's place, and a
+    // warrior tapped there leaves the formation (8 10); on the stage start a tap on a warrior does nothing; the friend
+    // chosen once more is let go, and the stage starts without him.
+    [Fact]
+    public void AssistantPanelFormationAndFriendRules()
+    {
+        const string Guard = "scrollController_Deploy/Item0/WarriorWidget_1/";
+        using (GameRun run = Town("hero"))
+        {
+            Menu(run, "武將");
+            run.WaitFor("[UIDeploy]");
+            run.Do("click UIDeploy.DeployTag_OnClick sprite_TeamTag");
+            run.WaitFor("[UIAssistant]");
+            run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
+            Assert.DoesNotContain("[UIChooseFriend]", run.Screen);
+            run.Do("click UIDeploy.Warrior_OnClick scrollView_Warrior/scrollController_Warrior/Item0/Sprite_BG");
+            run.WaitReceived(8, 11);
+            run.WaitFor(Guard + "label_Level: Lv.1");
+            // Formation 1 without warrior 1.
+            run.Do("click UIAssistant.Warrior_OnClick " + Guard + "eventTrigger");
+            Assert.Equal("01" + new string('0', 20), run.WaitReceived(8, 10));
+            Assert.DoesNotContain(Guard + "label_Level", run.Screen);
+            run.Do("click UIDeploy.Warrior_OnClick scrollView_Warrior/scrollController_Warrior/Item0/Sprite_BG");
+            run.WaitFor(Guard + "label_Level: Lv.1");
+            run.Do("click UIDeploy.Close_OnClick");
+            Assert.DoesNotContain("[UIAssistant]", run.Screen);
+
+            Menu(run, "關卡");
+            run.WaitFor("[UIPuzzle]");
+            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
+            run.WaitFor("[UIAssistant]");
+            Assert.Contains(Guard + "label_Level: Lv.1", run.Screen);
+            run.Do("click UIAssistant.Warrior_OnClick " + Guard + "eventTrigger");
+            Assert.Contains(Guard + "label_Level: Lv.1", run.Screen);
+            Assert.Equal(1, Count(run, "8 10"));
+
+            run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
+            run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
+            Assert.Contains("label_Friend: Lv.12", run.Screen);
+            run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
+            Assert.Contains("scrollView/Grid/Item0/Label_Choose: 已選擇", run.Screen);
+            run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
+            Assert.Contains("scrollView/Grid/Item0/Label_Choose: 選擇", run.Screen);
+            run.Do("click UIChooseFriend.Close_OnClick");
+            Assert.DoesNotContain("label_Friend:", run.Screen);
+
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            Assert.Equal("E9030100000000000000", run.WaitReceived(10, 1));
+        }
+    }
+
+    // Job 36, the local notifications: at the end of the role's data (Notifications.Init) the device is given a
+    // reminder of the OX quiz at 20:30 on each of the next five days (today's only if still to come), and the
+    // list is kept in NotificationsInfo.xml, so that the next start cancels them before scheduling anew.
+    [Fact]
+    public void TheQuizIsRemindedOfOnTheNextFiveDays()
+    {
+        using (GameRun run = Town("hero"))
+        {
+            DateTime entered = DateTime.Now;
+            string file = Path.Combine(run.data, "persistent", "NotificationsInfo.xml");
+            for (int waited = 0; !File.Exists(file); waited += 10)
+            {
+                Assert.True(waited < 300, "no " + file);
+                run.Do("wait 10");
+            }
+            List<long> delays = JObject.Parse(Encoding.Unicode.GetString(File.ReadAllBytes(file))).Properties()
+                .Select(p => (long)p.Value["DelayTime"]).OrderBy(d => d).ToList();
+
+            // Today's 20:30 if it is still to come, then the days after; a delay counts from the second of entry.
+            DateTime today = entered.Date.AddHours(20.5);
+            double first = ((today > entered ? today : today.AddDays(1)) - entered).TotalSeconds;
+            Assert.InRange(delays[0], first - 120, first + 120);
+            if (Math.Abs((today - entered).TotalSeconds) > 120)
+                Assert.Equal(today > entered ? 5 : 4, delays.Count);
+            for (int i = 1; i < delays.Count; i++)
+                Assert.Equal(86400, delays[i] - delays[i - 1]);
+            Assert.Contains(" in " + delays[0] + " s: 遊戲通知 / OX答題活動即將開始", run.Log);
+        }
+    }
+
+    // CustomerPlugin's order ids, as the billing server reads them: the user (before any "@"), the game type 51,
+    // server, database and charge, then the trade number (the UTC+8 time to the second and four random characters);
+    // the 恩宝 form: database and server in two digits, the amount in three, MMdd and three characters, the user.
+    [Fact]
+    public void OrderIdsCarryTheUserServerAndCharge()
+    {
+        string id = Singleton<CustomerPlugin>.Inst.GetTrackId("player@fb", "2", "1", "45");
+        Assert.Matches(@"^player_51_2_1_45_\d{14}[0-9A-Z]{4}$", id);
+        string time = DateTime.UtcNow.AddHours(8.0).ToString("yyyyMMddHH");
+        Assert.StartsWith("player_51_2_1_45_" + time, id);
+        Assert.Matches(@"^0305060\d{4}[0-9A-Z]{3}player$", Singleton<CustomerPlugin>.Inst.GetCNEGAMETrackId("player@egame", 5, 60, 3));
     }
 }

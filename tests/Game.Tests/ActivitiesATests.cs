@@ -1,0 +1,435 @@
+using System;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Jobs 31 and 32 (the activity list, its guide and end screen; 3V3, the stronghold contest and its defense, the
+// black board, drawing lots, the cups, the endless tower, the feast, the honor gifts, the OX quiz), run as a player
+// runs them from the town, on the replies of stubs/GameServer/replies/35-activitiesA.txt and the activities of
+// src/Tools/tables/ActivityData_C.txt (3101-3199, 10000). Hero is level 1 with 1000 money, 5 淬體丹 and a 布陣令.
+public class ActivitiesATests
+{
+    const string Tags = "panel_Tag/scrollController_Tag/";
+    const string List = "scrollView_Activity/scrollController_Activity/";
+
+    /// <summary>Taps the town's function menu item that shows the name.</summary>
+    static void Menu(GameRun run, string name)
+    {
+        run.WaitFor("Label_Name: " + name + "\n");
+        Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name + "\n");
+        run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
+    }
+
+    /// <summary>The path of the list item (under the prefix) that shows the name.</summary>
+    static string Item(GameRun run, string prefix, string name)
+    {
+        Match item = Regex.Match(run.Screen, "(" + Regex.Escape(prefix) + @"Item\d+)/Label_Name: " + name + "\n");
+        Assert.True(item.Success, "no " + name + " on the screen:\n" + run.Screen);
+        return item.Groups[1].Value;
+    }
+
+    /// <summary>Opens the activity list from the town's menu, on the tag of that name, on the activity of that name.</summary>
+    static void Open(GameRun run, string tag, string activity)
+    {
+        Menu(run, "活動");
+        run.WaitFor("[UIActivity]");
+        run.Do("click UIActivity.Tag_OnClick " + Item(run, Tags, tag) + "/Sprite_BG");
+        run.Do("click UIActivity.Activity_OnClick " + Item(run, List, activity) + "/Sprite_BG");
+    }
+
+    /// <summary>Opens the activity and taps Start; gives back the request that the start sent.</summary>
+    static string Start(GameRun run, string tag, string activity, int main, int sub)
+    {
+        Open(run, tag, activity);
+        run.Do("click UIActivity.Start_OnClick sprite_Start");
+        return run.WaitReceived(main, sub);
+    }
+
+    static int Count(GameRun run, string command)
+    {
+        return run.Received.Count(r => r.StartsWith(command + " "));
+    }
+
+    [Fact]
+    public void ActivityListShowsTheTagsActivitiesAndTheirRules()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Menu(run, "活動");
+            run.WaitFor("[UIActivity]");
+            // The tags in their enum's order, each with a dot while one of its activities has plays left.
+            Assert.Contains(Tags + "Item0/Label_Name: 趣味", run.Screen);
+            Assert.Contains(Tags + "Item1/Label_Name: 日常", run.Screen);
+            Assert.Contains(Tags + "Item2/Label_Name: 限時", run.Screen);
+            Assert.Contains(Tags + "Item0/Sprite_RedDot/Label_Dot: ●", run.Screen);
+            // The Fun tag's activities by level, then id; the server's first day's event is over: not listed.
+            string[] fun = { "宴席上菜", "擲筊問神", "求籤", "榮譽獻禮", "是非問答" };
+            int[] places = fun.Select(name => run.Screen.IndexOf("/Label_Name: " + name + "\n")).ToArray();
+            Assert.True(places.All(p => p > 0) && places.Zip(places.Skip(1), (a, b) => a < b).All(x => x), run.Screen);
+            Assert.DoesNotContain("開服慶典", run.Screen);
+            // The first with a dot is chosen: its condition, plays, hours, description and rewards.
+            Assert.Contains("sprite_ActivityBG/label_Require: 參加條件：等級1以上", run.Screen);
+            Assert.Contains("sprite_ActivityBG/label_Times: 參加次數：3 次", run.Screen);
+            Assert.Contains("sprite_ActivityBG/label_Time: 開放時間：00:00~00:00", run.Screen);
+            Assert.Contains("label_Description: 為客人端上想吃的菜，越快越好。", run.Screen);
+            Assert.Contains("itemController_Rewards0/label_Stack: 300", run.Screen);
+            // The honor gifts have no limit of plays, and so no dot.
+            string gifts = Item(run, List, "榮譽獻禮");
+            Assert.DoesNotContain(gifts + "/Sprite_RedDot", run.Screen);
+            run.Do("click UIActivity.Activity_OnClick " + gifts + "/Sprite_BG");
+            Assert.Contains("sprite_ActivityBG/label_Times: 參加次數：不限", run.Screen);
+
+            // A level 30 activity is listed without a dot, and its start is refused at level 1: nothing is sent.
+            run.Do("click UIActivity.Tag_OnClick " + Item(run, Tags, "限時") + "/Sprite_BG");
+            string heroes = Item(run, List, "群英會");
+            Assert.DoesNotContain(heroes + "/Sprite_RedDot", run.Screen);
+            Assert.Contains(Item(run, List, "三人競技") + "/Sprite_RedDot/Label_Dot: ●", run.Screen);
+            run.Do("click UIActivity.Activity_OnClick " + heroes + "/Sprite_BG");
+            Assert.Contains("sprite_ActivityBG/label_Require: 參加條件：等級30以上", run.Screen);
+            run.Do("click UIActivity.Start_OnClick sprite_Start");
+            Assert.Contains("label_Message: 等級不足", run.Screen);
+            Assert.Equal(0, Count(run, "22 16"));
+
+            // The store shows the coins in the activity's place.
+            run.Do("click UIActivity.Store_OnClick Store");
+            Assert.Contains("sprite_StoreBG/label_ActivityCoin: 0", run.Screen);
+            Assert.DoesNotContain("sprite_ActivityBG/", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void ActivityGuideLeadsToTheActivitiesOrSaysWhyNot()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Menu(run, "活動指南");
+            run.WaitFor("[UIActivityItemGuide]");
+            string rows = "panel_Guide/scrollController/";
+            Assert.Contains(rows + "Item0/Label_Content: 宴席、擲筊、求籤、問答，輕鬆賺取經驗與金幣。", run.Screen);
+            Assert.Contains(rows + "Item0/ItemWidget_Reward_2/label_Stack: 500", run.Screen);
+            // A row locked below level 10, and one that leads nowhere yet.
+            run.Do("click UIActivityItemGuide.GoUI_OnClick " + rows + "Item1/Sprite_Go");
+            Assert.Contains("label_Message: 等級10開放", run.Screen);
+            run.Do("click UIActivityItemGuide.GoUI_OnClick " + rows + "Item2/Sprite_Go");
+            Assert.Contains("label_Message: 敬請期待", run.Screen);
+            Assert.DoesNotContain("[UIActivity]", run.Screen);
+            // The first leads to the list's Fun tag.
+            run.Do("click UIActivityItemGuide.GoUI_OnClick " + rows + "Item0/Sprite_Go");
+            run.WaitFor("[UIActivity]");
+            Assert.Contains("label_Description: 為客人端上想吃的菜，越快越好。", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void BlackBoardChallengeIsFoughtToTheEndScreenAndTheListStartsItAgain()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.Equal("1F0C", Start(run, "日常", "英雄榜", 20, 2));
+            run.WaitFor("Item1/Label_Name: WuSong");
+            // The challengers by rank; the own rank, its reward, the plays left.
+            string rows = "panel_Challenge/scrollController_Challenge/";
+            Assert.Contains(rows + "Item0/Label_Rank: 99", run.Screen);
+            Assert.Contains(rows + "Item0/Label_Name: Lin", run.Screen);
+            Assert.Contains("label_CurrentRank: 我的排名：120", run.Screen);
+            Assert.Contains("label_RankReward: 排名獎勵：300", run.Screen);
+            Assert.Contains("label_LeftTimes: 剩餘次數：5", run.Screen);
+
+            // No challenger chosen: refused. A new list within 4 seconds: refused, none asked.
+            run.Do("click UIActivity_BlackBoard.Start_OnClick Start");
+            Assert.Contains("label_Message: 請選擇挑戰對象", run.Screen);
+            run.Do("click UIActivity_BlackBoard.Reset_OnClick Reset");
+            Assert.Contains("label_Message: 刷新太頻繁，請稍後再試", run.Screen);
+            Assert.Equal(1, Count(run, "20 32"));
+            Assert.Equal(0, Count(run, "20 33"));
+
+            // Lin, second in the server's list: activity, no items, place 2, role 2001, formation 1.
+            run.Do("click UIActivity_BlackBoard.ChallengeRole_OnClick " + rows + "Item0/Sprite_BG");
+            run.Do("click UIActivity_BlackBoard.Start_OnClick Start");
+            Assert.Equal("1F0C0002D107000001", run.WaitReceived(20, 33));
+            run.WaitFor("[UIActivityEnd]");
+            Assert.Contains("label_Result: 英雄榜", run.Screen);
+            Assert.Contains("label_Time: 01:35", run.Screen);
+            Assert.Contains("label_Content1: 挑戰勝利", run.Screen);
+            Assert.Contains("label_Content2: 排名升至第99名", run.Screen);
+            Assert.Contains("itemWidget0/label_Stack: 500", run.Screen);
+            Assert.Contains("itemWidget1/label_Name: Prestige", run.Screen);
+
+            // Leaving goes back to the town, where the list opens on the black board and starts it again.
+            run.Do("click UIActivityEnd.Close_OnClick Close");
+            run.WaitReceived(10, 9);
+            run.WaitFor("[UIActivity_BlackBoard]");
+            Assert.Contains(Item(run, List, "英雄榜") + "/Sprite_RedDot/Label_Dot: ●", run.Screen);
+            Assert.Equal(2, Count(run, "20 2"));
+        }
+    }
+
+    [Fact]
+    public void EndlessTowerIsClimbedWithTheNextWarriorAndClimbsByItselfFromItsBest()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.Equal("230C", Start(run, "日常", "無盡塔", 20, 2));
+            run.WaitFor("[UIActivity_EndlessTower]");
+            Assert.Contains("activity/label_HighestFloor: 最高層數 5", run.Screen);
+            Assert.Contains("activity/label_LeftTimes: 剩餘次數：2", run.Screen);
+            Assert.Contains("activity/label_RewardCount: 塔令：1", run.Screen);
+
+            // The climb: activity, no items. The role's warrior falls in the tower: the next is chosen within five
+            // seconds, or the strongest (warrior 1, the only one) goes.
+            run.Do("click UIActivity_EndlessTower.Start_OnClick activity/sprite_Start");
+            Assert.Equal("230C00", run.WaitReceived(20, 1));
+            run.WaitFor("warrior/label_CountDown: 選擇下一位出戰武將");
+            Assert.Equal(0, Count(run, "20 41"));
+            Assert.Equal("0100", run.WaitReceived(20, 41, 600));
+            run.WaitFor("[UIActivityEnd]");
+            Assert.Contains("label_Result: 無盡塔", run.Screen);
+            Assert.Contains("label_Content2: 到達第6層", run.Screen);
+            Assert.Contains("itemWidget0/label_Name: 布陣令", run.Screen);
+            Assert.Contains("itemWidget0/label_Stack: 2", run.Screen);
+
+            // Back in the town the tower opens again; climbing by itself runs up from floor 0, and while it runs
+            // neither a climb nor another start of it is sent.
+            run.Do("click UIActivityEnd.Close_OnClick Close");
+            run.WaitFor("activity/label_HighestFloor: 最高層數 5");
+            run.Do("click UIActivity_EndlessTower.Pass_OnClick activity/sprite_Pass");
+            run.WaitFor("activity/label_Passing: 掃蕩中");
+            Assert.Contains("activity/label_CurrentFloor: 目前層數 0", run.Screen);
+            run.Do("click UIActivity_EndlessTower.Start_OnClick activity/sprite_Start");
+            Assert.Contains("label_Message: 掃蕩中", run.Screen);
+            run.Do("click UIActivity_EndlessTower.Pass_OnClick activity/sprite_Pass");
+            Assert.Equal(1, Count(run, "20 1"));
+            Assert.Equal(1, Count(run, "20 43"));
+        }
+    }
+
+    [Fact]
+    public void ThreeASideTeamHiresAMercenaryIsPairedAndFights()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.Equal("1D0C", Start(run, "限時", "三人競技", 20, 2));
+            run.WaitFor("[UIActivity_3V3]");
+            Assert.Contains("label_State: 尚未組隊，請組隊或以傭兵身分報名", run.Screen);
+
+            // The teams of the activity; with none, the role asks for one (activity, stage 0, any team, formation 1).
+            run.Do("click UIActivity_3V3.Team_OnClick Team");
+            Assert.Equal("1D0C", run.WaitReceived(10, 30));
+            run.WaitFor("label_ActivityName: 三人競技");
+            run.Do("click UIDungeonTeam.ReadySwitch_OnClick sprite_Ready");
+            Assert.Equal("1D0C00000000000001", run.WaitReceived(10, 45));
+            run.WaitFor("label_MateName[0]: Hero");
+            Assert.DoesNotContain("[UIDungeonTeam]", run.Screen);
+            Assert.Contains("label_MateName[1]: 等待隊友", run.Screen);
+            Assert.Contains("label_Count: 場次：3  勝場：2", run.Screen);
+            Assert.Contains("label_Time: 配對倒數 00:", run.Screen);
+
+            // A mercenary for the empty places: Lin for 300.
+            run.Do("click UIActivity_3V3.Hire_OnClick Hire");
+            run.WaitFor("panel_Hire/scrollController/Item1/Label_Name: WuSong");
+            run.Do("click UIActivity_3V3.HirePlayer_OnClick panel_Hire/scrollController/Item0/Sprite_BG");
+            run.Do("click UIActivity_3V3.HireSubmit_OnClick panel_Hire/HireSubmit");
+            Assert.Contains("label_Content: 確定花費300金幣僱用Lin嗎？", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick");
+            Assert.Equal("1D0CD1070000", run.WaitReceived(24, 13));
+
+            // Paired: the fight is asked for once the pairing's effect has run, and lost.
+            run.WaitReceived(24, 16);
+            run.WaitFor("[UIActivityEnd]");
+            Assert.Contains("label_Result: 三人競技", run.Screen);
+            Assert.Contains("label_Content1: 三人競技落敗", run.Screen);
+            Assert.Contains("label_Content2: 本隊積分3321", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void StrongholdIsSignedUpForItsDefendersShownAndTaken()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.Equal("1E0C", Start(run, "限時", "據點爭奪", 20, 2));
+            Assert.Equal("1E0C", run.WaitReceived(20, 71));
+            string card = "panel_ArathiBasin/scrollController_ArathiBasin/Item0/";
+            run.WaitFor(card + "Label_Name: 青石據點");
+            Assert.Contains(card + "Label_Kind: 三人據點", run.Screen);
+            Assert.Contains(card + "Label_InActivity: 爭奪中", run.Screen);
+            Assert.Contains(card + "Label_Empty: 無人佔領", run.Screen);
+
+            // Its record, by score, then guild score.
+            run.Do("click UIActivity_ArathiBasin.Record_OnClick sprite_Record");
+            Assert.Equal("1E0C01", run.WaitReceived(20, 72));
+            string rows = "panel_Record/panel_List/scrollController_Record/";
+            run.WaitFor(rows + "Item2/Label_GuildName: Pine");
+            Assert.Contains("panel_Record/label_RecordName: 青石據點戰況", run.Screen);
+            Assert.Contains(rows + "Item0/Label_GuildName: Iron", run.Screen);
+            Assert.Contains(rows + "Item1/Label_GuildName: Jade", run.Screen);
+            run.Do("click UIActivity_ArathiBasin.RecordClose_OnClick panel_Record/RecordClose");
+
+            // Signing up: the stronghold's map, a flag on each stage.
+            run.Do("click UIActivity_ArathiBasin.Submit_OnClick sprite_Submit");
+            Assert.Equal("1E0C01", run.WaitReceived(20, 73));
+            run.WaitFor("[UIPuzzle]");
+            Assert.Contains("scrollView_Puzzle/Town_1/ArathiBasin_2/Label_Name: 青石西哨", run.Screen);
+
+            // Stage 3122's defenders, held by another guild: attacked.
+            run.Do("click UIPuzzle.ArathiBasin_OnClick scrollView_Puzzle/Town_1/ArathiBasin_2/Sprite_Flag");
+            Assert.Equal("1E0C320C", run.WaitReceived(20, 74));
+            run.WaitFor("[UIActivity_ArathiBasin_Defense]");
+            Assert.Contains("label_arathiBasin_DefGuild: 青石西哨 - 松風", run.Screen);
+            Assert.Contains("panel_Defense/scrollController/Item0/Label_Name: Lin", run.Screen);
+            Assert.Contains("Fight/label_arathiBasin_DefFight: 挑戰", run.Screen);
+            Assert.DoesNotContain("label_GiveUp", run.Screen);
+            run.Do("click UIActivity_ArathiBasin_Defense.Fight_OnClick Fight");
+            Assert.Equal("1E0C320C0000000001", run.WaitReceived(10, 41));
+            run.WaitFor("[UIActivityEnd]");
+            Assert.Contains("label_Result: 據點爭奪", run.Screen);
+            Assert.Contains("label_Content1: 佔領成功", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void LotIsDrawnForMoneyAfterItsConfirmation()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.Equal("02", Start(run, "趣味", "求籤", 22, 23));
+            run.WaitFor("mTabGO0/mMoney: 擁有金幣：1000");
+            Assert.Contains("mTabGO0/mLastPlayer: 上次求籤：WuSong", run.Screen);
+
+            // The box asks first; cancelled, nothing is paid or drawn, and the box asks again.
+            run.Do("click UIActivity_DrawLots.Box_OnClick mTabGO0/Box");
+            Assert.Contains("mTabGO0/mCheckBox/mCheckContext: 是否花費100金幣求一支籤？", run.Screen);
+            run.Do("click UIActivity_DrawLots.CheckClose_OnClick mTabGO0/mCheckBox/CheckClose");
+            Assert.DoesNotContain("mCheckContext", run.Screen);
+            run.Do("click UIActivity_DrawLots.Box_OnClick mTabGO0/Box");
+            Assert.Contains("mCheckContext", run.Screen);
+
+            // Confirmed: a second later the price (EUISell 72, money, 100) and the draw go out; lot 1 is shown.
+            run.Do("click UIActivity_DrawLots.CheckOk_OnClick mTabGO0/mCheckBox/CheckOk");
+            Assert.Equal("02", run.WaitReceived(22, 24));
+            Assert.Equal("480264000000", run.WaitReceived(5, 90));
+            run.WaitFor("mTabGO0/mLottory/mLotNo: 第一籤");
+            Assert.Contains("mTabGO0/mLottory/mLotType: 上上籤", run.Screen);
+            Assert.Contains("mTabGO0/mLottory/mLotText: 所求皆如意，出門遇貴人。", run.Screen);
+            Assert.Contains("mTabGO0/mMoney: 擁有金幣：900", run.Screen);
+
+            // The billboard, asked from its first entry's place.
+            run.Do("click UIActivity_DrawLots.SubTab_OnClick tab_Billboard");
+            Assert.Equal("0201000000", run.WaitReceived(22, 25));
+            run.WaitFor("Item1/Item/label_th: 第2名 Hero");
+            Assert.Contains("Item0/Item/label_Money: 5000金幣", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void CupsEndTheStreakWithItsPrizeAndTheDayPlayTakesTheDot()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.Equal("210C", Start(run, "趣味", "擲筊問神", 22, 1));
+            run.WaitFor("Label_BoxMessage: 搖一搖手機或點擊擲筊");
+            Assert.Contains("Label_RankNo: 最高連莊：3", run.Screen);
+            Assert.Contains("Label_ContinuousCount: 1", run.Screen);
+
+            // A no ends the streak: the prize is asked for and shown.
+            run.Do("click UIActivity_DropCup.DoDropCup Cups");
+            Assert.Equal("210C", run.WaitReceived(22, 3));
+            Assert.Equal("210C", run.WaitReceived(22, 2));
+            run.WaitFor("label_Title: 擲筊獎勵");
+            Assert.Contains("Label_GameTypeText: 陰筊", run.Screen);
+            Assert.Contains("Label_EndGameText: 遊戲結束", run.Screen);
+            Assert.Contains("itemWidget/label_Stack: 1000", run.Screen);
+
+            // The day's one play is used: the list shows no dot on it any more; a throw sends nothing.
+            run.Do("click UIActivity_DropCup.DoDropCup Cups");
+            Assert.Equal(1, Count(run, "22 3"));
+            run.Do("click UIActivity_DropCup.Close_OnClick Close");
+            run.Do("click UIActivity.Activity_OnClick " + Item(run, List, "求籤") + "/Sprite_BG");
+            Assert.DoesNotContain(Item(run, List, "擲筊問神") + "/Sprite_RedDot", run.Screen);
+            Assert.Contains(Item(run, List, "宴席上菜") + "/Sprite_RedDot/Label_Dot: ●", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void FeastRoundSendsItsScoreAndTakesItsGift()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.Equal("200C", Start(run, "趣味", "宴席上菜", 22, 16));
+            run.WaitFor("[UIActivity_Feast]");
+            // After its "ready, start" the round begins: 40 seconds of dishes sent left or right.
+            run.WaitReceived(22, 17, 600);
+            run.WaitFor("mMainGameUI/mSecLab: 3");
+            run.Do("click UIActivity_Feast.Left_OnClick mMainGameUI/Left");
+            run.Do("click UIActivity_Feast.Right_OnClick mMainGameUI/Right");
+            // The score at the end (a right dish 250 on a combo of one, a wrong one -500, never below 0).
+            uint score = BitConverter.ToUInt32(Convert.FromHexString(run.WaitReceived(22, 18, 4000)), 0);
+            Assert.Contains(score, new uint[] { 0, 250, 503 });
+            run.WaitFor("mContinue/mScoreLab: " + score + "\n");
+            Assert.Contains("mContinue/mTopScoreLab: 5000", run.Screen);
+
+            run.Do("click UIActivity_Feast.GetGift_OnClick mContinue/GetGift");
+            Assert.Contains("label_Content: 是否領取獎勵？領取後今日將無法再挑戰。", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick");
+            Assert.Equal("200C", run.WaitReceived(22, 19));
+            Assert.DoesNotContain("[UIActivity_Feast]", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void HonorGiftIsGivenToTheChampionOnceADay()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.Equal("-", Start(run, "趣味", "榮譽獻禮", 20, 38));
+            run.WaitFor("Sprite_FlowerBG/label_LastWinnerName: Lin");
+            Assert.Contains("Sprite_FlowerBG/label_LastWinnerInfo: 積分：9,800", run.Screen);
+            Assert.Contains("Sprite_HonorShop/GiftFree/Label_HonorFreeNum: 剩餘1次", run.Screen);
+            Assert.Contains("Sprite_HonorShop/GiftMoney/Label_HonorMoneyNum: 剩餘3次", run.Screen);
+            Assert.Contains("Sprite_HonorShop/Label_HaveHonorPrice: 0", run.Screen);
+
+            // The free gift (EUISell 86, price 0): the honor comes, the day's gift is used.
+            run.Do("click UIActivity_HonorGift.GiftFree_OnClick Sprite_HonorShop/GiftFree");
+            Assert.Equal("560000000000", run.WaitReceived(5, 90));
+            run.WaitFor("Sprite_HonorShop/GiftFree/Label_HonorFreeNum: 剩餘0次");
+            Assert.Contains("Sprite_HonorShop/Label_HaveHonorPrice: 10", run.Screen);
+            // A second is refused: nothing sent.
+            run.Do("click UIActivity_HonorGift.GiftFree_OnClick Sprite_HonorShop/GiftFree");
+            Assert.Contains("label_Message: 今日購買次數已達上限", run.Screen);
+            Assert.Equal(1, Count(run, "5 90"));
+        }
+    }
+
+    [Fact]
+    public void QuizForgivesTheFirstWrongAnswerAndEndsAtTheSecond()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            // The quiz takes one 淬體丹: bag 1, slot 1, item 31042, 1.
+            Assert.StartsWith("1027" + "01" + "0101" + "4279" + "0100", Start(run, "趣味", "是非問答", 20, 1));
+            run.WaitFor("mQuestion: 太陽從東方升起。");
+            Assert.Contains("mNo: 第1題", run.Screen);
+            Assert.Contains("mGO0/mName: Hero", run.Screen);
+            Assert.Contains("mGO1/mName: Lin", run.Screen);
+
+            // Right: Lin, wrong, is out. Question 2 is judged as the role stands (O): wrong, forgiven.
+            run.Do("click UIActivity_OOXX.O_Onclick mO");
+            Assert.Contains("0101", run.Received.Where(r => r.StartsWith("23 5 ")).Select(r => r.Substring(5)));
+            run.WaitFor("mNo: 第3題");
+            Assert.DoesNotContain("mGO1/mName: Lin", run.Screen);
+            Assert.Contains("label_Message: 答錯了！下一題答對可抵銷這一題", run.Screen);
+            Assert.DoesNotContain("mContinue/", run.Screen);
+
+            // The second wrong answer ends the role's game: its end counts down; leaving tells the server.
+            run.Do("click UIActivity_OOXX.X_OnClick mX");
+            Assert.Equal("0300", run.WaitReceived(23, 5));
+            run.WaitFor("mContinue/mContinueSec:");
+            run.Do("click UIActivity_OOXX.ContinueExit_OnClick mContinue/ContinueExit");
+            Assert.Equal("00", run.WaitReceived(23, 7));
+            run.WaitFor("label_Message: 遊戲結束");
+            for (int i = 0; i < 50 && run.Screen.Contains("[UIActivity_OOXX]"); i++)
+                run.Do("wait 10");
+            Assert.DoesNotContain("[UIActivity_OOXX]", run.Screen);
+        }
+    }
+}
