@@ -19,7 +19,7 @@ public class DeviceTests
     static GameRun Town(string account, string data = null)
     {
         GameRun run = new GameRun(data: data);
-        if (data == null)
+        if (data == null || !File.Exists(Path.Combine(data, "PlayerPrefs.txt")))
         {
             run.WaitFor("[UIContract]");
             run.Do("click UIContract.Yes_OnClick");

@@ -83,6 +83,51 @@ public class PeopleTests
         }
     }
 
+    // The stage start's assistant picks a friend to help (UIChooseFriend); the start names him.
+    [Fact]
+    public void AFriendIsChosenToHelpInTheNextStage()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Menu(run, "關卡");
+            run.WaitFor("[UIPuzzle]");
+            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
+            run.WaitFor("[UIAssistant]");
+            run.Do("click UIAssistant.Friend_OnClick");
+            run.WaitFor("[UIChooseFriend]");
+            Assert.Contains("scrollView/Grid/Item0/Label_Name: LinYi", run.Screen);
+            Assert.Contains("scrollView/Grid/Item1/Label_Score: 戰力1,500", run.Screen);
+            Assert.Contains("scrollView/Grid/Item0/Label_Choose: 選擇", run.Screen);
+
+            run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
+            Assert.DoesNotContain("[UIChooseFriend]", run.Screen);
+            Assert.Contains("label_Friend: Lv.12", run.Screen);
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            // stage 1001, deploy 1, friend key 1, his role id, EMission.Main, index 0.
+            Assert.Equal(Hex((ushort)1001, (byte)1, (byte)1, (uint)2001, (byte)0, (byte)0), run.WaitReceived(10, 1));
+        }
+    }
+
+    // A warrior's bond (UIRelation, from the warrior screen): its bonus counts the linked warriors the role
+    // has, by their stars (FormulaData_C 2901: 100 a one-star warrior + 200); npc 2 is not his.
+    [Fact]
+    public void WarriorBondCountsTheLinkedWarriorsHeHas()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do("click UIMain.Career_OnClick");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.Warrior_OnClick panel_Warrior/scrollController_Warrior/Item0");
+            run.Do("click UIWarrior.Experence_OnClick");
+            run.WaitFor("[UIRelation]");
+            Assert.Contains("label_warriorName: 石敢當", run.Screen);
+            Assert.Contains("Group0/label_RelationName: 結義兄弟", run.Screen);
+            Assert.Contains("Group0/label_RelationEffect: +生命300", run.Screen);
+            Assert.Contains("Group0/spriteGroupOne/Warrior1/label_Name: 柳如煙", run.Screen);
+            Assert.DoesNotContain("Group1/", run.Screen);
+        }
+    }
+
     [Fact]
     public void ChatSendsALineWithAnEmojiAndShowsTheChannel()
     {
@@ -259,7 +304,7 @@ public class PeopleTests
 
             // The book: the beauty he has met (star 2, feel 300 of the 600 to star 3), and her page.
             run.Do("click UIInn.Tab_OnClick Tabs/Tab1");
-            Assert.Contains(Beauty + "Label_Name: 柳如煙", run.Screen);
+            Assert.Contains(Beauty + "Label_Name: 蘇小小", run.Screen);
             Assert.Contains(Beauty + "Label_Feel: 300 / 600", run.Screen);
             Assert.DoesNotContain(Beauty + "Label_NoGet", run.Screen);
             run.Do("click UIInn.IllustratedNpc_OnClick tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Point");

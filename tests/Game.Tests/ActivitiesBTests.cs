@@ -1,0 +1,516 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Job 32's challenges (天下第一 PVP, 擂台約戰 PVPRoom, 全民公敵 PublicEnemy, 單人運鏢 SingleTransport, 過關斬將
+// ThroughStage, 楊公寶藏 TreasureYang, 勇悍之戰 Warrior, 伏擊 Ambush, the war ships UIBattleShip and the dialog
+// UIMissMa), run as a player runs them from the town, on the replies of stubs/GameServer/replies/36-activitiesB.txt
+// and the activities of src/Tools/tables/ActivityData_C.txt (3201-3208 under the list's tag 挑戰, 20027). A test
+// that needs other answers of the server puts them before the reply files (Replies).
+public class ActivitiesBTests
+{
+    const string Tags = "panel_Tag/scrollController_Tag/";
+    const string List = "scrollView_Activity/scrollController_Activity/";
+
+    /// <summary>Taps the town's function menu item that shows the name.</summary>
+    static void Menu(GameRun run, string name)
+    {
+        run.WaitFor("Label_Name: " + name + "\n");
+        Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name + "\n");
+        run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
+    }
+
+    /// <summary>The path of the list item (under the prefix) that shows the name.</summary>
+    static string Item(GameRun run, string prefix, string name)
+    {
+        Match item = Regex.Match(run.Screen, "(" + Regex.Escape(prefix) + @"Item\d+)/Label_Name: " + name + "\n");
+        Assert.True(item.Success, "no " + name + " on the screen:\n" + run.Screen);
+        return item.Groups[1].Value;
+    }
+
+    /// <summary>Opens the activity list from the town's menu on the tag 挑戰 and starts the activity of that name.</summary>
+    static void Start(GameRun run, string activity)
+    {
+        Menu(run, "活動");
+        run.WaitFor("[UIActivity]");
+        run.Do("click UIActivity.Tag_OnClick " + Item(run, Tags, "挑戰") + "/Sprite_BG");
+        run.Do("click UIActivity.Activity_OnClick " + Item(run, List, activity) + "/Sprite_BG");
+        run.Do("click UIActivity.Start_OnClick sprite_Start");
+    }
+
+    static int Count(GameRun run, string command)
+    {
+        return run.Received.Count(r => r.StartsWith(command + " "));
+    }
+
+    /// <summary>A run in the town whose server answers first from the given entries, then from the reply files.</summary>
+    static void WithReplies(string entries, Action<GameRun> test)
+    {
+        string replies = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(replies);
+        try
+        {
+            foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
+                File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
+            File.WriteAllText(Path.Combine(replies, "00-test.txt"), entries);
+            using (GameRun run = GameRun.InTown(replies))
+                test(run);
+        }
+        finally
+        {
+            Directory.Delete(replies, true);
+        }
+    }
+
+    /// <summary>The fight's end screen: closed, it goes back to the town (10 9) and the list starts the activity again.</summary>
+    static void EndAndBack(GameRun run, string content, string screen)
+    {
+        run.WaitFor("label_Content1: " + content);
+        run.Do("click UIActivityEnd.Close_OnClick Close");
+        run.WaitReceived(10, 9);
+        run.WaitFor(screen);
+    }
+
+    [Fact]
+    public void WarriorChallengeIsFoughtOnTheChosenStage()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Start(run, "勇悍之戰");
+            Assert.Equal("870C", run.WaitReceived(20, 2));
+            run.WaitFor("[UIActivity_Warrior]");
+            Assert.Contains("label_WarriorName: 石敢當", run.Screen);
+            Assert.Contains("label_Stage[1]: 勇悍之戰·中", run.Screen);
+            Assert.Contains("label_LeftTimes: 剩餘次數：3", run.Screen);
+
+            run.Do("click UIActivity_Warrior.Stage_OnClick sprite_Stage1");
+            run.Do("click UIActivity_Warrior.Start_OnClick");
+            // 3207, no items, the second stage 3212, formation 1, no friend, no assistant.
+            Assert.Equal("870C00028C0C010000000000", run.WaitReceived(20, 1));
+            run.WaitFor("label_Content1: 勇闖第2關");
+            Assert.Contains("label_Result: 勇悍之戰", run.Screen);
+            Assert.Contains("label_Content2: 武將魂+10", run.Screen);
+            Assert.Contains("itemWidget0/label_Stack: 300", run.Screen);
+            EndAndBack(run, "勇闖第2關", "[UIActivity_Warrior]");
+            Assert.Equal(2, Count(run, "20 2"));
+        }
+    }
+
+    // With no plays left the start asks the price of one more (5 98, EUISell 3 Blows); at VIP 0, whose limit is 0,
+    // a play can't be bought.
+    [Fact]
+    public void WarriorChallengeWithNoPlaysLeftCannotBuyOneAtVipZero()
+    {
+        WithReplies(@"
+on 20 2 at 0 u16 3207
+    send 20 2 u16 3207 u8 0
+on 5 98 at 1 u8 3
+    send 5 98 u8 1 u8 1 u16 3 u8 0 i32 50 i32 0 u8 0
+", run =>
+        {
+            Start(run, "勇悍之戰");
+            run.WaitFor("label_LeftTimes: 今日次數已用完");
+            run.Do("click UIActivity_Warrior.Start_OnClick");
+            Assert.Equal("0103", run.WaitReceived(5, 98));
+            run.WaitFor("label_Message: 今日購買次數已達上限");
+            Assert.DoesNotContain("[UICheckBox]", run.Screen);
+            Assert.Equal(0, Count(run, "20 1"));
+        });
+    }
+
+    [Fact]
+    public void AmbushFightsTheNextPointOfTheRoute()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Start(run, "伏擊");
+            run.WaitFor("[UIActivity_Ambush]");
+            Assert.Contains("label_Point[3]: 伏擊·大營", run.Screen);
+            Assert.Contains("label_LeftTimes: 剩餘次數：2", run.Screen);
+            Assert.Contains("itemWidget_Rewards0/label_Stack: 400", run.Screen);
+
+            run.Do("click UIActivity_Ambush.Start_OnClick Start");
+            // The point reached (1) is the second: 2 and its stage 3222.
+            Assert.Equal("880C0002960C010000000000", run.WaitReceived(20, 1));
+            EndAndBack(run, "攻下第2個據點", "[UIActivity_Ambush]");
+        }
+    }
+
+    // The route's end (all four points cleared): the start is refused.
+    [Fact]
+    public void AmbushPastTheLastPointIsOver()
+    {
+        WithReplies(@"
+on 20 2 at 0 u16 3208
+    send 20 2 u16 3208 u8 2 u8 4
+", run =>
+        {
+            Start(run, "伏擊");
+            run.WaitFor("[UIActivity_Ambush]");
+            run.Do("click UIActivity_Ambush.Start_OnClick Start");
+            run.WaitFor("label_Message: 活動已結束");
+            Assert.Equal(0, Count(run, "20 1"));
+        });
+    }
+
+    [Fact]
+    public void ThroughStageNeedsAnOpponentChosenThenFightsIt()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Start(run, "過關斬將");
+            run.WaitFor("[UIActivity_ThroughStage]");
+            Assert.Contains("label_Progress: 目前進度：第2關", run.Screen);
+            Assert.Contains("label_WeakWeapon: 弱敵（未知）", run.Screen);
+            Assert.Contains("label_ResetTimes: 剩餘重置次數：1", run.Screen);
+
+            run.Do("click UIActivity_ThroughStage.Start_OnClick");
+            Assert.Contains("label_Message: 請先選擇對手", run.Screen);
+            // The chest opens after the fifth stage only.
+            run.Do("click UIActivity_ThroughStage.Reward_OnClick");
+            Assert.Contains("label_Content: 通過全部五關後才能領取寶箱", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick");
+            Assert.Equal(0, Count(run, "20 1") + Count(run, "20 5"));
+
+            run.Do("click UIActivity_ThroughStage.Weak_OnClick");
+            run.Do("click UIActivity_ThroughStage.Start_OnClick");
+            // 3205, no items, formation 1, the weak one.
+            Assert.Equal("850C000101", run.WaitReceived(20, 1));
+            run.WaitFor("label_Content1: 過關斬將第3關");
+            Assert.Contains("label_Content2: 積分+12", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void PublicEnemyShowsTheBossAndTheRankingAndIsFought()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Start(run, "全民公敵");
+            run.WaitFor("[UIActivity_PublicEnemy]");
+            Assert.Contains("label_EnemyName: 山大王", run.Screen);
+            Assert.Contains("label_EnemyHp: 37%", run.Screen);
+            Assert.Contains("label_MyHurt: 我的傷害：1,200", run.Screen);
+            Assert.Contains("label_Enhance: 鼓舞 2/10", run.Screen);
+            Assert.Contains("Item0/Label_Name: Lin", run.Screen);
+            Assert.Contains("Item0/Label_Hurt: 5,000", run.Screen);
+            Assert.Contains("Item1/Label_Rank: 第2名", run.Screen);
+            Assert.Matches(@"label_Time: 剩餘時間 9:\d\d", run.Screen);
+
+            run.Do("click UIActivity_PublicEnemy.Start_OnClick Start");
+            // 3203, no items, formation 1.
+            Assert.Equal("830C0001", run.WaitReceived(20, 1));
+            run.WaitFor("label_Content1: 對山大王造成800點傷害");
+            EndAndBack(run, "對山大王造成800點傷害", "[UIActivity_PublicEnemy]");
+        }
+    }
+
+    // At the boosts' cap a boost is refused; in the cooldown the start offers the paid reset (its price, 5 98 with
+    // EUISell 65) instead of a fight. With no plays left the boss's screen does not open.
+    [Fact]
+    public void PublicEnemyRefusesBoostsAtTheCapAndFightsInTheCooldown()
+    {
+        WithReplies(@"
+on 20 2 at 0 u16 3203
+    send 20 2 u16 3203 u8 3 u16 600 u8 37 u8 10 u8 30 u32 1200 u8 0
+on 5 98 at 1 u8 65
+    send 5 98 u8 1 u8 1 u16 65 u8 0 i32 10 i32 0 u8 0
+", run =>
+        {
+            Start(run, "全民公敵");
+            run.WaitFor("label_Enhance: 鼓舞 10/10");
+            Assert.Matches(@"label_Start: 冷卻中（\d+秒）", run.Screen);
+            run.Do("click UIActivity_PublicEnemy.Enhance_OnClick Enhance");
+            Assert.Contains("label_Message: 鼓舞次數已達上限", run.Screen);
+
+            run.Do("click UIActivity_PublicEnemy.Start_OnClick Start");
+            Assert.Equal("0141", run.WaitReceived(5, 98));
+            run.WaitFor("label_Content: 花費10元寶立即重置冷卻？");
+            Assert.Equal(0, Count(run, "20 1"));
+        });
+        WithReplies(@"
+on 20 2 at 0 u16 3203
+    send 20 2 u16 3203 u8 0
+", run =>
+        {
+            Start(run, "全民公敵");
+            run.WaitFor("label_Message: 活動已結束");
+            Assert.DoesNotContain("[UIActivity_PublicEnemy]", run.Screen);
+        });
+    }
+
+    [Fact]
+    public void PvpMatchesAnOpponentAndFightsHim()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Start(run, "天下第一");
+            run.WaitReceived(24, 1);
+            run.WaitFor("[UIActivity_PVP]");
+            Assert.Contains("label_Title: 我的戰績", run.Screen);
+            Assert.Contains("積分：350", run.Screen);
+            Assert.Contains("累計勝場：12（每日勝場上限10）", run.Screen);
+            Assert.Contains("Start/label_Start: 開始配對", run.Screen);
+            run.Do("click UIActivity_PVP.Rule_OnClick");
+            Assert.Contains("label_Title: 規則", run.Screen);
+            run.Do("click UIActivity_PVP.Info_OnClick");
+
+            run.Do("click UIActivity_PVP.Start_OnClick Start");
+            Assert.Equal("01", run.WaitReceived(24, 11));
+            run.WaitFor("label_EnemyName: Lin");
+            Assert.Contains("label_EnemyServer: 本機伺服器", run.Screen);
+            Assert.Contains("label_EnemyTotalScore: 總戰力 2,300", run.Screen);
+            Assert.Contains("Item0/Label_Name: 柳如煙", run.Screen);
+            // The reveal over, the client is ready (24 17) and the server sends it to the arena.
+            run.WaitReceived(24, 17);
+            run.WaitFor("label_Content1: 今日勝2場");
+            Assert.Contains("label_Result: 天下第一", run.Screen);
+            Assert.Contains("itemWidget0/label_Name: Prestige", run.Screen);
+            EndAndBack(run, "今日勝2場", "[UIActivity_PVP]");
+        }
+    }
+
+    // Without this season's ticket the start offers one (its price: 5 98, EUISell 78) and buys it (5 90).
+    [Fact]
+    public void PvpWithoutATicketOffersToBuyOne()
+    {
+        WithReplies(@"
+on 24 1
+    send 24 1 bool false
+on 5 98 at 1 u8 78
+    send 5 98 u8 1 u8 1 u16 78 u8 0 i32 30 i32 0 u8 0
+", run =>
+        {
+            Start(run, "天下第一");
+            run.WaitFor("Start/label_Start: 購買門票");
+            run.Do("click UIActivity_PVP.Start_OnClick Start");
+            run.WaitFor("label_Content: 花費30元寶購買本賽季的門票？");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            // EUISell 78, kind 0, 30 cash.
+            Assert.Equal("4E001E000000", run.WaitReceived(5, 90));
+            Assert.Equal(0, Count(run, "24 11"));
+        });
+    }
+
+    // Closing the screen while in the queue leaves the queue (24 13) and shows the info again.
+    [Fact]
+    public void PvpQueueIsLeftByClosing()
+    {
+        WithReplies(@"
+on 24 11
+    send 24 11 u8 1
+    send 24 2 u8 1
+", run =>
+        {
+            Start(run, "天下第一");
+            run.WaitFor("Start/label_Start: 開始配對");
+            run.Do("click UIActivity_PVP.Start_OnClick Start");
+            run.WaitFor("panel_Wait/label_WaitTime: 配對中 00:0");
+            run.Do("click UIActivity_PVP.Close_OnClick Close");
+            run.WaitReceived(24, 13);
+            run.WaitFor("label_Title: 我的戰績");
+            Assert.Equal(2, Count(run, "24 1"));
+            Assert.DoesNotContain("label_WaitTime", run.Screen);
+        });
+    }
+
+    [Fact]
+    public void PvpRoomIsMadeAndItsFightStarted()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Start(run, "擂台約戰");
+            run.WaitFor("[UIActivity_PVPRoom]");
+            string room = "gameObject_Room/panel_Room/scrollController/Item0/";
+            Assert.Contains(room + "Label_OwnerName: Lin", run.Screen);
+            Assert.Contains(room + "Player1/Label_Level: Lv.5", run.Screen);
+
+            // Joining needs a room chosen; room 7 is full.
+            run.Do("click UIActivity_PVPRoom.Join_OnClick Join");
+            Assert.Contains("label_Message: 請先選擇房間", run.Screen);
+            run.Do("click UIActivity_PVPRoom.Room_OnClick " + room + "Sprite_BG");
+            run.Do("click UIActivity_PVPRoom.Join_OnClick Join");
+            Assert.Equal("07", run.WaitReceived(20, 91));
+            run.WaitFor("label_Message: 房間已滿");
+
+            run.Do("click UIActivity_PVPRoom.Create_OnClick Create");
+            run.WaitFor("[UIDungeonTeam]");
+            Assert.Equal(2, Count(run, "20 91"));
+            Assert.Contains("label_MateName[0]: Hero", run.Screen);
+            Assert.Contains("label_EnemyName[0]: Lin", run.Screen);
+            Assert.Contains("sprite_Ready/Label: 開始", run.Screen);
+            Assert.Matches(@"label_RoomId: 房號\s+8", run.Screen);
+
+            run.Do("click UIDungeonTeam.ReadySwitch_OnClick sprite_Ready");
+            // ready, formation 1.
+            Assert.Equal("0101", run.WaitReceived(20, 92));
+            run.WaitFor("label_Content1: 擂台勝出");
+        }
+    }
+
+    [Fact]
+    public void TreasureYangPuzzleIsPlayedFromTheMap()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Start(run, "楊公寶藏");
+            run.WaitFor("[UIActivity_TreasureYang]");
+            Assert.Contains("Town_1/Puzzle_1/Label_PuzzleName: 藏寶洞", run.Screen);
+            Assert.Contains("label_LeftTimes: 剩餘次數：2", run.Screen);
+
+            run.Do("click UIActivity_TreasureYang.Puzzle_OnClick Town_1/Puzzle_1/Sprite_BG");
+            run.WaitFor("[UIDungeon]");
+            Assert.Contains("Item0/Label_Name: 藏寶洞", run.Screen);
+            run.Do("click UIDungeon.Create_OnClick Create");
+            // 3206, no items, stage 3206, formation 1.
+            Assert.Equal("860C00860C01", run.WaitReceived(20, 1));
+            run.WaitFor("label_Content1: 找到楊公的第1份寶藏");
+            Assert.Contains("itemWidget0/label_Stack: 500", run.Screen);
+        }
+    }
+
+    // A puzzle whose treasure is found (flag (1 - 1) * 3 + 1 of the server's flags) is not played again.
+    [Fact]
+    public void TreasureYangFoundPuzzleIsNotPlayedAgain()
+    {
+        WithReplies(@"
+on 20 2 at 0 u16 3206
+    send 20 2 u16 3206 u8 2 u8 1 u8 0
+", run =>
+        {
+            Start(run, "楊公寶藏");
+            run.WaitFor("[UIActivity_TreasureYang]");
+            run.Do("click UIActivity_TreasureYang.Puzzle_OnClick Town_1/Puzzle_1/Sprite_BG");
+            Assert.Contains("label_Message: 這裡的寶藏已經找到了", run.Screen);
+            Assert.DoesNotContain("[UIDungeon]", run.Screen);
+        });
+    }
+
+    [Fact]
+    public void BattleShipSailsAndItsTreasureIsTaken()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Menu(run, "戰船遠征");
+            Assert.Equal("3B4E", run.WaitReceived(20, 2));
+            run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
+            Assert.Contains("rootObj_Intro/Reward0/label_Stack: 1000", run.Screen);
+
+            run.Do("click UIBattleShip.OnClick_EnterNormal rootObj_Intro/EnterNormal");
+            Assert.Equal("01", run.WaitReceived(20, 81));
+            run.WaitFor("label_SelectInfo: 請先選擇出航的武將");
+            run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
+            run.Do("click UIBattleShip.OnClick_AutoSelect rootObj_Select/AutoSelect");
+            Assert.Contains("label_WarriorCount: 已選武將 1 / 12", run.Screen);
+            Assert.Contains("Item0/Label_Name: [ebe6d7]石敢當[-]", run.Screen);
+            run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
+            run.Do("click UIBattleShip.OnClick_StartJourny rootObj_Select/StartJourny");
+            // the normal route, one warrior: npc 1.
+            Assert.Equal("01010100", run.WaitReceived(20, 82));
+
+            run.WaitFor("label_TimeProgressed: 已航行4小時0分");
+            Assert.Contains("Item0/Label_Message: 戰船抵達寶島，擊退了海盜船，敵軍剩餘40%。", run.Screen);
+            Assert.Contains("Item1/Label_Message: 戰船揚帆出港，石敢當站上船頭。", run.Screen);
+            Assert.Contains("label_ResultBtn: 領取寶物", run.Screen);
+
+            run.Do("click UIBattleShip.OnClick_ResultBtn rootObj_ShipUpper/rootObj_SelectBtnGroup/Result");
+            Assert.Equal("01", run.WaitReceived(20, 85));
+            run.WaitFor("[UIGetItemBox]");
+            Assert.Contains("itemWidget/label_Stack: 1000", run.Screen);
+            Assert.Equal(2, Count(run, "20 2"));
+            run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
+        }
+    }
+
+    // A voyage whose crew has fallen (the last event's front man past the twelve) is lost: the result offers a paid
+    // continue and the fall back.
+    [Fact]
+    public void BattleShipLostVoyageOffersToContinue()
+    {
+        WithReplies(@"
+on 20 83
+    send 20 83 u16 14400 u8 1 u16 2 u8 40 u8 13 u8 0 u8 0 u8 1 u16 1 u8 40
+", run =>
+        {
+            Menu(run, "戰船遠征");
+            run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
+            run.Do("click UIBattleShip.OnClick_EnterNormal rootObj_Intro/EnterNormal");
+            run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
+            run.Do("click UIBattleShip.OnClick_AutoSelect rootObj_Select/AutoSelect");
+            run.Do("click UIBattleShip.OnClick_StartJourny rootObj_Select/StartJourny");
+            run.WaitFor("label_ResultBtn: 航行失敗");
+            run.Do("click UIBattleShip.OnClick_ResultBtn rootObj_ShipUpper/rootObj_SelectBtnGroup/Result");
+            Assert.Contains("label_Content: 是否花費元寶繼續航行？", run.Screen);
+            Assert.Equal(0, Count(run, "20 85"));
+        });
+    }
+
+    [Fact]
+    public void SingleTransportRefreshesItsGoodsAndNeedsALocationToSetOut()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Start(run, "單人運鏢");
+            run.WaitFor("[UIActivity_SingleTransport]");
+            Assert.Contains("label_PlayCount: 今日剩餘運送次數：3", run.Screen);
+            // 7 trips: rank 新手鏢師 (5), 2 of the next rank's 10.
+            Assert.Contains("label_FinishCount: 升級進度：2/10", run.Screen);
+            Assert.Contains("label_TransPortInfo: 新手鏢師", run.Screen);
+            Assert.Contains("label_Target: 目的地：揚州（1000米）", run.Screen);
+            Assert.Contains("label_GoodsId: 糧草", run.Screen);
+
+            run.Do("click UIActivity_SingleTransport.RefreshGood_OnClick");
+            Assert.Contains("label_Content: 花費20元寶刷新貨物？", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick");
+            // EUISell 68, kind 0, 20 cash, activity 3204, 0.
+            Assert.Equal("440014000000840C000000000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_GoodsId: 絲綢");
+            Assert.Contains("label_Location: 0 / 3000", run.Screen);
+
+            // This machine has no location service: the trip can't set out.
+            run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick");
+            Assert.Contains("label_Message: 請先開啟定位服務", run.Screen);
+            Assert.Equal(0, Count(run, "20 1"));
+        }
+    }
+
+    // UIMissMa: the offline energy's dialog that the server sends in the town (2 3 kind 42: its third button gives
+    // the energy up after a check box, 2 51), and the mysterious man of 天下第一 (24 1's last flag: its button
+    // opens the PVP's info).
+    [Fact]
+    public void MissMaDialogsAnswerThroughTheirCallers()
+    {
+        WithReplies(@"
+on 15 31
+    send 15 31 u8 0 u16 0
+    send 2 3 u8 42
+on 2 51
+    send 2 51
+on 24 1
+    send 24 1 bool true u8 3 u32 350 u16 12 u8 1 u8 0 u8 10 bool true
+", run =>
+        {
+            run.WaitFor("[UIMissMa]");
+            Assert.Contains("label_Title: 離線體力", run.Screen);
+            Assert.Contains("label_Button2: 領取", run.Screen);
+            Assert.Contains("label_Button3: 不要了", run.Screen);
+            Assert.DoesNotContain("label_Button1", run.Screen);
+            run.Do("click UIMissMa.MissMaButton3_OnClick");
+            Assert.Contains("label_Content: 放棄後這些體力就沒有了，確定不要嗎？", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick");
+            run.WaitReceived(2, 51);
+            Assert.DoesNotContain("[UIMissMa]", run.Screen);
+
+            Start(run, "天下第一");
+            run.WaitFor("label_Title: 神秘人");
+            Assert.Contains("label_Button1: 確定", run.Screen);
+            Assert.DoesNotContain("[UIActivity_PVP]", run.Screen);
+            run.Do("click UIMissMa.MissMaButton1_OnClick");
+            run.WaitFor("[UIActivity_PVP]");
+            Assert.Contains("積分：350", run.Screen);
+            Assert.DoesNotContain("[UIMissMa]", run.Screen);
+        });
+    }
+}
