@@ -78,6 +78,8 @@ namespace GameServer
         public byte main;
         public byte sub;
         public MemoryStream body = new MemoryStream();
+        /// <summary>The body offsets of the values "date now", written with the time that the reply is sent.</summary>
+        public List<int> now = new List<int>();
     }
 
     /// <summary>A condition on a received body: the value written at offset equals these bytes.</summary>
@@ -223,7 +225,11 @@ namespace GameServer
                     else if (tokens[0] != "on")
                     {
                         while (i < tokens.Count)
+                        {
+                            if (tokens[i] == "date" && i + 1 < tokens.Count && tokens[i + 1] == "now")
+                                reply.now.Add((int)reply.body.Length);
                             i = WriteValue(tokens, i, reply.body);
+                        }
                     }
                 }
                 catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is ArgumentOutOfRangeException)
@@ -489,7 +495,10 @@ namespace GameServer
         {
             foreach (Reply reply in entry.replies)
             {
-                byte[] wire = Frame.Encode(reply.main, reply.sub, reply.body.ToArray());
+                byte[] body = reply.body.ToArray();
+                foreach (int offset in reply.now)
+                    BitConverter.GetBytes(DateTime.Now.ToOADate()).CopyTo(body, offset);
+                byte[] wire = Frame.Encode(reply.main, reply.sub, body);
                 stream.Write(wire, 0, wire.Length);
                 Console.Error.WriteLine("GameServer: client " + id + " sent " + reply.main + " " + reply.sub + " (" + (wire.Length - Frame.HeaderLength) + " bytes, reply file line " + entry.line + ")");
             }

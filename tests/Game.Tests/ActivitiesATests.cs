@@ -327,11 +327,17 @@ public class ActivitiesATests
         using (GameRun run = GameRun.InTown())
         {
             Assert.Equal("210C", Start(run, "趣味", "擲筊問神", 22, 1));
-            run.WaitFor("Label_BoxMessage: 搖一搖手機或點擊擲筊");
+            // The cups are drawn once their pictures have loaded: the last throw, a yes.
+            run.WaitFor("Label_GameTypeText: 聖筊");
+            Assert.Contains("Label_BoxMessage: 搖一搖手機或點擊擲筊", run.Screen);
             Assert.Contains("Label_RankNo: 最高連莊：3", run.Screen);
             Assert.Contains("Label_ContinuousCount: 1", run.Screen);
 
+            // While a yes is shown (a second), a throw is not taken.
+            run.Do("click UIActivity_DropCup.DoDropCup Cups");
+            Assert.Equal(0, Count(run, "22 3"));
             // A no ends the streak: the prize is asked for and shown.
+            run.Do("wait 90");
             run.Do("click UIActivity_DropCup.DoDropCup Cups");
             Assert.Equal("210C", run.WaitReceived(22, 3));
             Assert.Equal("210C", run.WaitReceived(22, 2));

@@ -476,9 +476,10 @@ on 20 83
         }
     }
 
-    // UIMissMa: the offline energy's dialog that the server sends in the town (2 3 kind 42: its third button gives
-    // the energy up after a check box, 2 51), and the mysterious man of 天下第一 (24 1's last flag: its button
-    // opens the PVP's info).
+    // UIMissMa, by the server's commands in the town (2 3): the black board's challenge (kind 40; its button opens
+    // the list on 英雄榜 and starts it, 20 2) and the offline energy (kind 42), which a role still in the new-hand
+    // lessons (common flag 28 unset, as hero's) does not see; and the mysterious man of 天下第一 (24 1's last flag:
+    // its button opens the PVP's info).
     [Fact]
     public void MissMaDialogsAnswerThroughTheirCallers()
     {
@@ -486,22 +487,23 @@ on 20 83
 on 15 31
     send 15 31 u8 0 u16 0
     send 2 3 u8 42
-on 2 51
-    send 2 51
+    send 2 3 u8 40
 on 24 1
     send 24 1 bool true u8 3 u32 350 u16 12 u8 1 u8 0 u8 10 bool true
 ", run =>
         {
             run.WaitFor("[UIMissMa]");
-            Assert.Contains("label_Title: 離線體力", run.Screen);
-            Assert.Contains("label_Button2: 領取", run.Screen);
-            Assert.Contains("label_Button3: 不要了", run.Screen);
-            Assert.DoesNotContain("label_Button1", run.Screen);
-            run.Do("click UIMissMa.MissMaButton3_OnClick");
-            Assert.Contains("label_Content: 放棄後這些體力就沒有了，確定不要嗎？", run.Screen);
-            run.Do("click UICheckBox.Button_1_OnClick");
-            run.WaitReceived(2, 51);
+            Assert.Contains("label_Title: 英雄榜", run.Screen);
+            Assert.Contains("label_Message: 有人在英雄榜上向你挑戰，要去應戰嗎？", run.Screen);
+            Assert.Contains("label_Button1: 前往", run.Screen);
+            Assert.DoesNotContain("label_Button2", run.Screen);
+            run.Do("click UIMissMa.MissMaButton1_OnClick");
+            Assert.Equal("1F0C", run.WaitReceived(20, 2));
+            run.WaitFor("[UIActivity_BlackBoard]");
             Assert.DoesNotContain("[UIMissMa]", run.Screen);
+            Assert.DoesNotContain("離線體力", run.Screen);
+            run.Do("click UIActivity_BlackBoard.Close_OnClick Close");
+            run.Do("click UIActivity.Close_OnClick Close");
 
             Start(run, "天下第一");
             run.WaitFor("label_Title: 神秘人");

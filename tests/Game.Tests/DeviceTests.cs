@@ -100,8 +100,8 @@ public class DeviceTests
         }
     }
 
-    // UISetting's server requests: a gift card (empty: refused at once; used: the server's refusal), the start
-    // point and the log out (each asked first; No sends nothing), the zones of the town.
+    // UISetting's requests: a gift card (empty: refused at once; used: the server's refusal), the zones of the
+    // town, a bug report by mail, the start point and the log out (each asked first; No sends nothing).
     [Fact]
     public void GiftCardStartPointZonesAndLogOut()
     {
@@ -127,6 +127,12 @@ public class DeviceTests
             run.WaitFor("scrollView/Grid/Item1/Label_Name: 第2線");
             Assert.Contains("label_Title: 目前位於第0線", run.Screen);
             run.Do("click UIPortal.Close_OnClick");
+
+            // A bug report is a mail to the support, with the device, the account and the role filled in.
+            run.Do("click UISetting.BugReport_OnClick");
+            string mail = Uri.UnescapeDataString(run.Log.Split('\n').Last(l => l.StartsWith("OpenURL: mailto:")));
+            Assert.StartsWith("OpenURL: mailto:support@mail.example?subject=問題回報&body=機型：PC\n", mail);
+            Assert.Contains("\n帳號：hero\n角色：Hero\n", mail);
 
             run.Do("click UISetting.StartPoint_OnClick");
             run.WaitFor("label_Content: 確定要回到城鎮的起點嗎？");
@@ -325,6 +331,34 @@ public class DeviceTests
             for (int i = 1; i < delays.Count; i++)
                 Assert.Equal(86400, delays[i] - delays[i - 1]);
             Assert.Contains(" in " + delays[0] + " s: 遊戲通知 / OX答題活動即將開始", run.Log);
+        }
+    }
+
+    // Job 36, Facebook: a limited reward flagged for sharing asks whether to share it, and is claimed either way (17 2:
+    // id 691, then whether the story was posted). Not signed in to Facebook, the share and the binding
+    // (UISetting.FBBind_OnClick) try to sign in, and then post and send nothing.
+    [Fact]
+    public void NotSignedInToFacebookNothingIsPostedOrBound()
+    {
+        const string Row = "panel_Reward/scrollController_Reward/Row0/Item/";
+        using (GameRun run = Town("binder"))
+        {
+            Menu(run, "設定");
+            run.WaitFor("[UISetting]");
+            run.Do("click UISetting.FBBind_OnClick");
+            run.Do("wait 10");
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+            run.Do("click UISetting.Close_OnClick");
+
+            Menu(run, "限時獎勵");
+            run.WaitFor(Row + "label_Title: 戰力0/100000");
+            run.Do("click UILimitReward.GetReward_OnClick " + Row + "btn");
+            run.WaitFor("label_Content: 是否分享成就「戰力達人」？");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            Assert.Equal("B30200", run.WaitReceived(17, 2));
+            run.WaitFor(Row + "label_Complete: 已領取");
+            Assert.Contains("itemWidget/label_Stack: 500", run.Screen);
+            Assert.Equal(0, Count(run, "2 8"));
         }
     }
 

@@ -324,7 +324,7 @@ public class ItemsTests
     }
 
     [Fact]
-    public void ImprovingLeadsToEnhancingTheWeapon()
+    public void ImprovingLeadsToEnhancingTheWeaponOnceAndTenTimes()
     {
         using (GameRun run = InTownAsSmith())
         {
@@ -341,6 +341,17 @@ public class ItemsTests
             Assert.Equal("01000000000600", run.WaitReceived(6, 21));
             run.WaitFor("label_Action: 強化成功");
             run.WaitFor("label_RequireMoneyNumber: 990/20");
+
+            // Ten times (the role is VIP 1 once UIWarrior has asked, 2 40; VipData_C flag 11): mode 2; the server
+            // managed three levels for 10, 20 and 30, which UIEnhanceResult lists.
+            run.Do("click UIWarrior.EnhanceTen_OnClick");
+            Assert.Equal("02000000000600", run.WaitReceived(6, 21));
+            run.WaitFor("[UIEnhanceResult]");
+            Assert.Contains("Item0/label_Caption: 第1次", run.Screen);
+            Assert.Contains("Item2/label_Caption: 第3次", run.Screen);
+            Assert.Contains("Item2/label_Level2: 3", run.Screen);
+            Assert.Contains("Item2/label_Need2: 30", run.Screen);
+            Assert.Contains("label_Money: 940", run.Screen);
         }
     }
 
