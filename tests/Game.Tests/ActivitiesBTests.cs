@@ -45,6 +45,37 @@ public class ActivitiesBTests
         return run.Received.Count(r => r.StartsWith(command + " "));
     }
 
+    /// <summary>Lets frames pass until the server has received the command that many times.</summary>
+    static void WaitCount(GameRun run, string command, int count)
+    {
+        for (int waited = 0; Count(run, command) < count; waited += 10)
+        {
+            Assert.True(waited < 300, "the server received " + command + " " + Count(run, command) + " times");
+            run.Do("wait 10");
+        }
+        Assert.Equal(count, Count(run, command));
+    }
+
+    /// <summary>Lets frames pass until the server has received that command ("MAIN SUB HEX").</summary>
+    static void WaitSent(GameRun run, string command)
+    {
+        for (int waited = 0; !run.Received.Contains(command); waited += 10)
+        {
+            Assert.True(waited < 300, "the server received no " + command + ":\n" + string.Join("\n", run.Received));
+            run.Do("wait 10");
+        }
+    }
+
+    /// <summary>Lets frames pass while the screen shows the text.</summary>
+    static void WaitGone(GameRun run, string text)
+    {
+        for (int waited = 0; run.Screen.Contains(text); waited += 10)
+        {
+            Assert.True(waited < 300, "still \"" + text + "\" on the screen:\n" + run.Screen);
+            run.Do("wait 10");
+        }
+    }
+
     /// <summary>A run in the town whose server answers first from the given entries, then from the reply files.</summary>
     static void WithReplies(string entries, Action<GameRun> test)
     {
@@ -94,7 +125,7 @@ public class ActivitiesBTests
             Assert.Contains("label_Content2: 武將魂+10", run.Screen);
             Assert.Contains("itemWidget0/label_Stack: 300", run.Screen);
             EndAndBack(run, "勇闖第2關", "[UIActivity_Warrior]");
-            Assert.Equal(2, Count(run, "20 2"));
+            WaitCount(run, "20 2", 2);
         }
     }
 
@@ -113,7 +144,7 @@ on 5 98 at 1 u8 3
             Start(run, "勇悍之戰");
             run.WaitFor("label_LeftTimes: 今日次數已用完");
             run.Do("click UIActivity_Warrior.Start_OnClick");
-            Assert.Equal("0103", run.WaitReceived(5, 98));
+            WaitSent(run, "5 98 0103");
             run.WaitFor("label_Message: 今日購買次數已達上限");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
             Assert.Equal(0, Count(run, "20 1"));
@@ -226,7 +257,7 @@ on 5 98 at 1 u8 65
             Assert.Contains("label_Message: 鼓舞次數已達上限", run.Screen);
 
             run.Do("click UIActivity_PublicEnemy.Start_OnClick Start");
-            Assert.Equal("0141", run.WaitReceived(5, 98));
+            WaitSent(run, "5 98 0141");
             run.WaitFor("label_Content: 花費10元寶立即重置冷卻？");
             Assert.Equal(0, Count(run, "20 1"));
         });
@@ -310,9 +341,9 @@ on 24 11
             run.WaitFor("panel_Wait/label_WaitTime: 配對中 00:0");
             run.Do("click UIActivity_PVP.Close_OnClick Close");
             run.WaitReceived(24, 13);
-            run.WaitFor("label_Title: 我的戰績");
-            Assert.Equal(2, Count(run, "24 1"));
-            Assert.DoesNotContain("label_WaitTime", run.Screen);
+            WaitCount(run, "24 1", 2);
+            WaitGone(run, "label_WaitTime");
+            Assert.Contains("label_Title: 我的戰績", run.Screen);
         });
     }
 
@@ -419,7 +450,8 @@ on 20 2 at 0 u16 3206
             Assert.Equal("01", run.WaitReceived(20, 85));
             run.WaitFor("[UIGetItemBox]");
             Assert.Contains("itemWidget/label_Stack: 1000", run.Screen);
-            Assert.Equal(2, Count(run, "20 2"));
+            // Taken, the screen asks for the state again and shows the intro.
+            WaitCount(run, "20 2", 2);
             run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
         }
     }
@@ -460,6 +492,9 @@ on 20 83
             Assert.Contains("label_TransPortInfo: 新手鏢師", run.Screen);
             Assert.Contains("label_Target: 目的地：揚州（1000米）", run.Screen);
             Assert.Contains("label_GoodsId: 糧草", run.Screen);
+            // The open asked the refresh's price (5 98, EUISell 68).
+            WaitSent(run, "5 98 0144");
+            WaitGone(run, "[UIWaiting]");
 
             run.Do("click UIActivity_SingleTransport.RefreshGood_OnClick");
             Assert.Contains("label_Content: 花費20元寶刷新貨物？", run.Screen);
