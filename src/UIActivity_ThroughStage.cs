@@ -255,7 +255,7 @@ public class UIActivity_ThroughStage : UIController
 				return;
 			}
 			
-			UIs.OpenWaitUI<UICheckBox>(Text.Get(38222), string.Format(Text.Get(38220), Singleton<Mall>.Inst.uiConsumer[EUISell.ThroughStage_Unlock].nextPrice), Text.Get(801), Text.Get(802), string.Empty, UnlockCheckCallback);
+			UIs.OpenWaitUI<UICheckBox>(Text.Get(38222), string.Format(Text.Get(38220), Singleton<Mall>.Inst.uiConsumer[EUISell.ThroughStage_Unlock].nextPrice), Text.Get(801), Text.Get(802), string.Empty, new UICheckBox.CheckCallback(UnlockCheckCallback));
 		}
 	}
 	
@@ -302,7 +302,7 @@ public class UIActivity_ThroughStage : UIController
 				return;
 			}
 
-			UIs.OpenWaitUI<UICheckBox>(Text.Get(38400), string.Format(Text.Get(38221), Singleton<Mall>.Inst.uiConsumer[EUISell.ThroughStage_Ask].nextPrice), Text.Get(801), Text.Get(802), string.Empty, AskCheckCallback);
+			UIs.OpenWaitUI<UICheckBox>(Text.Get(38400), string.Format(Text.Get(38221), Singleton<Mall>.Inst.uiConsumer[EUISell.ThroughStage_Ask].nextPrice), Text.Get(801), Text.Get(802), string.Empty, new UICheckBox.CheckCallback(AskCheckCallback));
 		}
 	}
 	
@@ -361,7 +361,7 @@ public class UIActivity_ThroughStage : UIController
 				{
 					if(Singleton<Data>.Inst.vipData[vip].activityThroughStageBuyLimit > vipStage)
 					{
-						UIs.OpenWaitUI<UICheckBox>(Text.Get(50628), string.Format(Text.Get(52207), vip), Text.Get(52204), Text.Get(802), string.Empty, Singleton<Item>.Inst.RightsResult, vip);
+						UIs.OpenWaitUI<UICheckBox>(Text.Get(50628), string.Format(Text.Get(52207), vip), Text.Get(52204), Text.Get(802), string.Empty, new UICheckBox.CheckCallback(Singleton<Item>.Inst.RightsResult), vip);
 						return;
 					}
 				}
@@ -370,7 +370,7 @@ public class UIActivity_ThroughStage : UIController
 			return;
 		}
 
-		UIs.OpenUI<UICheckBox>(Text.Get(38526), Text.Get(38628), Text.Get(818), Text.Get(802), string.Empty, ResetCheckCallback);
+		UIs.OpenUI<UICheckBox>(Text.Get(38526), Text.Get(38628), Text.Get(818), Text.Get(802), string.Empty, new UICheckBox.CheckCallback(ResetCheckCallback));
 	}
 	
 	/// <summary>

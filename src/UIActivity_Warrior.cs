@@ -174,7 +174,7 @@ public class UIActivity_Warrior : UIController
 					{
 						if(Singleton<Data>.Inst.vipData[vip].activityWarriorBuyLimit > vipWarriorNew)
 						{
-							UIs.OpenWaitUI<UICheckBox>(Text.Get(50628), string.Format(Text.Get(52207), vip), Text.Get(52204), Text.Get(802), string.Empty, Singleton<Item>.Inst.RightsResult, vip);
+							UIs.OpenWaitUI<UICheckBox>(Text.Get(50628), string.Format(Text.Get(52207), vip), Text.Get(52204), Text.Get(802), string.Empty, new UICheckBox.CheckCallback(Singleton<Item>.Inst.RightsResult), vip);
 							return;
 						}
 					}
@@ -183,7 +183,7 @@ public class UIActivity_Warrior : UIController
 			}
 			else
 			{
-				UIs.OpenWaitUI<UICheckBox>(Text.Get(38421), Text.Get(53193), Text.Get(801), Text.Get(802), string.Empty, BuyWarriorCheckCallback);
+				UIs.OpenWaitUI<UICheckBox>(Text.Get(38421), Text.Get(53193), Text.Get(801), Text.Get(802), string.Empty, new UICheckBox.CheckCallback(BuyWarriorCheckCallback));
 			}
 		}
 	}

@@ -8,7 +8,7 @@ using Xunit;
 // ThroughStage, 楊公寶藏 TreasureYang, 勇悍之戰 Warrior, 伏擊 Ambush, the war ships UIBattleShip and the dialog
 // UIMissMa), run as a player runs them from the town, on the replies of stubs/GameServer/replies/36-activitiesB.txt
 // and the activities of src/Tools/tables/ActivityData_C.txt (3201-3208 under the list's tag 挑戰, 20027). A test
-// that needs other answers of the server puts them before the reply files (Replies).
+// that needs other answers of the server puts them before the reply files (WithReplies).
 public class ActivitiesBTests
 {
     const string Tags = "panel_Tag/scrollController_Tag/";
@@ -204,6 +204,13 @@ on 20 2 at 0 u16 3208
             Assert.Contains("label_Content: 通過全部五關後才能領取寶箱", run.Screen);
             run.Do("click UICheckBox.Button_1_OnClick");
             Assert.Equal(0, Count(run, "20 1") + Count(run, "20 5"));
+            // A reset, confirmed, starts the five stages over.
+            run.Do("click UIActivity_ThroughStage.Reset_OnClick");
+            Assert.Contains("label_Content: 確定要重置過關斬將嗎？", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick");
+            run.WaitReceived(20, 6);
+            run.WaitFor("label_Progress: 目前進度：第0關");
+            Assert.Contains("label_ResetTimes: 剩餘重置次數：0", run.Screen);
 
             run.Do("click UIActivity_ThroughStage.Weak_OnClick");
             run.Do("click UIActivity_ThroughStage.Start_OnClick");

@@ -7,8 +7,8 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-// Jobs 33-36 (the settings, the assistant, the notifications and Facebook), run as a player runs them, and the
-// rules they rest on. The replies are stubs/GameServer/replies/45-device.txt; "binder" is a role whose server has
+// Jobs 33, 34 and 36 (the settings, the assistant, the notifications and Facebook), run as a player runs them, and
+// the rules they rest on (job 35's debug screens are opened by nothing in src). The replies are stubs/GameServer/replies/45-device.txt; "binder" is a role whose server has
 // opened its beta (UISetting's binding buttons). Hero's town has the master (50101, 師父); hero has the friends
 // LinYi (Lv.12, power 3,400) and MeiLing (25-people.txt).
 public class DeviceTests
@@ -30,7 +30,7 @@ public class DeviceTests
     }
 
     /// <summary>Taps the town's function menu item that shows the name (UIMain.Function_OnClick).</summary>
-    static void Menu(GameRun run, string name)
+    internal static void Menu(GameRun run, string name)
     {
         run.WaitFor("Label_Name: " + name);
         Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name);
@@ -43,7 +43,7 @@ public class DeviceTests
     }
 
     /// <summary>Packet.cs's form of a string: UInt16 count of UTF-16 units, then UTF-16LE, as hex.</summary>
-    static string Str(string text)
+    internal static string Str(string text)
     {
         return BitConverter.ToString(BitConverter.GetBytes((ushort)text.Length)).Replace("-", "")
             + Convert.ToHexString(Encoding.Unicode.GetBytes(text));
@@ -373,5 +373,59 @@ public class DeviceTests
         string time = DateTime.UtcNow.AddHours(8.0).ToString("yyyyMMddHH");
         Assert.StartsWith("player_51_2_1_45_" + time, id);
         Assert.Matches(@"^0305060\d{4}[0-9A-Z]{3}player$", Singleton<CustomerPlugin>.Inst.GetCNEGAMETrackId("player@egame", 5, 60, 3));
+    }
+}
+
+// The Facebook stand-in signs in with the user of GAME_SDK_USER_ID and GAME_SDK_TOKEN, which the Player takes from
+// the test process's environment when it starts: the tests that set them run alone (no other test starts a Player
+// meanwhile), and each sets them only while its Player starts.
+[CollectionDefinition("Facebook sign-in", DisableParallelization = true)]
+public class DeviceFacebookCollection
+{
+}
+
+[Collection("Facebook sign-in")]
+public class DeviceFacebookTests
+{
+    // Job 36, Facebook signed in: UISetting.FBBind_OnClick binds the account with the Facebook token (2 8: 1, the
+    // token; the server's answer: bound); the share of a limited reward reaches Facebook, which posts nothing here,
+    // so the reward is claimed as not shared.
+    [Fact]
+    public void SignedInToFacebookTheAccountIsBoundWithItsToken()
+    {
+        const string Row = "panel_Reward/scrollController_Reward/Row0/Item/";
+        GameRun run;
+        Environment.SetEnvironmentVariable("GAME_SDK_USER_ID", "1001234");
+        Environment.SetEnvironmentVariable("GAME_SDK_TOKEN", "fbtoken1");
+        try
+        {
+            run = new GameRun();
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SDK_USER_ID", null);
+            Environment.SetEnvironmentVariable("GAME_SDK_TOKEN", null);
+        }
+        using (run)
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick");
+            run.Login("binder", "secret1");
+            run.WaitFor("[UIMain]");
+            DeviceTests.Menu(run, "設定");
+            run.WaitFor("[UISetting]");
+            run.Do("click UISetting.FBBind_OnClick");
+            Assert.Equal("01" + DeviceTests.Str("fbtoken1"), run.WaitReceived(2, 8));
+            run.WaitFor("label_Message: 綁定成功");
+            run.Do("click UISetting.Close_OnClick");
+
+            DeviceTests.Menu(run, "限時獎勵");
+            run.WaitFor(Row + "label_Title: 戰力0/100000");
+            run.Do("click UILimitReward.GetReward_OnClick " + Row + "btn");
+            run.WaitFor("label_Content: 是否分享成就「戰力達人」？");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            Assert.Equal("B30200", run.WaitReceived(17, 2));
+            run.WaitFor(Row + "label_Complete: 已領取");
+        }
     }
 }
