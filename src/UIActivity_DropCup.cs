@@ -423,7 +423,7 @@ public class UIActivity_DropCup : UIController
                 UpdateBox();
                 break;
             case 3:
-                UIs.OpenWaitUI<UICheckBox>(Text.Get(817), Text.Get(38617), Text.Get(818),string.Empty, string.Empty, GameTimeUp);
+                UIs.OpenWaitUI<UICheckBox>(Text.Get(817), Text.Get(38617), Text.Get(818),string.Empty, string.Empty, new UICheckBox.CheckCallback(GameTimeUp));
                 isDrop = false;
                 break;
             case 11:
@@ -945,7 +945,7 @@ public class UIActivity_DropCup : UIController
                 }
                 else
                 {
-                    UIs.OpenWaitUI<UICheckBox>(Text.Get(817), Text.Get(38616), Text.Get(818), string.Empty, Text.Get(802), DoPlayAgain);
+                    UIs.OpenWaitUI<UICheckBox>(Text.Get(817), Text.Get(38616), Text.Get(818), string.Empty, Text.Get(802), new UICheckBox.CheckCallback(DoPlayAgain));
                 }
                 break;
             case DropCupType.CumulativeScores:
@@ -956,7 +956,7 @@ public class UIActivity_DropCup : UIController
                 if (dropCupData.addProbability != 0)//若有%數 不動作
                     return;
                 
-                UIs.OpenWaitUI<UICheckBox>(Text.Get(817), Text.Get(38566), Text.Get(818), string.Empty, Text.Get(802), Do100Percent);
+                UIs.OpenWaitUI<UICheckBox>(Text.Get(817), Text.Get(38566), Text.Get(818), string.Empty, Text.Get(802), new UICheckBox.CheckCallback(Do100Percent));
                 break;
         }
     }
@@ -1105,7 +1105,7 @@ public class UIActivity_DropCup : UIController
             return;
 
         int value = Singleton<Mall>.Inst.GetUIConsumerNextPrice(EUISell.BuyDropCupTimes2);
-        UIs.OpenWaitUI<UICheckBox>(Text.Get(817), string.Format(Text.Get(38570), value), Text.Get(818), string.Empty, Text.Get(802), DoPlayAgain2);
+        UIs.OpenWaitUI<UICheckBox>(Text.Get(817), string.Format(Text.Get(38570), value), Text.Get(818), string.Empty, Text.Get(802), new UICheckBox.CheckCallback(DoPlayAgain2));
     }
     public void CloseBoxInfo_OnClick()
     {
