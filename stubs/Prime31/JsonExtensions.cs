@@ -1,7 +1,8 @@
 // Stands in for Prime31's JSON helpers (namespace Prime31): toJson writes a list or a dictionary
 // (and the public fields of the objects in it) as JSON text; dictionaryFromJson reads a JSON object
 // into a Dictionary<string, object> (objects as dictionaries, arrays as List<object>, whole numbers
-// as long, other numbers as double). The work is done by System.Text.Json.
+// as long, other numbers as double). The writing is done by System.Text.Json, the reading by the
+// Facebook stand-in's JSON reader.
 using System.Collections;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -25,49 +26,7 @@ namespace Prime31
         /// <summary>Null when the text is not a JSON object.</summary>
         public static Dictionary<string, object> dictionaryFromJson(this string json)
         {
-            try
-            {
-                using (JsonDocument doc = JsonDocument.Parse(json))
-                {
-                    return ToObject(doc.RootElement) as Dictionary<string, object>;
-                }
-            }
-            catch (JsonException)
-            {
-                return null;
-            }
-        }
-
-        private static object ToObject(JsonElement e)
-        {
-            switch (e.ValueKind)
-            {
-                case JsonValueKind.Object:
-                    Dictionary<string, object> dict = new Dictionary<string, object>();
-                    foreach (JsonProperty p in e.EnumerateObject())
-                    {
-                        dict[p.Name] = ToObject(p.Value);
-                    }
-                    return dict;
-                case JsonValueKind.Array:
-                    List<object> list = new List<object>();
-                    foreach (JsonElement item in e.EnumerateArray())
-                    {
-                        list.Add(ToObject(item));
-                    }
-                    return list;
-                case JsonValueKind.String:
-                    return e.GetString();
-                case JsonValueKind.Number:
-                    long l;
-                    return e.TryGetInt64(out l) ? (object)l : e.GetDouble();
-                case JsonValueKind.True:
-                    return true;
-                case JsonValueKind.False:
-                    return false;
-                default:
-                    return null;
-            }
+            return Facebook.MiniJSON.Json.Deserialize(json) as Dictionary<string, object>;
         }
     }
 }
