@@ -12,14 +12,6 @@ public class ActivitiesATests
     const string Tags = "panel_Tag/scrollController_Tag/";
     const string List = "scrollView_Activity/scrollController_Activity/";
 
-    /// <summary>Taps the town's function menu item that shows the name.</summary>
-    static void Menu(GameRun run, string name)
-    {
-        run.WaitFor("Label_Name: " + name + "\n");
-        Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name + "\n");
-        run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
-    }
-
     /// <summary>The path of the list item (under the prefix) that shows the name.</summary>
     static string Item(GameRun run, string prefix, string name)
     {
@@ -31,7 +23,7 @@ public class ActivitiesATests
     /// <summary>Opens the activity list from the town's menu, on the tag of that name, on the activity of that name.</summary>
     static void Open(GameRun run, string tag, string activity)
     {
-        Menu(run, "活動");
+        run.Menu("活動");
         run.WaitFor("[UIActivity]");
         run.Do("click UIActivity.Tag_OnClick " + Item(run, Tags, tag) + "/Sprite_BG");
         run.Do("click UIActivity.Activity_OnClick " + Item(run, List, activity) + "/Sprite_BG");
@@ -45,17 +37,12 @@ public class ActivitiesATests
         return run.WaitReceived(main, sub);
     }
 
-    static int Count(GameRun run, string command)
-    {
-        return run.Received.Count(r => r.StartsWith(command + " "));
-    }
-
     [Fact]
     public void ActivityListShowsTheTagsActivitiesAndTheirRules()
     {
         using (GameRun run = GameRun.InTown())
         {
-            Menu(run, "活動");
+            run.Menu("活動");
             run.WaitFor("[UIActivity]");
             // The tags in their enum's order, each with a dot while one of its activities has plays left.
             Assert.Contains(Tags + "Item0/Label_Name: 趣味", run.Screen);
@@ -88,7 +75,7 @@ public class ActivitiesATests
             Assert.Contains("sprite_ActivityBG/label_Require: 參加條件：等級30以上", run.Screen);
             run.Do("click UIActivity.Start_OnClick sprite_Start");
             Assert.Contains("label_Message: 等級不足", run.Screen);
-            Assert.Equal(0, Count(run, "22 16"));
+            Assert.Equal(0, run.Count("22 16"));
 
             // The store shows the coins in the activity's place.
             run.Do("click UIActivity.Store_OnClick Store");
@@ -102,7 +89,7 @@ public class ActivitiesATests
     {
         using (GameRun run = GameRun.InTown())
         {
-            Menu(run, "活動指南");
+            run.Menu("活動指南");
             run.WaitFor("[UIActivityItemGuide]");
             string rows = "panel_Guide/scrollController/";
             Assert.Contains(rows + "Item0/Label_Content: 宴席、擲筊、求籤、問答，輕鬆賺取經驗與金幣。", run.Screen);
@@ -140,8 +127,8 @@ public class ActivitiesATests
             Assert.Contains("label_Message: 請選擇挑戰對象", run.Screen);
             run.Do("click UIActivity_BlackBoard.Reset_OnClick Reset");
             Assert.Contains("label_Message: 刷新太頻繁，請稍後再試", run.Screen);
-            Assert.Equal(1, Count(run, "20 32"));
-            Assert.Equal(0, Count(run, "20 33"));
+            Assert.Equal(1, run.Count("20 32"));
+            Assert.Equal(0, run.Count("20 33"));
 
             // Lin, second in the server's list: activity, no items, place 2, role 2001, formation 1.
             run.Do("click UIActivity_BlackBoard.ChallengeRole_OnClick " + rows + "Item0/Sprite_BG");
@@ -160,7 +147,7 @@ public class ActivitiesATests
             run.WaitReceived(10, 9);
             run.WaitFor("[UIActivity_BlackBoard]");
             Assert.Contains(Item(run, List, "英雄榜") + "/Sprite_RedDot/Label_Dot: ●", run.Screen);
-            Assert.Equal(2, Count(run, "20 2"));
+            Assert.Equal(2, run.Count("20 2"));
         }
     }
 
@@ -180,7 +167,7 @@ public class ActivitiesATests
             run.Do("click UIActivity_EndlessTower.Start_OnClick activity/sprite_Start");
             Assert.Equal("230C00", run.WaitReceived(20, 1));
             run.WaitFor("warrior/label_CountDown: 選擇下一位出戰武將");
-            Assert.Equal(0, Count(run, "20 41"));
+            Assert.Equal(0, run.Count("20 41"));
             Assert.Equal("0100", run.WaitReceived(20, 41, 600));
             run.WaitFor("[UIActivityEnd]");
             Assert.Contains("label_Result: 無盡塔", run.Screen);
@@ -198,8 +185,8 @@ public class ActivitiesATests
             run.Do("click UIActivity_EndlessTower.Start_OnClick activity/sprite_Start");
             Assert.Contains("label_Message: 掃蕩中", run.Screen);
             run.Do("click UIActivity_EndlessTower.Pass_OnClick activity/sprite_Pass");
-            Assert.Equal(1, Count(run, "20 1"));
-            Assert.Equal(1, Count(run, "20 43"));
+            Assert.Equal(1, run.Count("20 1"));
+            Assert.Equal(1, run.Count("20 43"));
         }
     }
 
@@ -335,7 +322,7 @@ public class ActivitiesATests
 
             // While a yes is shown (a second), a throw is not taken.
             run.Do("click UIActivity_DropCup.DoDropCup Cups");
-            Assert.Equal(0, Count(run, "22 3"));
+            Assert.Equal(0, run.Count("22 3"));
             // A no ends the streak: the prize is asked for and shown.
             run.Do("wait 90");
             run.Do("click UIActivity_DropCup.DoDropCup Cups");
@@ -348,7 +335,7 @@ public class ActivitiesATests
 
             // The day's one play is used: the list shows no dot on it any more; a throw sends nothing.
             run.Do("click UIActivity_DropCup.DoDropCup Cups");
-            Assert.Equal(1, Count(run, "22 3"));
+            Assert.Equal(1, run.Count("22 3"));
             run.Do("click UIActivity_DropCup.Close_OnClick Close");
             run.Do("click UIActivity.Activity_OnClick " + Item(run, List, "求籤") + "/Sprite_BG");
             Assert.DoesNotContain(Item(run, List, "擲筊問神") + "/Sprite_RedDot", run.Screen);
@@ -402,7 +389,7 @@ public class ActivitiesATests
             // A second is refused: nothing sent.
             run.Do("click UIActivity_HonorGift.GiftFree_OnClick Sprite_HonorShop/GiftFree");
             Assert.Contains("label_Message: 今日購買次數已達上限", run.Screen);
-            Assert.Equal(1, Count(run, "5 90"));
+            Assert.Equal(1, run.Count("5 90"));
         }
     }
 

@@ -8,25 +8,12 @@ using Xunit;
 // with one star on stage 1001 (town 1, puzzle 1), warrior npc 1 out of his formation, skill 14 on hot key 1.
 public class BattleTests
 {
-    /// <summary>Taps the town's function menu item that shows the name (UIMain.Function_OnClick).</summary>
-    static void Menu(GameRun run, string name)
-    {
-        run.WaitFor("Label_Name: " + name);
-        Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name);
-        run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
-    }
-
-    static int Count(GameRun run, string command)
-    {
-        return run.Received.Count(r => r.StartsWith(command + " ") || r == command);
-    }
-
     [Fact]
     public void StageIsFoughtFromThePuzzleMapToItsEndWithTheCutScene()
     {
         using (GameRun run = GameRun.InTown())
         {
-            Menu(run, "關卡");
+            run.Menu("關卡");
             run.WaitFor("[UIPuzzle]");
             Assert.Contains("Town_1/Label_TownName: 新手村", run.Screen);
             Assert.Contains("Puzzle_1/Label_PuzzleName: 青石小徑", run.Screen);
@@ -60,11 +47,11 @@ public class BattleTests
             run.Do("click UIDialog.Mask_OnClick Mask");
             Assert.Contains("Label_Content: 滾吧，別再讓我看見你作惡。", run.Screen);
             Assert.Contains("object_title/Label_Title: Hero", run.Screen);
-            Assert.Equal(0, Count(run, "10 3"));
+            Assert.Equal(0, run.Count("10 3"));
             run.Do("click UIDialog.Mask_OnClick Mask");
 
             run.WaitFor("[UIStageEnd]");
-            Assert.Equal(1, Count(run, "10 3"));
+            Assert.Equal(1, run.Count("10 3"));
             Assert.Contains("label_Time: 00:35", run.Screen);
             Assert.Contains("label_Money: 120", run.Screen);
             Assert.Contains("label_Exp: 80", run.Screen);
@@ -72,13 +59,13 @@ public class BattleTests
 
             // Leaving waits for the three picks; a fourth card stays shut.
             run.Do("click UIStageEnd.Exit_OnClick");
-            Assert.Equal(0, Count(run, "10 9"));
+            Assert.Equal(0, run.Count("10 9"));
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask2");
             Assert.Contains("itemWidget_Reward2/label_Name: Money", run.Screen);
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask0");
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask4");
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask1");
-            Assert.Equal(3, Count(run, "10 7"));
+            Assert.Equal(3, run.Count("10 7"));
             Assert.Contains("label_CountDown: 翻牌完畢", run.Screen);
             run.Do("click UIStageEnd.Exit_OnClick");
             run.WaitReceived(10, 9);
@@ -89,14 +76,14 @@ public class BattleTests
 
             // Three stars open the puzzle's Nightmare, which the stage list now shows first; at level 1
             // its level 10 turns the start away.
-            Menu(run, "關卡");
+            run.Menu("關卡");
             run.WaitFor("Puzzle_1/Label_PuzzleAchieve: 3/6");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("Item1/Label_Title: 第一章　山賊出沒·惡夢");
             Assert.Contains("label_EnergyRequire: -8", run.Screen);
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             run.WaitFor("label_Message: 需要等級10才能進入");
-            Assert.Equal(1, Count(run, "10 1"));
+            Assert.Equal(1, run.Count("10 1"));
         }
     }
 
@@ -105,7 +92,7 @@ public class BattleTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            Menu(run, "武將");
+            run.Menu("武將");
             run.WaitFor("[UIDeploy]");
 
             run.Do("click UIDeploy.DeployTag_OnClick sprite_TeamTag");
@@ -138,7 +125,7 @@ public class BattleTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            Menu(run, "副本");
+            run.Menu("副本");
             run.WaitFor("[UIDungeon]");
             Assert.Contains("Item0/Label_Name: 山賊營寨", run.Screen);
             Assert.Contains("Item0/Label_Score: 推薦戰力 1500", run.Screen);

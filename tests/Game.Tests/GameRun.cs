@@ -12,6 +12,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
 
@@ -33,8 +34,11 @@ public sealed class GameRun : IDisposable
     public readonly ConcurrentDictionary<string, byte[]> patchFiles = new ConcurrentDictionary<string, byte[]>();
     public string Screen { get; private set; } = string.Empty;
 
-    /// <summary>A new player's run, or one that goes on with the data folder of an earlier run (kept, then).</summary>
-    public GameRun(string replies = null, bool patchHostUp = true, Action<GameRun> beforeStart = null, string data = null)
+    /// <summary>A new player's run, or one that goes on with the data folder of an earlier run (kept, then). With entries or
+    /// change, the server answers from a copy of the reply files in the data folder: each file's text changed by change (its
+    /// name, its text), and the entries before them all.</summary>
+    public GameRun(string replies = null, bool patchHostUp = true, Action<GameRun> beforeStart = null, string data = null,
+        string entries = null, Func<string, string, string> change = null)
     {
         int serverPort = FreePort(), patchPort = FreePort();
         keepData = data != null;
@@ -52,6 +56,19 @@ public sealed class GameRun : IDisposable
             new Thread(ServePatches) { IsBackground = true }.Start();
         }
         this.replies = replies ?? Path.Combine(Root, "stubs/GameServer/replies");
+        if (entries != null || change != null)
+        {
+            string copy = Path.Combine(this.data, "replies");
+            Directory.CreateDirectory(copy);
+            foreach (string file in Directory.GetFiles(this.replies, "*.txt"))
+            {
+                string text = File.ReadAllText(file).Replace("\r", "");
+                File.WriteAllText(Path.Combine(copy, Path.GetFileName(file)), change != null ? change(Path.GetFileName(file), text) : text);
+            }
+            if (entries != null)
+                File.WriteAllText(Path.Combine(copy, "00-test.txt"), entries);
+            this.replies = copy;
+        }
         this.serverPort = serverPort;
         StartServer();
         player = Start("Player.dll", "--patch http://127.0.0.1:" + patchPort + "/ --data " + Quote(this.data) + " --resources " + Quote(Path.Combine(Root, "src/Assets/Resources")));
@@ -60,9 +77,9 @@ public sealed class GameRun : IDisposable
     }
 
     /// <summary>A run started to the town with the account that has a role.</summary>
-    public static GameRun InTown(string replies = null)
+    public static GameRun InTown(string replies = null, string entries = null, Func<string, string, string> change = null)
     {
-        GameRun run = new GameRun(replies);
+        GameRun run = new GameRun(replies, entries: entries, change: change);
         run.WaitFor("[UIContract]");
         run.Do("click UIContract.Yes_OnClick");
         run.Login("hero", "secret1");
@@ -78,6 +95,34 @@ public sealed class GameRun : IDisposable
         Do("click UILogin.Login_OnClick");
         WaitFor("serverList/");
         Do("click UILogin.ServerListLogin_OnClick");
+    }
+
+    /// <summary>The index of the town's function menu item of that kind: the menu follows FunctionUIData_C's rows of group 1.</summary>
+    public static int MenuIndex(EUIFunction kind)
+    {
+        string[] rows = File.ReadAllLines(Path.Combine(Root, "src/Tools/tables/FunctionUIData_C.txt"));
+        List<string> group1 = rows.Where(r => !r.StartsWith("#") && r.Split('\t').Length > 2 && r.Split('\t')[2] == "1").Select(r => r.Split('\t')[1]).ToList();
+        return group1.IndexOf(kind.ToString());
+    }
+
+    /// <summary>The command that taps the town's function menu item of that kind.</summary>
+    public static string Menu(EUIFunction kind)
+    {
+        return "click UIMain.Function_OnClick Function/scrollView_Function/Grid/Item" + MenuIndex(kind) + "/Sprite_BG";
+    }
+
+    /// <summary>Taps the town's function menu item that shows the name.</summary>
+    public void Menu(string name)
+    {
+        WaitFor("Label_Name: " + name + "\n");
+        Match item = Regex.Match(Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name + "\n");
+        Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
+    }
+
+    /// <summary>How many commands of that main and sub ("MAIN SUB") the server received.</summary>
+    public int Count(string command)
+    {
+        return Received.Count(r => r.StartsWith(command + " ") || r == command);
     }
 
     /// <summary>Runs a command, then prints the screen; gives back what the Player printed (errors start with "!").</summary>

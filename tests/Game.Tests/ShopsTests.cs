@@ -11,61 +11,31 @@ public class ShopsTests
 {
     const string Goods = "panel_MallItem/scrollController_MallItem/Page0/Item";
 
-    // The menu's items follow FunctionUIData_C's rows of group 1.
-    internal static string Menu(EUIFunction kind)
-    {
-        string[] rows = File.ReadAllLines(Path.Combine(GameRun.Root, "src/Tools/tables/FunctionUIData_C.txt"));
-        List<string> group1 = rows.Where(r => !r.StartsWith("#") && r.Split('\t').Length > 2 && r.Split('\t')[2] == "1").Select(r => r.Split('\t')[1]).ToList();
-        return "click UIMain.Function_OnClick Function/scrollView_Function/Grid/Item" + group1.IndexOf(kind.ToString()) + "/Sprite_BG";
-    }
-
-    // A copy of the reply files for a role that has been playing a while: its town entry (50-login.txt) brings
+    // The reply files changed for a role that has been playing a while: its town entry (50-login.txt) brings
     // the role's login days (kind 5: logged in 2 days, day 1's reward taken) and its achievements (kind 11:
     // progress PlayerLv 1, which reaches the limited reward 601). A paying role's login turns open beta on
     // (appFunctionSwitch flag 3: the payment pages) and its role is VIP 2 with 10000 money (what the market asks of
     // a trader); a role past the tutorial has common flag 28 (the scratch card comes only then).
-    internal sealed class Replies : IDisposable
+    internal static Func<string, string, string> Role(bool paying = false, bool pastTutorial = false)
     {
-        public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
-
-        public Replies(bool paying = false, bool pastTutorial = false)
+        return (file, text) =>
         {
-            Directory.CreateDirectory(Folder);
-            foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
+            if (file == "50-login.txt")
             {
-                string text = File.ReadAllText(file);
-                if (Path.GetFileName(file) == "50-login.txt")
+                if (paying)
                 {
-                    if (paying)
-                    {
-                        text = text.Replace("str \"hero\" str \"secret1\" u8 0 date now", "str \"hero\" str \"secret1\" u8 4 date now");
-                        text = new Regex(@"u32 1000(\s+# money)").Replace(text, "u32 10000$1", 1);
-                        text = new Regex(@"u8 0(\s+# vip)").Replace(text, "u8 2$1", 1);
-                    }
-                    text = new Regex(@"\n\s*send 2 3 u8 (5|11) [^\n]*").Replace(text, string.Empty);
-                    text = text.Replace("    send 2 3 u8 0\n",
-                        "    send 2 3 u8 5 u32 0 u8 0 u8 2 u8 1 u8 0 u8 0 u8*4 0\n" +
-                        "    send 2 3 u8 11 u8 1 u8 1 u8 1 u32 1 u8*125 0 u8*125 0 u8 92 u8 0 u8 0 u8 " + (pastTutorial ? 8 : 0) + " u8*56 0 u8*13 0\n" +
-                        "    send 2 3 u8 0\n");
+                    text = text.Replace("str \"hero\" str \"secret1\" u8 0 date now", "str \"hero\" str \"secret1\" u8 4 date now");
+                    text = new Regex(@"u32 1000(\s+# money)").Replace(text, "u32 10000$1", 1);
+                    text = new Regex(@"u8 0(\s+# vip)").Replace(text, "u8 2$1", 1);
                 }
-                File.WriteAllText(Path.Combine(Folder, Path.GetFileName(file)), text);
+                text = new Regex(@"\n\s*send 2 3 u8 (5|11) [^\n]*").Replace(text, string.Empty);
+                text = text.Replace("    send 2 3 u8 0\n",
+                    "    send 2 3 u8 5 u32 0 u8 0 u8 2 u8 1 u8 0 u8 0 u8*4 0\n" +
+                    "    send 2 3 u8 11 u8 1 u8 1 u8 1 u32 1 u8*125 0 u8*125 0 u8 92 u8 0 u8 0 u8 " + (pastTutorial ? 8 : 0) + " u8*56 0 u8*13 0\n" +
+                    "    send 2 3 u8 0\n");
             }
-        }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(Folder, true); } catch (Exception) { }
-        }
-    }
-
-    internal static GameRun InTown(Replies replies)
-    {
-        GameRun run = new GameRun(replies.Folder);
-        run.WaitFor("[UIContract]");
-        run.Do("click UIContract.Yes_OnClick");
-        run.Login("hero", "secret1");
-        run.WaitFor("[UIMain]");
-        return run;
+            return text;
+        };
     }
 
     [Fact]
@@ -73,7 +43,7 @@ public class ShopsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do(Menu(EUIFunction.Store));
+            run.Do(GameRun.Menu(EUIFunction.Store));
             run.WaitFor("[UIStore]");
             Assert.Contains("Tag0/label_Caption: 金幣商店", run.Screen);
             Assert.Contains("Tag1/label_Caption: 元寶商店", run.Screen);
@@ -135,7 +105,7 @@ public class ShopsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do(Menu(EUIFunction.Vip));
+            run.Do(GameRun.Menu(EUIFunction.Vip));
             run.WaitFor("label_StoredValue: 再儲值350元寶即可成為VIP2");
             Assert.Contains("Page0/label_VipLv: VIP 1", run.Screen);
             Assert.Contains("Page0/goodsitem/label_Name: 淬體丹", run.Screen);
@@ -151,7 +121,7 @@ public class ShopsTests
 
             // The market asks for VIP 2.
             run.Do("click UIVIP.Close_OnClick");
-            run.Do(Menu(EUIFunction.Market));
+            run.Do(GameRun.Menu(EUIFunction.Market));
             run.WaitFor("[UIMarket]");
             run.Do("click UIMarket.Buy_OnClick");
             run.WaitFor("label_Content: 需要VIP2才能使用，是否前往儲值？");
@@ -162,10 +132,9 @@ public class ShopsTests
     [Fact]
     public void PayingThroughTheBillingStandInsIsNotPaid()
     {
-        using (Replies replies = new Replies(paying: true))
-        using (GameRun run = InTown(replies))
+        using (GameRun run = GameRun.InTown(change: Role(paying: true)))
         {
-            run.Do(Menu(EUIFunction.Vip));
+            run.Do(GameRun.Menu(EUIFunction.Vip));
             run.WaitFor("[UIVIP]");
             run.Do("click UIVIP.Tag_OnClick tag_Prepaid");
             string package = "panel_Prepaid_MyCard/scrollController_Prepaid_MyCard/Page0/Item";
@@ -189,7 +158,7 @@ public class ShopsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do(Menu(EUIFunction.Activity));
+            run.Do(GameRun.Menu(EUIFunction.Activity));
             run.WaitFor("[UIActivity]");
             run.Do("click UIActivity.ActivityStor_OnClick");
             run.WaitFor("[UIExchange]");
@@ -221,7 +190,7 @@ public class ShopsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do(Menu(EUIFunction.Change));
+            run.Do(GameRun.Menu(EUIFunction.Change));
             run.WaitFor("[UIChange]");
             Assert.Contains("changeController0/limitText: 5/3", run.Screen);
             Assert.Contains("changeController0/lotteryText: 已兌換0/1", run.Screen);
@@ -243,10 +212,9 @@ public class ShopsTests
     [Fact]
     public void TheMarketBuysAndListsGoods()
     {
-        using (Replies replies = new Replies(paying: true))
-        using (GameRun run = InTown(replies))
+        using (GameRun run = GameRun.InTown(change: Role(paying: true)))
         {
-            run.Do(Menu(EUIFunction.Market));
+            run.Do(GameRun.Menu(EUIFunction.Market));
             run.WaitFor("[UIMarket]");
             Assert.Contains("panel_Buy/label_Tip: 目前沒有商品", run.Screen);
             // Weapons, then knives: 16 1 for main 1, sub 1, the level band of level 1.
@@ -289,15 +257,12 @@ public class ShopsTests
 // Job 24, the rewards: the daily login, the limited rewards, the god of wealth, the little Mary wheel.
 public class ShopsRewardsTests
 {
-    static string Menu(EUIFunction kind) { return ShopsTests.Menu(kind); }
-
     [Fact]
     public void TheDailyLoginRewardIsClaimedOnce()
     {
-        using (ShopsTests.Replies replies = new ShopsTests.Replies())
-        using (GameRun run = ShopsTests.InTown(replies))
+        using (GameRun run = GameRun.InTown(change: ShopsTests.Role()))
         {
-            run.Do(Menu(EUIFunction.LoginAward));
+            run.Do(GameRun.Menu(EUIFunction.LoginAward));
             run.WaitFor("[UILoginAward]");
             string award = "LoginAward/panel_Award/awardController/Award";
             Assert.Contains("tabButton1/tabLabel: 連續登入", run.Screen);
@@ -323,7 +288,7 @@ public class ShopsRewardsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do(Menu(EUIFunction.LittleMary));
+            run.Do(GameRun.Menu(EUIFunction.LittleMary));
             run.WaitFor("[UILittleMary]");
             Assert.Contains("freeTimeLab: 免費次數：1", run.Screen);
             Assert.Contains("rewardItem1/label_Name: 淬體丹", run.Screen);
@@ -353,7 +318,7 @@ public class ShopsRewardsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do(Menu(EUIFunction.MoneyCome));
+            run.Do(GameRun.Menu(EUIFunction.MoneyCome));
             run.WaitFor("tabPage0/label_Play: 拉下金幣：20元寶");
             Assert.Contains("tabPage0/label_Explain: 花費20元寶，最多可得300金幣", run.Screen);
 
@@ -372,12 +337,11 @@ public class ShopsRewardsTests
     [Fact]
     public void ALimitedRewardIsClaimedOnceReached()
     {
-        using (ShopsTests.Replies replies = new ShopsTests.Replies())
-        using (GameRun run = ShopsTests.InTown(replies))
+        using (GameRun run = GameRun.InTown(change: ShopsTests.Role()))
         {
             // Reaching it at town entry: 17 1 with its id (601).
             Assert.Equal("5902", run.WaitReceived(17, 1));
-            run.Do(Menu(EUIFunction.LimitReward));
+            run.Do(GameRun.Menu(EUIFunction.LimitReward));
             string row = "panel_Reward/scrollController_Reward/Row0/Item";
             run.WaitFor(row + "/label_Title: 等級1/1");
             Assert.Contains(row + "/reward_Item0/label_Name: 淬體丹", run.Screen);
@@ -398,8 +362,7 @@ public class ShopsScratchTests
     [Fact]
     public void TheScratchCardComesAfterAMinuteInTown()
     {
-        using (ShopsTests.Replies replies = new ShopsTests.Replies(pastTutorial: true))
-        using (GameRun run = ShopsTests.InTown(replies))
+        using (GameRun run = GameRun.InTown(change: ShopsTests.Role(pastTutorial: true)))
         {
             // The card's timer (a minute) ends with 22 7; the server's 22 8 opens it, and its card swings in.
             run.WaitFor("[UIScratch]", 2400);

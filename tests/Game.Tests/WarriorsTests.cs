@@ -8,14 +8,6 @@ using Xunit;
 // The replies are stubs/GameServer/replies/30-warriors.txt; the role enters the town with warrior npc 1 (石敢當).
 public class WarriorsTests
 {
-    /// <summary>Taps the town's function menu item that shows the name (UIMain.Function_OnClick).</summary>
-    static void Function(GameRun run, string name)
-    {
-        run.WaitFor("Label_Name: " + name);
-        Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name);
-        run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
-    }
-
     /// <summary>The list item (of a scroll controller at prefix) whose label shows the text: its path.</summary>
     static string Item(GameRun run, string prefix, string label, string text)
     {
@@ -24,53 +16,28 @@ public class WarriorsTests
         return item.Groups[1].Value;
     }
 
-    // A copy of the reply files in which the town entry also gives the role's bag what the warriors' items need (bag 1:
+    // The reply files changed so that the town entry also gives the role's bag what the warriors' items need (bag 1:
     // slot 10 the pass-power potion 31062, 11 the rebirth pill 31091, 12 the suit helm 63001, 13 the suit stone 31201)
     // and its warrior npc 1 at level 10.
-    sealed class WarriorReplies : IDisposable
+    static string WarriorReplies(string file, string text)
     {
-        public readonly string Folder = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
-
-        public WarriorReplies()
+        if (file == "50-login.txt")
         {
-            Directory.CreateDirectory(Folder);
-            foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
-            {
-                string text = File.ReadAllText(file).Replace("\r", "");
-                if (Path.GetFileName(file) == "50-login.txt")
-                {
-                    int bag = text.IndexOf("block herobag");
-                    int end = text.IndexOf("\nblock ", bag + 1);
-                    string block = text.Substring(bag, end - bag);
-                    Match count = Regex.Match(block, @"send 2 3 u8 20 u16 40 u8 1\n\s+u8 (\d+)");
-                    block = block.Substring(0, count.Groups[1].Index) + (int.Parse(count.Groups[1].Value) + 4) + block.Substring(count.Groups[1].Index + count.Groups[1].Length);
-                    int last = block.LastIndexOf("\n        ");
-                    last = block.IndexOf('\n', last + 1);
-                    string items = string.Concat(new[] { (10, 31062, 1), (11, 31091, 1), (12, 63001, 2), (13, 31201, 1) }.Select(item =>
-                        string.Format("\n        u8 {0} u16 {1} u16 1 u32 {2} u8 {3} u8 0 u16 0 u16 0 u8 0 u16*3 0 u8*8 0 u8*6 0", item.Item1, item.Item2, 20 + item.Item1, item.Item3)));
-                    block = block.Substring(0, last) + items + block.Substring(last);
-                    text = text.Substring(0, bag) + block + text.Substring(end);
-                    text = new Regex(@"u16 1( u32 0 u8 1 u8 0 u32 0\s+#\s+level, exp, star)").Replace(text, "u16 10$1", 1);
-                    Assert.Contains("u16 10 u32 0 u8 1 u8 0 u32 0", text);
-                }
-                File.WriteAllText(Path.Combine(Folder, Path.GetFileName(file)), text);
-            }
+            int bag = text.IndexOf("block herobag");
+            int end = text.IndexOf("\nblock ", bag + 1);
+            string block = text.Substring(bag, end - bag);
+            Match count = Regex.Match(block, @"send 2 3 u8 20 u16 40 u8 1\n\s+u8 (\d+)");
+            block = block.Substring(0, count.Groups[1].Index) + (int.Parse(count.Groups[1].Value) + 4) + block.Substring(count.Groups[1].Index + count.Groups[1].Length);
+            int last = block.LastIndexOf("\n        ");
+            last = block.IndexOf('\n', last + 1);
+            string items = string.Concat(new[] { (10, 31062, 1), (11, 31091, 1), (12, 63001, 2), (13, 31201, 1) }.Select(item =>
+                string.Format("\n        u8 {0} u16 {1} u16 1 u32 {2} u8 {3} u8 0 u16 0 u16 0 u8 0 u16*3 0 u8*8 0 u8*6 0", item.Item1, item.Item2, 20 + item.Item1, item.Item3)));
+            block = block.Substring(0, last) + items + block.Substring(last);
+            text = text.Substring(0, bag) + block + text.Substring(end);
+            text = new Regex(@"u16 1( u32 0 u8 1 u8 0 u32 0\s+#\s+level, exp, star)").Replace(text, "u16 10$1", 1);
+            Assert.Contains("u16 10 u32 0 u8 1 u8 0 u32 0", text);
         }
-
-        public void Dispose()
-        {
-            try { Directory.Delete(Folder, true); } catch (Exception) { }
-        }
-    }
-
-    static GameRun InTown(WarriorReplies replies)
-    {
-        GameRun run = new GameRun(replies.Folder);
-        run.WaitFor("[UIContract]");
-        run.Do("click UIContract.Yes_OnClick");
-        run.Login("hero", "secret1");
-        run.WaitFor("[UIMain]");
-        return run;
+        return text;
     }
 
     [Fact]
@@ -112,7 +79,7 @@ public class WarriorsTests
         using (GameRun run = GameRun.InTown())
         {
             const string list = "scrollView_Warrior/scrollController_Warrior/";
-            Function(run, "武將");
+            run.Menu("武將");
             run.WaitFor("[UIDeploy]");
             // The town entry's coins: npc 2 (30, its hire price), npc 1 (60 of 20 for its next star), npc 3 (400 of 330).
             string liu = Item(run, list, "Label_Name", "[be55cd]柳如煙[-]");
@@ -157,12 +124,11 @@ public class WarriorsTests
     [Fact]
     public void PotionPassesAWarriorsPowerWithinItsLevelAndPillChangesTheCareer()
     {
-        using (WarriorReplies replies = new WarriorReplies())
-        using (GameRun run = InTown(replies))
+        using (GameRun run = GameRun.InTown(change: WarriorReplies))
         {
             const string bag = "panel_Bag/scrollController_Bag/Page0/";
             const string warriors = "panel_Warrior/scrollController_Warrior/";
-            Function(run, "武將");
+            run.Menu("武將");
             run.WaitFor("[UIDeploy]");
             run.Do("click UIDeploy.Hire_OnClick " + Item(run, "scrollView_Warrior/scrollController_Warrior/", "Label_Name", "[be55cd]柳如煙[-]") + "/Sprite_Hire");
             run.WaitFor("[UINewWarrior]");
@@ -227,7 +193,7 @@ public class WarriorsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            Function(run, "名將傳");
+            run.Menu("名將傳");
             run.WaitFor("[UIWarriorStory]");
             Assert.Equal("1B00", run.WaitReceived(20, 70));
             Assert.Contains("warriorController/Item0/Label_Compelete: 1 / 2", run.Screen);
@@ -262,7 +228,7 @@ public class WarriorsTests
         using (GameRun run = GameRun.InTown())
         {
             // A story's warrior that the role lacks leads to where it is found: the store's warrior search.
-            Function(run, "名將傳");
+            run.Menu("名將傳");
             run.WaitFor("[UIWarriorStory]");
             run.Do("click UIWarriorStory.OpenWarriorBook_OnClick tag_warrior/panel_Warrior/warriorController/Item1/Sprite_Button");
             run.WaitFor("label_Content: 尚未擁有此名將，是否前往尋訪？");
@@ -298,7 +264,7 @@ public class WarriorsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            Function(run, "技能");
+            run.Menu("技能");
             run.WaitFor("[UISkill]");
             Assert.Contains("skillController/Item1/Sprite_Skill/label_SkillName: 旋風斬", run.Screen);
             Assert.Contains("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 0", run.Screen);
@@ -336,8 +302,7 @@ public class WarriorsTests
     [Fact]
     public void WardrobeTriesOnAFashionAndAHelmIsMadeASuit()
     {
-        using (WarriorReplies replies = new WarriorReplies())
-        using (GameRun run = InTown(replies))
+        using (GameRun run = GameRun.InTown(change: WarriorReplies))
         {
             run.Do("click UIMain.Career_OnClick");
             run.WaitFor("[UIWarrior]");
