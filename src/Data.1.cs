@@ -344,6 +344,8 @@ public class Appearance : ICloneable
     {
         this.gender = gender;
         this.career = career;
+        radius = Consts.Role_Radius;
+        height = Consts.Role_Height;
         animator = PlayerAnimator;
         faceMesh = Function.GetPlayerFace(gender);
         faceMaterial = 0;

@@ -9,6 +9,8 @@
 //   type UIName.path text       sets the value of the input at path under that UI
 //   drag UIName.path dx dy      a finger drag of the draggable object (UIDragObject) at path under that UI: it
 //                               moves by dx, dy when its UIDragObject is enabled
+//   location LAT LON            the phone's location is on, at these degrees (Input.location); `location off`
+//                               turns it off (a fix being taken then fails)
 //   wait N                      lets N frames pass
 //   quit
 // A few frames pass after each command, so that what it started goes on. End of input quits too.
@@ -178,6 +180,9 @@ public static class Program
 				case "drag":
 					Drag(rest);
 					break;
+				case "location":
+					SetLocation(rest);
+					break;
 				case "wait":
 					int frames;
 					if (!int.TryParse(rest, out frames) || frames < 0)
@@ -187,7 +192,7 @@ public static class Program
 				case "quit":
 					return false;
 				default:
-					throw new ArgumentException("unknown command " + words[0] + " (screen, click, type, drag, wait, quit)");
+					throw new ArgumentException("unknown command " + words[0] + " (screen, click, type, drag, location, wait, quit)");
 			}
 		}
 		catch (Exception e)
@@ -336,6 +341,18 @@ public static class Program
 			throw new ArgumentException("nothing draggable at " + words[0].Substring(dot + 1) + " under " + ui.name);
 		if (drag.enabled)
 			target.localPosition += new Vector3(dx, dy, 0);
+	}
+
+	static void SetLocation(string rest)
+	{
+		string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		float latitude, longitude;
+		if (words.Length == 1 && words[0] == "off")
+			Input.location.TurnOff();
+		else if (words.Length == 2 && float.TryParse(words[0], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out latitude) && float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out longitude))
+			Input.location.SetLocation(latitude, longitude);
+		else
+			throw new ArgumentException("location LAT LON | location off");
 	}
 
 	static void TypeText(string rest)

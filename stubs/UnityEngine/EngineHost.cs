@@ -31,8 +31,9 @@ namespace UnityEngine
 		// The root objects of the scene, in the order they became roots (made, or taken from their parent).
 		public static GameObject[] RootObjects() { return Scene.Roots().ToArray(); }
 
-		// Runs one frame: Time advances by FrameStep, then Start for new behaviours, FixedUpdate per fixed step, Update, due Invokes, coroutines,
-		// LateUpdate, end-of-frame coroutines, end-of-frame engine work (level loads) and the destroys.
+		// Runs one frame: Time advances by FrameStep, then Start for new behaviours, FixedUpdate per fixed step, the
+		// trigger messages, Update, due Invokes, coroutines, LateUpdate, end-of-frame coroutines, end-of-frame engine
+		// work (level loads) and the destroys.
 		public static void Frame()
 		{
 			Time.Advance(FrameStep);
@@ -58,12 +59,14 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++) Frame();
 		}
 
-		// Back to an empty scene at time zero: every object destroyed (with OnDisable/OnDestroy), coroutines, Invokes and
-		// pending loads dropped, the quit flag cleared, PlayerPrefs read again from the data folder on next use.
+		// Back to an empty scene at time zero: every object destroyed (with OnDisable/OnDestroy), coroutines, Invokes,
+		// trigger contacts and pending loads dropped, the quit flag cleared, PlayerPrefs read again from the data
+		// folder on next use.
 		public static void Reset()
 		{
 			s_EndOfFrame.Clear();
 			Scene.Reset();
+			Triggers.Reset();
 			Time.Reset();
 			Application.s_Quit = false;
 			s_QuitSent = false;

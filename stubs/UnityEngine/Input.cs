@@ -1,5 +1,6 @@
 // Stands in for the Unity engine: Input. There is no device here: no key, button or touch is ever down and the
-// axes rest at zero (the Player acts on the screens through their scripts instead).
+// axes rest at zero (the Player acts on the screens through their scripts instead). Input.location is the phone's
+// location service (SystemInfo.cs), whose location the host's user sets (the Player's `location`).
 namespace UnityEngine
 {
 	public enum KeyCode

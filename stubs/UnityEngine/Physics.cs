@@ -1,6 +1,8 @@
 // Stands in for the Unity engine: colliders, rigid bodies, the character controller and Physics as plain state.
-// No physics runs: raycasts hit nothing, a CharacterController moves by what it is told.
+// No physics runs: raycasts hit nothing, a CharacterController moves by what it is told. Trigger messages are sent
+// (Triggers, once a frame after FixedUpdate) from plain overlap tests of the colliders' shapes.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -75,5 +77,119 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) { return new RaycastHit[0]; }
+	}
+
+	// The engine's trigger messages, once a frame after FixedUpdate (where the engine steps its physics). A pair of
+	// enabled colliders on active objects, at least one a trigger and at least one of the two objects with a
+	// Rigidbody or a CharacterController, that overlap (or touch): OnTriggerEnter on the first frame, OnTriggerStay
+	// on later ones, OnTriggerExit when they part or one goes (disabled, inactive, destroyed). Each object's
+	// behaviours that define the message hear it with the other collider. Shapes: a CapsuleCollider or
+	// CharacterController is a vertical capsule at the transform's position + center, a BoxCollider a box turned
+	// with its transform, both scaled by the lossy scale. Two boxes are not tested: no box in the game has a body.
+	internal static class Triggers
+	{
+		static List<KeyValuePair<Collider, Collider>> s_Contacts = new List<KeyValuePair<Collider, Collider>>();
+
+		internal static void Step()
+		{
+			List<Collider> all = new List<Collider>();
+			foreach (Object o in Scene.FindObjects(typeof(Collider), true))
+				if (((Collider)o).enabled) all.Add((Collider)o);
+			List<Collider> bodies = all.FindAll(HasBody);
+			List<KeyValuePair<Collider, Collider>> now = new List<KeyValuePair<Collider, Collider>>();
+			foreach (Collider a in bodies)
+				foreach (Collider b in all)
+				{
+					if (a.m_GameObject == b.m_GameObject || (!a.isTrigger && !b.isTrigger)) continue;
+					if (bodies.IndexOf(b) >= 0 && bodies.IndexOf(b) < bodies.IndexOf(a)) continue;
+					if (Overlap(a, b)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
+				}
+			List<KeyValuePair<Collider, Collider>> before = s_Contacts;
+			s_Contacts = now;
+			foreach (KeyValuePair<Collider, Collider> k in before)
+				if (IndexOf(now, k) < 0) Send(k, "OnTriggerExit");
+			foreach (KeyValuePair<Collider, Collider> k in now)
+				Send(k, IndexOf(before, k) < 0 ? "OnTriggerEnter" : "OnTriggerStay");
+		}
+
+		internal static void Reset() { s_Contacts.Clear(); }
+
+		static bool HasBody(Collider c)
+		{
+			return c is CharacterController || c.m_GameObject.GetComponent<Rigidbody>() != null;
+		}
+
+		static int IndexOf(List<KeyValuePair<Collider, Collider>> list, KeyValuePair<Collider, Collider> pair)
+		{
+			return list.FindIndex(k => ((object)k.Key == pair.Key && (object)k.Value == pair.Value) || ((object)k.Key == pair.Value && (object)k.Value == pair.Key));
+		}
+
+		// To each side's object while it is active.
+		static void Send(KeyValuePair<Collider, Collider> pair, string message)
+		{
+			if (pair.Key.m_GameObject != null && pair.Key.m_GameObject.IsLive) Messages.Send(pair.Key.m_GameObject, message, pair.Value);
+			if (pair.Value.m_GameObject != null && pair.Value.m_GameObject.IsLive) Messages.Send(pair.Value.m_GameObject, message, pair.Key);
+		}
+
+		static bool Overlap(Collider a, Collider b)
+		{
+			if (a is BoxCollider) { Collider t = a; a = b; b = t; }
+			if (a is BoxCollider) return false;
+			Vector3 a0, a1;
+			float ra = Capsule(a, out a0, out a1);
+			BoxCollider box = b as BoxCollider;
+			if (box == null)
+			{
+				// Two vertical capsules: the distance of their axes against the sum of their radii.
+				Vector3 b0, b1;
+				float rb = Capsule(b, out b0, out b1);
+				float dx = a0.x - b0.x, dz = a0.z - b0.z, dy = Mathf.Max(0f, Mathf.Max(a0.y, b0.y) - Mathf.Min(a1.y, b1.y));
+				return dx * dx + dy * dy + dz * dz <= (ra + rb) * (ra + rb);
+			}
+			// A capsule and a box: the point of the capsule's axis nearest the box (the distance is convex along it).
+			float lo = 0f, hi = 1f;
+			for (int i = 0; i < 40; i++)
+			{
+				float m1 = lo + (hi - lo) / 3f, m2 = hi - (hi - lo) / 3f;
+				if (SqrBoxDistance(box, Vector3.Lerp(a0, a1, m1)) < SqrBoxDistance(box, Vector3.Lerp(a0, a1, m2))) hi = m2;
+				else lo = m1;
+			}
+			return SqrBoxDistance(box, Vector3.Lerp(a0, a1, lo)) <= ra * ra;
+		}
+
+		// The capsule's radius and the ends of its axis, the lower first.
+		static float Capsule(Collider c, out Vector3 bottom, out Vector3 top)
+		{
+			CharacterController cc = c as CharacterController;
+			CapsuleCollider cap = c as CapsuleCollider;
+			Vector3 center = cc != null ? cc.center : cap != null ? cap.center : Vector3.zero;
+			float radius = cc != null ? cc.radius : cap != null ? cap.radius : 0f;
+			float height = cc != null ? cc.height : cap != null ? cap.height : 0f;
+			Transform t = c.transform;
+			Vector3 s = t.lossyScale;
+			radius *= Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.z));
+			float half = Mathf.Max(0f, height * Mathf.Abs(s.y) * 0.5f - radius);
+			Vector3 middle = t.position + Vector3.Scale(center, s);
+			bottom = middle - Vector3.up * half;
+			top = middle + Vector3.up * half;
+			return radius;
+		}
+
+		// The squared distance of a point from the box (0 inside).
+		static float SqrBoxDistance(BoxCollider box, Vector3 p)
+		{
+			Transform t = box.transform;
+			Vector3 d = p - t.TransformPoint(box.center);
+			Vector3 size = Vector3.Scale(box.size, t.lossyScale);
+			float[] halves = { size.x * 0.5f, size.y * 0.5f, size.z * 0.5f };
+			Vector3[] axes = { t.rotation * Vector3.right, t.rotation * Vector3.up, t.rotation * Vector3.forward };
+			float sum = 0f;
+			for (int i = 0; i < 3; i++)
+			{
+				float outside = Mathf.Abs(Vector3.Dot(d, axes[i])) - Mathf.Abs(halves[i]);
+				if (outside > 0f) sum += outside * outside;
+			}
+			return sum;
+		}
 	}
 }

@@ -1,7 +1,7 @@
 // Stands in for the Unity engine: the scene (its root objects, the live behaviours, pending destroys and Invokes)
 // and the frame loop that EngineHost.Frame runs: Start of new behaviours, Update, Invokes, coroutines,
 // LateUpdate, end-of-frame coroutines, then the destroys. FixedUpdate runs before Update once per fixed step
-// (Time.fixedDeltaTime) of game time that passed.
+// (Time.fixedDeltaTime) of game time that passed; the trigger messages (Triggers in Physics.cs) follow it once a frame.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -148,6 +148,7 @@ namespace UnityEngine
 					if (mb.m_Started && Live(mb)) Messages.Call(mb, "FixedUpdate");
 			}
 			if (Time.s_FixedTime + Time.fixedDeltaTime <= Time.s_Time) Time.s_FixedTime = Time.s_Time;
+			Triggers.Step();
 			MonoBehaviour[] list = s_Behaviours.ToArray();
 			foreach (MonoBehaviour mb in list)
 				if (mb.m_Started && Live(mb)) Messages.Call(mb, "Update");

@@ -1,7 +1,9 @@
 // Stands in for the Unity engine: SystemInfo (this machine's processor count, memory and system; the graphics
 // values of a plain device that supports what the code asks about), Handheld (vibration and movies: nothing is
-// shown, a movie asked for goes to the log), Input.location (there is no location service: not enabled
-// by the user) and Network.player (this machine's first IPv4 address, loopback included).
+// shown, a movie asked for goes to the log), Input.location (the phone's location service: off until the
+// user of the host sets a location, SetLocation, the Player's `location LAT LON`; a started service initializes
+// for a frame, then runs with that location; turning it off, TurnOff, fails a service that is on) and
+// Network.player (this machine's first IPv4 address, loopback included).
 using System;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;
@@ -45,7 +47,7 @@ namespace UnityEngine
 		public static bool supportsComputeShaders { get { return false; } }
 		public static bool supportsImageEffects { get { return true; } }
 		public static bool supportsInstancing { get { return false; } }
-		public static bool supportsLocationService { get { return false; } }
+		public static bool supportsLocationService { get { return true; } }
 		public static bool supportsRenderTextures { get { return true; } }
 		public static bool supportsRenderToCubemap { get { return true; } }
 		public static bool supportsShadows { get { return true; } }
@@ -81,6 +83,7 @@ namespace UnityEngine
 	{
 		Stopped = 0,
 		Initializing = 1,
+		Running = 2,
 		Failed = 3
 	}
 
@@ -92,12 +95,47 @@ namespace UnityEngine
 
 	public sealed class LocationService
 	{
-		public bool isEnabledByUser { get { return false; } }
-		public LocationServiceStatus status { get; private set; }
-		public LocationInfo lastData { get { return new LocationInfo(); } }
+		bool enabled;
+		LocationInfo location;
+		LocationServiceStatus state;
+		int startFrame;
 
-		public void Start() { status = LocationServiceStatus.Failed; }
-		public void Stop() { status = LocationServiceStatus.Stopped; }
+		public bool isEnabledByUser { get { return enabled; } }
+
+		public LocationServiceStatus status
+		{
+			get
+			{
+				if (state == LocationServiceStatus.Initializing && Time.frameCount > startFrame)
+					state = LocationServiceStatus.Running;
+				return state;
+			}
+		}
+
+		public LocationInfo lastData { get { return status == LocationServiceStatus.Running ? location : new LocationInfo(); } }
+
+		public void Start()
+		{
+			state = enabled ? LocationServiceStatus.Initializing : LocationServiceStatus.Failed;
+			startFrame = Time.frameCount;
+		}
+
+		public void Stop() { state = LocationServiceStatus.Stopped; }
+
+		/// <summary>The host's user turns the phone's location on at these degrees (or moves it).</summary>
+		public void SetLocation(float latitude, float longitude)
+		{
+			enabled = true;
+			location = new LocationInfo { latitude = latitude, longitude = longitude };
+		}
+
+		/// <summary>The host's user turns the phone's location off: a service that is on fails.</summary>
+		public void TurnOff()
+		{
+			enabled = false;
+			if (state == LocationServiceStatus.Initializing || state == LocationServiceStatus.Running)
+				state = LocationServiceStatus.Failed;
+		}
 	}
 
 	public struct NetworkPlayer

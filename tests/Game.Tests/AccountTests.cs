@@ -161,46 +161,34 @@ on 4 2
     [Fact]
     public void TownWalkLevelUpNewFunctionAndZoneChange()
     {
-        string replies = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(replies);
-        try
+        using (GameRun run = GameRun.InTown(entries: TownReplies))
         {
-            foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
-                File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
-            File.WriteAllText(Path.Combine(replies, "00-town.txt"), TownReplies);
-            using (GameRun run = GameRun.InTown(replies))
-            {
-                run.WaitFor("_HUD/label_Name: Hero");
-                Assert.Contains("label_Level: Lv.1", run.Screen);
-                Assert.DoesNotContain("NPC導引", run.Screen);
+            run.WaitFor("_HUD/label_Name: Hero");
+            Assert.Contains("label_Level: Lv.1", run.Screen);
+            Assert.DoesNotContain("NPC導引", run.Screen);
 
-                // A tap on the ground walks the role there; the joystick sends where it is.
-                run.Do("click UIJoystick.Joystick_OnClick");
-                Assert.NotEqual("000000000000000000000000", run.WaitReceived(4, 2));
-                run.WaitFor("Label_CurLv: 2");
-                Assert.Contains("label_Level: Lv.2", run.Screen);
-                Assert.Contains("Label_CurrentLevelOpen[0]: NPC導引", run.Screen);
-                Assert.Contains("label_Title: 目前位於第0線", run.Screen);
+            // A tap on the ground walks the role there; the joystick sends where it is.
+            run.Do("click UIJoystick.Joystick_OnClick");
+            Assert.NotEqual("000000000000000000000000", run.WaitReceived(4, 2));
+            run.WaitFor("Label_CurLv: 2");
+            Assert.Contains("label_Level: Lv.2", run.Screen);
+            Assert.Contains("Label_CurrentLevelOpen[0]: NPC導引", run.Screen);
+            Assert.Contains("label_Title: 目前位於第0線", run.Screen);
 
-                // Closed, the level-up gives way to the function it opened, which then takes its place on UIMain.
-                run.Do("wait 20");
-                run.Do("click UILevelUp.Close_OnClick");
-                run.WaitFor("Function/label_Name: NPC導引");
-                run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
+            // Closed, the level-up gives way to the function it opened, which then takes its place on UIMain.
+            run.Do("wait 20");
+            run.Do("click UILevelUp.Close_OnClick");
+            run.WaitFor("Function/label_Name: NPC導引");
+            run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
 
-                run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item1/Sprite_BG");
-                Assert.Equal("01000200", run.WaitReceived(4, 1));
-                run.WaitFor("label_Title: 目前位於第2線");
-                Assert.Equal(2, run.Received.Count(r => r.StartsWith("4 12 ")));
+            run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item1/Sprite_BG");
+            Assert.Equal("01000200", run.WaitReceived(4, 1));
+            run.WaitFor("label_Title: 目前位於第2線");
+            Assert.Equal(2, run.Received.Count(r => r.StartsWith("4 12 ")));
 
-                run.Do("click UIPortal.Close_OnClick");
-                run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
-                Assert.Contains("label_Kind: NPC導引", run.Screen);
-            }
-        }
-        finally
-        {
-            Directory.Delete(replies, true);
+            run.Do("click UIPortal.Close_OnClick");
+            run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
+            Assert.Contains("label_Kind: NPC導引", run.Screen);
         }
     }
 
@@ -356,5 +344,37 @@ public class AccountFramingTests : IDisposable
         byte[] shortLength = (byte[])good.Clone();
         shortLength[2] = 5 ^ 168;
         Assert.Equal(-1, GameServer.Frame.Decode(shortLength, 0, shortLength.Length, out main, out sub, out body));
+    }
+}
+
+// Job 5: talking to an NPC by walking to him. UIPortal's NPC guide lists the town's service NPCs (the appraiser of
+// 12-triggers.txt, 12 units from where the role appears); picking one closes the guide and walks the role there, and
+// the talk comes when the role's trigger (RoleEventListener: three times the role's radius 0.8) touches him: then his
+// screen opens. Account smith (level 20) has the guide.
+public class AccountNpcTalkTests
+{
+    [Fact]
+    public void WalkingToAnNpcFromTheGuideTalksToHimOnArrival()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick");
+            run.Login("smith", "secret1");
+            run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
+
+            run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
+            Assert.Contains("scrollView/Grid/Item0/Label_Name: 鑑定師", run.Screen);
+            run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item0/Sprite_BG");
+            Assert.DoesNotContain("[UIPortal]", run.Screen);
+            Assert.DoesNotContain("[UIAppraiser]", run.Screen);
+
+            // He opens his screen once the role, walking toward him (x -12), has him in reach (0.8 x 3 + his 0.5), short
+            // of him; the role's last position (4 2: i32 x in hundredths) is where it stopped.
+            run.WaitFor("[UIAppraiser]");
+            run.Do("wait 10");
+            string last = run.Received.Last(r => r.StartsWith("4 2 "));
+            Assert.InRange(BitConverter.ToInt32(Convert.FromHexString(last.Substring(4, 8))), -1000, -915);
+        }
     }
 }

@@ -14,14 +14,6 @@ public class ActivitiesBTests
     const string Tags = "panel_Tag/scrollController_Tag/";
     const string List = "scrollView_Activity/scrollController_Activity/";
 
-    /// <summary>Taps the town's function menu item that shows the name.</summary>
-    static void Menu(GameRun run, string name)
-    {
-        run.WaitFor("Label_Name: " + name + "\n");
-        Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name + "\n");
-        run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
-    }
-
     /// <summary>The path of the list item (under the prefix) that shows the name.</summary>
     static string Item(GameRun run, string prefix, string name)
     {
@@ -33,27 +25,22 @@ public class ActivitiesBTests
     /// <summary>Opens the activity list from the town's menu on the tag 挑戰 and starts the activity of that name.</summary>
     static void Start(GameRun run, string activity)
     {
-        Menu(run, "活動");
+        run.Menu("活動");
         run.WaitFor("[UIActivity]");
         run.Do("click UIActivity.Tag_OnClick " + Item(run, Tags, "挑戰") + "/Sprite_BG");
         run.Do("click UIActivity.Activity_OnClick " + Item(run, List, activity) + "/Sprite_BG");
         run.Do("click UIActivity.Start_OnClick sprite_Start");
     }
 
-    static int Count(GameRun run, string command)
-    {
-        return run.Received.Count(r => r.StartsWith(command + " "));
-    }
-
     /// <summary>Lets frames pass until the server has received the command that many times.</summary>
     static void WaitCount(GameRun run, string command, int count)
     {
-        for (int waited = 0; Count(run, command) < count; waited += 10)
+        for (int waited = 0; run.Count(command) < count; waited += 10)
         {
-            Assert.True(waited < 300, "the server received " + command + " " + Count(run, command) + " times");
+            Assert.True(waited < 300, "the server received " + command + " " + run.Count(command) + " times");
             run.Do("wait 10");
         }
-        Assert.Equal(count, Count(run, command));
+        Assert.Equal(count, run.Count(command));
     }
 
     /// <summary>Lets frames pass until the server has received that command ("MAIN SUB HEX").</summary>
@@ -79,20 +66,8 @@ public class ActivitiesBTests
     /// <summary>A run in the town whose server answers first from the given entries, then from the reply files.</summary>
     static void WithReplies(string entries, Action<GameRun> test)
     {
-        string replies = Path.Combine(Path.GetTempPath(), "game-tests", "replies-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(replies);
-        try
-        {
-            foreach (string file in Directory.GetFiles(Path.Combine(GameRun.Root, "stubs/GameServer/replies"), "*.txt"))
-                File.Copy(file, Path.Combine(replies, Path.GetFileName(file)));
-            File.WriteAllText(Path.Combine(replies, "00-test.txt"), entries);
-            using (GameRun run = GameRun.InTown(replies))
-                test(run);
-        }
-        finally
-        {
-            Directory.Delete(replies, true);
-        }
+        using (GameRun run = GameRun.InTown(entries: entries))
+            test(run);
     }
 
     /// <summary>The fight's end screen: closed, it goes back to the town (10 9) and the list starts the activity again.</summary>
@@ -147,7 +122,7 @@ on 5 98 at 1 u8 3
             WaitSent(run, "5 98 0103");
             run.WaitFor("label_Message: 今日購買次數已達上限");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
-            Assert.Equal(0, Count(run, "20 1"));
+            Assert.Equal(0, run.Count("20 1"));
         });
     }
 
@@ -182,7 +157,7 @@ on 20 2 at 0 u16 3208
             run.WaitFor("[UIActivity_Ambush]");
             run.Do("click UIActivity_Ambush.Start_OnClick Start");
             run.WaitFor("label_Message: 活動已結束");
-            Assert.Equal(0, Count(run, "20 1"));
+            Assert.Equal(0, run.Count("20 1"));
         });
     }
 
@@ -203,7 +178,7 @@ on 20 2 at 0 u16 3208
             run.Do("click UIActivity_ThroughStage.Reward_OnClick");
             Assert.Contains("label_Content: 通過全部五關後才能領取寶箱", run.Screen);
             run.Do("click UICheckBox.Button_1_OnClick");
-            Assert.Equal(0, Count(run, "20 1") + Count(run, "20 5"));
+            Assert.Equal(0, run.Count("20 1") + run.Count("20 5"));
             // A reset, confirmed, starts the five stages over.
             run.Do("click UIActivity_ThroughStage.Reset_OnClick");
             Assert.Contains("label_Content: 確定要重置過關斬將嗎？", run.Screen);
@@ -266,7 +241,7 @@ on 5 98 at 1 u8 65
             run.Do("click UIActivity_PublicEnemy.Start_OnClick Start");
             WaitSent(run, "5 98 0141");
             run.WaitFor("label_Content: 花費10元寶立即重置冷卻？");
-            Assert.Equal(0, Count(run, "20 1"));
+            Assert.Equal(0, run.Count("20 1"));
         });
         WithReplies(@"
 on 20 2 at 0 u16 3203
@@ -328,7 +303,7 @@ on 5 98 at 1 u8 78
             run.Do("click UICheckBox.Button_1_OnClick");
             // EUISell 78, kind 0, 30 cash.
             Assert.Equal("4E001E000000", run.WaitReceived(5, 90));
-            Assert.Equal(0, Count(run, "24 11"));
+            Assert.Equal(0, run.Count("24 11"));
         });
     }
 
@@ -375,7 +350,7 @@ on 24 11
 
             run.Do("click UIActivity_PVPRoom.Create_OnClick Create");
             run.WaitFor("[UIDungeonTeam]");
-            Assert.Equal(2, Count(run, "20 91"));
+            Assert.Equal(2, run.Count("20 91"));
             Assert.Contains("label_MateName[0]: Hero", run.Screen);
             Assert.Contains("label_EnemyName[0]: Lin", run.Screen);
             Assert.Contains("sprite_Ready/Label: 開始", run.Screen);
@@ -431,7 +406,7 @@ on 20 2 at 0 u16 3206
     {
         using (GameRun run = GameRun.InTown())
         {
-            Menu(run, "戰船遠征");
+            run.Menu("戰船遠征");
             Assert.Equal("3B4E", run.WaitReceived(20, 2));
             run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
             Assert.Contains("rootObj_Intro/Reward0/label_Stack: 1000", run.Screen);
@@ -473,7 +448,7 @@ on 20 83
     send 20 83 u16 14400 u8 1 u16 2 u8 40 u8 13 u8 0 u8 0 u8 1 u16 1 u8 40
 ", run =>
         {
-            Menu(run, "戰船遠征");
+            run.Menu("戰船遠征");
             run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
             run.Do("click UIBattleShip.OnClick_EnterNormal rootObj_Intro/EnterNormal");
             run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
@@ -482,7 +457,7 @@ on 20 83
             run.WaitFor("label_ResultBtn: 航行失敗");
             run.Do("click UIBattleShip.OnClick_ResultBtn rootObj_ShipUpper/rootObj_SelectBtnGroup/Result");
             Assert.Contains("label_Content: 是否花費元寶繼續航行？", run.Screen);
-            Assert.Equal(0, Count(run, "20 85"));
+            Assert.Equal(0, run.Count("20 85"));
         });
     }
 
@@ -494,8 +469,8 @@ on 20 83
             Start(run, "單人運鏢");
             run.WaitFor("[UIActivity_SingleTransport]");
             Assert.Contains("label_PlayCount: 今日剩餘運送次數：3", run.Screen);
-            // 7 trips: rank 新手鏢師 (5), 2 of the next rank's 10.
-            Assert.Contains("label_FinishCount: 升級進度：2/10", run.Screen);
+            // 14 trips: rank 新手鏢師 (5), 9 of the next rank's 10.
+            Assert.Contains("label_FinishCount: 升級進度：9/10", run.Screen);
             Assert.Contains("label_TransPortInfo: 新手鏢師", run.Screen);
             Assert.Contains("label_Target: 目的地：揚州（1000米）", run.Screen);
             Assert.Contains("label_GoodsId: 糧草", run.Screen);
@@ -511,10 +486,44 @@ on 20 83
             run.WaitFor("label_GoodsId: 絲綢");
             Assert.Contains("label_Location: 0 / 3000", run.Screen);
 
-            // This machine has no location service: the trip can't set out.
+            // The phone's location is off: the trip can't set out.
             run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick");
             Assert.Contains("label_Message: 請先開啟定位服務", run.Screen);
-            Assert.Equal(0, Count(run, "20 1"));
+            Assert.Equal(0, run.Count("20 1"));
+        }
+    }
+
+    // A trip on the phone's location (the Player's `location`): the first fix sets out from there (activity 3204, no
+    // items, longitude and latitude x 1000, 0 m), the road's event ends once its wait is over (20 20), and the second
+    // fix arrives with the metres between the two, at most the goods' 1000: the 15th trip reaches the next rank.
+    [Fact]
+    public void SingleTransportSetsOutByOneFixAndArrivesByTheNext()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Start(run, "單人運鏢");
+            run.WaitFor("[UIActivity_SingleTransport]");
+            run.Do("location 25.03 121.56");
+            run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick");
+            Assert.Contains("lable_GetGps: 正在取得出發點的位置…", run.Screen);
+            Assert.Equal("840C00D8DA0100C661000000000000", run.WaitReceived(20, 1));
+            run.WaitFor("label_RunHourse: 出發了！");
+            run.WaitFor("label_Content: 路上遇到山賊攔路，還要等0分鐘才能繼續趕路。");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            Assert.Equal("840C", run.WaitReceived(20, 20));
+            WaitGone(run, "[UIWaiting]");
+
+            // 0.01 degree north and east: 1414 m, 1000 at most.
+            run.Do("location 25.04 121.57");
+            run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick");
+            run.WaitFor("label_Content: 這趟共走了1000米，確定結束運送嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            WaitCount(run, "20 1", 2);
+            Assert.Equal("840C00D8DA0100C6610000E8030000", run.WaitReceived(20, 1));
+            run.WaitFor("label_Content: 恭喜升級！能運送的貨物更多了。");
+            Assert.Contains("label_RunHourse: 抵達了！", run.Screen);
+            Assert.Contains("label_TransPortInfo: 老練鏢師", run.Screen);
+            Assert.Contains("label_PlayCount: 今日剩餘運送次數：2", run.Screen);
         }
     }
 

@@ -29,19 +29,6 @@ public class DeviceTests
         return run;
     }
 
-    /// <summary>Taps the town's function menu item that shows the name (UIMain.Function_OnClick).</summary>
-    internal static void Menu(GameRun run, string name)
-    {
-        run.WaitFor("Label_Name: " + name);
-        Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name);
-        run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
-    }
-
-    static int Count(GameRun run, string command)
-    {
-        return run.Received.Count(r => r.StartsWith(command + " ") || r == command);
-    }
-
     /// <summary>Packet.cs's form of a string: UInt16 count of UTF-16 units, then UTF-16LE, as hex.</summary>
     internal static string Str(string text)
     {
@@ -66,7 +53,7 @@ public class DeviceTests
             using (GameRun run = Town("hero", data))
             {
                 run.WaitFor(Master);
-                Menu(run, "設定");
+                run.Menu("設定");
                 run.WaitFor("[UISetting]");
                 // Other roles' names off: the master's goes, the role's own stays.
                 run.Do("click UISetting.ShowName_OnClick");
@@ -107,13 +94,13 @@ public class DeviceTests
     {
         using (GameRun run = Town("hero"))
         {
-            Menu(run, "設定");
+            run.Menu("設定");
             run.WaitFor("[UISetting]");
             run.Do("click UISetting.GiftCard_OnClick");
             Assert.Contains("sprite_BG/label_Title: 禮品卡", run.Screen);
             run.Do("click UIInputBox.Yes_OnClick");
             Assert.Contains("label_Message: 請輸入正確的序號", run.Screen);
-            Assert.Equal(0, Count(run, "2 7"));
+            Assert.Equal(0, run.Count("2 7"));
             run.Do("click UISetting.GiftCard_OnClick");
             run.Do("type UIInputBox.sprite_BG/input_Value USED0001");
             run.Do("click UIInputBox.Yes_OnClick");
@@ -130,6 +117,12 @@ public class DeviceTests
 
             // A bug report is a mail to the support, with the device, the account and the role filled in.
             run.Do("click UISetting.BugReport_OnClick");
+            // The engine's log is the Player's error output, read as it comes.
+            for (int waited = 0; !run.Log.Contains("OpenURL: mailto:"); waited += 10)
+            {
+                Assert.True(waited < 100, "no mail opened:\n" + run.Log);
+                run.Do("wait 10");
+            }
             string mail = Uri.UnescapeDataString(run.Log.Split('\n').Last(l => l.StartsWith("OpenURL: mailto:")));
             Assert.StartsWith("OpenURL: mailto:support@mail.example?subject=問題回報&body=機型：PC\n", mail);
             Assert.Contains("\n帳號：hero\n角色：Hero\n", mail);
@@ -137,25 +130,25 @@ public class DeviceTests
             run.Do("click UISetting.StartPoint_OnClick");
             run.WaitFor("label_Content: 確定要回到城鎮的起點嗎？");
             run.Do("click UICheckBox.Button_2_OnClick");
-            Assert.Equal(0, Count(run, "4 10"));
+            Assert.Equal(0, run.Count("4 10"));
             run.Do("click UISetting.StartPoint_OnClick");
             run.WaitFor("label_Content: 確定要回到城鎮的起點嗎？");
             run.Do("click UICheckBox.Button_1_OnClick");
             run.WaitReceived(4, 10);
             // The server sends the role into the town again, which loads anew (4 12).
-            for (int waited = 0; Count(run, "4 12") < 2; waited += 10)
+            for (int waited = 0; run.Count("4 12") < 2; waited += 10)
             {
                 Assert.True(waited < 300, "the town was not loaded again:\n" + string.Join("\n", run.Received));
                 run.Do("wait 10");
             }
             run.WaitFor(Master);
 
-            Menu(run, "設定");
+            run.Menu("設定");
             run.WaitFor("[UISetting]");
             run.Do("click UISetting.Relogin_OnClick");
             run.WaitFor("label_Content: 確定要登出，回到登入畫面嗎？");
             run.Do("click UICheckBox.Button_2_OnClick");
-            Assert.Equal(0, Count(run, "1 12"));
+            Assert.Equal(0, run.Count("1 12"));
             run.Do("click UISetting.Relogin_OnClick");
             run.WaitFor("label_Content: 確定要登出，回到登入畫面嗎？");
             run.Do("click UICheckBox.Button_1_OnClick");
@@ -174,7 +167,7 @@ public class DeviceTests
     {
         using (GameRun run = Town("binder"))
         {
-            Menu(run, "設定");
+            run.Menu("設定");
             run.WaitFor("[UISetting]");
             run.Do("click UISetting.AccountBinding_OnClick");
             run.WaitFor("sprite_BG/label_Title: 帳號綁定");
@@ -232,7 +225,7 @@ public class DeviceTests
     {
         using (GameRun run = Town("hero"))
         {
-            Menu(run, "關卡");
+            run.Menu("關卡");
             run.WaitFor("[UIPuzzle]");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("[UIAssistant]");
@@ -262,7 +255,7 @@ public class DeviceTests
         const string Guard = "scrollController_Deploy/Item0/WarriorWidget_1/";
         using (GameRun run = Town("hero"))
         {
-            Menu(run, "武將");
+            run.Menu("武將");
             run.WaitFor("[UIDeploy]");
             run.Do("click UIDeploy.DeployTag_OnClick sprite_TeamTag");
             run.WaitFor("[UIAssistant]");
@@ -280,14 +273,14 @@ public class DeviceTests
             run.Do("click UIDeploy.Close_OnClick");
             Assert.DoesNotContain("[UIAssistant]", run.Screen);
 
-            Menu(run, "關卡");
+            run.Menu("關卡");
             run.WaitFor("[UIPuzzle]");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("[UIAssistant]");
             Assert.Contains(Guard + "label_Level: Lv.1", run.Screen);
             run.Do("click UIAssistant.Warrior_OnClick " + Guard + "eventTrigger");
             Assert.Contains(Guard + "label_Level: Lv.1", run.Screen);
-            Assert.Equal(1, Count(run, "8 10"));
+            Assert.Equal(1, run.Count("8 10"));
 
             run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
             run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
@@ -343,14 +336,14 @@ public class DeviceTests
         const string Row = "panel_Reward/scrollController_Reward/Row0/Item/";
         using (GameRun run = Town("binder"))
         {
-            Menu(run, "設定");
+            run.Menu("設定");
             run.WaitFor("[UISetting]");
             run.Do("click UISetting.FBBind_OnClick");
             run.Do("wait 10");
             Assert.DoesNotContain("[UIWaiting]", run.Screen);
             run.Do("click UISetting.Close_OnClick");
 
-            Menu(run, "限時獎勵");
+            run.Menu("限時獎勵");
             run.WaitFor(Row + "label_Title: 戰力0/100000");
             run.Do("click UILimitReward.GetReward_OnClick " + Row + "btn");
             run.WaitFor("label_Content: 是否分享成就「戰力達人」？");
@@ -358,7 +351,7 @@ public class DeviceTests
             Assert.Equal("B30200", run.WaitReceived(17, 2));
             run.WaitFor(Row + "label_Complete: 已領取");
             Assert.Contains("itemWidget/label_Stack: 500", run.Screen);
-            Assert.Equal(0, Count(run, "2 8"));
+            Assert.Equal(0, run.Count("2 8"));
         }
     }
 
@@ -412,14 +405,14 @@ public class DeviceFacebookTests
             run.Do("click UIContract.Yes_OnClick");
             run.Login("binder", "secret1");
             run.WaitFor("[UIMain]");
-            DeviceTests.Menu(run, "設定");
+            run.Menu("設定");
             run.WaitFor("[UISetting]");
             run.Do("click UISetting.FBBind_OnClick");
             Assert.Equal("01" + DeviceTests.Str("fbtoken1"), run.WaitReceived(2, 8));
             run.WaitFor("label_Message: 綁定成功");
             run.Do("click UISetting.Close_OnClick");
 
-            DeviceTests.Menu(run, "限時獎勵");
+            run.Menu("限時獎勵");
             run.WaitFor(Row + "label_Title: 戰力0/100000");
             run.Do("click UILimitReward.GetReward_OnClick " + Row + "btn");
             run.WaitFor("label_Content: 是否分享成就「戰力達人」？");

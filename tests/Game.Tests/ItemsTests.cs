@@ -10,14 +10,6 @@ public class ItemsTests
 {
     const string Bag = "panel_Bag/scrollController_Bag/Page0/Item";
 
-    // The menu's items follow FunctionUIData_C's rows of group 1.
-    static string Menu(EUIFunction kind)
-    {
-        string[] rows = File.ReadAllLines(Path.Combine(GameRun.Root, "src/Tools/tables/FunctionUIData_C.txt"));
-        List<string> group1 = rows.Where(r => !r.StartsWith("#") && r.Split('\t').Length > 2 && r.Split('\t')[2] == "1").Select(r => r.Split('\t')[1]).ToList();
-        return "click UIMain.Function_OnClick Function/scrollView_Function/Grid/Item" + group1.IndexOf(kind.ToString()) + "/Sprite_BG";
-    }
-
     // The bag's cell that shows the item of that name (the bag shows its items sorted, not by slot).
     static string Cell(GameRun run, string name)
     {
@@ -42,7 +34,7 @@ public class ItemsTests
 
     static void OpenBag(GameRun run)
     {
-        run.Do(Menu(EUIFunction.Bag));
+        run.Do(GameRun.Menu(EUIFunction.Bag));
         run.WaitFor("[UIWarrior]");
         run.WaitFor(Bag + "0/label_Name");
     }
@@ -199,7 +191,7 @@ public class ItemsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do(Menu(EUIFunction.Puzzle));
+            run.Do(GameRun.Menu(EUIFunction.Puzzle));
             run.WaitFor("[UIPuzzle]");
             run.Do("click UIPuzzle.EquipInfo_OnClick");
             run.WaitFor("[UIDropEquipInfo]");
@@ -221,7 +213,7 @@ public class ItemsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do(Menu(EUIFunction.Furnace));
+            run.Do(GameRun.Menu(EUIFunction.Furnace));
             run.WaitFor("[UIFurnace]");
             Assert.Contains("Tab0/Label_Caption: 裝備熔煉", run.Screen);
             Assert.Contains(Bag + "0/label_Name: 青鋼刀", run.Screen);
@@ -246,7 +238,7 @@ public class ItemsTests
         using (GameRun run = GameRun.InTown())
         {
             // Opening asks the server (6 52), which sends the pieces held (5 72) and opens the screen.
-            run.Do(Menu(EUIFunction.Composite));
+            run.Do(GameRun.Menu(EUIFunction.Composite));
             run.WaitFor("[UIComposite]");
             Assert.Equal("-", run.WaitReceived(6, 52));
 
@@ -285,7 +277,7 @@ public class ItemsTests
     {
         using (GameRun run = InTownAsSmith())
         {
-            run.Do(Menu(EUIFunction.Composite));
+            run.Do(GameRun.Menu(EUIFunction.Composite));
             run.WaitFor("[UIComposite]");
 
             // Adding challenges offers the bag's challenge tonics (UIUseItemBox); using one sends 6 31 (last, 1,
@@ -365,6 +357,45 @@ public class ItemsTests
             run.Do("click UIWarrior.GemEffect_OnClick");
             run.WaitFor("[UIGemEffect]");
             Assert.Contains("label_Description: 攻擊 20", run.Screen);
+        }
+    }
+
+    // UIAppraiser (job 10), opened by walking to the appraiser in the town (12-triggers.txt): it lists only the bag's
+    // purple or gold gear of level 71 and up that is not identified yet (the boots; not the white knife or the blue
+    // wrist guard), and counts the identify charms. Identifying sends 6 29; the server's answer gives the boots an
+    // element and a special effect, which UIResultItem shows beside the boots as they were. Back on the list the
+    // boots are gone and a charm is used.
+    [Fact]
+    public void TheAppraiserIdentifiesThePurpleBootsWithACharm()
+    {
+        const string Cells = "panel_BagItem/bagitem_scrollview/scrollController_BagItem/Item";
+        using (GameRun run = InTownAsSmith())
+        {
+            run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
+            run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item0/Sprite_BG");
+            run.WaitFor("[UIAppraiser]");
+            Assert.Contains(Cells + "0/label_Caption: 龍紋戰靴", run.Screen);
+            Assert.DoesNotContain(Cells + "1/", run.Screen);
+            Assert.DoesNotContain("Label_LimitCaption", run.Screen);
+            Assert.Contains("label_ItemNum: 3/1", run.Screen);
+
+            // Chosen, the boots show what identifying them can give (FiveElements_C's row of the boots).
+            run.Do("click UIAppraiser.ChoiceItem_OnClick " + Cells + "0/sprite_BG");
+            Assert.Contains("生命 100 ~ 150和防禦 20 ~ 30", run.Screen);
+
+            // 6 29: one charm 31012 of bag 1 slot 7 on the boots 62002 of bag 1 slot 6.
+            run.Do("click UIAppraiser.Identify_OnClick");
+            Assert.Equal("01002479010732F200000100060000", run.WaitReceived(6, 29));
+            run.WaitFor("[UIResultItem]");
+            string screen = run.Screen.Replace("\r", "");
+            Assert.Contains("hint/label_Name: 龍紋戰靴(金)\n", screen);
+            Assert.Contains("特技一：需搭配 武器 (水)[-]\n    [969696]生命 120[-]", screen);
+            Assert.Contains("compareHint/label_Name: 龍紋戰靴\n", screen);
+
+            run.Do("click UIResultItem.Close_OnClick");
+            run.WaitFor("Label_LimitCaption: 沒有可鑑定的裝備");
+            Assert.DoesNotContain(Cells + "0/", run.Screen);
+            Assert.Contains("label_ItemNum: 2/1", run.Screen);
         }
     }
 }

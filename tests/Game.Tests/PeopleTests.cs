@@ -13,14 +13,6 @@ public class PeopleTests
     const string FriendRow = "friend/scrollView_Friend/Grid/Item";
     const string Beauty = "tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Panel_Info/";
 
-    /// <summary>Taps the town's function menu item that shows the name (UIMain.Function_OnClick).</summary>
-    static void Menu(GameRun run, string name)
-    {
-        run.WaitFor("Label_Name: " + name);
-        Match item = Regex.Match(run.Screen, @"(Function/scrollView_Function/Grid/Item\d+)/Label_Name: " + name + "\n");
-        run.Do("click UIMain.Function_OnClick " + item.Groups[1].Value + "/Sprite_BG");
-    }
-
     static string Hex(params object[] values)
     {
         Packet packet = new Packet();
@@ -29,18 +21,13 @@ public class PeopleTests
         return BitConverter.ToString(packet.GetData(), 0, packet.Length).Replace("-", string.Empty);
     }
 
-    static int Count(GameRun run, string command)
-    {
-        return run.Received.Count(r => r.StartsWith(command + " "));
-    }
-
     [Fact]
     public void FriendsAreInvitedSearchedAndLookedAt()
     {
         using (GameRun run = GameRun.InTown())
         {
             // BaiLu's invitation lights Social's red dot, so the screen opens on the invitations.
-            Menu(run, "社交");
+            run.Menu("社交");
             run.WaitFor("[UISocial]");
             Assert.Contains(FriendRow + "0/Label_Name: BaiLu", run.Screen);
             Assert.Contains("friend/label_FriendLimit: 好友數量 2/20", run.Screen);
@@ -53,9 +40,9 @@ public class PeopleTests
             // With no invitation left, Social asks for the friends (15 5) and opens on them, online
             // first: LinYi, BaiLu, then MeiLing with the day she left.
             run.Do("click UISocial.Close_OnClick sprite_Close");
-            Menu(run, "社交");
+            run.Menu("社交");
             run.WaitFor("[UISocial]");
-            Assert.Equal(2, Count(run, "15 5"));
+            Assert.Equal(2, run.Count("15 5"));
             Assert.Contains("friend/label_FriendLimit: 好友數量 3/20", run.Screen);
             Assert.Contains(FriendRow + "0/Label_Name: LinYi", run.Screen);
             Assert.Contains(FriendRow + "0/Label_Level: 等級 12", run.Screen);
@@ -89,7 +76,7 @@ public class PeopleTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            Menu(run, "關卡");
+            run.Menu("關卡");
             run.WaitFor("[UIPuzzle]");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("[UIAssistant]");
@@ -174,7 +161,7 @@ public class PeopleTests
             run.Do("type UIChat.sprite_InputBG/input_Name Wu");
             run.Do("click UIChat.Send_OnClick");
             Assert.Contains("label_Message: 名稱需為4到14個中文、英文字母、數字或底線", run.Screen);
-            Assert.Equal(0, Count(run, "9 1"));
+            Assert.Equal(0, run.Count("9 1"));
 
             run.Do("type UIChat.sprite_InputBG/input_Name Nobody");
             run.Do("click UIChat.Send_OnClick");
@@ -189,9 +176,9 @@ public class PeopleTests
         using (GameRun run = GameRun.InTown())
         {
             // Donations are left today (OrganizeData_C buschMaxNum), so the guild opens on its money activity.
-            Menu(run, "家族");
+            run.Menu("家族");
             run.WaitFor("label_DonateCount: 今日運鏢次數：0/3");
-            Assert.Equal(1, Count(run, "21 56"));
+            Assert.Equal(1, run.Count("21 56"));
 
             run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab0");
             run.WaitFor("TabGroup/tab0/label_GuildName: 青龍幫");
@@ -230,12 +217,73 @@ public class PeopleTests
         }
     }
 
+    /// <summary>The guild's location activity (UIMain's 家族, the activity tab, its location tab).</summary>
+    static void GuildLocation(GameRun run)
+    {
+        run.Menu("家族");
+        run.WaitFor("label_DonateCount: ");
+        run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+        run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab1");
+        run.WaitFor("label_GPS: 尚未進入據點");
+    }
+
+    const string StartGps = "click UIGuild.StartGPS_OnClick TabGroup/tab1/activityLocation/button_StartGPS";
+
+    // The location activity on the phone's location (the Player's `location`): a fix enters the location (21 53, its
+    // longitude and latitude x 1000); the next leaves it with the distance from the entry (21 54, x 1000000 and 400:
+    // 0.004 degree north), which the server adds to the own points (300).
+    [Fact]
+    public void GuildLocationIsEnteredByOneFixAndLeftByTheNext()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            GuildLocation(run);
+            run.Do("location 25.03 121.56");
+            run.Do(StartGps);
+            Assert.Contains("lable_GetGps: 正在取得出發點的位置…", run.Screen);
+            Assert.Equal(Hex(121560, 25030), run.WaitReceived(21, 53));
+            run.WaitFor("label_GPS: 已在據點中");
+            Assert.Contains("label_LocationGetGpsHint: 出發了！", run.Screen);
+
+            run.Do("location 25.034 121.56");
+            run.Do(StartGps);
+            run.WaitFor("label_Content: 離開據點後個人貢獻為700，確定離開嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick");
+            Assert.Equal(Hex(121560000, 25034000, (ushort)400), run.WaitReceived(21, 54));
+            run.WaitFor("label_Self: 個人貢獻：[FFFFFF]700[-]/1000");
+            Assert.Contains("label_GPS: 尚未進入據點", run.Screen);
+            Assert.Contains("label_LocationGetGpsHint: 抵達了！", run.Screen);
+        }
+    }
+
+    // With the phone's location off no fix is taken (the message to turn it on); a fix that fails (the location
+    // turned off while it is taken) says so, stops waiting and sends nothing.
+    [Fact]
+    public void GuildLocationNeedsThePhonesLocationAndDropsAFailedFix()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            GuildLocation(run);
+            run.Do(StartGps);
+            Assert.Contains("label_Message: 請先開啟定位服務", run.Screen);
+            Assert.DoesNotContain("lable_GetGps: ", run.Screen);
+
+            run.Do("location 25.03 121.56");
+            run.Do(StartGps);
+            Assert.Contains("lable_GetGps: 正在取得出發點的位置…", run.Screen);
+            run.Do("location off");
+            run.WaitFor("label_Message: 定位失敗，請稍後再試");
+            Assert.DoesNotContain("lable_GetGps: ", run.Screen);
+            Assert.Equal(0, run.Count("21 53"));
+        }
+    }
+
     [Fact]
     public void LeaderboardShowsTheWinnersTheOthersAndAnotherBoard()
     {
         using (GameRun run = GameRun.InTown())
         {
-            Menu(run, "排行榜");
+            run.Menu("排行榜");
             Assert.Equal(Hex((byte)0), run.WaitReceived(19, 1));
             run.WaitFor("[UILeaderboard]");
             Assert.Contains("label_Description: 江湖中戰力最高的高手", run.Screen);
@@ -261,7 +309,7 @@ public class PeopleTests
             // A group without an open board asks nothing.
             run.Do("click UILeaderboard.GroupTag3_OnClick Groups/sprite_GroupTag3");
             Assert.Contains("label_Message: 目前沒有開放的排行榜", run.Screen);
-            Assert.Equal(2, Count(run, "19 1"));
+            Assert.Equal(2, run.Count("19 1"));
         }
     }
 
@@ -273,7 +321,7 @@ public class PeopleTests
             run.WaitFor("[UIContract]");
             run.Do("click UIContract.Yes_OnClick");
             run.Login("innkeeper", "secret1");
-            Menu(run, "客棧");
+            run.Menu("客棧");
             run.WaitFor("[UIInn]");
             run.Do("click UIInn.Tab_OnClick Tabs/Tab0");
             Assert.Contains("tab0/label_InnStar: 3", run.Screen);
@@ -321,7 +369,7 @@ public class PeopleTests
         using (GameRun run = GameRun.InTown())
         {
             run.WaitFor("(Npc)_HUD/label_Name: 客棧掌櫃");
-            Menu(run, "客棧");
+            run.Menu("客棧");
             run.WaitFor("[UIInn]");
             Assert.Contains("Tabs/Tab1/Label: 美人圖鑑", run.Screen);
             Assert.DoesNotContain("Tabs/Tab0/", run.Screen);

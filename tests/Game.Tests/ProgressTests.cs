@@ -5,22 +5,8 @@ using Xunit;
 // Jobs 16-19 (missions, achievements, teaching, hints), run as a player runs them from the town.
 public class ProgressTests
 {
-    const string MenuItem = "click UIMain.Function_OnClick Function/scrollView_Function/Grid/Item";
     const string MissionRow = "scrollView_Mission/scrollController/Item0/";
     const string AchievementRow = "achievementObject/sprite_AchievementBG/scrollView_Achievement/scrollController_Achievement/Item0/";
-
-    // The menu's items follow FunctionUIData_C's rows of group 1.
-    static string Menu(EUIFunction kind)
-    {
-        return MenuItem + MenuIndex(kind) + "/Sprite_BG";
-    }
-
-    static int MenuIndex(EUIFunction kind)
-    {
-        string[] rows = System.IO.File.ReadAllLines(System.IO.Path.Combine(GameRun.Root, "src/Tools/tables/FunctionUIData_C.txt"));
-        List<string> group1 = rows.Where(r => !r.StartsWith("#") && r.Split('\t').Length > 2 && r.Split('\t')[2] == "1").Select(r => r.Split('\t')[1]).ToList();
-        return group1.IndexOf(kind.ToString());
-    }
 
     // Lets frames pass until the server has received that command ("MAIN SUB HEX").
     static void WaitReceived(GameRun run, string command)
@@ -35,7 +21,7 @@ public class ProgressTests
     // Takes event mission 4001 on UIMission's Event tab and finishes it (11 2, then 11 4 after the confirmation).
     static void DoEventMission(GameRun run)
     {
-        run.Do(Menu(EUIFunction.Mission));
+        run.Do(GameRun.Menu(EUIFunction.Mission));
         run.WaitFor("[UIMission]");
         run.Do("click UIMission.EventTag_OnClick");
         Assert.Contains(MissionRow + "Label_Name: 江湖傳聞", run.Screen);
@@ -86,7 +72,7 @@ public class ProgressTests
             Assert.Single(run.Received, r => r.StartsWith("11 2 "));
 
             // UIMission opens on its Activity tab: the activity missions and points that the town entry sent.
-            run.Do(Menu(EUIFunction.Mission));
+            run.Do(GameRun.Menu(EUIFunction.Mission));
             run.WaitFor("[UIMission]");
             Assert.Contains("sprite_ActivityBG/label_ActivityDone: 歷練值 20", run.Screen);
             Assert.Contains("Label_Name: 每日登入", run.Screen);
@@ -126,7 +112,7 @@ public class ProgressTests
             run.Do("click UIGetItemBox.Close_OnClick");
 
             // The menu opens the tab with the red dot: the row has its claim button and no state yet.
-            run.Do(Menu(EUIFunction.Achievement));
+            run.Do(GameRun.Menu(EUIFunction.Achievement));
             run.WaitFor("[UIAchievement]");
             Assert.Contains("sprite_SpecialTag/sprite_SpecialRedDot/Label_Dot: ●", run.Screen);
             Assert.Contains(AchievementRow + "Label_Name: 江湖百曉生", run.Screen);
@@ -173,7 +159,7 @@ public class ProgressTests
             Assert.DoesNotContain("[UITeach]", run.Screen);
 
             // The help pages, from the skill screen's help button.
-            run.Do(Menu(EUIFunction.Skill));
+            run.Do(GameRun.Menu(EUIFunction.Skill));
             run.WaitFor("[UISkill]");
             run.Do("click UISkill.Tutorial_OnClick");
             run.WaitFor("[UITutorial]");
@@ -194,9 +180,9 @@ public class ProgressTests
         using (GameRun run = GameRun.InTown())
         {
             // The mission menu item has a dot: a chest is claimable and the event mission is open.
-            string missionDot = "Grid/Item" + MenuIndex(EUIFunction.Mission) + "/Sprite_Dot/Label_Dot: ●";
+            string missionDot = "Grid/Item" + GameRun.MenuIndex(EUIFunction.Mission) + "/Sprite_Dot/Label_Dot: ●";
             Assert.Contains(missionDot, run.Screen);
-            run.Do(Menu(EUIFunction.Mission));
+            run.Do(GameRun.Menu(EUIFunction.Mission));
             run.WaitFor("[UIMission]");
             Assert.Contains("sprite_ActivityRedDot/Label_Dot: ●", run.Screen);
             Assert.Contains("sprite_EventRedDot/Label_Dot: ●", run.Screen);
