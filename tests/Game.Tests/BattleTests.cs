@@ -202,3 +202,44 @@ public class BattleTests
         Assert.Equal(set, Function.GetFlag(flags, index));
     }
 }
+
+// Job 30 (a stage's plant objects, met as the role walks) and the change of phase that a trigger asks (job 6).
+// Stage 1001 stands on plant 1001 (stubs/GameServer/replies/22-plants.txt): each tap on the ground walks the role
+// about 6.3 units on, past a trigger of phase 2, through a trigger of phase 1, into the one that changes the phase
+// and then into phase 2's NpcLock.
+public class BattlePlantTests
+{
+    [Fact]
+    public void WalkingThroughTheStagesTriggersSendsTheirEventsAndChangesThePhase()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Menu("關卡");
+            run.WaitFor("[UIPuzzle]");
+            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
+            run.WaitFor("[UIStageStart]");
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            run.WaitFor("label_EnemyLeft: 剩餘敵人：1");
+
+            run.Do("click UIJoystick.Joystick_OnClick");
+            run.Do("wait 60");
+            run.Do("click UIJoystick.Joystick_OnClick");
+            run.WaitFor("label_Message: 前方有山賊埋伏，小心！");
+            run.WaitReceived(10, 24);
+            run.Do("wait 10");
+
+            run.Do("click UIJoystick.Joystick_OnClick");
+            run.WaitFor("label_Message: 山賊頭目現身了！");
+            run.WaitFor("label_EnemyLeft: 剩餘敵人：2");
+            Assert.Contains("50003(Npc)_HUD/label_Name: 山賊", run.Screen);
+            run.Do("wait 60");
+            run.Do("click UIJoystick.Joystick_OnClick");
+            run.WaitReceived("10 22 0400");
+
+            // The trigger of phase 2 (object 1), met in phase 1 on the way in and out, sent nothing; object 2 its
+            // entering and leaving, object 3 the change of phase, and the NpcLock of phase 2 its entering.
+            Assert.Equal(new[] { "10 22 0200", "10 24 0200", "10 21 0300", "10 22 0400" },
+                run.Received.Where(r => Regex.IsMatch(r, "^10 2[124] ")));
+        }
+    }
+}

@@ -176,6 +176,17 @@ public sealed class GameRun : IDisposable
         }
     }
 
+    /// <summary>Lets frames pass until the server has received that command ("MAIN SUB HEX").</summary>
+    public void WaitReceived(string command)
+    {
+        for (int waited = 0; !Received.Contains(command); waited += 10)
+        {
+            if (waited >= 300)
+                throw new Xunit.Sdk.XunitException("the server received no " + command + "; it received:\n" + string.Join("\n", Received));
+            Do("wait 10");
+        }
+    }
+
     /// <summary>Starts the game server stand-in on this run's port; what it receives goes on into Received.</summary>
     public void StartServer()
     {

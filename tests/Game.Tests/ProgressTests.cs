@@ -8,16 +8,6 @@ public class ProgressTests
     const string MissionRow = "scrollView_Mission/scrollController/Item0/";
     const string AchievementRow = "achievementObject/sprite_AchievementBG/scrollView_Achievement/scrollController_Achievement/Item0/";
 
-    // Lets frames pass until the server has received that command ("MAIN SUB HEX").
-    static void WaitReceived(GameRun run, string command)
-    {
-        for (int waited = 0; !run.Received.Contains(command); waited += 10)
-        {
-            Assert.True(waited < 300, "the server received no " + command + ":\n" + string.Join("\n", run.Received));
-            run.Do("wait 10");
-        }
-    }
-
     // Takes event mission 4001 on UIMission's Event tab and finishes it (11 2, then 11 4 after the confirmation).
     static void DoEventMission(GameRun run)
     {
@@ -104,7 +94,7 @@ public class ProgressTests
             // Finishing event mission 4001 sets its flag (11 25): achievement 101 is reached (17 1), the server
             // confirms it (17 4) and the notice shows.
             DoEventMission(run);
-            WaitReceived(run, "17 1 6500");
+            run.WaitReceived("17 1 6500");
             run.WaitFor("label_Achievement: 江湖百曉生");
             // ... and the server tells every player (17 7, the marquee).
             run.WaitFor("label_Marquee: 恭喜Hero達成「江湖百曉生」：完成活動任務「江湖傳聞」");
