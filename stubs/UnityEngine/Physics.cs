@@ -95,13 +95,13 @@ namespace UnityEngine
 			List<Collider> all = new List<Collider>();
 			foreach (Object o in Scene.FindObjects(typeof(Collider), true))
 				if (((Collider)o).enabled) all.Add((Collider)o);
-			List<Collider> bodies = all.FindAll(HasBody);
+			bool[] body = all.ConvertAll(HasBody).ToArray();
 			List<KeyValuePair<Collider, Collider>> now = new List<KeyValuePair<Collider, Collider>>();
-			foreach (Collider a in bodies)
-				foreach (Collider b in all)
+			for (int i = 0; i < all.Count; i++)
+				for (int j = i + 1; j < all.Count; j++)
 				{
-					if (a.m_GameObject == b.m_GameObject || (!a.isTrigger && !b.isTrigger)) continue;
-					if (bodies.IndexOf(b) >= 0 && bodies.IndexOf(b) < bodies.IndexOf(a)) continue;
+					Collider a = all[i], b = all[j];
+					if (a.m_GameObject == b.m_GameObject || (!a.isTrigger && !b.isTrigger) || (!body[i] && !body[j])) continue;
 					if (Overlap(a, b)) now.Add(new KeyValuePair<Collider, Collider>(a, b));
 				}
 			List<KeyValuePair<Collider, Collider>> before = s_Contacts;
