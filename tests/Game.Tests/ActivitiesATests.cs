@@ -13,7 +13,7 @@ public class ActivitiesATests
     const string List = "scrollView_Activity/scrollController_Activity/";
 
     /// <summary>The path of the list item (under the prefix) that shows the name.</summary>
-    static string Item(GameRun run, string prefix, string name)
+    internal static string Item(GameRun run, string prefix, string name)
     {
         Match item = Regex.Match(run.Screen, "(" + Regex.Escape(prefix) + @"Item\d+)/Label_Name: " + name + "\n");
         Assert.True(item.Success, "no " + name + " on the screen:\n" + run.Screen);
@@ -21,7 +21,7 @@ public class ActivitiesATests
     }
 
     /// <summary>Opens the activity list from the town's menu, on the tag of that name, on the activity of that name.</summary>
-    static void Open(GameRun run, string tag, string activity)
+    internal static void Open(GameRun run, string tag, string activity)
     {
         run.Menu("活動");
         run.WaitFor("[UIActivity]");

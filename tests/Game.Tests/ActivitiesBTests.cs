@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Xunit;
 
 // Job 32's challenges (天下第一 PVP, 擂台約戰 PVPRoom, 全民公敵 PublicEnemy, 單人運鏢 SingleTransport, 過關斬將
@@ -11,46 +9,11 @@ using Xunit;
 // that needs other answers of the server puts them before the reply files (WithReplies).
 public class ActivitiesBTests
 {
-    const string Tags = "panel_Tag/scrollController_Tag/";
-    const string List = "scrollView_Activity/scrollController_Activity/";
-
-    /// <summary>The path of the list item (under the prefix) that shows the name.</summary>
-    static string Item(GameRun run, string prefix, string name)
-    {
-        Match item = Regex.Match(run.Screen, "(" + Regex.Escape(prefix) + @"Item\d+)/Label_Name: " + name + "\n");
-        Assert.True(item.Success, "no " + name + " on the screen:\n" + run.Screen);
-        return item.Groups[1].Value;
-    }
-
     /// <summary>Opens the activity list from the town's menu on the tag 挑戰 and starts the activity of that name.</summary>
     static void Start(GameRun run, string activity)
     {
-        run.Menu("活動");
-        run.WaitFor("[UIActivity]");
-        run.Do("click UIActivity.Tag_OnClick " + Item(run, Tags, "挑戰") + "/Sprite_BG");
-        run.Do("click UIActivity.Activity_OnClick " + Item(run, List, activity) + "/Sprite_BG");
+        ActivitiesATests.Open(run, "挑戰", activity);
         run.Do("click UIActivity.Start_OnClick sprite_Start");
-    }
-
-    /// <summary>Lets frames pass until the server has received the command that many times.</summary>
-    static void WaitCount(GameRun run, string command, int count)
-    {
-        for (int waited = 0; run.Count(command) < count; waited += 10)
-        {
-            Assert.True(waited < 300, "the server received " + command + " " + run.Count(command) + " times");
-            run.Do("wait 10");
-        }
-        Assert.Equal(count, run.Count(command));
-    }
-
-    /// <summary>Lets frames pass until the server has received that command ("MAIN SUB HEX").</summary>
-    static void WaitSent(GameRun run, string command)
-    {
-        for (int waited = 0; !run.Received.Contains(command); waited += 10)
-        {
-            Assert.True(waited < 300, "the server received no " + command + ":\n" + string.Join("\n", run.Received));
-            run.Do("wait 10");
-        }
     }
 
     /// <summary>Lets frames pass while the screen shows the text.</summary>
@@ -100,7 +63,7 @@ public class ActivitiesBTests
             Assert.Contains("label_Content2: 武將魂+10", run.Screen);
             Assert.Contains("itemWidget0/label_Stack: 300", run.Screen);
             EndAndBack(run, "勇闖第2關", "[UIActivity_Warrior]");
-            WaitCount(run, "20 2", 2);
+            run.WaitCount("20 2", 2);
         }
     }
 
@@ -119,7 +82,7 @@ on 5 98 at 1 u8 3
             Start(run, "勇悍之戰");
             run.WaitFor("label_LeftTimes: 今日次數已用完");
             run.Do("click UIActivity_Warrior.Start_OnClick");
-            WaitSent(run, "5 98 0103");
+            run.WaitReceived("5 98 0103");
             run.WaitFor("label_Message: 今日購買次數已達上限");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
             Assert.Equal(0, run.Count("20 1"));
@@ -239,7 +202,7 @@ on 5 98 at 1 u8 65
             Assert.Contains("label_Message: 鼓舞次數已達上限", run.Screen);
 
             run.Do("click UIActivity_PublicEnemy.Start_OnClick Start");
-            WaitSent(run, "5 98 0141");
+            run.WaitReceived("5 98 0141");
             run.WaitFor("label_Content: 花費10元寶立即重置冷卻？");
             Assert.Equal(0, run.Count("20 1"));
         });
@@ -323,7 +286,7 @@ on 24 11
             run.WaitFor("panel_Wait/label_WaitTime: 配對中 00:0");
             run.Do("click UIActivity_PVP.Close_OnClick Close");
             run.WaitReceived(24, 13);
-            WaitCount(run, "24 1", 2);
+            run.WaitCount("24 1", 2);
             WaitGone(run, "label_WaitTime");
             Assert.Contains("label_Title: 我的戰績", run.Screen);
         });
@@ -433,7 +396,7 @@ on 20 2 at 0 u16 3206
             run.WaitFor("[UIGetItemBox]");
             Assert.Contains("itemWidget/label_Stack: 1000", run.Screen);
             // Taken, the screen asks for the state again and shows the intro.
-            WaitCount(run, "20 2", 2);
+            run.WaitCount("20 2", 2);
             run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
         }
     }
@@ -475,7 +438,7 @@ on 20 83
             Assert.Contains("label_Target: 目的地：揚州（1000米）", run.Screen);
             Assert.Contains("label_GoodsId: 糧草", run.Screen);
             // The open asked the refresh's price (5 98, EUISell 68).
-            WaitSent(run, "5 98 0144");
+            run.WaitReceived("5 98 0144");
             WaitGone(run, "[UIWaiting]");
 
             run.Do("click UIActivity_SingleTransport.RefreshGood_OnClick");
@@ -518,7 +481,7 @@ on 20 83
             run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick");
             run.WaitFor("label_Content: 這趟共走了1000米，確定結束運送嗎？");
             run.Do("click UICheckBox.Button_1_OnClick");
-            WaitCount(run, "20 1", 2);
+            run.WaitCount("20 1", 2);
             Assert.Equal("840C00D8DA0100C6610000E8030000", run.WaitReceived(20, 1));
             run.WaitFor("label_Content: 恭喜升級！能運送的貨物更多了。");
             Assert.Contains("label_RunHourse: 抵達了！", run.Screen);

@@ -136,11 +136,7 @@ public class DeviceTests
             run.Do("click UICheckBox.Button_1_OnClick");
             run.WaitReceived(4, 10);
             // The server sends the role into the town again, which loads anew (4 12).
-            for (int waited = 0; run.Count("4 12") < 2; waited += 10)
-            {
-                Assert.True(waited < 300, "the town was not loaded again:\n" + string.Join("\n", run.Received));
-                run.Do("wait 10");
-            }
+            run.WaitCount("4 12", 2);
             run.WaitFor(Master);
 
             run.Menu("設定");

@@ -187,6 +187,17 @@ public sealed class GameRun : IDisposable
         }
     }
 
+    /// <summary>Lets frames pass until the server has received the command ("MAIN SUB") that many times.</summary>
+    public void WaitCount(string command, int count)
+    {
+        for (int waited = 0; Count(command) < count; waited += 10)
+        {
+            Assert.True(waited < 300, "the server received " + command + " " + Count(command) + " times");
+            Do("wait 10");
+        }
+        Assert.Equal(count, Count(command));
+    }
+
     /// <summary>Starts the game server stand-in on this run's port; what it receives goes on into Received.</summary>
     public void StartServer()
     {

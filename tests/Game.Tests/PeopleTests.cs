@@ -42,12 +42,7 @@ public class PeopleTests
             run.Do("click UISocial.Close_OnClick sprite_Close");
             run.Menu("社交");
             run.WaitFor("friend/label_FriendLimit: 好友數量 3/20");
-            for (int waited = 0; run.Count("15 5") < 2; waited += 10)
-            {
-                Assert.True(waited < 300, "no second 15 5:\n" + string.Join("\n", run.Received));
-                run.Do("wait 10");
-            }
-            Assert.Equal(2, run.Count("15 5"));
+            run.WaitCount("15 5", 2);
             Assert.Contains(FriendRow + "0/Label_Name: LinYi", run.Screen);
             Assert.Contains(FriendRow + "0/Label_Level: 等級 12", run.Screen);
             Assert.Contains(FriendRow + "1/Label_Name: BaiLu", run.Screen);
