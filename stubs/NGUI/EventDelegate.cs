@@ -10,12 +10,38 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
-	/// <summary>One argument of a method called by name; its value is converted to the method's parameter type.</summary>
+	/// <summary>
+	/// One argument of a method called by name; its value is converted to the method's parameter type. Set to an
+	/// object (obj), the argument is that object's field or property named by field when there is one, else the
+	/// object's component of the parameter's type, else the object.
+	/// </summary>
 	[Serializable]
 	public class Parameter
 	{
-		public object value;
+		public UnityEngine.Object obj;
+		public string field;
+		[SerializeField] object mValue;
 		public Type expectedType = typeof(void);
+
+		public object value
+		{
+			get
+			{
+				if (obj == null) return mValue;
+				if (!string.IsNullOrEmpty(field))
+				{
+					FieldInfo f = obj.GetType().GetField(field, sFlags);
+					if (f != null) return f.GetValue(obj);
+					PropertyInfo p = obj.GetType().GetProperty(field, sFlags);
+					return p != null ? p.GetValue(obj, null) : null;
+				}
+				GameObject go = obj is Component ? ((Component)obj).gameObject : obj as GameObject;
+				if (go != null && typeof(Component).IsAssignableFrom(expectedType) && !expectedType.IsInstanceOfType(obj))
+					return go.GetComponent(expectedType);
+				return obj;
+			}
+			set { mValue = value; }
+		}
 	}
 
 	[SerializeField] MonoBehaviour mTarget;

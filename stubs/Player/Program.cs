@@ -2,10 +2,9 @@
 // itself is not written), runs the engine's frames in real time until told to quit, and takes the user's input a
 // line at a time, from the console or from a file (--input FILE):
 //   screen                      each visible UI under the UI root, with the text of its active labels and inputs
-//   click UIName.Method [path]  what a tap on the prefab's wiring does: the trigger or button at path under that UI
-//                               is made current (UIEventTrigger.current / UIButton.current) and the UI's public
-//                               method runs; a method of one parameter gets what the wiring passes (see ArgumentOf),
-//                               or its default value when it has one (as an unset event parameter)
+//   click UIName.Method path    a tap on the object at path under that UI: refused (a line starting with "!") when
+//                               it is missing, hidden or not wired to Method; else it runs the object's wiring as
+//                               NGUI does on a tap (see Click)
 //   type UIName.path text       sets the value of the input at path under that UI
 //   drag UIName.path dx dy      a finger drag of the draggable object (UIDragObject) at path under that UI: it
 //                               moves by dx, dy when its UIDragObject is enabled
@@ -256,74 +255,73 @@ public static class Program
 		return ui;
 	}
 
+	/// <summary>
+	/// A tap on the object at path under the UI, as NGUI's UICamera makes it: refused when the object is missing,
+	/// hidden, or its wiring calls no method of that name; else the object gets OnPress(true), OnPress(false) and
+	/// OnClick, as each of its components takes them (UIEventTrigger, UIButton and UIToggle run their event lists
+	/// with their current set; an object with its own OnClick gets the message). An input's tap is its submit.
+	/// </summary>
 	static void Click(string rest)
 	{
-		string[] words = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+		string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		int dot = words.Length > 0 ? words[0].IndexOf('.') : -1;
-		if (dot <= 0)
-			throw new ArgumentException("click UIName.Method [path]");
+		if (dot <= 0 || words.Length != 2)
+			throw new ArgumentException("click UIName.Method path");
 		Component controller;
 		Transform ui = FindUI(words[0].Substring(0, dot), out controller);
 		string methodName = words[0].Substring(dot + 1);
-		MethodInfo method = controller.GetType().GetMethod(methodName, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
-		if (method == null)
-			method = Array.Find(controller.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance), m => m.Name == methodName && m.GetParameters().Length == 1 && (words.Length > 1 || m.GetParameters()[0].IsOptional));
-		if (method == null)
-			throw new ArgumentException(controller.GetType().Name + " has no public method " + methodName + "()");
-
-		UIEventTrigger trigger = null;
-		UIButton button = null;
-		if (words.Length > 1)
+		Transform target = ui.Find(words[1]);
+		if (target == null)
+			throw new ArgumentException("no " + words[1] + " under " + ui.name);
+		if (!target.gameObject.activeInHierarchy)
+			throw new ArgumentException(words[1] + " under " + ui.name + " is hidden");
+		UIInput field = target.GetComponent<UIInput>();
+		if (field != null && Calls(field.onSubmit, methodName))
 		{
-			Transform target = ui.Find(words[1].Trim());
-			if (target == null)
-				throw new ArgumentException("no " + words[1].Trim() + " under " + ui.name);
-			trigger = target.GetComponent<UIEventTrigger>();
-			button = target.GetComponent<UIButton>();
-			if (trigger == null && button == null)
-				throw new ArgumentException(words[1].Trim() + " has no UIEventTrigger or UIButton");
+			field.Submit();
+			return;
 		}
-		UIEventTrigger previousTrigger = UIEventTrigger.current;
-		UIButton previousButton = UIButton.current;
-		UIEventTrigger.current = trigger;
-		UIButton.current = button;
-		try
-		{
-			ParameterInfo[] parameters = method.GetParameters();
-			method.Invoke(controller, parameters.Length == 0 ? null : new[] { parameters[0].IsOptional ? parameters[0].DefaultValue : ArgumentOf(ui.Find(words[1].Trim()), parameters[0].ParameterType, controller.GetType().Assembly) });
-		}
-		finally
-		{
-			UIEventTrigger.current = previousTrigger;
-			UIButton.current = previousButton;
-		}
+		if (!Wired(target, methodName))
+			throw new ArgumentException(words[1] + " under " + ui.name + " is not wired to " + methodName);
+		Send(target, "OnPress", true);
+		Send(target, "OnPress", false);
+		Send(target, "OnClick", null);
 	}
 
-	/// <summary>
-	/// The argument that the prefab's wiring passes (an event delegate's parameter naming a component or its
-	/// field): from the tapped object up, the first component of the parameter's type, or the value of the first
-	/// public field or property of that type of a component of the game's own classes.
-	/// </summary>
-	static object ArgumentOf(Transform target, Type type, Assembly game)
+	/// <summary>Whether what a tap on the object runs calls the method.</summary>
+	static bool Wired(Transform target, string method)
 	{
-		for (Transform t = target; t != null; t = t.parent)
+		foreach (MonoBehaviour c in target.GetComponents<MonoBehaviour>())
 		{
-			foreach (Component c in t.GetComponents<Component>())
-			{
-				if (type.IsInstanceOfType(c))
-					return c;
-				if (c.GetType().Assembly != game)
-					continue;
-				foreach (MemberInfo member in c.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance))
-				{
-					if (member is FieldInfo && ((FieldInfo)member).FieldType == type)
-						return ((FieldInfo)member).GetValue(c);
-					if (member is PropertyInfo && ((PropertyInfo)member).PropertyType == type && ((PropertyInfo)member).GetIndexParameters().Length == 0)
-						return ((PropertyInfo)member).GetValue(c);
-				}
-			}
+			if (!c.isActiveAndEnabled)
+				continue;
+			UIEventTrigger trigger = c as UIEventTrigger;
+			UIButton button = c as UIButton;
+			UIToggle toggle = c as UIToggle;
+			if (trigger != null ? Calls(trigger.onClick, method) || Calls(trigger.onPress, method) || Calls(trigger.onRelease, method)
+				: button != null ? button.isEnabled && Calls(button.onClick, method)
+				: toggle != null ? Calls(toggle.onChange, method)
+				: (method == "OnClick" || method == "OnPress") && c.GetType().GetMethod(method, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance) != null)
+				return true;
 		}
-		throw new ArgumentException("nothing at " + target.name + " or above holds a " + type.Name);
+		return false;
+	}
+
+	/// <summary>Whether a delegate of the list calls the method (by name, or a lambda written in it).</summary>
+	static bool Calls(System.Collections.Generic.List<EventDelegate> list, string method)
+	{
+		return list.Exists(d => d != null && d.methodName != null && (d.methodName == method || d.methodName.StartsWith("<" + method + ">")));
+	}
+
+	/// <summary>The message to each component of the object that has a method of that name.</summary>
+	static void Send(Transform target, string message, object argument)
+	{
+		foreach (MonoBehaviour c in target.GetComponents<MonoBehaviour>())
+		{
+			MethodInfo m = c.GetType().GetMethod(message, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			if (m != null && m.GetParameters().Length == (argument == null ? 0 : 1) && c != null)
+				m.Invoke(c, argument == null ? null : new[] { argument });
+		}
 	}
 
 	static void Drag(string rest)

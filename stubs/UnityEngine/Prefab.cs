@@ -20,7 +20,9 @@
 //         `ref otherPath`: that object, its Transform, or its component of the member's type (for an array or list
 //         element: of the element's type);
 //         `call otherPath Type.Method`: adds a callback to an event list (a List of a class with a constructor
-//         (MonoBehaviour, string), such as NGUI's EventDelegate) naming Method of otherPath's component Type.
+//         (MonoBehaviour, string), such as NGUI's EventDelegate) naming Method of otherPath's component Type;
+//         `call otherPath Type.Method argPath [Type2.member]` hands Method the object at argPath as its argument
+//         (its parameter's obj), or the member of its component Type2, read when the call runs.
 //
 // After the lines, as the engine's serializer would have left them, each component named in the file gets: a null
 // string field "" and a null array or List field an empty one (serialized fields: public and not [NonSerialized],
@@ -359,7 +361,7 @@ namespace UnityEngine
 		static void AddCall(GameObject root, object comp, string member, Type listType, string spec)
 		{
 			string[] parts = spec.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (parts.Length != 2 || parts[1].IndexOf('.') < 0) throw new FormatException("call wants `otherPath Type.Method`");
+			if (parts.Length < 2 || parts.Length > 4 || parts[1].IndexOf('.') < 0) throw new FormatException("call wants `otherPath Type.Method [argPath [Type.member]]`");
 			GameObject target = Find(root, parts[0]);
 			string tn = parts[1].Substring(0, parts[1].LastIndexOf('.'));
 			string method = parts[1].Substring(parts[1].LastIndexOf('.') + 1);
@@ -380,7 +382,26 @@ namespace UnityEngine
 				l = (IList)Activator.CreateInstance(listType);
 				SetMember(comp, member, l);
 			}
-			l.Add(ctor.Invoke(new object[] { c, method }));
+			object call = ctor.Invoke(new object[] { c, method });
+			if (parts.Length > 2)
+			{
+				// The method's argument: the object at argPath (its component Type, whose member is read when the call runs).
+				GameObject arg = Find(root, parts[2]);
+				Object argObj = arg;
+				string field = null;
+				if (parts.Length > 3)
+				{
+					int dot = parts[3].LastIndexOf('.');
+					argObj = arg.GetComponent(parts[3].Substring(0, dot));
+					if (argObj == null) throw new FormatException("no component " + parts[3].Substring(0, dot) + " on " + arg.m_Name);
+					field = parts[3].Substring(dot + 1);
+				}
+				IList ps = (IList)GetMember(call, "parameters");
+				if (ps.Count != 1) throw new FormatException(method + " takes no argument");
+				SetMember(ps[0], "obj", argObj);
+				SetMember(ps[0], "field", field);
+			}
+			l.Add(call);
 		}
 
 		static float[] Numbers(string value)

@@ -20,18 +20,18 @@ public class AccountTests
         using (GameRun run = new GameRun())
         {
             run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.WaitFor("[UILogin]");
-            run.Do("click UILogin.Login_OnClick");
+            run.Do("click UILogin.Login_OnClick login/sprite_Login");
             Assert.Contains("label_Message: 帳號不可為空白", run.Screen);
             run.Do("type UILogin.login/input_Account abc");
-            run.Do("click UILogin.Login_OnClick");
+            run.Do("click UILogin.Login_OnClick login/sprite_Login");
             Assert.Contains("label_Message: 帳號至少需要4個字元", run.Screen);
             Assert.DoesNotContain(run.Received, r => r.StartsWith("1 1 "));
 
             run.Do("type UILogin.login/input_Account hero");
             run.Do("type UILogin.login/input_Password wrongpw1");
-            run.Do("click UILogin.Login_OnClick");
+            run.Do("click UILogin.Login_OnClick login/sprite_Login");
             Assert.Equal(LoginBody(0, "hero", "wrongpw1"), run.WaitReceived(1, 1));
             run.WaitFor("label_Message: 密碼需為6到20個英文字母、數字或底線");
             Assert.Contains("login/input_Account = \"hero\"", run.Screen);
@@ -45,15 +45,15 @@ public class AccountTests
         using (GameRun run = new GameRun())
         {
             run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.WaitFor("[UILogin]");
             run.Do("type UILogin.login/input_Account Hero");
             run.Do("type UILogin.login/input_Password secret1");
-            run.Do("click UILogin.Login_OnClick");
+            run.Do("click UILogin.Login_OnClick login/sprite_Login");
             run.WaitFor("serverList/label_Choosed: 本機伺服器");
-            run.Do("click UILogin.Choose_OnClick");
+            run.Do("click UILogin.Choose_OnClick serverList/sprite_Choose");
             run.Do("click UILogin.Server_OnClick serverList/sprite_ServerBG/scrollView_Server/Grid/Item0/Sprite_BG");
-            run.Do("click UILogin.ServerListLogin_OnClick");
+            run.Do("click UILogin.ServerListLogin_OnClick serverList/sprite_Enter");
             run.WaitFor("[UIMain]");
             run.WaitFor("_HUD/label_Name: Hero");
             Assert.Contains("label_Level: Lv.1", run.Screen);
@@ -70,7 +70,7 @@ public class AccountTests
             run.StartServer();
             string port = Regex.Match(Encoding.UTF8.GetString(run.patchFiles["1/ResourcesAndroid/ServerList.txt"]), "\"port\": (\\d+)").Groups[1].Value;
             WaitListening(int.Parse(port));
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             for (int waited = 0; run.Received.Count(r => r.StartsWith("4 12 ")) < 2; waited += 10)
             {
                 Assert.True(waited < 600, "the town was not entered again; the server received:\n" + string.Join("\n", run.Received));
@@ -117,11 +117,11 @@ public class AccountTests
         using (GameRun run = new GameRun())
         {
             run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.WaitFor("[UILogin]");
-            run.Do("click UILogin.Quick_OnClick");
+            run.Do("click UILogin.Quick_OnClick login/sprite_Quick");
             run.WaitFor("serverList/");
-            run.Do("click UILogin.ServerListLogin_OnClick");
+            run.Do("click UILogin.ServerListLogin_OnClick serverList/sprite_Enter");
             run.WaitFor("[UICreateRole]");
             // The guest's server list answer gave it an account, which its login sends.
             Assert.Contains(LoginBody(2, "guest0001", "guest0001pw"), run.WaitReceived(1, 1));
@@ -358,7 +358,7 @@ public class AccountNpcTalkTests
         using (GameRun run = new GameRun())
         {
             run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.Login("smith", "secret1");
             run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
 

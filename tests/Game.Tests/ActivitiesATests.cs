@@ -217,7 +217,7 @@ public class ActivitiesATests
             run.Do("click UIActivity_3V3.HirePlayer_OnClick panel_Hire/scrollController/Item0/Sprite_BG");
             run.Do("click UIActivity_3V3.HireSubmit_OnClick panel_Hire/HireSubmit");
             Assert.Contains("label_Content: 確定花費300金幣僱用Lin嗎？", run.Screen);
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("1D0CD1070000", run.WaitReceived(24, 13));
 
             // Paired: the fight is asked for once the pairing's effect has run, and lost.
@@ -363,7 +363,7 @@ public class ActivitiesATests
 
             run.Do("click UIActivity_Feast.GetGift_OnClick mContinue/GetGift");
             Assert.Contains("label_Content: 是否領取獎勵？領取後今日將無法再挑戰。", run.Screen);
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("200C", run.WaitReceived(22, 19));
             Assert.DoesNotContain("[UIActivity_Feast]", run.Screen);
         }

@@ -140,12 +140,12 @@ on 20 2 at 0 u16 3208
             // The chest opens after the fifth stage only.
             run.Do("click UIActivity_ThroughStage.Reward_OnClick");
             Assert.Contains("label_Content: 通過全部五關後才能領取寶箱", run.Screen);
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal(0, run.Count("20 1") + run.Count("20 5"));
             // A reset, confirmed, starts the five stages over.
             run.Do("click UIActivity_ThroughStage.Reset_OnClick");
             Assert.Contains("label_Content: 確定要重置過關斬將嗎？", run.Screen);
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived(20, 6);
             run.WaitFor("label_Progress: 目前進度：第0關");
             Assert.Contains("label_ResetTimes: 剩餘重置次數：0", run.Screen);
@@ -263,7 +263,7 @@ on 5 98 at 1 u8 78
             run.WaitFor("Start/label_Start: 購買門票");
             run.Do("click UIActivity_PVP.Start_OnClick Start");
             run.WaitFor("label_Content: 花費30元寶購買本賽季的門票？");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // EUISell 78, kind 0, 30 cash.
             Assert.Equal("4E001E000000", run.WaitReceived(5, 90));
             Assert.Equal(0, run.Count("24 11"));
@@ -443,7 +443,7 @@ on 20 83
 
             run.Do("click UIActivity_SingleTransport.RefreshGood_OnClick");
             Assert.Contains("label_Content: 花費20元寶刷新貨物？", run.Screen);
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // EUISell 68, kind 0, 20 cash, activity 3204, 0.
             Assert.Equal("440014000000840C000000000000", run.WaitReceived(5, 90));
             run.WaitFor("label_GoodsId: 絲綢");
@@ -472,7 +472,7 @@ on 20 83
             Assert.Equal("840C00D8DA0100C661000000000000", run.WaitReceived(20, 1));
             run.WaitFor("label_RunHourse: 出發了！");
             run.WaitFor("label_Content: 路上遇到山賊攔路，還要等0分鐘才能繼續趕路。");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("840C", run.WaitReceived(20, 20));
             WaitGone(run, "[UIWaiting]");
 
@@ -480,7 +480,7 @@ on 20 83
             run.Do("location 25.04 121.57");
             run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick");
             run.WaitFor("label_Content: 這趟共走了1000米，確定結束運送嗎？");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitCount("20 1", 2);
             Assert.Equal("840C00D8DA0100C6610000E8030000", run.WaitReceived(20, 1));
             run.WaitFor("label_Content: 恭喜升級！能運送的貨物更多了。");

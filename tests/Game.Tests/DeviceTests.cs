@@ -22,7 +22,7 @@ public class DeviceTests
         if (data == null || !File.Exists(Path.Combine(data, "PlayerPrefs.txt")))
         {
             run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
         }
         run.Login(account, "secret1");
         run.WaitFor("[UIMain]");
@@ -98,12 +98,12 @@ public class DeviceTests
             run.WaitFor("[UISetting]");
             run.Do("click UISetting.GiftCard_OnClick");
             Assert.Contains("sprite_BG/label_Title: 禮品卡", run.Screen);
-            run.Do("click UIInputBox.Yes_OnClick");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
             Assert.Contains("label_Message: 請輸入正確的序號", run.Screen);
             Assert.Equal(0, run.Count("2 7"));
             run.Do("click UISetting.GiftCard_OnClick");
             run.Do("type UIInputBox.sprite_BG/input_Value USED0001");
-            run.Do("click UIInputBox.Yes_OnClick");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
             Assert.Equal("01" + Str("USED0001"), run.WaitReceived(2, 7));
             run.WaitFor("label_Message: 此序號已被使用");
             Assert.DoesNotContain("[UIInputBox]", run.Screen);
@@ -129,11 +129,11 @@ public class DeviceTests
 
             run.Do("click UISetting.StartPoint_OnClick");
             run.WaitFor("label_Content: 確定要回到城鎮的起點嗎？");
-            run.Do("click UICheckBox.Button_2_OnClick");
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             Assert.Equal(0, run.Count("4 10"));
             run.Do("click UISetting.StartPoint_OnClick");
             run.WaitFor("label_Content: 確定要回到城鎮的起點嗎？");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived(4, 10);
             // The server sends the role into the town again, which loads anew (4 12).
             run.WaitCount("4 12", 2);
@@ -143,11 +143,11 @@ public class DeviceTests
             run.WaitFor("[UISetting]");
             run.Do("click UISetting.Relogin_OnClick");
             run.WaitFor("label_Content: 確定要登出，回到登入畫面嗎？");
-            run.Do("click UICheckBox.Button_2_OnClick");
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             Assert.Equal(0, run.Count("1 12"));
             run.Do("click UISetting.Relogin_OnClick");
             run.WaitFor("label_Content: 確定要登出，回到登入畫面嗎？");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived(1, 12);
             run.WaitFor("[UILogin]");
             Assert.DoesNotContain("[UIMain]", run.Screen);
@@ -171,33 +171,33 @@ public class DeviceTests
             {
                 run.Do("type UIInputBox.sprite_BG/input_Value " + typed[0]);
                 run.Do("type UIInputBox.sprite_BG/input_Check " + typed[1]);
-                run.Do("click UIInputBox.Yes_OnClick");
+                run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
                 Assert.Contains("label_Message: " + typed[2], run.Screen);
                 Assert.Contains("sprite_BG/input_Value = \"" + typed[0] + "\"", run.Screen);
             }
             // Taken: the server refuses "hero".
             run.Do("type UIInputBox.sprite_BG/input_Value hero");
             run.Do("type UIInputBox.sprite_BG/input_Check newpass1");
-            run.Do("click UIInputBox.Yes_OnClick");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
             run.WaitFor("sprite_BG/label_Description: 請再輸入一次密碼");
             run.Do("type UIInputBox.sprite_BG/input_Value newpass2");
-            run.Do("click UIInputBox.Yes_OnClick");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
             Assert.Contains("label_Message: 兩次輸入的密碼不一致", run.Screen);
             run.Do("type UIInputBox.sprite_BG/input_Value newpass1");
-            run.Do("click UIInputBox.Yes_OnClick");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
             // 1 (bind), the login password, the account (lower-cased), its password.
             Assert.Equal("01" + Str("secret1") + Str("hero") + Str("newpass1"), run.WaitReceived(2, 11));
             run.WaitFor("label_Message: 此帳號已被使用");
-            run.Do("click UIInputBox.No_OnClick");
+            run.Do("click UIInputBox.No_OnClick sprite_BG/label_No");
 
             run.Do("click UISetting.AccountBinding_OnClick");
             run.WaitFor("sprite_BG/label_Title: 帳號綁定");
             run.Do("type UIInputBox.sprite_BG/input_Value NewName");
             run.Do("type UIInputBox.sprite_BG/input_Check newpass1");
-            run.Do("click UIInputBox.Yes_OnClick");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
             run.WaitFor("sprite_BG/label_Description: 請再輸入一次密碼");
             run.Do("type UIInputBox.sprite_BG/input_Value newpass1");
-            run.Do("click UIInputBox.Yes_OnClick");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
             run.WaitFor("label_Message: 帳號綁定成功");
             Assert.Equal("01" + Str("secret1") + Str("newname") + Str("newpass1"), run.WaitReceived(2, 11));
             Assert.DoesNotContain("[UIInputBox]", run.Screen);
@@ -207,7 +207,7 @@ public class DeviceTests
             // Logged out, the login screen offers the bound account.
             run.Do("click UISetting.Relogin_OnClick");
             run.WaitFor("[UICheckBox]");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitFor("[UILogin]");
             Assert.Contains("login/input_Account = \"newname\"", run.Screen);
             Assert.Contains("login/input_Password = \"newpass1\"", run.Screen);
@@ -343,7 +343,7 @@ public class DeviceTests
             run.WaitFor(Row + "label_Title: 戰力0/100000");
             run.Do("click UILimitReward.GetReward_OnClick " + Row + "btn");
             run.WaitFor("label_Content: 是否分享成就「戰力達人」？");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("B30200", run.WaitReceived(17, 2));
             run.WaitFor(Row + "label_Complete: 已領取");
             Assert.Contains("itemWidget/label_Stack: 500", run.Screen);
@@ -398,7 +398,7 @@ public class DeviceFacebookTests
         using (run)
         {
             run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.Login("binder", "secret1");
             run.WaitFor("[UIMain]");
             run.Menu("設定");
@@ -412,7 +412,7 @@ public class DeviceFacebookTests
             run.WaitFor(Row + "label_Title: 戰力0/100000");
             run.Do("click UILimitReward.GetReward_OnClick " + Row + "btn");
             run.WaitFor("label_Content: 是否分享成就「戰力達人」？");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("B30200", run.WaitReceived(17, 2));
             run.WaitFor(Row + "label_Complete: 已領取");
         }

@@ -81,7 +81,7 @@ public sealed class GameRun : IDisposable
     {
         GameRun run = new GameRun(replies, entries: entries, change: change);
         run.WaitFor("[UIContract]");
-        run.Do("click UIContract.Yes_OnClick");
+        run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
         run.Login("hero", "secret1");
         run.WaitFor("[UIMain]");
         return run;
@@ -92,9 +92,9 @@ public sealed class GameRun : IDisposable
         WaitFor("[UILogin]");
         Do("type UILogin.login/input_Account " + account);
         Do("type UILogin.login/input_Password " + password);
-        Do("click UILogin.Login_OnClick");
+        Do("click UILogin.Login_OnClick login/sprite_Login");
         WaitFor("serverList/");
-        Do("click UILogin.ServerListLogin_OnClick");
+        Do("click UILogin.ServerListLogin_OnClick serverList/sprite_Enter");
     }
 
     /// <summary>The index of the town's function menu item of that kind: the menu follows FunctionUIData_C's rows of group 1.</summary>
@@ -125,7 +125,8 @@ public sealed class GameRun : IDisposable
         return Received.Count(r => r.StartsWith(command + " ") || r == command);
     }
 
-    /// <summary>Runs a command, then prints the screen; gives back what the Player printed (errors start with "!").</summary>
+    /// <summary>Runs a command, then prints the screen; gives back what the Player printed. A refusal or error of the
+    /// Player (a line starting with "!") fails the test.</summary>
     public string Do(string command)
     {
         player.StandardInput.WriteLine(command);
@@ -140,6 +141,10 @@ public sealed class GameRun : IDisposable
         string text = output.ToString();
         int screenAt = text.LastIndexOf("-- screen");
         Screen = screenAt >= 0 ? text.Substring(screenAt) : string.Empty;
+        // A refused tap, or what a tap's handler threw.
+        Match refused = Regex.Match(text, "^! .*$", RegexOptions.Multiline);
+        if (refused.Success)
+            throw new Xunit.Sdk.XunitException(command + "\n" + refused.Value + "\n" + Screen + "\nlog:\n" + Log);
         return text;
     }
 

@@ -26,7 +26,7 @@ public class ItemsTests
     {
         GameRun run = new GameRun();
         run.WaitFor("[UIContract]");
-        run.Do("click UIContract.Yes_OnClick");
+        run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
         run.Login("smith", "secret1");
         run.WaitFor("[UIMain]");
         return run;
@@ -63,7 +63,7 @@ public class ItemsTests
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "淬體丹"));
             run.Do("click UIItemHint.Sell_OnClick");
             Assert.Contains("sprite_BG/label_Content: 可獲得金幣：10", run.Screen);
-            run.Do("click UICountBox.Submit_OnClick");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("01010142790100", run.WaitReceived(5, 60));
             run.WaitFor("label_Money: 1,010");
             Assert.Contains(Cell(run, "淬體丹") + "/label_Stack: 4", run.Screen);
@@ -158,9 +158,9 @@ public class ItemsTests
 
             // Selling a purple item asks again; saying no sends nothing.
             run.Do("click UIItemHint.Sell_OnClick");
-            run.Do("click UICountBox.Submit_OnClick");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("這件物品很珍貴，確定要出售嗎？");
-            run.Do("click UICheckBox.Button_2_OnClick");
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             run.Do("wait 10");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
             Assert.DoesNotContain(run.Received, r => r.StartsWith("5 60 "));
@@ -220,11 +220,11 @@ public class ItemsTests
             Assert.Contains("label_HavePrice: 0", run.Screen);
 
             run.Do("click UIFurnace.BagItem_OnClick " + Bag + "0");
-            run.Do("click UICountBox.Submit_OnClick");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("label_SellMoney: 可獲得5裝備碎片");
             run.Do("click UIFurnace.BagSell_OnClick");
             run.WaitFor("[UICheckBox]");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // 6 61: gear page (1), 1 entry: bag 1, slot 0, item 61003, 1.
             Assert.Equal("010101004BEE0100", run.WaitReceived(6, 61));
             run.WaitFor("label_HavePrice: 5");

@@ -247,7 +247,7 @@ public class PeopleTests
             run.Do("location 25.034 121.56");
             run.Do(StartGps);
             run.WaitFor("label_Content: 離開據點後個人貢獻為700，確定離開嗎？");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal(Hex(121560000, 25034000, (ushort)400), run.WaitReceived(21, 54));
             run.WaitFor("label_Self: 個人貢獻：[FFFFFF]700[-]/1000");
             Assert.Contains("label_GPS: 尚未進入據點", run.Screen);
@@ -318,7 +318,7 @@ public class PeopleTests
         using (GameRun run = new GameRun())
         {
             run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.Login("innkeeper", "secret1");
             run.Menu("客棧");
             run.WaitFor("[UIInn]");

@@ -22,7 +22,7 @@ public class ProgressTests
         Assert.Contains("sprite_TitleBG/label_Done: 進行中 1/5", run.Screen);
         run.Do("click UIMission.MissionDone_OnClick " + MissionRow + "Sprite_Done");
         run.WaitFor("label_Content: 確定完成此活動任務嗎？");
-        run.Do("click UICheckBox.Button_1_OnClick");
+        run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
         run.WaitFor("label_NoMission: 目前沒有活動任務");
         Assert.Equal("0401A10F", run.WaitReceived(11, 4));
     }
@@ -57,7 +57,7 @@ public class ProgressTests
             // The next main mission needs level 2: the button offers the stages and takes nothing.
             run.Do("click UIMain.GetQuest_OnClick");
             run.WaitFor("label_Content: 主線任務需要等級2，是否前往關卡提升等級？");
-            run.Do("click UICheckBox.Button_2_OnClick");
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
             Assert.Single(run.Received, r => r.StartsWith("11 2 "));
 
@@ -129,7 +129,7 @@ public class ProgressTests
         using (GameRun run = new GameRun())
         {
             run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.Login("pupil", "secret1");
             // The server's tutorial flag at login: the first new-hand lesson opens with its dialog.
             run.WaitFor("MissMaTeach_Title: 新手教學");

@@ -53,14 +53,14 @@ public class ShopsTests
             // leaves 900.
             run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
             Assert.Contains("sprite_BG/label_Title: 購買數量", run.Screen);
-            run.Do("click UICountBox.Submit_OnClick");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("010001000264000000" + "00", run.WaitReceived(5, 80));
             run.WaitFor("label_MyMoney: 900");
             Assert.Contains("label_Money: 900", run.Screen);
 
             // The limited goods: once bought, the buy record that the server sends leaves one of two.
             run.Do("click UIStore.Buy_OnClick " + Goods + "(Clone)/sprite_Buy");
-            run.Do("click UICountBox.Submit_OnClick");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("（可購買1/2）");
             Assert.Contains("label_MyMoney: 450", run.Screen);
 
@@ -69,9 +69,9 @@ public class ShopsTests
             Assert.Contains(Goods + "/label_Time: 十顆淬體丹。", run.Screen);
             int sent = run.Received.Count(r => r.StartsWith("5 80 "));
             run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
-            run.Do("click UICountBox.Add_OnClick");
-            run.Do("click UICountBox.Add_OnClick");
-            run.Do("click UICountBox.Submit_OnClick");
+            run.Do("click UICountBox.Add_OnPress sprite_BG/sprite_AddBtn");
+            run.Do("click UICountBox.Add_OnPress sprite_BG/sprite_AddBtn");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("label_Content: 元寶不足");
             Assert.Equal(sent, run.Received.Count(r => r.StartsWith("5 80 ")));
         }
@@ -170,14 +170,14 @@ public class ShopsTests
             // Two knives need 6 pills, more than the 5 in the bag: refused, nothing sent.
             run.Do("click UIExchange.Exchange_OnClick " + Goods + "/sprite_Buy");
             Assert.Contains("label_Content: 需要3個淬體丹", run.Screen);
-            run.Do("click UICountBox.Add_OnClick");
-            run.Do("click UICountBox.Submit_OnClick");
+            run.Do("click UICountBox.Add_OnPress sprite_BG/sprite_AddBtn");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("label_Message: 淬體丹不足");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("5 80 "));
 
             // One knife: 5 80 with the pills it is paid with (bag 1 slot 1, item 31042, 3).
             run.Do("click UIExchange.Exchange_OnClick " + Goods + "/sprite_Buy");
-            run.Do("click UICountBox.Submit_OnClick");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("0C00010005030000000101014279" + "0300", run.WaitReceived(5, 80));
             run.WaitFor("label_MyCash: 2");
         }
@@ -305,7 +305,7 @@ public class ShopsRewardsTests
             run.Do("click UILittleMary.Start_OnClick");
             Assert.Equal("0151", run.WaitReceived(5, 98));
             run.WaitFor("label_Content: 是否花費50元寶轉一次？");
-            run.Do("click UICheckBox.Button_2_OnClick");
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             run.Do("wait 10");
             Assert.Single(run.Received, r => r.StartsWith("5 90 "));
         }

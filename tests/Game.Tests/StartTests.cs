@@ -17,7 +17,7 @@ public class StartTests
         using (GameRun run = new GameRun(data: data))
         {
             run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.WaitFor("[UILogin]");
             Assert.DoesNotContain("[UIContract]", run.Screen);
         }
@@ -64,11 +64,11 @@ public class StartTests
         {
             run.WaitFor("[UIContract]");
             run.patchFiles["ResourcePath_ANDROID.txt"] = Text(File.ReadAllText(Path.Combine(GameRun.Root, "src/PatchTree/ResourcePath_ANDROID.txt")).Replace("\"DataVer\": \"1\"", "\"DataVer\": \"2\""));
-            run.Do("click UIContract.Yes_OnClick");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.WaitFor("[UILogin]");
             run.Do("type UILogin.login/input_Account hero");
             run.Do("type UILogin.login/input_Password secret1");
-            run.Do("click UILogin.Login_OnClick");
+            run.Do("click UILogin.Login_OnClick login/sprite_Login");
             run.WaitFor("遊戲資源更新");
         }
     }

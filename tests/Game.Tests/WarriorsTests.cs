@@ -181,7 +181,7 @@ public class WarriorsTests
             run.Do("click UISelectReincarnationCareer.TaoismButton_OnClick");
             run.Do("click UISelectReincarnationCareer.OKButton_OnClick");
             run.WaitFor("label_Content: 確定轉生為道家嗎？");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // open 1, one pill 31091 of bag 1 slot 11, ECareer Taoism 2.
             Assert.Equal("0101007379010B02", run.WaitReceived(6, 31));
         }
@@ -208,7 +208,7 @@ public class WarriorsTests
             Assert.Equal("1B000001000200", run.WaitReceived(20, 69));
             run.WaitFor("label_Content: 石敢當傳 第2章 追賊 已完成");
             Assert.Contains("label_LeftCount: 剩餘次數：2", run.Screen);
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.Do("click UIWarriorStory.CloseWarriorBook_OnClick");
             Assert.Contains("warriorController/Item0/Label_Compelete: （已完成）", run.Screen);
 
@@ -231,7 +231,7 @@ public class WarriorsTests
             run.WaitFor("[UIWarriorStory]");
             run.Do("click UIWarriorStory.OpenWarriorBook_OnClick tag_warrior/panel_Warrior/warriorController/Item1/Sprite_Button");
             run.WaitFor("label_Content: 尚未擁有此名將，是否前往尋訪？");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitFor("[UIWarriorInfo]");
             Assert.Contains("label_WarrionrName: 柳如煙", run.Screen);
             run.Do("click UIWarriorInfo.GoToGet_OnClick HoToGetGroup/panel_Source/sourceItemController/Item0/Button_GoToGet");
@@ -239,7 +239,7 @@ public class WarriorsTests
 
             run.Do("click UIStore.Stealth_OnClick");
             run.WaitFor("label_Content: 花費100元寶尋訪一次名將？");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // EUISell Stealth 40, kind 1, price 100.
             Assert.Equal("280164000000", run.WaitReceived(5, 90));
             run.WaitFor("[UINewWarrior]");
@@ -336,7 +336,7 @@ public class WarriorsTests
             run.WaitFor("[UISuit]");
             run.Do("click UISuit.MakeSuit_OnClick suitIndexs1");
             run.WaitFor("label_Content: 確定將青銅盔打造成玄鐵套裝嗎？將消耗一個鑄裝石。");
-            run.Do("click UICheckBox.Button_1_OnClick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // one stone 31201 of bag 1 slot 13, the helm 63001 of bag 1 slot 12 (npc 0: in the bag), suit 2.
             Assert.Equal("0100E179010D19F6000001000C02", run.WaitReceived(6, 30));
         }
