@@ -177,5 +177,6 @@ public class PluginManager : Singleton<PluginManager>
 	
 	public void InitPlugin()
 	{
+		Singleton<ParsePushBehaviour>.Inst.InitParsePushBehaviour();
 	}
 }

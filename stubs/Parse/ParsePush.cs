@@ -1,5 +1,5 @@
 // Stands in for the Parse SDK's push notifications (Parse.ParseClient, ParseInitializeBehaviour,
-// ParsePush). No push service is reached here: initializing does nothing, and no notification
+// ParsePush). No push service is reached here: initializing is only logged, and no notification
 // ever arrives.
 using System;
 using UnityEngine;
@@ -16,6 +16,7 @@ namespace Parse
     {
         public static void Initialize(string applicationId, string dotnetKey)
         {
+            Debug.Log("[Parse] initialized for application " + applicationId);
         }
     }
 

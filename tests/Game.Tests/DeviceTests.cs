@@ -8,8 +8,8 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 
 // Jobs 33, 34 and 36 (the settings, the assistant, the notifications and Facebook), run as a player runs them, and
-// the rules they rest on (job 35's debug screens are opened by nothing in src). The replies are stubs/GameServer/replies/45-device.txt; "binder" is a role whose server has
-// opened its beta (UISetting's binding buttons). Hero's town has the master (50101, 師父); hero has the friends
+// the rules they rest on (job 35's debug screens are opened by nothing in src). The replies are stubs/GameServer/replies/45-device.txt; "binder" is a role whose server is
+// published and has opened its beta (UISetting's gift card and binding buttons). Hero's town has the master (50101, 師父); hero has the friends
 // LinYi (Lv.12, power 3,400) and MeiLing (25-people.txt).
 public class DeviceTests
 {
@@ -56,16 +56,16 @@ public class DeviceTests
                 run.Menu("設定");
                 run.WaitFor("[UISetting]");
                 // Other roles' names off: the master's goes, the role's own stays.
-                run.Do("click UISetting.ShowName_OnClick");
+                run.Do("click UISetting.ShowName_OnClick toggle_ShowName");
                 Assert.DoesNotContain(Master, run.Screen);
                 Assert.Contains("1001(Role)_HUD/label_Name: Hero", run.Screen);
-                run.Do("click UISetting.Music_OnClick");
+                run.Do("click UISetting.Music_OnClick toggle_Music");
                 // A quality picked by hand ends the automatic one; high quality warns of the battery.
-                run.Do("click UISetting.QualityLow_OnClick");
+                run.Do("click UISetting.QualityLow_OnClick toggle_QualityLow");
                 Assert.DoesNotContain("label_Message", run.Screen);
-                run.Do("click UISetting.QualityHigh_OnClick");
+                run.Do("click UISetting.QualityHigh_OnClick toggle_QualityHigh");
                 Assert.Contains("label_Message: 高畫質會使裝置較耗電", run.Screen);
-                run.Do("click UISetting.Close_OnClick");
+                run.Do("click UISetting.Close_OnClick Close");
                 Assert.DoesNotContain("[UISetting]", run.Screen);
 
                 Dictionary<string, string> prefs = Prefs(run);
@@ -87,36 +87,24 @@ public class DeviceTests
         }
     }
 
-    // UISetting's requests: a gift card (empty: refused at once; used: the server's refusal), the zones of the
-    // town, a bug report by mail, the start point and the log out (each asked first; No sends nothing).
+    // UISetting's requests: the zones of the town, a bug report by mail, the start point and the log out (each asked
+    // first; No sends nothing).
     [Fact]
-    public void GiftCardStartPointZonesAndLogOut()
+    public void StartPointZonesBugReportAndLogOut()
     {
         using (GameRun run = Town("hero"))
         {
             run.Menu("設定");
             run.WaitFor("[UISetting]");
-            run.Do("click UISetting.GiftCard_OnClick");
-            Assert.Contains("sprite_BG/label_Title: 禮品卡", run.Screen);
-            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
-            Assert.Contains("label_Message: 請輸入正確的序號", run.Screen);
-            Assert.Equal(0, run.Count("2 7"));
-            run.Do("click UISetting.GiftCard_OnClick");
-            run.Do("type UIInputBox.sprite_BG/input_Value USED0001");
-            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
-            Assert.Equal("01" + Str("USED0001"), run.WaitReceived(2, 7));
-            run.WaitFor("label_Message: 此序號已被使用");
-            Assert.DoesNotContain("[UIInputBox]", run.Screen);
-
             // The zones of stage 1 (4 9 with its id): the other one is offered.
-            run.Do("click UISetting.SwitchZone_OnClick");
+            run.Do("click UISetting.SwitchZone_OnClick SwitchZone");
             Assert.Equal("0100", run.WaitReceived(4, 9));
             run.WaitFor("scrollView/Grid/Item1/Label_Name: 第2線");
             Assert.Contains("label_Title: 目前位於第0線", run.Screen);
-            run.Do("click UIPortal.Close_OnClick");
+            run.Do("click UIPortal.Close_OnClick sprite_Close");
 
             // A bug report is a mail to the support, with the device, the account and the role filled in.
-            run.Do("click UISetting.BugReport_OnClick");
+            run.Do("click UISetting.BugReport_OnClick Sprite_BugReport");
             // The engine's log is the Player's error output, read as it comes.
             for (int waited = 0; !run.Log.Contains("OpenURL: mailto:"); waited += 10)
             {
@@ -127,25 +115,28 @@ public class DeviceTests
             Assert.StartsWith("OpenURL: mailto:support@mail.example?subject=問題回報&body=機型：PC\n", mail);
             Assert.Contains("\n帳號：hero\n角色：Hero\n", mail);
 
-            run.Do("click UISetting.StartPoint_OnClick");
+            run.Do("click UISetting.StartPoint_OnClick StartPoint");
             run.WaitFor("label_Content: 確定要回到城鎮的起點嗎？");
             run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             Assert.Equal(0, run.Count("4 10"));
-            run.Do("click UISetting.StartPoint_OnClick");
+            run.Do("click UISetting.StartPoint_OnClick StartPoint");
             run.WaitFor("label_Content: 確定要回到城鎮的起點嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived(4, 10);
-            // The server sends the role into the town again, which loads anew (4 12).
-            run.WaitCount("4 12", 2);
-            run.WaitFor(Master);
+            // The server puts the role at the start point, which closes the settings.
+            for (int waited = 0; run.Screen.Contains("[UISetting]"); waited += 10)
+            {
+                Assert.True(waited < 100, "the settings stay open:\n" + run.Screen);
+                run.Do("wait 10");
+            }
 
             run.Menu("設定");
             run.WaitFor("[UISetting]");
-            run.Do("click UISetting.Relogin_OnClick");
+            run.Do("click UISetting.Relogin_OnClick Relogin");
             run.WaitFor("label_Content: 確定要登出，回到登入畫面嗎？");
             run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             Assert.Equal(0, run.Count("1 12"));
-            run.Do("click UISetting.Relogin_OnClick");
+            run.Do("click UISetting.Relogin_OnClick Relogin");
             run.WaitFor("label_Content: 確定要登出，回到登入畫面嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived(1, 12);
@@ -155,19 +146,32 @@ public class DeviceTests
         }
     }
 
-    // Account binding (UISetting.AccountBinding_OnClick, shown once the server's beta is open): the account of 4 to 10
-    // word characters and the password of 6 to 20 are checked, then the password is typed again; a taken account is
-    // refused by the server; a bound one becomes the device's login.
+    // A published server in open beta shows the gift card (empty: refused at once; used: the server's refusal) and
+    // the account binding (UISetting.AccountBinding_OnClick): the account of 4 to 10 word characters and the password
+    // of 6 to 20 are checked, then the password is typed again; a taken account is refused by the server; a bound one
+    // becomes the device's login.
     [Fact]
-    public void AccountBindingChecksItsInputAndTheBoundAccountBecomesTheLogin()
+    public void GiftCardAndAccountBindingTheBoundAccountBecomesTheLogin()
     {
         using (GameRun run = Town("binder"))
         {
             run.Menu("設定");
             run.WaitFor("[UISetting]");
-            run.Do("click UISetting.AccountBinding_OnClick");
+            run.Do("click UISetting.GiftCard_OnClick sprite_GiftCard");
+            Assert.Contains("sprite_BG/label_Title: 禮品卡", run.Screen);
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            Assert.Contains("label_Message: 請輸入正確的序號", run.Screen);
+            Assert.Equal(0, run.Count("2 7"));
+            run.Do("click UISetting.GiftCard_OnClick sprite_GiftCard");
+            run.Do("type UIInputBox.sprite_BG/input_Value USED0001");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            Assert.Equal("01" + Str("USED0001"), run.WaitReceived(2, 7));
+            run.WaitFor("label_Message: 此序號已被使用");
+            Assert.DoesNotContain("[UIInputBox]", run.Screen);
+
+            run.Do("click UISetting.AccountBinding_OnClick sprite_AccountBind");
             run.WaitFor("sprite_BG/label_Title: 帳號綁定");
-            foreach (string[] typed in new[] { new[] { "ab", "newpass1", "帳號至少需要4個字元" }, new[] { "new-name", "newpass1", "帳號至少需要4個字元" }, new[] { "newname", "pw1", "密碼需為6到20個英文字母、數字或底線" } })
+            foreach (string[] typed in new[] { new[] { "ab", "newpass1", "帳號至少需要4個字元" }, new[] { "new-name", "newpass1", "帳號至少需要4個字元" }, new[] { "newname", "pw1", "密碼不正確，密碼需為6到20個英文字母、數字或底線" } })
             {
                 run.Do("type UIInputBox.sprite_BG/input_Value " + typed[0]);
                 run.Do("type UIInputBox.sprite_BG/input_Check " + typed[1]);
@@ -190,7 +194,7 @@ public class DeviceTests
             run.WaitFor("label_Message: 此帳號已被使用");
             run.Do("click UIInputBox.No_OnClick sprite_BG/label_No");
 
-            run.Do("click UISetting.AccountBinding_OnClick");
+            run.Do("click UISetting.AccountBinding_OnClick sprite_AccountBind");
             run.WaitFor("sprite_BG/label_Title: 帳號綁定");
             run.Do("type UIInputBox.sprite_BG/input_Value NewName");
             run.Do("type UIInputBox.sprite_BG/input_Check newpass1");
@@ -205,7 +209,7 @@ public class DeviceTests
             Assert.DoesNotContain("binder", Prefs(run)["Setting.accounts"]);
 
             // Logged out, the login screen offers the bound account.
-            run.Do("click UISetting.Relogin_OnClick");
+            run.Do("click UISetting.Relogin_OnClick Relogin");
             run.WaitFor("[UICheckBox]");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitFor("[UILogin]");
@@ -255,8 +259,8 @@ public class DeviceTests
             run.WaitFor("[UIDeploy]");
             run.Do("click UIDeploy.DeployTag_OnClick sprite_TeamTag");
             run.WaitFor("[UIAssistant]");
-            run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
-            Assert.DoesNotContain("[UIChooseFriend]", run.Screen);
+            // No friend's place here: a tap on it is refused.
+            Assert.Contains("sprite_Friend under UIAssistant is hidden", Assert.ThrowsAny<Exception>(() => run.Do("click UIAssistant.Friend_OnClick sprite_Friend")).Message);
             run.Do("click UIDeploy.Warrior_OnClick scrollView_Warrior/scrollController_Warrior/Item0/Sprite_BG");
             run.WaitReceived(8, 11);
             run.WaitFor(Guard + "label_Level: Lv.1");
@@ -266,7 +270,7 @@ public class DeviceTests
             Assert.DoesNotContain(Guard + "label_Level", run.Screen);
             run.Do("click UIDeploy.Warrior_OnClick scrollView_Warrior/scrollController_Warrior/Item0/Sprite_BG");
             run.WaitFor(Guard + "label_Level: Lv.1");
-            run.Do("click UIDeploy.Close_OnClick");
+            run.Do("click UIDeploy.Close_OnClick Close");
             Assert.DoesNotContain("[UIAssistant]", run.Screen);
 
             run.Menu("關卡");
@@ -285,7 +289,7 @@ public class DeviceTests
             Assert.Contains("scrollView/Grid/Item0/Label_Choose: 已選擇", run.Screen);
             run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
             Assert.Contains("scrollView/Grid/Item0/Label_Choose: 選擇", run.Screen);
-            run.Do("click UIChooseFriend.Close_OnClick");
+            run.Do("click UIChooseFriend.Close_OnClick sprite_Close");
             Assert.DoesNotContain("label_Friend:", run.Screen);
 
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
@@ -293,14 +297,16 @@ public class DeviceTests
         }
     }
 
-    // Job 36, the local notifications: at the end of the role's data (Notifications.Init) the device is given a
-    // reminder of the OX quiz at 20:30 on each of the next five days (today's only if still to come), and the
-    // list is kept in NotificationsInfo.xml, so that the next start cancels them before scheduling anew.
+    // Job 36, the notifications: start-up (PluginManager.InitPlugin) sets up the push service (ParsePushBehaviour);
+    // at the end of the role's data (Notifications.Init) the device is given a reminder of the OX quiz at 20:30 on
+    // each of the next five days (today's only if still to come), and the list is kept in NotificationsInfo.xml, so
+    // that the next start cancels them before scheduling anew.
     [Fact]
     public void TheQuizIsRemindedOfOnTheNextFiveDays()
     {
         using (GameRun run = Town("hero"))
         {
+            Assert.Contains("[Parse] initialized for application YOUR_PARSE_APPLICATION_ID", run.Log);
             DateTime entered = DateTime.Now;
             string file = Path.Combine(run.data, "persistent", "NotificationsInfo.xml");
             for (int waited = 0; !File.Exists(file); waited += 10)
@@ -334,10 +340,10 @@ public class DeviceTests
         {
             run.Menu("設定");
             run.WaitFor("[UISetting]");
-            run.Do("click UISetting.FBBind_OnClick");
+            run.Do("click UISetting.FBBind_OnClick sprite_FBBind");
             run.Do("wait 10");
             Assert.DoesNotContain("[UIWaiting]", run.Screen);
-            run.Do("click UISetting.Close_OnClick");
+            run.Do("click UISetting.Close_OnClick Close");
 
             run.Menu("限時獎勵");
             run.WaitFor(Row + "label_Title: 戰力0/100000");
@@ -403,10 +409,10 @@ public class DeviceFacebookTests
             run.WaitFor("[UIMain]");
             run.Menu("設定");
             run.WaitFor("[UISetting]");
-            run.Do("click UISetting.FBBind_OnClick");
+            run.Do("click UISetting.FBBind_OnClick sprite_FBBind");
             Assert.Equal("01" + DeviceTests.Str("fbtoken1"), run.WaitReceived(2, 8));
             run.WaitFor("label_Message: 綁定成功");
-            run.Do("click UISetting.Close_OnClick");
+            run.Do("click UISetting.Close_OnClick Close");
 
             run.Menu("限時獎勵");
             run.WaitFor(Row + "label_Title: 戰力0/100000");
