@@ -956,10 +956,11 @@ public enum EHintFunc : uint
     MosaicLvUp = 1048576u,
     Mosaic = 2097152u,
     MosaicTransform = 4194304u,
-    // Names that other screens use for the functions above. UIWarrior's bag item offers GearUp (put on, or
-    // use on the warrior shown) and BagEnhance (improve the gear); its worn gear adds BagIn (back into the bag).
-    GearUp = Equip | UseItem,
-    OnEquip = TryOn,
+    // Names that other screens use for the functions above. UIWarrior's bag item offers GearUp (put on, use on
+    // the warrior shown, or go where it is used) and BagEnhance (improve the gear); its worn gear adds BagIn (back
+    // into the bag). UIWardrobe's owned piece, not worn, offers OnEquip (put it on).
+    GearUp = Equip | UseItem | ToUse,
+    OnEquip = Equip,
     BagIn = OffEquip,
     BagEnhance = Evolution | EvolutionTransform | EvolutionChangeValue | Identify | MakeSuit | Mosaic | MosaicLvUp | MosaicTransform,
     BagGemMouth = EquipGem,

@@ -1,5 +1,3 @@
-using System;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -15,28 +13,24 @@ public class WarriorsTests
         return item.Groups[1].Value;
     }
 
-    // The reply files changed so that the town entry also gives the role's bag what the warriors' items need (bag 1:
-    // slot 10 the pass-power potion 31062, 11 the rebirth pill 31091, 12 the suit helm 63001, 13 the suit stone 31201)
-    // and its warrior npc 1 at level 10.
-    static string WarriorReplies(string file, string text)
+    /// <summary>The item hint's function button that shows the text: its path.</summary>
+    static string Func(GameRun run, string text)
     {
-        if (file == "50-login.txt")
-        {
-            int bag = text.IndexOf("block herobag");
-            int end = text.IndexOf("\nblock ", bag + 1);
-            string block = text.Substring(bag, end - bag);
-            Match count = Regex.Match(block, @"send 2 3 u8 20 u16 40 u8 1\n\s+u8 (\d+)");
-            block = block.Substring(0, count.Groups[1].Index) + (int.Parse(count.Groups[1].Value) + 4) + block.Substring(count.Groups[1].Index + count.Groups[1].Length);
-            int last = block.LastIndexOf("\n        ");
-            last = block.IndexOf('\n', last + 1);
-            string items = string.Concat(new[] { (10, 31062, 1), (11, 31091, 1), (12, 63001, 2), (13, 31201, 1) }.Select(item =>
-                string.Format("\n        u8 {0} u16 {1} u16 1 u32 {2} u8 {3} u8 0 u16 0 u16 0 u8 0 u16*3 0 u8*8 0 u8*6 0", item.Item1, item.Item2, 20 + item.Item1, item.Item3)));
-            block = block.Substring(0, last) + items + block.Substring(last);
-            text = text.Substring(0, bag) + block + text.Substring(end);
-            text = new Regex(@"u16 1( u32 0 u8 1 u8 0 u32 0\s+#\s+level, exp, star)").Replace(text, "u16 10$1", 1);
-            Assert.Contains("u16 10 u32 0 u8 1 u8 0 u32 0", text);
-        }
-        return text;
+        Match func = Regex.Match(run.Screen, @"(panel_Func/Func\d): " + Regex.Escape(text) + "\n");
+        Assert.True(func.Success, text + " is not offered:\n" + run.Screen);
+        return func.Groups[1].Value;
+    }
+
+    /// <summary>A run started to the town with account captain (30-warriors.txt): warriors 石敢當 at level 10 and 柳如煙 at
+    /// level 1; the bag holds the pass-power potion, the rebirth pill, the suit helm and the suit stone.</summary>
+    static GameRun Captain()
+    {
+        GameRun run = new GameRun();
+        run.WaitFor("[UIContract]");
+        run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
+        run.Login("captain", "secret1");
+        run.WaitFor("[UIMain]");
+        return run;
     }
 
     [Fact]
@@ -44,7 +38,7 @@ public class WarriorsTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do("click UIMain.Career_OnClick");
+            run.Do("click UIMain.Career_OnClick sprite_Career");
             run.WaitFor("[UIWarrior]");
             Assert.Contains("label_RoleId: ID：1001", run.Screen);
             // The role's base life 300, and 50 of the fashion collection (Collect: CollectData_C 1, one piece owned).
@@ -59,14 +53,16 @@ public class WarriorsTests
             Assert.Contains("label_Atk: 120", run.Screen);
             Assert.DoesNotContain("label_RoleId", run.Screen);
 
-            // The tonics the role took, against the most it may (CountTonicData_C, ItemData_C effects.0.value).
-            run.Do("click UIWarrior.PlayerCareer_OnClcik");
-            run.Do("click UIWarrior.CountTonic_OnClick");
+            // On the bag tab, the tonics the role took, against the most it may (CountTonicData_C, ItemData_C
+            // effects.0.value).
+            run.Do("click UIWarrior.PlayerCareer_OnClcik sprite_PlayerCareer");
+            run.Do("click UIWarrior.BagTag_OnClick sprite_BagTag");
+            run.Do("click UIWarrior.CountTonic_OnClick sprite_countTonic");
             run.WaitFor("[UICountTonic]");
             Assert.Contains("Page0/Item/lable_Title: 氣血丹服用數", run.Screen);
             Assert.Contains("Page0/Item/label_Detail: 0 / 20", run.Screen);
             Assert.Contains("Page0/Item(Clone)/lable_Title: 力氣丹服用數", run.Screen);
-            run.Do("click UICountTonic.Close_OnClick");
+            run.Do("click UICountTonic.Close_OnClick sprite_Close");
             Assert.DoesNotContain("[UICountTonic]", run.Screen);
             Assert.Contains("[UIWarrior]", run.Screen);
         }
@@ -87,7 +83,7 @@ public class WarriorsTests
             Assert.Equal("0200", run.WaitReceived(8, 1));
             run.WaitFor("[UINewWarrior]");
             Assert.Contains("label_Name: 柳如煙", run.Screen);
-            run.Do("click UINewWarrior.Exit_OnClick");
+            run.Do("click UINewWarrior.Exit_OnClick sprite_Exit");
 
             string shi = Item(run, list, "Label_Name", "[ebe6d7]石敢當[-]");
             Assert.Contains(shi + "/Label_Hire: 升星", run.Screen);
@@ -99,20 +95,20 @@ public class WarriorsTests
             Assert.Contains("label_PreAtk: 120", run.Screen);
             Assert.Contains("label_AfterAtk: 150", run.Screen);
             Assert.Contains("label_SkillName: 蠻牛衝撞", run.Screen);
-            run.Do("click UIWarriorStarUp.CloseUI_OnClick");
+            run.Do("click UIWarriorStarUp.CloseUI_OnClick sprite_Close");
             Assert.Contains(Item(run, list, "Label_Name", "[ebe6d7]石敢當[-]") + "/Label_Coin:  40", run.Screen);
 
             // npc 3 has five stars: hired, it may fly (50 coins and one 淬體丹 a level, FormulaData_C 20078, 20079).
             run.Do("click UIDeploy.Hire_OnClick " + Item(run, list, "Label_Name", "[dcb42d]燕北飛[-]") + "/Sprite_Hire");
             run.WaitFor("[UINewWarrior]");
-            run.Do("click UINewWarrior.Exit_OnClick");
+            run.Do("click UINewWarrior.Exit_OnClick sprite_Exit");
             string yan = Item(run, list, "Label_Name", "[dcb42d]燕北飛[-]");
             Assert.Contains(yan + "/Label_Hire: 飛升", run.Screen);
             run.Do("click UIDeploy.Hire_OnClick " + yan + "/Sprite_Hire");
             run.WaitFor("[UIWarriorFly]");
             Assert.Contains("label_Attack: 攻擊 +30", run.Screen);
             Assert.Contains("label_Life: 生命 +300", run.Screen);
-            run.Do("click UIWarriorFly.Yes_OnClick");
+            run.Do("click UIWarriorFly.Yes_OnClick sprite_Yes");
             // warrior 3, one item: bag 1, slot 1, 31042, 1.
             Assert.Equal("030001010142790100", run.WaitReceived(8, 16));
             run.WaitFor("label_Message: [dcb42d]燕北飛[-]飛升成功");
@@ -123,63 +119,57 @@ public class WarriorsTests
     [Fact]
     public void PotionPassesAWarriorsPowerWithinItsLevelAndPillChangesTheCareer()
     {
-        using (GameRun run = GameRun.InTown(change: WarriorReplies))
+        using (GameRun run = Captain())
         {
             const string bag = "panel_Bag/scrollController_Bag/Page0/";
             const string warriors = "panel_Warrior/scrollController_Warrior/";
-            run.Menu("武將");
-            run.WaitFor("[UIDeploy]");
-            run.Do("click UIDeploy.Hire_OnClick " + Item(run, "scrollView_Warrior/scrollController_Warrior/", "Label_Name", "[be55cd]柳如煙[-]") + "/Sprite_Hire");
-            run.WaitFor("[UINewWarrior]");
-            run.Do("click UINewWarrior.Exit_OnClick");
-            run.Do("click UIDeploy.Close_OnClick");
-            run.Do("click UIMain.Career_OnClick");
+            run.Do("click UIMain.Career_OnClick sprite_Career");
             run.WaitFor("[UIWarrior]");
-            run.Do("click UIWarrior.BagTag_OnClick");
+            run.Do("click UIWarrior.BagTag_OnClick sprite_BagTag");
 
             // The potion used for a warrior passes its power to the warrior chosen, which may be at most at 80% of the
             // giver's level: 石敢當 (level 10) can't take 柳如煙's (level 1); refused before anything is sent.
             run.Do("click UIWarrior.Warrior_OnClick " + Item(run, warriors, "Label_Name", "柳如煙"));
             run.Do("click UIWarrior.BagItem_OnClick " + Item(run, bag, "label_Name", "普通傳功丹"));
             run.WaitFor("[UIItemHint]");
-            run.Do("click UIItemHint.UseItem_OnClick");
+            run.Do("click UIItemHint.UseItem_OnClick " + Func(run, "使用"));
             run.WaitFor("[UIPassPowerMed]");
             Assert.Contains("label_targetInfo: 選擇要將功力傳給[be55cd]柳如煙[-]的武將", run.Screen);
             run.Do("click UIPassPowerMed.Warrior_OnClick " + Item(run, "panel_WarriorSource/scrollController_Warrior/", "Label_Name", "[ebe6d7]石敢當[-]") + "/Sprite_BG");
-            run.Do("click UIPassPowerMed.Confirm_OnClick");
+            run.Do("click UIPassPowerMed.Confirm_OnClick group_Select/sprite_Confirm");
             Assert.Contains("label_Message: 傳功武將的等級過高", run.Screen);
             Assert.DoesNotContain(run.Received, r => r.StartsWith("6 31 "));
-            run.Do("click UIPassPowerMed.Cancel_OnClick");
+            run.Do("click UIPassPowerMed.Cancel_OnClick sprite_Cancel");
 
             // 柳如煙 (level 1) may take 石敢當's (level 10: up to 8).
             run.Do("click UIWarrior.Warrior_OnClick " + Item(run, warriors, "Label_Name", "石敢當"));
             run.Do("click UIWarrior.BagItem_OnClick " + Item(run, bag, "label_Name", "普通傳功丹"));
             run.WaitFor("[UIItemHint]");
-            run.Do("click UIItemHint.UseItem_OnClick");
+            run.Do("click UIItemHint.UseItem_OnClick " + Func(run, "使用"));
             run.WaitFor("[UIPassPowerMed]");
             run.Do("click UIPassPowerMed.Warrior_OnClick " + Item(run, "panel_WarriorSource/scrollController_Warrior/", "Label_Name", "[be55cd]柳如煙[-]") + "/Sprite_BG");
-            run.Do("click UIPassPowerMed.Confirm_OnClick");
+            run.Do("click UIPassPowerMed.Confirm_OnClick group_Select/sprite_Confirm");
             // open 1, one potion 31062 of bag 1 slot 10, taken by npc 2 from npc 1.
             Assert.Equal("0101005679010A02000100", run.WaitReceived(6, 31));
             run.WaitFor("label_Message: 使用成功");
             Assert.Contains("warrior_nameLabel: 柳如煙", run.Screen);
             Assert.Contains("levelLabel: Lv.8", run.Screen);
             Assert.Contains("skillLabels[0]: Lv.1", run.Screen);
-            run.Do("click UIPassPowerMed.Cancel_OnClick");
+            run.Do("click UIPassPowerMed.Cancel_OnClick sprite_Cancel");
             Assert.DoesNotContain("label_Name: 普通傳功丹", run.Screen);
 
             run.Do("click UIWarrior.BagItem_OnClick " + Item(run, bag, "label_Name", "轉生丹"));
             run.WaitFor("[UIItemHint]");
-            run.Do("click UIItemHint.ToUseUI_OnClick");
+            run.Do("click UIItemHint.ToUseUI_OnClick " + Func(run, "前往"));
             run.WaitFor("[UISelectReincarnationCareer]");
             // Nothing chosen, or the role's own career (佛門): not taken.
-            run.Do("click UISelectReincarnationCareer.OKButton_OnClick");
+            run.Do("click UISelectReincarnationCareer.OKButton_OnClick sprite_OKbutton");
             Assert.Contains("label_Message: 請選擇轉生後的門派", run.Screen);
-            run.Do("click UISelectReincarnationCareer.BuddhismButton_OnClick");
-            run.Do("click UISelectReincarnationCareer.OKButton_OnClick");
+            run.Do("click UISelectReincarnationCareer.BuddhismButton_OnClick sprite_ButtonBuddhism");
+            run.Do("click UISelectReincarnationCareer.OKButton_OnClick sprite_OKbutton");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
-            run.Do("click UISelectReincarnationCareer.TaoismButton_OnClick");
-            run.Do("click UISelectReincarnationCareer.OKButton_OnClick");
+            run.Do("click UISelectReincarnationCareer.TaoismButton_OnClick sprite_ButtonTaoism");
+            run.Do("click UISelectReincarnationCareer.OKButton_OnClick sprite_OKbutton");
             run.WaitFor("label_Content: 確定轉生為道家嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // open 1, one pill 31091 of bag 1 slot 11, ECareer Taoism 2.
@@ -195,29 +185,37 @@ public class WarriorsTests
             run.Menu("名將傳");
             run.WaitFor("[UIWarriorStory]");
             Assert.Equal("1B00", run.WaitReceived(20, 70));
-            Assert.Contains("warriorController/Item0/Label_Compelete: 1 / 2", run.Screen);
+            Assert.Contains("warriorController/Item0/Label_Compelete: 1 / 4", run.Screen);
 
             run.Do("click UIWarriorStory.OpenWarriorBook_OnClick tag_warrior/panel_Warrior/warriorController/Item0/Sprite_Button");
             Assert.Contains("label_BookTitle: 石敢當傳·卷一（未完成）", run.Screen);
             Assert.Contains("Chapter2/Label_ChapterName: 第2章 追賊", run.Screen);
             Assert.Contains("label_LeftCount: 剩餘次數：3", run.Screen);
 
-            run.Do("click UIWarriorStory.Chapter_OnClcik warriorBookWindow/chapterGroup/Chapter2/Sprite_ItemBG");
-            run.Do("click UIWarriorStory.GoStage_OnClick");
-            // activity 27, no items, npc 1, chapter 2 (book 0 x 4 + 1 + 1), not passed.
-            Assert.Equal("1B000001000200", run.WaitReceived(20, 69));
-            run.WaitFor("label_Content: 石敢當傳 第2章 追賊 已完成");
-            Assert.Contains("label_LeftCount: 剩餘次數：2", run.Screen);
-            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
-            run.Do("click UIWarriorStory.CloseWarriorBook_OnClick");
+            // Chapters 2 to 4 won, one play each: each opens the next.
+            string[] names = { "追賊", "破寨", "歸鄉" };
+            for (int chapter = 2; chapter <= 4; chapter++)
+            {
+                run.Do("click UIWarriorStory.Chapter_OnClcik warriorBookWindow/chapterGroup/Chapter" + chapter + "/Sprite_ItemBG");
+                run.Do("click UIWarriorStory.GoStage_OnClick warriorBookWindow/sprite_GoStage");
+                // activity 27, no items, npc 1, the chapter (book 0 x 4 + chapter), not passed.
+                run.WaitReceived("20 69 1B000001000" + chapter + "00");
+                run.WaitFor("label_Content: 石敢當傳 第" + chapter + "章 " + names[chapter - 2] + " 已完成");
+                Assert.Contains("label_LeftCount: " + (chapter < 4 ? "剩餘次數：" + (4 - chapter) : "今日次數已用完"), run.Screen);
+                run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            }
+            Assert.Contains("label_BookTitle: 石敢當傳·卷一（已完成）", run.Screen);
+            run.Do("click UIWarriorStory.CloseWarriorBook_OnClick warriorBookWindow/sprite_Close");
             Assert.Contains("warriorController/Item0/Label_Compelete: （已完成）", run.Screen);
 
-            // The collection: each book's reward, then the collection's own (CollectData_C 2: one book, attack +10).
-            run.Do("click UIWarriorStory.Tag_OnClick eventTrigger_Tag[5]");
+            // The collection: each book's reward, then the collection's own (CollectData_C 2: one book, attack +10), both
+            // reached.
+            run.Do("click UIWarriorStory.Tag_OnClick eventTrigger_Tag5");
             Assert.DoesNotContain("warriorController/Item0", run.Screen);
             Assert.Contains("collectController/Item0/Label_CollectTarget: 石敢當傳·卷一", run.Screen);
             Assert.Contains("collectController/Item2/Label_CollectTarget: 收藏名將傳1本", run.Screen);
-            Assert.Contains("label_CollectedBookCount: 已收藏0本", run.Screen);
+            Assert.Contains("label_CollectedBookCount: 已收藏1本", run.Screen);
+            Assert.Contains("label_CollectedReward: 生命100\n    攻擊10", run.Screen);
         }
     }
 
@@ -235,9 +233,10 @@ public class WarriorsTests
             run.WaitFor("[UIWarriorInfo]");
             Assert.Contains("label_WarrionrName: 柳如煙", run.Screen);
             run.Do("click UIWarriorInfo.GoToGet_OnClick HoToGetGroup/panel_Source/sourceItemController/Item0/Button_GoToGet");
-            run.WaitFor("[UIStore]");
+            // The store opens on its warrior search (MallPageData_C 4), with the draws' prices (5 98).
+            run.WaitFor("object_Warrior/label_StealthPrice: 100");
 
-            run.Do("click UIStore.Stealth_OnClick");
+            run.Do("click UIStore.Stealth_OnClick object_Warrior/sprite_Stealth");
             run.WaitFor("label_Content: 花費100元寶尋訪一次名將？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // EUISell Stealth 40, kind 1, price 100.
@@ -249,8 +248,8 @@ public class WarriorsTests
 
             // The new warrior (star 2) previewed one star up: NpcGrowData_C grow 1, stars 2 and 3 (attack 150, 180); star 3
             // opens its first passive skill.
-            run.Do("click UINewWarrior.Exit_OnClick");
-            run.Do("click UIWarriorInfo.StarUp_OnClick");
+            run.Do("click UINewWarrior.Exit_OnClick sprite_Exit");
+            run.Do("click UIWarriorInfo.StarUp_OnClick StartUpButton");
             run.WaitFor("[UIWarriorStarUp]");
             Assert.Contains("label_PreAtk: 150", run.Screen);
             Assert.Contains("label_AfterAtk: 180", run.Screen);
@@ -269,28 +268,28 @@ public class WarriorsTests
             Assert.Contains("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 0", run.Screen);
 
             run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item1/Button_BG");
-            run.Do("click UISkill.SkillLvUp_OnClick");
+            run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
             Assert.Equal("020000", run.WaitReceived(6, 1));
             run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 1");
 
             // 破軍式 is learnt from level 5: refused at level 1, nothing sent.
             run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item2/Button_BG");
-            run.Do("click UISkill.SkillLvUp_OnClick");
+            run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
             Assert.Contains("label_Message: 等級不足，無法升級", run.Screen);
             Assert.Single(run.Received, r => r.StartsWith("6 1 "));
 
             // The warriors' tab: 石敢當's seven skills (attack, backup, normal, three passives, the fly skill).
-            run.Do("click UISkill.Tab_OnClick tabButton[2]");
+            run.Do("click UISkill.Tab_OnClick tabButton2");
             Assert.Contains("panel_Tab/weaponController/Item0/Label_Weapon: 石敢當", run.Screen);
             Assert.Contains("skillController/Item6/Sprite_Skill/label_SkillName: 力拔山河", run.Screen);
             run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item0/Button_BG");
-            run.Do("click UISkill.SkillLvUp_OnClick");
+            run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
             // warrior 1, slot 1 (its attack), no items.
             Assert.Equal("01000100", run.WaitReceived(8, 5));
             run.WaitFor("skillController/Item0/Sprite_Skill/label_SkillLv: Lv: 1");
 
-            run.Do("click UISkill.Close_OnClick");
-            run.Do("click UIMain.HotKeySetting_OnClick");
+            run.Do("click UISkill.Close_OnClick sprite_Close");
+            run.Do("click UIMain.HotKeySetting_OnClick sprite_HotKeySetting");
             run.WaitFor("[UIHotkeySetting]");
             for (int i = 0; i < 4; i++)
                 run.Do("click UIHotkeySetting.Function_OnClick panel_Function/scrollController/Item" + i + "/Sprite_BG");
@@ -301,38 +300,46 @@ public class WarriorsTests
     [Fact]
     public void WardrobeTriesOnAFashionAndAHelmIsMadeASuit()
     {
-        using (GameRun run = GameRun.InTown(change: WarriorReplies))
+        using (GameRun run = Captain())
         {
-            run.Do("click UIMain.Career_OnClick");
+            run.Do("click UIMain.Career_OnClick sprite_Career");
             run.WaitFor("[UIWarrior]");
-            run.Do("click UIWarrior.BagTag_OnClick");
-            run.Do("click UIWarrior.Wardrobe_OnClick");
+            run.Do("click UIWarrior.BagTag_OnClick sprite_BagTag");
+            run.Do("click UIWarrior.Wardrobe_OnClick sprite_Wardrobe");
             run.WaitFor("[UIWardrobe]");
             // 錦衣 owned: one fashion piece, the collection's reward (CollectData_C 1: one piece, life +50).
-            Assert.Contains("label_TotalClothes: 1", run.Screen);
+            Assert.Contains("label_TotalClothes: 時裝收藏：1", run.Screen);
             Assert.Contains("label_GetBuff: 生命50", run.Screen);
             run.Do("click UIWardrobe.Item_OnClick " + Item(run, "panel_Bag/scrollController_ShowBag/Page0/", "label_Name", "青衫"));
             run.WaitFor("[UIItemHint]");
-            run.Do("click UIItemHint.TryOn_OnClick");
+            run.Do("click UIItemHint.TryOn_OnClick " + Func(run, "試穿"));
             Assert.Contains("item_CashClothes/label_Name: 青衫", run.Screen);
             Assert.Contains("label_GearAbility_Top: 攻擊20", run.Screen);
-            run.Do("click UIWardrobe.Close_OnClick");
+            // 錦衣, owned, is put on: item 15001, EGear CashClothes 11.
+            run.Do("click UIWardrobe.Item_OnClick " + Item(run, "panel_Bag/scrollController_ShowBag/Page0/", "label_Name", "錦衣"));
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.Equip_OnClick " + Func(run, "裝備"));
+            Assert.Equal("993A0B", run.WaitReceived(5, 57));
+            run.WaitFor("label_ShowCashClothes: 目前時裝：錦衣");
+            run.Do("click UIWardrobe.Close_OnClick sprite_Close");
 
-            // The helm of dress group 1 shows its suits, then becomes the second with the suit stone.
+            // The helm of dress group 1: its suit panel shows the suits it may become, then it becomes the second with
+            // the suit stone.
             string helm = Item(run, "panel_Bag/scrollController_Bag/Page0/", "label_Name", "青銅盔");
             run.Do("click UIWarrior.BagItem_OnClick " + helm);
             run.WaitFor("[UIItemHint]");
-            run.Do("click UIItemHint.SuitView_OnClick");
+            run.Do("click UIItemHint.MakeSuit_OnClick " + Func(run, "打造套裝"));
+            run.Do("click UIItemHint.SuitView_OnClick panel_MakeSuit/sprite_SuitView");
             run.WaitFor("[UISuitView]");
             Assert.Contains("label_suits[1]: 玄鐵套裝", run.Screen);
             Assert.Contains("label_effects[1]: 攻擊20", run.Screen);
             Assert.Contains("label_effects[9]: 內功20", run.Screen);
-            run.Do("click UISuitView.Close_OnClick");
+            run.Do("click UISuitView.Close_OnClick sprite_Close");
             run.Do("click UIWarrior.BagItem_OnClick " + helm);
             run.WaitFor("[UIItemHint]");
-            run.Do("click UIItemHint.MakeSuit_OnClick");
-            Assert.Contains("label_EffectItemNum_Assign: 1/1", run.Screen);
-            run.Do("click UIItemHint.AssignMakeSuit_OnClick");
+            run.Do("click UIItemHint.MakeSuit_OnClick " + Func(run, "打造套裝"));
+            Assert.Contains("panel_MakeSuit/label_EffectItemNum_Assign: 1/1", run.Screen);
+            run.Do("click UIItemHint.AssignMakeSuit_OnClick panel_MakeSuit/sprite_AssignMakeSuit");
             run.WaitFor("[UISuit]");
             run.Do("click UISuit.MakeSuit_OnClick suitIndexs1");
             run.WaitFor("label_Content: 確定將青銅盔打造成玄鐵套裝嗎？將消耗一個鑄裝石。");
