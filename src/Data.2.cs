@@ -1090,12 +1090,13 @@ public enum EItemMove : byte
 }
 
 /// <summary>
-/// Scene layers: Default for plain objects, NonBlock for the floor that clicks and taps hit.
+/// Scene layers: Default for plain objects, NonBlock for the roles (Stage puts each on layer 8), which a tap on
+/// the world hits.
 /// </summary>
 public enum ELayer
 {
     Default = 0,
-    NonBlock = 30,
+    NonBlock = 8,
 }
 
 /// <summary>

@@ -1,13 +1,19 @@
 // Stands in for the Unity player, the host program: it makes the objects that the start scene holds (the scene
 // itself is not written), runs the engine's frames in real time until told to quit, and takes the user's input a
 // line at a time, from the console or from a file (--input FILE):
-//   screen                      each visible UI under the UI root, with the text of its active labels and inputs
-//   click UIName.Method path    a tap on the object at path under that UI: refused (a line starting with "!") when
-//                               it is missing, hidden or not wired to Method; else it runs the object's wiring as
-//                               NGUI does on a tap (see Click)
-//   type UIName.path text       sets the value of the input at path under that UI
+//   screen                      each visible UI under the UI root, with the text of its active labels, inputs and
+//                               popup lists (their items); a role's name over its head (UIHUD) shows the screen
+//                               point of the role's body, "@ X Y", where a tap hits the role
+//   click UIName.Method path [X Y]  a tap on the object at path under that UI, at the screen point X Y (pixels from
+//                               the bottom left; without them, the object's own point): refused (a line starting with
+//                               "!") when it is missing, hidden or not wired to Method; else it runs the object's
+//                               wiring as NGUI does on a tap (see Click)
+//   type UIName.path text       sets the value of the input at path under that UI; on a popup list, picks the item
+//                               of that text (refused when it has none) and runs its onChange
 //   drag UIName.path dx dy      a finger drag of the draggable object (UIDragObject) at path under that UI: it
-//                               moves by dx, dy when its UIDragObject is enabled
+//                               moves by dx, dy when its UIDragObject is enabled; on an object with none, a finger on
+//                               the screen (Input's touch) that begins on it, moves by dx, dy pixels over a few frames
+//                               and is lifted (see Drag)
 //   location LAT LON            the phone's location is on, at these degrees (Input.location); `location off`
 //                               turns it off (a fix being taken then fails)
 //   wait N                      lets N frames pass
@@ -27,8 +33,11 @@ using UnityEngine;
 public static class Program
 {
 	const int FramesAfterCommand = 3;
+	const int FingerMoveFrames = 10;
 
 	static Transform uiRoot;
+	// The finger's touch on each coming frame (Drag).
+	static readonly System.Collections.Generic.Queue<Touch> finger = new System.Collections.Generic.Queue<Touch>();
 
 	public static int Main(string[] args)
 	{
@@ -88,6 +97,7 @@ public static class Program
 			double ahead = Time.unscaledTime - clock.Elapsed.TotalSeconds;
 			if (ahead > 0)
 				Thread.Sleep(TimeSpan.FromSeconds(ahead));
+			MoveFinger();
 			EngineHost.Frame();
 			if (framesToWait > 0)
 				framesToWait--;
@@ -119,7 +129,10 @@ public static class Program
 		root.AddComponent<UIRoot>();
 		GameObject uiCamera = new GameObject("Camera");
 		uiCamera.transform.parent = root.transform;
-		uiCamera.AddComponent<Camera>();
+		// The UI is laid out in pixels of its root's size, the centre at the root: the camera shows that rectangle.
+		Camera camera2D = uiCamera.AddComponent<Camera>();
+		camera2D.orthographic = true;
+		camera2D.orthographicSize = root.GetComponent<UIRoot>().manualHeight * 0.5f;
 		uiCamera.AddComponent<UICamera>();
 		root.AddComponent<UIs>();
 		uiRoot = root.transform;
@@ -177,7 +190,7 @@ public static class Program
 					TypeText(rest);
 					break;
 				case "drag":
-					Drag(rest);
+					Drag(rest, ref framesToWait);
 					break;
 				case "location":
 					SetLocation(rest);
@@ -215,10 +228,12 @@ public static class Program
 			foreach (UILabel label in ui.GetComponentsInChildren<UILabel>())
 			{
 				if (!string.IsNullOrEmpty(label.text))
-					Console.WriteLine("  " + PathOf(label.transform, ui) + ": " + label.text.Replace("\n", "\n    "));
+					Console.WriteLine("  " + PathOf(label.transform, ui) + ": " + label.text.Replace("\n", "\n    ") + RolePoint(label));
 			}
 			foreach (UIInput field in ui.GetComponentsInChildren<UIInput>())
 				Console.WriteLine("  " + PathOf(field.transform, ui) + " = \"" + field.value + "\"");
+			foreach (UIPopupList list in ui.GetComponentsInChildren<UIPopupList>())
+				Console.WriteLine("  " + PathOf(list.transform, ui) + " = \"" + list.value + "\" (items: " + string.Join(", ", list.items) + ")");
 			StringBuilder actions = new StringBuilder();
 			Component controller = ui.GetComponent(ui.name);
 			if (controller != null)
@@ -233,6 +248,40 @@ public static class Program
 				Console.WriteLine("  (methods:" + actions + ")");
 		}
 		Console.WriteLine("-- end");
+	}
+
+	/// <summary>
+	/// Beside a role's name over its head: " @ X Y", the screen point (through the main camera) of the middle of the
+	/// role's body (its CharacterController), when it is on the screen.
+	/// </summary>
+	static string RolePoint(UILabel label)
+	{
+		HUDController hud = null;
+		for (Transform t = label.transform; t != null && hud == null; t = t.parent)
+			hud = t.GetComponent<HUDController>();
+		Camera camera = Camera.main;
+		if (hud == null || hud.label_Name != label || hud.self == null || camera == null)
+			return string.Empty;
+		CharacterController body = hud.self.GetComponent<CharacterController>();
+		Vector3 point = camera.WorldToScreenPoint(hud.self.transform.TransformPoint(body != null ? body.center : Vector3.zero));
+		if (point.z <= 0 || point.x < 0 || point.x > Screen.width || point.y < 0 || point.y > Screen.height)
+			return string.Empty;
+		return " @ " + Mathf.RoundToInt(point.x) + " " + Mathf.RoundToInt(point.y);
+	}
+
+	/// <summary>The object's own screen point: its position through the UI camera.</summary>
+	static Vector2 ScreenPoint(Transform target)
+	{
+		Vector3 point = UICamera.currentCamera.WorldToScreenPoint(target.position);
+		return new Vector2(point.x, point.y);
+	}
+
+	static float Number(string word, string usage)
+	{
+		float value;
+		if (!float.TryParse(word, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value))
+			throw new ArgumentException(usage);
+		return value;
 	}
 
 	static string PathOf(Transform t, Transform top)
@@ -257,16 +306,20 @@ public static class Program
 
 	/// <summary>
 	/// A tap on the object at path under the UI, as NGUI's UICamera makes it: refused when the object is missing,
-	/// hidden, or its wiring calls no method of that name; else the object gets OnPress(true), OnPress(false) and
-	/// OnClick, as each of its components takes them (UIEventTrigger, UIButton and UIToggle run their event lists
-	/// with their current set; an object with its own OnClick gets the message). An input's tap is its submit.
+	/// hidden, or its wiring calls no method of that name; else the touch is at the screen point (given, or the
+	/// object's own: UICamera.currentTouch.pos and lastTouchPosition) and the object gets OnPress(true),
+	/// OnPress(false) and OnClick, as each of its components takes them (UIEventTrigger, UIButton and UIToggle run
+	/// their event lists with their current set; an object with its own OnClick gets the message). An input's tap is
+	/// its submit.
 	/// </summary>
 	static void Click(string rest)
 	{
+		const string usage = "click UIName.Method path [X Y]";
 		string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		int dot = words.Length > 0 ? words[0].IndexOf('.') : -1;
-		if (dot <= 0 || words.Length != 2)
-			throw new ArgumentException("click UIName.Method path");
+		if (dot <= 0 || (words.Length != 2 && words.Length != 4))
+			throw new ArgumentException(usage);
+		Vector2 point = words.Length == 4 ? new Vector2(Number(words[2], usage), Number(words[3], usage)) : Vector2.zero;
 		Component controller;
 		Transform ui = FindUI(words[0].Substring(0, dot), out controller);
 		string methodName = words[0].Substring(dot + 1);
@@ -275,6 +328,7 @@ public static class Program
 			throw new ArgumentException("no " + words[1] + " under " + ui.name);
 		if (!target.gameObject.activeInHierarchy)
 			throw new ArgumentException(words[1] + " under " + ui.name + " is hidden");
+		UICamera.currentTouch.pos = UICamera.lastTouchPosition = words.Length == 4 ? point : ScreenPoint(target);
 		UIInput field = target.GetComponent<UIInput>();
 		if (field != null && Calls(field.onSubmit, methodName))
 		{
@@ -324,21 +378,57 @@ public static class Program
 		}
 	}
 
-	static void Drag(string rest)
+	/// <summary>
+	/// A drag of the object at path under the UI. One with a UIDragObject moves by dx, dy (when it is enabled). On
+	/// any other (refused when missing or hidden), a finger on the screen: Input reports a touch that begins at the
+	/// object's own screen point with the object under it (UICamera.hoveredObject), moves by dx, dy pixels over
+	/// FingerMoveFrames frames and ends on the next; the next command waits for it.
+	/// </summary>
+	static void Drag(string rest, ref int framesToWait)
 	{
+		const string usage = "drag UIName.path dx dy";
 		string[] words = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		int dot = words.Length == 3 ? words[0].IndexOf('.') : -1;
-		float dx, dy;
-		if (dot <= 0 || !float.TryParse(words[1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dx) || !float.TryParse(words[2], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dy))
-			throw new ArgumentException("drag UIName.path dx dy");
+		if (dot <= 0)
+			throw new ArgumentException(usage);
+		Vector2 move = new Vector2(Number(words[1], usage), Number(words[2], usage));
 		Component controller;
 		Transform ui = FindUI(words[0].Substring(0, dot), out controller);
-		Transform target = ui.Find(words[0].Substring(dot + 1));
-		UIDragObject drag = target != null ? target.GetComponent<UIDragObject>() : null;
-		if (drag == null)
-			throw new ArgumentException("nothing draggable at " + words[0].Substring(dot + 1) + " under " + ui.name);
-		if (drag.enabled)
-			target.localPosition += new Vector3(dx, dy, 0);
+		string path = words[0].Substring(dot + 1);
+		Transform target = ui.Find(path);
+		if (target == null)
+			throw new ArgumentException("no " + path + " under " + ui.name);
+		UIDragObject drag = target.GetComponent<UIDragObject>();
+		if (drag != null)
+		{
+			if (drag.enabled)
+				target.localPosition += new Vector3(move.x, move.y, 0);
+			return;
+		}
+		if (!target.gameObject.activeInHierarchy)
+			throw new ArgumentException(path + " under " + ui.name + " is hidden");
+		Vector2 start = ScreenPoint(target);
+		finger.Clear();
+		finger.Enqueue(new Touch { position = start, phase = TouchPhase.Began });
+		for (int i = 1; i <= FingerMoveFrames; i++)
+			finger.Enqueue(new Touch { position = start + move * ((float)i / FingerMoveFrames), phase = TouchPhase.Moved });
+		finger.Enqueue(new Touch { position = start + move, phase = TouchPhase.Ended });
+		UICamera.hoveredObject = target.gameObject;
+		framesToWait = finger.Count + FramesAfterCommand;
+	}
+
+	/// <summary>
+	/// Before each frame: the finger's touch of that frame; once it is lifted, no touch and nothing under the pointer.
+	/// </summary>
+	static void MoveFinger()
+	{
+		if (finger.Count > 0)
+			EngineHost.SetTouches(finger.Dequeue());
+		else if (Input.touchCount > 0)
+		{
+			EngineHost.SetTouches();
+			UICamera.hoveredObject = null;
+		}
 	}
 
 	static void SetLocation(string rest)
@@ -353,6 +443,10 @@ public static class Program
 			throw new ArgumentException("location LAT LON | location off");
 	}
 
+	/// <summary>
+	/// Sets the value of the input at path under the UI; on a popup list, picks the item of that text as a finger
+	/// does (its value, which runs its onChange), refused when it is hidden or has no such item.
+	/// </summary>
 	static void TypeText(string rest)
 	{
 		string[] words = rest.Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
@@ -362,10 +456,21 @@ public static class Program
 		Component controller;
 		Transform ui = FindUI(words[0].Substring(0, dot), out controller);
 		string path = words[0].Substring(dot + 1);
+		string text = words.Length > 1 ? words[1] : string.Empty;
 		Transform target = ui.Find(path);
+		UIPopupList list = target != null ? target.GetComponent<UIPopupList>() : null;
+		if (list != null)
+		{
+			if (!target.gameObject.activeInHierarchy)
+				throw new ArgumentException(path + " under " + ui.name + " is hidden");
+			if (!list.items.Contains(text))
+				throw new ArgumentException("no item " + text + " in the popup list " + path + " under " + ui.name);
+			list.value = text;
+			return;
+		}
 		UIInput field = target != null ? target.GetComponent<UIInput>() : null;
 		if (field == null)
 			throw new ArgumentException("no input at " + path + " under " + ui.name);
-		field.value = words.Length > 1 ? words[1] : string.Empty;
+		field.value = text;
 	}
 }

@@ -1,5 +1,5 @@
 // Stands in for the Unity engine: Animation, AnimationState, AnimationClip, Animator and AnimationCurve as plain
-// state. Nothing moves: an Animation has no clips, so it never plays; an Animator keeps its parameters.
+// state. Nothing moves: an Animation plays only its blank default clip; an Animator keeps its parameters.
 using System;
 using System.Collections.Generic;
 
@@ -35,24 +35,27 @@ namespace UnityEngine
 		public AnimationBlendMode blendMode { get; set; }
 	}
 
-	// An Animation holds no clips here (none is ever added): it never plays, and asked for a state or a clip by
-	// name it has none.
+	// An Animation holds no clips by name here (none is ever added): asked for a state or a clip by name it has
+	// none, and playing one by name plays nothing. Its default clip is the missing art, a blank clip with no end of
+	// its own: Play starts it and it plays (isPlaying) until Stop, as a looping clip does.
 	public class Animation : Behaviour
 	{
+		bool m_Playing;
+
 		public WrapMode wrapMode { get; set; }
 
 		public AnimationState this[string name] { get { return null; } }
 
 		public AnimationClip GetClip(string name) { return null; }
 
-		public bool isPlaying { get { return false; } }
+		public bool isPlaying { get { return m_Playing; } }
 
 		public bool IsPlaying(string name) { return false; }
 
-		public bool Play() { return false; }
+		public bool Play() { m_Playing = true; return true; }
 		public bool Play(string animation) { return false; }
 		public void CrossFade(string animation) { }
-		public void Stop() { }
+		public void Stop() { m_Playing = false; }
 		public void Sample() { }
 	}
 

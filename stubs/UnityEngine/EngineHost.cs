@@ -1,6 +1,6 @@
 // Stands in for the Unity engine: the host's side of the engine. The Player and the tests drive the engine only
-// through this class: they set the folders, run frames, read the quit flag, look at the scene's root objects,
-// and reset the engine between tests.
+// through this class: they set the folders, run frames, put fingers on the screen, read the quit flag, look at the
+// scene's root objects, and reset the engine between tests.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,8 +60,8 @@ namespace UnityEngine
 		}
 
 		// Back to an empty scene at time zero: every object destroyed (with OnDisable/OnDestroy), coroutines, Invokes,
-		// trigger contacts and pending loads dropped, the quit flag cleared, PlayerPrefs read again from the data
-		// folder on next use.
+		// trigger contacts, touches and pending loads dropped, the quit flag cleared, PlayerPrefs read again from the
+		// data folder on next use.
 		public static void Reset()
 		{
 			s_EndOfFrame.Clear();
@@ -70,9 +70,14 @@ namespace UnityEngine
 			Time.Reset();
 			Application.s_Quit = false;
 			s_QuitSent = false;
+			Input.s_Touches = new Touch[0];
 			PlayerPrefs.Forget();
 			Resources.Forget();
 		}
+
+		// The fingers on the screen: what Input reports (touchCount, GetTouch) from the next frame on, until set again
+		// (none: no finger on the screen).
+		public static void SetTouches(params Touch[] touches) { Input.s_Touches = touches ?? new Touch[0]; }
 
 		// Engine work to do at the end of each frame until it answers true (level loads, downloads finishing).
 		internal static void AtEndOfFrame(Func<bool> work) { s_EndOfFrame.Add(work); }

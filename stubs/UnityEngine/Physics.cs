@@ -1,6 +1,6 @@
 // Stands in for the Unity engine: colliders, rigid bodies, the character controller and Physics as plain state.
-// No physics runs: raycasts hit nothing, a CharacterController moves by what it is told. Trigger messages are sent
-// (Triggers, once a frame after FixedUpdate) from plain overlap tests of the colliders' shapes.
+// No physics runs: a CharacterController moves by what it is told. Trigger messages are sent (Triggers, once a frame
+// after FixedUpdate) from plain overlap tests of the colliders' shapes, and Physics.Raycast tests the same shapes.
 using System;
 using System.Collections.Generic;
 
@@ -71,11 +71,30 @@ namespace UnityEngine
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
-	// No world of colliders is kept: casts hit nothing.
+	// Raycast: the nearest collider that the ray enters within maxDistance, of the enabled colliders on active objects
+	// whose layer is in the mask (triggers too, as the engine's queries hit them by default), in the shapes that the
+	// trigger messages use (Triggers); a ray that starts inside a collider does not hit it. RaycastAll hits nothing.
 	public class Physics
 	{
-		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = new RaycastHit(); return false; }
+		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
+		{
+			hitInfo = new RaycastHit();
+			direction = direction.normalized;
+			float nearest = maxDistance;
+			foreach (Object o in Scene.FindObjects(typeof(Collider), true))
+			{
+				Collider c = (Collider)o;
+				float distance;
+				if (c.enabled && (layerMask & (1 << c.m_GameObject.layer)) != 0 && Triggers.Enter(c, origin, direction, out distance) && distance <= nearest)
+				{
+					nearest = distance;
+					hitInfo = new RaycastHit { point = origin + direction * distance, collider = c };
+				}
+			}
+			return hitInfo.collider != null;
+		}
+
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance) { return new RaycastHit[0]; }
 	}
 
@@ -155,6 +174,61 @@ namespace UnityEngine
 				else lo = m1;
 			}
 			return SqrBoxDistance(box, Vector3.Lerp(a0, a1, lo)) <= ra * ra;
+		}
+
+		// Where a ray (direction of length 1) enters the collider's shape: its distance from the origin, false when it
+		// misses or starts inside. A box: the slabs of its three axes; a capsule: the first of its two end spheres and
+		// its side.
+		internal static bool Enter(Collider c, Vector3 origin, Vector3 direction, out float distance)
+		{
+			distance = float.PositiveInfinity;
+			BoxCollider box = c as BoxCollider;
+			if (box != null)
+			{
+				Transform t = box.transform;
+				Vector3 d = t.TransformPoint(box.center) - origin;
+				Vector3 size = Vector3.Scale(box.size, t.lossyScale);
+				float[] halves = { Mathf.Abs(size.x) * 0.5f, Mathf.Abs(size.y) * 0.5f, Mathf.Abs(size.z) * 0.5f };
+				Vector3[] axes = { t.rotation * Vector3.right, t.rotation * Vector3.up, t.rotation * Vector3.forward };
+				float near = float.NegativeInfinity, far = float.PositiveInfinity;
+				for (int i = 0; i < 3; i++)
+				{
+					float e = Vector3.Dot(d, axes[i]), f = Vector3.Dot(direction, axes[i]);
+					if (Mathf.Abs(f) < 1e-6f)
+					{
+						if (Mathf.Abs(e) > halves[i]) return false;
+						continue;
+					}
+					float t1 = (e - halves[i]) / f, t2 = (e + halves[i]) / f;
+					near = Mathf.Max(near, Mathf.Min(t1, t2));
+					far = Mathf.Min(far, Mathf.Max(t1, t2));
+				}
+				distance = near;
+				return near <= far && near >= 0f;
+			}
+			Vector3 bottom, top;
+			float r = Capsule(c, out bottom, out top);
+			if ((origin - new Vector3(bottom.x, Mathf.Clamp(origin.y, bottom.y, top.y), bottom.z)).sqrMagnitude <= r * r) return false;
+			SphereEnter(bottom, r, origin, direction, ref distance);
+			SphereEnter(top, r, origin, direction, ref distance);
+			// The side: the vertical cylinder between the two ends.
+			float ox = origin.x - bottom.x, oz = origin.z - bottom.z;
+			float a = direction.x * direction.x + direction.z * direction.z, b = ox * direction.x + oz * direction.z, k = ox * ox + oz * oz - r * r;
+			if (a > 1e-12f && b * b - a * k >= 0f)
+			{
+				float s = (-b - Mathf.Sqrt(b * b - a * k)) / a, y = origin.y + direction.y * s;
+				if (s >= 0f && y >= bottom.y && y <= top.y && s < distance) distance = s;
+			}
+			return !float.IsPositiveInfinity(distance);
+		}
+
+		static void SphereEnter(Vector3 center, float radius, Vector3 origin, Vector3 direction, ref float distance)
+		{
+			Vector3 oc = origin - center;
+			float b = Vector3.Dot(oc, direction), k = oc.sqrMagnitude - radius * radius;
+			if (b * b - k < 0f) return;
+			float s = -b - Mathf.Sqrt(b * b - k);
+			if (s >= 0f && s < distance) distance = s;
 		}
 
 		// The capsule's radius and the ends of its axis, the lower first.

@@ -113,8 +113,8 @@ namespace UnityEngine
 		SolidColor = 2
 	}
 
-	// A camera: the frustum's state; ScreenPointToRay works it out on a full-screen view (orthographic or
-	// perspective). The main camera is the live, enabled camera tagged MainCamera.
+	// A camera: the frustum's state; ScreenPointToRay and WorldToScreenPoint work it out on a full-screen view
+	// (orthographic or perspective). The main camera is the live, enabled camera tagged MainCamera.
 	public class Camera : Behaviour
 	{
 		public static Camera main
@@ -145,14 +145,26 @@ namespace UnityEngine
 		public Ray ScreenPointToRay(Vector3 position)
 		{
 			float vx = Screen.width == 0 ? 0f : position.x / Screen.width, vy = Screen.height == 0 ? 0f : position.y / Screen.height;
+			Matrix4x4 inv = ViewProjection().inverse;
+			Vector3 nearP = inv.MultiplyPoint(new Vector3(vx * 2f - 1f, vy * 2f - 1f, -1f));
+			Vector3 farP = inv.MultiplyPoint(new Vector3(vx * 2f - 1f, vy * 2f - 1f, 1f));
+			return new Ray(nearP, farP - nearP);
+		}
+
+		// The screen point in pixels from the bottom left; z is the distance in front of the camera.
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 v = ViewProjection().MultiplyPoint(position);
+			return new Vector3((v.x + 1f) * 0.5f * Screen.width, (v.y + 1f) * 0.5f * Screen.height, transform.InverseTransformPoint(position).z);
+		}
+
+		Matrix4x4 ViewProjection()
+		{
 			Matrix4x4 view = Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix;
 			Matrix4x4 projection = orthographic
 				? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)
 				: Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
-			Matrix4x4 inv = (projection * view).inverse;
-			Vector3 nearP = inv.MultiplyPoint(new Vector3(vx * 2f - 1f, vy * 2f - 1f, -1f));
-			Vector3 farP = inv.MultiplyPoint(new Vector3(vx * 2f - 1f, vy * 2f - 1f, 1f));
-			return new Ray(nearP, farP - nearP);
+			return projection * view;
 		}
 
 		public void Render() { }

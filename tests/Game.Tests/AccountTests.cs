@@ -157,6 +157,12 @@ on 4 2
     send 4 9 u16 1 u16 2
 ";
 
+    static int[] Position(string hex)
+    {
+        byte[] body = Convert.FromHexString(hex);
+        return new[] { BitConverter.ToInt32(body, 0), BitConverter.ToInt32(body, 4), BitConverter.ToInt32(body, 8) };
+    }
+
     [Fact]
     public void TownWalkLevelUpNewFunctionAndZoneChange()
     {
@@ -166,9 +172,16 @@ on 4 2
             Assert.Contains("label_Level: Lv.1", run.Screen);
             Assert.DoesNotContain("NPC導引", run.Screen);
 
-            // A tap on the ground walks the role there; the joystick sends where it is.
-            run.Do("click UIJoystick.Joystick_OnClick");
-            Assert.NotEqual("000000000000000000000000", run.WaitReceived(4, 2));
+            // A tap on the ground left of the role (at 640 341, the camera behind him) walks him there; the joystick
+            // sends where he is (4 2: i32 x, y, z in hundredths).
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 300 250");
+            run.Do("wait 40");
+            int[] tapped = Position(run.WaitReceived(4, 2));
+            Assert.True(tapped[0] < -200 && tapped[2] > 0, string.Join(" ", tapped));
+            // A finger on the joystick pushed up walks him on, away from the camera.
+            run.Do("drag UIJoystick.widget_Joystick 0 100");
+            int[] dragged = Position(run.WaitReceived(4, 2));
+            Assert.True(Math.Abs(dragged[0] - tapped[0]) < 10 && dragged[2] > tapped[2] + 50, string.Join(" ", dragged));
             run.WaitFor("Label_CurLv: 2");
             Assert.Contains("label_Level: Lv.2", run.Screen);
             Assert.Contains("Label_CurrentLevelOpen[0]: NPC導引", run.Screen);
@@ -189,6 +202,38 @@ on 4 2
             run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
             Assert.Contains("label_Kind: NPC導引", run.Screen);
         }
+    }
+
+    // The accounts that logged in on the phone are kept (Setting.accounts), the last one filled in at the next start;
+    // the login's list (popupList_Account) offers them all, and picking one fills in its account and password.
+    [Fact]
+    public void ASavedAccountIsPickedFromTheLoginList()
+    {
+        string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.IO.Path.GetRandomFileName());
+        using (GameRun run = new GameRun(data: data))
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
+            run.Login("hero", "secret1");
+            run.WaitFor("[UIMain]");
+        }
+        using (GameRun run = new GameRun(data: data))
+        {
+            run.WaitFor("login/popupList_Account = \"hero\" (items: hero)");
+            run.Login("smith", "secret1");
+            run.WaitFor("[UIMain]");
+        }
+        using (GameRun run = new GameRun(data: data))
+        {
+            run.WaitFor("login/popupList_Account = \"smith\" (items: hero, smith)");
+            Assert.Contains("login/input_Account = \"smith\"", run.Screen);
+            run.Do("type UILogin.login/popupList_Account hero");
+            Assert.Contains("login/input_Account = \"hero\"", run.Screen);
+            Assert.Contains("login/input_Password = \"secret1\"", run.Screen);
+            run.Do("click UILogin.Login_OnClick login/sprite_Login");
+            Assert.Equal(LoginBody(0, "hero", "secret1"), run.WaitReceived(1, 1));
+        }
+        System.IO.Directory.Delete(data, true);
     }
 
     // TextChecker.Check, as login checks a password (6 to 20 word characters) and role creation a name (4 to 14
@@ -374,6 +419,26 @@ public class AccountNpcTalkTests
             run.Do("wait 10");
             string last = run.Received.Last(r => r.StartsWith("4 2 "));
             Assert.InRange(BitConverter.ToInt32(Convert.FromHexString(last.Substring(4, 8))), -1000, -915);
+        }
+    }
+
+    // A tap on an NPC, at the point that the screen shows beside his name, walks the role to him: the appraiser (at x
+    // -12) is on the screen, out of reach, once two taps on the ground have taken the role some 7 units left.
+    [Fact]
+    public void ATapOnAnNpcWalksTheRoleToHim()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.WaitFor("_HUD/label_Name: Hero");
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 100 240");
+            run.Do("wait 60");
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 400 240");
+            run.Do("wait 60");
+            run.WaitFor("_HUD/label_Name: 鑑定師 @ ");
+            string at = Regex.Match(run.Screen, @"鑑定師 @ (\d+ \d+)").Groups[1].Value;
+            Assert.DoesNotContain("[UIAppraiser]", run.Screen);
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick " + at);
+            run.WaitFor("[UIAppraiser]");
         }
     }
 }

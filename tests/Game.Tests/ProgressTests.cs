@@ -164,10 +164,18 @@ public class ProgressTests
         }
     }
 
+    // LinYi (role 2001, a friend) stands in the town 3 units left of where the role appears and 3 ahead: a
+    // player's appearance (Protocol_004_000 kind 2, read as the own role's 4 3) with the town's answer to 4 12.
+    static string LinYiInTown(string file, string text)
+    {
+        return file != "50-login.txt" ? text : text.Replace("on 4 12\n", "on 4 12\n    send 4 0 u8 2 u16 1 u32 2001 str \"LinYi\" u8 2 u8 1 u8 0 u8 0"
+            + " u16 12 u16*4 0 str \"\" u8 0 u8 0 u16 500 u32 100 u32 100 i32 -300 i32 0 i32 300 u8 0 u32 0\n");
+    }
+
     [Fact]
     public void RedDotsFollowWhatIsLeftToDoAndAPlayerHintActsOnAFriend()
     {
-        using (GameRun run = GameRun.InTown())
+        using (GameRun run = GameRun.InTown(change: LinYiInTown))
         {
             // The mission menu item has a dot: a chest is claimable and the event mission is open.
             string missionDot = "Grid/Item" + GameRun.MenuIndex(EUIFunction.Mission) + "/Sprite_Dot/Label_Dot: ●";
@@ -184,19 +192,18 @@ public class ProgressTests
             Assert.Contains("sprite_EventRedDot/Label_Dot: ●", run.Screen);
             run.Do("click UIMission.Close_OnClick");
 
-            // A friend's row opens the player hint: the rows for a friend, and Info asks for the player (15 1:
-            // u16 server 1, u8 0, u32 role 2001).
-            run.Do("click UIMain.Mail_OnClick");
-            run.WaitFor("[UISocial]");
-            run.Do("click UISocial.FriendTag_OnClick");
-            run.Do("click UISocial.Friend_OnClick friend/scrollView_Friend/Grid/Item0/Sprite_BG");
+            // A tap on a friend standing in the town, at the point that the screen shows beside his name, opens the
+            // player hint: the rows for a friend, and Info asks for the player (15 1: u16 server 1, u8 0, u32 role 2001).
+            run.WaitFor("(Player)_HUD/label_Name: LinYi @ ");
+            string at = System.Text.RegularExpressions.Regex.Match(run.Screen, @"LinYi @ (\d+ \d+)").Groups[1].Value;
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick " + at);
             run.WaitFor("[UIPlayerHint]");
             string hint = run.Screen.Substring(run.Screen.IndexOf("[UIPlayerHint]"));
             Assert.Contains("label_Name: LinYi", hint);
             Assert.Contains("label_Whisper: 私聊", hint);
             Assert.Contains("label_Invite: 刪除好友", hint);
             Assert.Contains("label_Black: 加入黑名單", hint);
-            run.Do("click UIPlayerHint.Info_OnClick");
+            run.Do("click UIPlayerHint.Info_OnClick label_Info");
             Assert.Equal("010000D1070000", run.WaitReceived(15, 1));
             run.WaitFor("[UICheckOtherPlayer]");
             Assert.DoesNotContain("[UIPlayerHint]", run.Screen);
