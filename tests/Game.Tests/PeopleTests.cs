@@ -6,12 +6,25 @@ using Xunit;
 
 // Jobs 25-30 (friends, chat, guild, leaderboard, inn, plants), run as a player runs them, and the rules they
 // rest on. The replies are stubs/GameServer/replies/25-people.txt: hero has friends LinYi and MeiLing,
-// ZhaoYun on his black list and BaiLu's invitation; he is a member of LinYi's guild 青龍幫; "innkeeper" is a
-// level-32 role with an inn.
+// ZhaoYun on his black list and BaiLu's invitation; he is a member of LinYi's guild 青龍幫 (from his login on);
+// "innkeeper" is a level-32 role with an inn, "founder" a role with no guild and 20000 money, "gifter" a role on
+// a published server in open beta.
 public class PeopleTests
 {
     const string FriendRow = "friend/scrollView_Friend/Grid/Item";
     const string Beauty = "tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Panel_Info/";
+    const string GuildRow = "GuildApply/scrollView_Guild/Grid/Item";
+
+    /// <summary>A run started to the town with that account (password secret1); entries answer before the reply files.</summary>
+    static GameRun InTownAs(string account, string entries = null)
+    {
+        GameRun run = new GameRun(entries: entries);
+        run.WaitFor("[UIContract]");
+        run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
+        run.Login(account, "secret1");
+        run.WaitFor("[UIMain]");
+        return run;
+    }
 
     static string Hex(params object[] values)
     {
@@ -49,23 +62,84 @@ public class PeopleTests
             Assert.Contains(FriendRow + "2/Label_State: 3月5日離線", run.Screen);
 
             run.Do("type UISocial.friend/input_Search WuSong");
-            run.Do("click UISocial.Search_OnClick");
+            run.Do("click UISocial.Search_OnClick friend/sprite_Search");
             Assert.Equal(Hex("WuSong"), run.WaitReceived(15, 7));
             run.WaitFor(FriendRow + "0/Label_Name: WuSong");
             Assert.Contains(FriendRow + "0/Label_Score: 9,100", run.Screen);
             Assert.DoesNotContain(FriendRow + "1/", run.Screen);
 
             // Back to the friends; a friend's card and his details.
-            run.Do("click UISocial.FunctionTag1_OnClick");
+            run.Do("click UISocial.FunctionTag1_OnClick FunctionTag1/sprite_FunctionTag1");
             run.Do("click UISocial.Friend_OnClick " + FriendRow + "0/Sprite_BG");
             run.WaitFor("[UIPlayerHint]");
             Assert.Contains("label_Name: LinYi", run.Screen);
-            run.Do("click UIPlayerHint.Info_OnClick");
+            run.Do("click UIPlayerHint.Info_OnClick label_Info");
             Assert.Equal(Hex((ushort)1, (byte)0, (uint)2001), run.WaitReceived(15, 1));
             run.WaitFor("[UICheckOtherPlayer]");
             Assert.Contains("label_OtherPlayerLv: Lv.12", run.Screen);
             Assert.Contains("label_Power: 戰力3400", run.Screen);
             Assert.Contains("Cell0/Item/label_Lv: Lv.10", run.Screen);
+
+            // His warrior's tab (its NpcTabController takes the tap): the warrior's power (15 1 with his index).
+            run.Do("click UICheckOtherPlayer.OnClick scrollView_Npc/scroll_npc/Cell0/Item");
+            Assert.Equal(Hex((ushort)1, (byte)1, (uint)2001), run.WaitReceived(15, 1));
+            run.WaitFor("label_Power: 戰力900");
+        }
+    }
+
+    // A recent player goes from his row (15 21: the server drops him, 15 23, and answers the 15 21 that the
+    // client waits for) and a friend from his card (UIPlayerHint's 刪除好友, confirmed: 15 4).
+    [Fact]
+    public void RecentPlayersAndFriendsAreRemoved()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Menu("社交");
+            run.WaitFor("[UISocial]");
+            run.Do("click UISocial.FunctionTag2_OnClick FunctionTag2/sprite_FunctionTag2");
+            Assert.Contains(FriendRow + "0/Label_Name: ZhaoYun", run.Screen);
+            run.Do("click UISocial.Delete_OnClick " + FriendRow + "0/Sprite_Delete");
+            Assert.Equal(Hex((byte)1, (uint)2003), run.WaitReceived(15, 21));
+            run.Do("wait 20");
+            Assert.DoesNotContain(FriendRow + "0/Label_Name", run.Screen);
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+
+            run.Do("click UISocial.FunctionTag1_OnClick FunctionTag1/sprite_FunctionTag1");
+            run.Do("click UISocial.Friend_OnClick " + FriendRow + "0/Sprite_BG");
+            Assert.Contains("label_Invite: 刪除好友", run.Screen);
+            run.Do("click UIPlayerHint.Invite_OnClick label_Invite");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)1, (uint)2001), run.WaitReceived(15, 4));
+            run.WaitFor("friend/label_FriendLimit: 好友數量 1/20");
+            Assert.Contains(FriendRow + "0/Label_Name: MeiLing", run.Screen);
+        }
+    }
+
+    // On a published server in open beta Social shows its gifts: what a friend's code brings (lucky bag 12007), the
+    // boxes for friends who used one's own code, and that code. A code must be six letters or digits; a good one is
+    // sent (12 3) and its rewards shown.
+    [Fact]
+    public void AFriendsGiftCodeBringsHisGift()
+    {
+        using (GameRun run = InTownAs("gifter"))
+        {
+            run.Menu("社交");
+            run.WaitFor("[UISocial]");
+            run.Do("click UISocial.GiftTag_OnClick Tags/sprite_GiftTag");
+            Assert.Contains("gift/itemWidget_GetGift0/label_Name: 淬體丹", run.Screen);
+            Assert.Contains("gift/itemWidget_GetGift5/label_Name: 陣型石", run.Screen);
+            Assert.Contains("gift/SendGift3/itemWidget_SendGift/label_Name: 贈禮禮盒·十", run.Screen);
+            Assert.Contains("gift/label_GiftCode: 我的禮物碼： GIFT77", run.Screen);
+            Assert.Contains("gift/label_SendGiftDone: 已贈送 0/10", run.Screen);
+
+            run.Do("type UISocial.gift/input_GiftCode LIN8");
+            run.Do("click UISocial.SendGiftCode_OnClick gift/sprite_SendGiftCode");
+            Assert.Contains("label_Message: 無效的序號", run.Screen);
+            run.Do("type UISocial.gift/input_GiftCode LINYI8");
+            run.Do("click UISocial.SendGiftCode_OnClick gift/sprite_SendGiftCode");
+            Assert.Equal(Hex((byte)0, "LINYI8"), run.WaitReceived(12, 3));
+            run.WaitFor("[UIGetItemBox]");
+            Assert.Contains("label_Message: 領取成功", run.Screen);
         }
     }
 
@@ -79,7 +153,7 @@ public class PeopleTests
             run.WaitFor("[UIPuzzle]");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("[UIAssistant]");
-            run.Do("click UIAssistant.Friend_OnClick");
+            run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
             run.WaitFor("[UIChooseFriend]");
             Assert.Contains("scrollView/Grid/Item0/Label_Name: LinYi", run.Screen);
             Assert.Contains("scrollView/Grid/Item1/Label_Score: 戰力1,500", run.Screen);
@@ -101,10 +175,10 @@ public class PeopleTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do("click UIMain.Career_OnClick");
+            run.Do("click UIMain.Career_OnClick sprite_Career");
             run.WaitFor("[UIWarrior]");
             run.Do("click UIWarrior.Warrior_OnClick panel_Warrior/scrollController_Warrior/Item0");
-            run.Do("click UIWarrior.Experence_OnClick");
+            run.Do("click UIWarrior.Experence_OnClick button_Experence");
             run.WaitFor("[UIRelation]");
             Assert.Contains("label_warriorName: 石敢當", run.Screen);
             Assert.Contains("Group0/label_RelationName: 結義兄弟", run.Screen);
@@ -119,16 +193,16 @@ public class PeopleTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do("click UIMain.Chat_OnClick");
+            run.Do("click UIMain.Chat_OnClick sprite_Chat");
             run.WaitFor("[UIChat]");
-            run.Do("click UIChat.Team_OnClick");
+            run.Do("click UIChat.Team_OnClick Tabs/sprite_Team");
             run.Do("type UIChat.sprite_InputBG/input_Message Hello");
-            run.Do("click UIChat.Emoji_OnClick");
+            run.Do("click UIChat.Emoji_OnClick sprite_InputBG/sprite_Emoji");
             run.Do("click UIChat.ChooseEmoji_OnClick panel_Emoji/Grid/Item0/Sprite_Emoji");
             Assert.Contains("input_Message = \"Hello[img=Emoji_Smile]\"", run.Screen);
             Assert.DoesNotContain("panel_Emoji/", run.Screen);
 
-            run.Do("click UIChat.Send_OnClick");
+            run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
             Assert.Equal(Hex((byte)3, "Hello[img=Emoji_Smile]", false), run.WaitReceived(9, 1));
             // Newest first; the answer's dirty word is masked, and the main screen shows it too. ZhaoYun,
             // on the black list, is not heard.
@@ -139,6 +213,15 @@ public class PeopleTests
             Assert.DoesNotContain("ZhaoYun", run.Screen);
             Assert.Contains("label_Chat: LinYi：Hi **", run.Screen);
             Assert.Contains("input_Message = \"\"", run.Screen);
+
+            // The guild channel knows hero's guild from his login, the guild screen unopened: the line goes out
+            // (channel 4) and the boss's answer bears his rank.
+            run.Do("click UIChat.Guild_OnClick Tabs/sprite_Guild");
+            run.Do("type UIChat.sprite_InputBG/input_Message 今晚見");
+            run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
+            Assert.Equal(Hex((byte)4, "今晚見", false), run.WaitReceived(9, 1));
+            run.WaitFor("Item0/Label_Name: [家族] LinYi-族長:");
+            Assert.Contains("Item1/Label_Message: 今晚見", run.Screen);
         }
     }
 
@@ -149,21 +232,21 @@ public class PeopleTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.Do("click UIMain.Chat_OnClick");
+            run.Do("click UIMain.Chat_OnClick sprite_Chat");
             run.WaitFor("[UIChat]");
-            run.Do("click UIChat.World_OnClick");
+            run.Do("click UIChat.World_OnClick Tabs/sprite_World");
             run.Do("type UIChat.sprite_InputBG/input_Message Hi all");
-            run.Do("click UIChat.Send_OnClick");
+            run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
             Assert.Contains("label_Message: 等級達到10級才能在世界頻道發言", run.Screen);
 
-            run.Do("click UIChat.Whisper_OnClick");
+            run.Do("click UIChat.Whisper_OnClick Tabs/sprite_Whisper");
             run.Do("type UIChat.sprite_InputBG/input_Name Wu");
-            run.Do("click UIChat.Send_OnClick");
-            Assert.Contains("label_Message: 名稱需為4到14個中文、英文字母、數字或底線", run.Screen);
+            run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
+            Assert.Contains("label_Message: 名稱不正確或已被使用，名稱需為4到14個中文、英文字母、數字或底線", run.Screen);
             Assert.Equal(0, run.Count("9 1"));
 
             run.Do("type UIChat.sprite_InputBG/input_Name Nobody");
-            run.Do("click UIChat.Send_OnClick");
+            run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
             Assert.Equal(Hex((byte)2, (uint)0, "Nobody", "Hi all", false), run.WaitReceived(9, 1));
             run.WaitFor("Item0/Label_Name: 找不到玩家Nobody");
         }
@@ -174,13 +257,11 @@ public class PeopleTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            // Donations are left today (OrganizeData_C buschMaxNum), so the guild opens on its money activity.
+            // Donations are left today (OrganizeData_C donateNum 2, none made), so the guild opens on its own tab
+            // with the funds button's red dot.
             run.Menu("家族");
-            run.WaitFor("label_DonateCount: 今日運鏢次數：0/3");
-            Assert.Equal(1, run.Count("21 56"));
-
-            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab0");
             run.WaitFor("TabGroup/tab0/label_GuildName: 青龍幫");
+            Assert.Contains("sprite_GoldPluse/sprite_GuildMoneyPluseRedDot/Label_Dot: ●", run.Screen);
             Assert.Contains("label_GuildMenber: 3 / 20", run.Screen);
             Assert.Contains("Grid/Item0/Label_GuildJob: 族長", run.Screen);
             Assert.Contains("Grid/Item1/Label_Online: 2月10日離線", run.Screen);
@@ -189,13 +270,26 @@ public class PeopleTests
             Assert.Contains("label_BtnQuitGuild: 退出家族", run.Screen);
             Assert.DoesNotContain("Tabs/Tab3/", run.Screen);
 
-            run.Do("click UIGuild.GuildLook_OnClick");
+            // A donation of money: the window asks the prices and today's count (UISellData_C 11, 12), then pays 500.
+            run.Do("click UIGuild.GoldPluse_OnClick TabGroup/tab0/sprite_GoldPluse");
+            run.WaitFor("GoldPlusWindow/label_MoneyPrice: 花費：500");
+            Assert.Contains("GoldPlusWindow/label_DonateMax: 今日捐獻次數：0/2", run.Screen);
+            run.Do("click UIGuild.DonateMoney_OnClick GoldPlusWindow/sprite_DonateMoney");
+            Assert.Equal(Hex((byte)12, (byte)1, (uint)500), run.WaitReceived(5, 90));
+            run.WaitFor("label_DonateMax: 今日捐獻次數：1/2");
+            Assert.Contains("label_Message: 捐獻成功", run.Screen);
+            Assert.Contains("label_Money: 500", run.Screen);
+            run.Do("click UIGuild.Mask_OnClick GoldPlusWindow/sprite_Close");
+
+            run.Do("click UIGuild.GuildLook_OnClick TabGroup/tab0/sprite_GuildLook");
             run.WaitFor("GuildApply/scrollView_Guild/Grid/Item0/Label_GuildName: 白虎堂");
             Assert.Contains("Item1/Label_GuildMemberNum: 3 / 20", run.Screen);
-            run.Do("click UIGuild.Close_OnClick");
+            run.Do("click UIGuild.Close_OnClick sprite_Close");
             Assert.Contains("TabGroup/tab0/label_GuildName: 青龍幫", run.Screen);
 
+            // The activity tab opens on the money activity (21 56).
             run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+            run.WaitFor("label_DonateCount: 今日運鏢次數：0/3");
             run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab1");
             run.WaitFor("label_Self: 個人貢獻：[FFFFFF]300[-]/1000");
             run.Do("click UIGuild.RobTransport_OnClick TabGroup/tab1/activityLocation/button_RobTransport");
@@ -216,12 +310,47 @@ public class PeopleTests
         }
     }
 
+    // Founder has no guild (this run's server says so: 21 0 answered u8 2) and 20000 money. The guild screen lists
+    // the server's guilds; he applies to one (21 2), which bars founding, and takes it back (21 15); then he founds
+    // his own (21 1: its name and short description), which opens with him its boss.
+    [Fact]
+    public void AGuildIsAppliedToAndFounded()
+    {
+        using (GameRun run = InTownAs("founder", "on 21 0\n    send 21 0 u8 2\n"))
+        {
+            run.Menu("家族");
+            run.WaitFor(GuildRow + "0/Label_GuildName: 白虎堂");
+            Assert.Contains("GuildApply/label_ApplyNum: 0 / 5", run.Screen);
+            run.Do("click UIGuild.Apply_OnClick " + GuildRow + "0/SpriteBG");
+            Assert.Equal(Hex((ushort)2, (uint)3002), run.WaitReceived(21, 2));
+            run.WaitFor("GuildApply/label_ApplyNum: 1 / 5");
+            Assert.Contains(GuildRow + "0/Label_Apply: 已申請", run.Screen);
+            run.Do("click UIGuild.CreatGuild_Onclick GuildApply/button_Creat");
+            Assert.Contains("label_Message: 申請加入家族期間無法建立家族", run.Screen);
+            run.Do("click UIGuild.Apply_OnClick " + GuildRow + "0/SpriteBG");
+            Assert.Equal(Hex((uint)3002), run.WaitReceived(21, 15));
+            run.WaitFor("GuildApply/label_ApplyNum: 0 / 5");
+
+            run.Do("click UIGuild.CreatGuild_Onclick GuildApply/button_Creat");
+            run.Do("type UIInputBox.sprite_BG/input_Value 飛鷹堡");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            run.Do("type UIInputBox.sprite_BG/input_Value 鷹擊長空");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            Assert.Equal(Hex("飛鷹堡", "鷹擊長空"), run.WaitReceived(21, 1));
+            run.WaitFor("TabGroup/tab0/label_GuildName: 飛鷹堡");
+            Assert.Contains("Grid/Item0/Label_GuildJob: 族長", run.Screen);
+            Assert.Contains("label_BtnQuitGuild: 解散家族", run.Screen);
+            Assert.Contains("label_Money: 10,000", run.Screen);
+        }
+    }
+
     /// <summary>The guild's location activity (UIMain's 家族, the activity tab, its location tab).</summary>
     static void GuildLocation(GameRun run)
     {
         run.Menu("家族");
-        run.WaitFor("label_DonateCount: ");
+        run.WaitFor("TabGroup/tab0/label_GuildName: ");
         run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+        run.WaitFor("label_DonateCount: ");
         run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab1");
         run.WaitFor("label_GPS: 尚未進入據點");
     }
@@ -315,11 +444,8 @@ public class PeopleTests
     [Fact]
     public void InnServesItsGuestsAndCallsNewOnes()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = InTownAs("innkeeper"))
         {
-            run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
-            run.Login("innkeeper", "secret1");
             run.Menu("客棧");
             run.WaitFor("[UIInn]");
             run.Do("click UIInn.Tab_OnClick Tabs/Tab0");
@@ -357,6 +483,8 @@ public class PeopleTests
             run.Do("click UIInn.IllustratedNpc_OnClick tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Point");
             Assert.Contains("functionTab0/lable_NpcDescription: 江南名妓，琴藝無雙。", run.Screen);
             Assert.Contains("functionTab0/label_NextStar: 3 / 20", run.Screen);
+            // The town's red dots read the black market's counts of his login (kind 21).
+            Assert.DoesNotContain("KeyNotFoundException", run.Log);
         }
     }
 
