@@ -641,7 +641,7 @@ public class UIActivity_HonorGift : UIController
             UIs.OpenWaitUI<UICheckBox>(
                 Text.Get(817),
                 string.Format(Text.Get(52830), HonorMoney_price),
-                Text.Get(801), Text.Get(802), string.Empty, GiftCheckCallback
+                Text.Get(801), Text.Get(802), string.Empty, new UICheckBox.CheckCallback(GiftCheckCallback)
                 );
         }
         else if (GiftCursor == EUISell.HonorGiftGold)
@@ -649,7 +649,7 @@ public class UIActivity_HonorGift : UIController
             UIs.OpenWaitUI<UICheckBox>(
                 Text.Get(817),
                 string.Format(Text.Get(52831), HonorGold_price),
-                Text.Get(801), Text.Get(802), string.Empty, GiftCheckCallback
+                Text.Get(801), Text.Get(802), string.Empty, new UICheckBox.CheckCallback(GiftCheckCallback)
                 );
         }
     }
@@ -1186,7 +1186,7 @@ public class UIActivity_HonorGift : UIController
             UIs.OpenWaitUI<UICheckBox>(
                 Text.Get(817),
                 string.Format(Text.Get(tempValue), BetCoin, GetNewBetRateNum(BetType.Bet1, 1, 1)),
-                Text.Get(801), Text.Get(802), string.Empty, BitCheckCallback
+                Text.Get(801), Text.Get(802), string.Empty, new UICheckBox.CheckCallback(BitCheckCallback)
                 );
         }
         else if (BetCursor == BetType.Bet3)
@@ -1206,7 +1206,7 @@ public class UIActivity_HonorGift : UIController
             UIs.OpenWaitUI<UICheckBox>(
                 Text.Get(817),
                 string.Format(Text.Get(tempValue), BetCoin, GetNewBetRateNum(BetType.Bet3, 3, 3), GetNewBetRateNum(BetType.Bet3, 3, 2), GetNewBetRateNum(BetType.Bet3, 3, 1)),
-                Text.Get(801), Text.Get(802), string.Empty, BitCheckCallback
+                Text.Get(801), Text.Get(802), string.Empty, new UICheckBox.CheckCallback(BitCheckCallback)
                 );
         }
     }
