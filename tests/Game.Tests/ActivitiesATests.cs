@@ -6,7 +6,8 @@ using Xunit;
 // Jobs 31 and 32 (the activity list, its guide and end screen; 3V3, the stronghold contest and its defense, the
 // black board, drawing lots, the cups, the endless tower, the feast, the honor gifts, the OX quiz), run as a player
 // runs them from the town, on the replies of stubs/GameServer/replies/35-activitiesA.txt and the activities of
-// src/Tools/tables/ActivityData_C.txt (3101-3199, 10000). Hero is level 1 with 1000 money, 5 淬體丹 and a 布陣令.
+// src/Tools/tables/ActivityData_C.txt (3101-3199, 10000). Hero is level 1 with 1000 money, 100 cash (gold), 5 淬體丹
+// and a 布陣令.
 public class ActivitiesATests
 {
     const string Tags = "panel_Tag/scrollController_Tag/";
@@ -121,6 +122,14 @@ public class ActivitiesATests
             Assert.Contains("label_CurrentRank: 我的排名：120", run.Screen);
             Assert.Contains("label_RankReward: 排名獎勵：300", run.Screen);
             Assert.Contains("label_LeftTimes: 剩餘次數：5", run.Screen);
+            // The record, and back to the challengers.
+            run.Do("click UIActivity_BlackBoard.Record_OnClick Record");
+            run.WaitFor("scrollController_Record/Item1/Label_Name: WuSong");
+            Assert.Contains("scrollController_Record/Item0/Label_Kind: 挑戰", run.Screen);
+            Assert.Contains("scrollController_Record/Item0/Label_Rank: 99", run.Screen);
+            Assert.Contains("scrollController_Record/Item1/Label_Kind: 被挑戰", run.Screen);
+            run.Do("click UIActivity_BlackBoard.Record_OnClick Record");
+            Assert.DoesNotContain("scrollController_Record/", run.Screen);
 
             // No challenger chosen: refused. A new list within 4 seconds: refused, none asked.
             run.Do("click UIActivity_BlackBoard.Start_OnClick Start");
@@ -309,6 +318,28 @@ public class ActivitiesATests
     }
 
     [Fact]
+    public void LotIsDrawnForGold()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.Equal("01", Start(run, "趣味", "元寶求籤", 22, 23));
+            run.WaitFor("mTabGO0/mMoney: 擁有元寶：100");
+            run.Do("click UIActivity_DrawLots.Box_OnClick mTabGO0/Box");
+            Assert.Contains("mTabGO0/mCheckBox/mCheckContext: 是否花費10元寶求一支籤？", run.Screen);
+            // The price (EUISell 71, gold, 10) and the draw; the box shakes out gold.
+            run.Do("click UIActivity_DrawLots.CheckOk_OnClick mTabGO0/mCheckBox/CheckOk");
+            Assert.Equal("01", run.WaitReceived(22, 24));
+            Assert.Equal("47010A000000", run.WaitReceived(5, 90));
+            run.WaitFor("mTabGO0/mMoney: 擁有元寶：90");
+            Assert.Contains("mTabGO0/mLastPlayer: 上次求籤：Hero", run.Screen);
+            run.Do("click UIActivity_DrawLots.SubTab_OnClick tab_Billboard");
+            Assert.Equal("0101000000", run.WaitReceived(22, 25));
+            run.WaitFor("Item1/Item/label_th: 第2名 Hero");
+            Assert.Contains("Item0/Item/label_Money: 50元寶", run.Screen);
+        }
+    }
+
+    [Fact]
     public void CupsEndTheStreakWithItsPrizeAndTheDayPlayTakesTheDot()
     {
         using (GameRun run = GameRun.InTown())
@@ -390,6 +421,55 @@ public class ActivitiesATests
             run.Do("click UIActivity_HonorGift.GiftFree_OnClick Sprite_HonorShop/GiftFree");
             Assert.Contains("label_Message: 今日購買次數已達上限", run.Screen);
             Assert.Equal(1, run.Count("5 90"));
+
+            // The money gift (87, 100 money) and the gold one (88, 20 gold), each after its confirmation.
+            run.Do("click UIActivity_HonorGift.GiftMoney_OnClick Sprite_HonorShop/GiftMoney");
+            Assert.Contains("label_Content: 是否花費100金幣獻禮？", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("570064000000", run.WaitReceived(5, 90));
+            run.WaitFor("Sprite_HonorShop/GiftMoney/Label_HonorMoneyNum: 剩餘2次");
+            run.Do("click UIActivity_HonorGift.GiftGold_OnClick Sprite_HonorShop/GiftGold");
+            Assert.Contains("label_Content: 是否花費20元寶獻禮？", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("580014000000", run.WaitReceived(5, 90));
+            run.WaitFor("Sprite_HonorShop/GiftGold/Label_HonorGoldNum: 剩餘0次");
+            Assert.Contains("Sprite_HonorShop/Label_HaveHonorPrice: 70", run.Screen);
+        }
+    }
+
+    // Bets are taken in the first ten days of the month (the server's day 5 here, with 150 honor): one pick from the
+    // champions of leaderboard 15 for 100 honor, after its confirmation.
+    [Fact]
+    public void HonorBetIsPlacedOnAChampionInTheMonthsFirstDays()
+    {
+        const string login = "str \"hero\" str \"secret1\" u8 0 date now date 2024-01-01T00:00:00\n    use town\n";
+        using (GameRun run = GameRun.InTown(change: (file, text) => file != "50-login.txt" ? text : text.Replace(login,
+            login.Replace("date now", "date 2026-03-05T12:00:00") + "    send 3 0 u16 36 u8 1 u32 150\n")))
+        {
+            Start(run, "趣味", "榮譽獻禮", 20, 38);
+            run.WaitFor("Sprite_HonorShop/Label_HaveHonorPrice: 150");
+            run.Do("click UIActivity_HonorGift.GroupTag2_OnClick sprite_GroupTag2");
+            Assert.Equal("0F01000000", run.WaitReceived(19, 2));
+            run.WaitFor("Sprite_BitBG/BitTitle/Label_Bit1: 尚未押注");
+            run.Do("click UIActivity_HonorGift.BitTitle_OnClick Sprite_BitBG/BitTitle");
+            string rows = "Panel_SelectBit/panel_List/scrollController/";
+            Assert.Contains(rows + "Item0/Label_Name: Lin - 本機伺服器", run.Screen);
+            Assert.Contains(rows + "Item4/Label_Name: Zhao - 本機伺服器", run.Screen);
+
+            // No pick yet: refused. WuSong picked, 100 honor staked at three times.
+            run.Do("click UIActivity_HonorGift.Bet1_OnClick Panel_SelectBit/Bet1");
+            Assert.Contains("label_Message: 請先選擇押注對象", run.Screen);
+            run.Do("click UIActivity_HonorGift.LoserRole_OnClick " + rows + "Item1/Sprite_BG");
+            Assert.Contains("Panel_SelectBit/Sprite_Select1/label_SelectName1: WuSong", run.Screen);
+            run.Do("click UIActivity_HonorGift.Bet1_OnClick Panel_SelectBit/Bet1");
+            Assert.Contains("label_Content: 押注100榮譽於所選對象，賠率3倍，確定嗎？", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            // The single pick, 100, one: server 1, role 2002.
+            Assert.Equal("0164000000010100D2070000", run.WaitReceived(24, 67));
+            run.WaitFor("Sprite_Bit1Title/Label_Bit1_Name: WuSong");
+            Assert.Contains("Sprite_Bit1ConutBG/Label_Bit1ConutRate: 賠率：3倍", run.Screen);
+            Assert.Contains("Sprite_HonorShop/Label_HaveHonorPrice: 50", run.Screen);
+            Assert.DoesNotContain("Label_Bit1: 尚未押注", run.Screen);
         }
     }
 
@@ -404,6 +484,17 @@ public class ActivitiesATests
             Assert.Contains("mNo: 第1題", run.Screen);
             Assert.Contains("mGO0/mName: Hero", run.Screen);
             Assert.Contains("mGO1/mName: Lin", run.Screen);
+            // A ready line over the role, then a face in its place.
+            run.Do("click UIActivity_OOXX.Msg_OnClick Msg");
+            run.Do("click UIActivity_OOXX.Msg_1_OnClick defMessage/Msg_1");
+            Assert.Equal("01", run.WaitReceived(23, 11));
+            run.WaitFor("mGO0/mGhatGO/mChat: 我好緊張");
+            run.Do("click UIActivity_OOXX.Emote_OnClick Emote");
+            run.Do("click UIActivity_OOXX.Emote_2_Onclick defEmote/Emote_2");
+            Assert.Equal("02", run.WaitReceived(23, 6));
+            for (int i = 0; i < 10 && run.Screen.Contains("mChat: 我好緊張"); i++)
+                run.Do("wait 2");
+            Assert.DoesNotContain("mChat: 我好緊張", run.Screen);
 
             // Right: Lin, wrong, is out. Question 2 is judged as the role stands (O): wrong, forgiven.
             run.Do("click UIActivity_OOXX.O_Onclick mO");
@@ -423,6 +514,22 @@ public class ActivitiesATests
             for (int i = 0; i < 50 && run.Screen.Contains("[UIActivity_OOXX]"); i++)
                 run.Do("wait 10");
             Assert.DoesNotContain("[UIActivity_OOXX]", run.Screen);
+        }
+    }
+
+    // 群英會 (level 30) at level 32 (account innkeeper): the feast opens on it.
+    [Fact]
+    public void HeroesFeastOpensFromLevelThirty()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
+            run.Login("innkeeper", "secret1");
+            run.WaitFor("[UIMain]");
+            Assert.Equal("7E0C", Start(run, "限時", "群英會", 22, 16));
+            run.WaitFor("[UIActivity_Feast]");
+            run.WaitReceived(22, 17, 600);
         }
     }
 }

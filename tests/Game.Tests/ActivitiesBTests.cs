@@ -55,7 +55,7 @@ public class ActivitiesBTests
             Assert.Contains("label_LeftTimes: 剩餘次數：3", run.Screen);
 
             run.Do("click UIActivity_Warrior.Stage_OnClick sprite_Stage1");
-            run.Do("click UIActivity_Warrior.Start_OnClick");
+            run.Do("click UIActivity_Warrior.Start_OnClick Start");
             // 3207, no items, the second stage 3212, formation 1, no friend, no assistant.
             Assert.Equal("870C00028C0C010000000000", run.WaitReceived(20, 1));
             run.WaitFor("label_Content1: 勇闖第2關");
@@ -67,24 +67,27 @@ public class ActivitiesBTests
         }
     }
 
-    // With no plays left the start asks the price of one more (5 98, EUISell 3 Blows); at VIP 0, whose limit is 0,
-    // a play can't be bought.
+    // With no plays left the start asks the price of one more (5 98, EUISell 3 Blows); at VIP 0, which may buy one a
+    // day (VipData_C), none bought yet: it is bought after its confirmation, and the play is there.
     [Fact]
-    public void WarriorChallengeWithNoPlaysLeftCannotBuyOneAtVipZero()
+    public void WarriorChallengeWithNoPlaysLeftBuysOneWithinTheVipLimit()
     {
         WithReplies(@"
 on 20 2 at 0 u16 3207
     send 20 2 u16 3207 u8 0
 on 5 98 at 1 u8 3
-    send 5 98 u8 1 u8 1 u16 3 u8 0 i32 50 i32 0 u8 0
+    send 5 98 u8 1 u8 1 u16 3 u8 0 i32 20 i32 0 u8 0
 ", run =>
         {
             Start(run, "勇悍之戰");
             run.WaitFor("label_LeftTimes: 今日次數已用完");
-            run.Do("click UIActivity_Warrior.Start_OnClick");
+            run.Do("click UIActivity_Warrior.Start_OnClick Start");
             run.WaitReceived("5 98 0103");
-            run.WaitFor("label_Message: 今日購買次數已達上限");
-            Assert.DoesNotContain("[UICheckBox]", run.Screen);
+            run.WaitFor("label_Content: 是否購買一次挑戰？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            // EUISell 3, kind 0, 20 cash, activity 3207, 0.
+            Assert.Equal("030014000000870C000000000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_LeftTimes: 剩餘次數：1");
             Assert.Equal(0, run.Count("20 1"));
         });
     }
@@ -135,23 +138,23 @@ on 20 2 at 0 u16 3208
             Assert.Contains("label_WeakWeapon: 弱敵（未知）", run.Screen);
             Assert.Contains("label_ResetTimes: 剩餘重置次數：1", run.Screen);
 
-            run.Do("click UIActivity_ThroughStage.Start_OnClick");
+            run.Do("click UIActivity_ThroughStage.Start_OnClick sprite_Start");
             Assert.Contains("label_Message: 請先選擇對手", run.Screen);
             // The chest opens after the fifth stage only.
-            run.Do("click UIActivity_ThroughStage.Reward_OnClick");
+            run.Do("click UIActivity_ThroughStage.Reward_OnClick sprite_Reward");
             Assert.Contains("label_Content: 通過全部五關後才能領取寶箱", run.Screen);
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal(0, run.Count("20 1") + run.Count("20 5"));
             // A reset, confirmed, starts the five stages over.
-            run.Do("click UIActivity_ThroughStage.Reset_OnClick");
+            run.Do("click UIActivity_ThroughStage.Reset_OnClick sprite_Reset");
             Assert.Contains("label_Content: 確定要重置過關斬將嗎？", run.Screen);
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived(20, 6);
             run.WaitFor("label_Progress: 目前進度：第0關");
             Assert.Contains("label_ResetTimes: 剩餘重置次數：0", run.Screen);
 
-            run.Do("click UIActivity_ThroughStage.Weak_OnClick");
-            run.Do("click UIActivity_ThroughStage.Start_OnClick");
+            run.Do("click UIActivity_ThroughStage.Weak_OnClick sprite_Weak");
+            run.Do("click UIActivity_ThroughStage.Start_OnClick sprite_Start");
             // 3205, no items, formation 1, the weak one.
             Assert.Equal("850C000101", run.WaitReceived(20, 1));
             run.WaitFor("label_Content1: 過關斬將第3關");
@@ -174,6 +177,14 @@ on 20 2 at 0 u16 3208
             Assert.Contains("Item0/Label_Hurt: 5,000", run.Screen);
             Assert.Contains("Item1/Label_Rank: 第2名", run.Screen);
             Assert.Matches(@"label_Time: 剩餘時間 9:\d\d", run.Screen);
+
+            // A boost: its price (5 98, EUISell 19), then bought (19, kind 0, 10 cash, activity 3203, 0).
+            run.Do("click UIActivity_PublicEnemy.Enhance_OnClick Enhance");
+            run.WaitFor("label_Content: 花費10元寶鼓舞士氣，提升傷害？");
+            Assert.Contains("0113", run.Received.Where(r => r.StartsWith("5 98 ")).Select(r => r.Substring(5)));
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("13000A000000830C000000000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_Enhance: 鼓舞 3/10");
 
             run.Do("click UIActivity_PublicEnemy.Start_OnClick Start");
             // 3203, no items, formation 1.
@@ -229,9 +240,9 @@ on 20 2 at 0 u16 3203
             Assert.Contains("積分：350", run.Screen);
             Assert.Contains("累計勝場：12（每日勝場上限10）", run.Screen);
             Assert.Contains("Start/label_Start: 開始配對", run.Screen);
-            run.Do("click UIActivity_PVP.Rule_OnClick");
+            run.Do("click UIActivity_PVP.Rule_OnClick sprite_Rule");
             Assert.Contains("label_Title: 規則", run.Screen);
-            run.Do("click UIActivity_PVP.Info_OnClick");
+            run.Do("click UIActivity_PVP.Info_OnClick sprite_Info");
 
             run.Do("click UIActivity_PVP.Start_OnClick Start");
             Assert.Equal("01", run.WaitReceived(24, 11));
@@ -264,8 +275,9 @@ on 5 98 at 1 u8 78
             run.Do("click UIActivity_PVP.Start_OnClick Start");
             run.WaitFor("label_Content: 花費30元寶購買本賽季的門票？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
-            // EUISell 78, kind 0, 30 cash.
+            // EUISell 78, kind 0, 30 cash. Bought, the start matches.
             Assert.Equal("4E001E000000", run.WaitReceived(5, 90));
+            run.WaitFor("Start/label_Start: 開始配對");
             Assert.Equal(0, run.Count("24 11"));
         });
     }
@@ -284,7 +296,7 @@ on 24 11
             run.WaitFor("Start/label_Start: 開始配對");
             run.Do("click UIActivity_PVP.Start_OnClick Start");
             run.WaitFor("panel_Wait/label_WaitTime: 配對中 00:0");
-            run.Do("click UIActivity_PVP.Close_OnClick Close");
+            run.Do("click UIActivity_PVP.Close_OnClick panel_Wait/sprite_WaitClose");
             run.WaitReceived(24, 13);
             run.WaitCount("24 1", 2);
             WaitGone(run, "label_WaitTime");
@@ -401,10 +413,10 @@ on 20 2 at 0 u16 3206
         }
     }
 
-    // A voyage whose crew has fallen (the last event's front man past the twelve) is lost: the result offers a paid
-    // continue and the fall back.
+    // A voyage on the hard route whose crew has fallen (the last event's front man past the twelve) is lost: the result
+    // offers a paid continue and the fall back.
     [Fact]
-    public void BattleShipLostVoyageOffersToContinue()
+    public void BattleShipLostVoyageOnTheHardRouteOffersToContinue()
     {
         WithReplies(@"
 on 20 83
@@ -413,10 +425,17 @@ on 20 83
         {
             run.Menu("戰船遠征");
             run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
-            run.Do("click UIBattleShip.OnClick_EnterNormal rootObj_Intro/EnterNormal");
+            run.Do("click UIBattleShip.OnClick_EnterHard rootObj_Intro/EnterHard");
+            Assert.Equal("02", run.WaitReceived(20, 81));
+            run.WaitFor("label_Mode: 困難航線");
+            // Its stops (20 81's answer): the first stop's hint.
+            run.Do("click UIBattleShip.OnClick_StageSpot rootObj_ShipBase/Spot1");
+            Assert.Contains("hint_Label_Name: 海盜船", run.Screen);
             run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
             run.Do("click UIBattleShip.OnClick_AutoSelect rootObj_Select/AutoSelect");
+            run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
             run.Do("click UIBattleShip.OnClick_StartJourny rootObj_Select/StartJourny");
+            Assert.Equal("02010100", run.WaitReceived(20, 82));
             run.WaitFor("label_ResultBtn: 航行失敗");
             run.Do("click UIBattleShip.OnClick_ResultBtn rootObj_ShipUpper/rootObj_SelectBtnGroup/Result");
             Assert.Contains("label_Content: 是否花費元寶繼續航行？", run.Screen);
@@ -441,7 +460,7 @@ on 20 83
             run.WaitReceived("5 98 0144");
             WaitGone(run, "[UIWaiting]");
 
-            run.Do("click UIActivity_SingleTransport.RefreshGood_OnClick");
+            run.Do("click UIActivity_SingleTransport.RefreshGood_OnClick button_RefreshGoodObj");
             Assert.Contains("label_Content: 花費20元寶刷新貨物？", run.Screen);
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // EUISell 68, kind 0, 20 cash, activity 3204, 0.
@@ -450,7 +469,7 @@ on 20 83
             Assert.Contains("label_Location: 0 / 3000", run.Screen);
 
             // The phone's location is off: the trip can't set out.
-            run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick");
+            run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick sprite_transportButton");
             Assert.Contains("label_Message: 請先開啟定位服務", run.Screen);
             Assert.Equal(0, run.Count("20 1"));
         }
@@ -467,7 +486,7 @@ on 20 83
             Start(run, "單人運鏢");
             run.WaitFor("[UIActivity_SingleTransport]");
             run.Do("location 25.03 121.56");
-            run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick");
+            run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick sprite_transportButton");
             Assert.Contains("lable_GetGps: 正在取得出發點的位置…", run.Screen);
             Assert.Equal("840C00D8DA0100C661000000000000", run.WaitReceived(20, 1));
             run.WaitFor("label_RunHourse: 出發了！");
@@ -478,7 +497,7 @@ on 20 83
 
             // 0.01 degree north and east: 1414 m, 1000 at most.
             run.Do("location 25.04 121.57");
-            run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick");
+            run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick sprite_transportButton");
             run.WaitFor("label_Content: 這趟共走了1000米，確定結束運送嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitCount("20 1", 2);
@@ -490,43 +509,39 @@ on 20 83
         }
     }
 
-    // UIMissMa, by the server's commands in the town (2 3): the black board's challenge (kind 40; its button opens
-    // the list on 英雄榜 and starts it, 20 2) and the offline energy (kind 42), which a role still in the new-hand
-    // lessons (common flag 28 unset, as hero's) does not see; and the mysterious man of 天下第一 (24 1's last flag:
-    // its button opens the PVP's info).
+    // UIMissMa, opened by the server's commands that account wanderer's login brings: the mysterious man of 天下第一
+    // (24 1's last flag; 確定 opens the PVP's info), then in the town (2 3) the black board's challenge (kind 40; 前往
+    // opens the list on 英雄榜 and starts it, 20 2) and the energy saved while away (kind 42), given up.
     [Fact]
     public void MissMaDialogsAnswerThroughTheirCallers()
     {
-        WithReplies(@"
-on 15 31
-    send 15 31 u8 0 u16 0
-    send 2 3 u8 42
-    send 2 3 u8 40
-on 24 1
-    send 24 1 bool true u8 3 u32 350 u16 12 u8 1 u8 0 u8 10 bool true
-", run =>
+        using (GameRun run = new GameRun())
         {
-            run.WaitFor("[UIMissMa]");
-            Assert.Contains("label_Title: 英雄榜", run.Screen);
-            Assert.Contains("label_Message: 有人在英雄榜上向你挑戰，要去應戰嗎？", run.Screen);
-            Assert.Contains("label_Button1: 前往", run.Screen);
-            Assert.DoesNotContain("label_Button2", run.Screen);
-            run.Do("click UIMissMa.MissMaButton1_OnClick");
-            Assert.Equal("1F0C", run.WaitReceived(20, 2));
-            run.WaitFor("[UIActivity_BlackBoard]");
-            Assert.DoesNotContain("[UIMissMa]", run.Screen);
-            Assert.DoesNotContain("離線體力", run.Screen);
-            run.Do("click UIActivity_BlackBoard.Close_OnClick Close");
-            run.Do("click UIActivity.Close_OnClick Close");
-
-            Start(run, "天下第一");
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
+            run.Login("wanderer", "secret1");
             run.WaitFor("label_Title: 神秘人");
             Assert.Contains("label_Button1: 確定", run.Screen);
             Assert.DoesNotContain("[UIActivity_PVP]", run.Screen);
-            run.Do("click UIMissMa.MissMaButton1_OnClick");
+            run.Do("click UIMissMa.MissMaButton1_OnClick label_Button1");
             run.WaitFor("[UIActivity_PVP]");
             Assert.Contains("積分：350", run.Screen);
-            Assert.DoesNotContain("[UIMissMa]", run.Screen);
-        });
+
+            run.WaitFor("label_Title: 英雄榜");
+            Assert.Contains("label_Message: 有人在英雄榜上向你挑戰，要去應戰嗎？", run.Screen);
+            Assert.Contains("label_Button1: 前往", run.Screen);
+            Assert.DoesNotContain("label_Button2", run.Screen);
+            run.Do("click UIMissMa.MissMaButton1_OnClick label_Button1");
+            Assert.Equal("1F0C", run.WaitReceived(20, 2));
+            run.WaitFor("[UIActivity_BlackBoard]");
+
+            run.WaitFor("label_Title: 離線體力");
+            Assert.DoesNotContain("label_Button1", run.Screen);
+            run.Do("click UIMissMa.MissMaButton3_OnClick label_Button3");
+            Assert.Contains("label_Content: 放棄後這些體力就沒有了，確定不要嗎？", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitReceived(2, 51);
+            WaitGone(run, "[UIMissMa]");
+        }
     }
 }
