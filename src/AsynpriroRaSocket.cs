@@ -253,7 +253,8 @@ public class AsynpriroRaSocket
     {
         try
         {
-            socket = (Socket)ar.AsyncState;
+            // The callback of a socket that a newer connection has replaced leaves that connection alone.
+            if (ar.AsyncState != socket) return;
             socket.EndConnect(ar);
 
             lock (sendBufferLock)
@@ -270,14 +271,14 @@ public class AsynpriroRaSocket
             {
                 errorCode = ex.SocketErrorCode;
                 Debug.LogWarning("ConnectCallback SocketException");
-                currentStatus = ENetStatus.Error;
+                if (ar.AsyncState == socket) currentStatus = ENetStatus.Error;
             }
         }
         catch (Exception ex)
         {
             errorCode = (SocketError)(-1);
             Debug.LogWarning("ConnectCallback Exception : " + ex.Message);
-            currentStatus = ENetStatus.Error;
+            if (ar.AsyncState == socket) currentStatus = ENetStatus.Error;
         }
     }
 
@@ -326,7 +327,8 @@ public class AsynpriroRaSocket
     {
         try
         {
-            socket = (Socket)ar.AsyncState;
+            // The callback of a socket that a newer connection has replaced leaves that connection alone.
+            if (ar.AsyncState != socket) return;
             int sent = socket.EndSend(ar);
             if (sent > 0)
             {
@@ -346,14 +348,14 @@ public class AsynpriroRaSocket
             {
                 errorCode = ex.SocketErrorCode;
                 Debug.LogWarning("SendCallback SocketException");
-                currentStatus = ENetStatus.Error;
+                if (ar.AsyncState == socket) currentStatus = ENetStatus.Error;
             }
         }
         catch (Exception ex)
         {
             errorCode = (SocketError)(-1);
             Debug.LogWarning("SendCallback Exception : " + ex.Message);
-            currentStatus = ENetStatus.Error;
+            if (ar.AsyncState == socket) currentStatus = ENetStatus.Error;
         }
     }
 
@@ -384,7 +386,8 @@ public class AsynpriroRaSocket
     {
         try
         {
-            socket = (Socket)ar.AsyncState;
+            // The callback of a socket that a newer connection has replaced leaves that connection alone.
+            if (ar.AsyncState != socket) return;
             int received = socket.EndReceive(ar);
             // No bytes: the server closed the connection, which ends the connection as a reset does.
             if (received == 0)
@@ -404,14 +407,14 @@ public class AsynpriroRaSocket
             {
                 errorCode = ex.SocketErrorCode;
                 Debug.LogWarning("ReceiveCallback SocketException");
-                currentStatus = ENetStatus.Error;
+                if (ar.AsyncState == socket) currentStatus = ENetStatus.Error;
             }
         }
         catch (Exception ex)
         {
             errorCode = (SocketError)(-1);
             Debug.LogWarning("ReceiveCallback Exception : " + ex.Message);
-            currentStatus = ENetStatus.Error;
+            if (ar.AsyncState == socket) currentStatus = ENetStatus.Error;
         }
     }
 

@@ -33,9 +33,41 @@ public class AccountTests
             run.Do("type UILogin.login/input_Password wrongpw1");
             run.Do("click UILogin.Login_OnClick login/sprite_Login");
             Assert.Equal(LoginBody(0, "hero", "wrongpw1"), run.WaitReceived(1, 1));
-            run.WaitFor("label_Message: 密碼需為6到20個英文字母、數字或底線");
+            run.WaitFor("label_Message: 密碼不正確，密碼需為6到20個英文字母、數字或底線");
             Assert.Contains("login/input_Account = \"hero\"", run.Screen);
             Assert.DoesNotContain("serverList/", run.Screen);
+        }
+    }
+
+    // Ten times in a row, through the login screen: a refused login, then the right one, to the town; then the
+    // server goes down and the disconnect dialog's 離開 goes back to the login screen. The refused login's
+    // connection stays open and the next login replaces it: what the old socket still reports (its receive
+    // ended) must leave the new connection alone.
+    [Fact]
+    public void ARefusedLoginThenTheRightOneTenTimesInARow()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
+            for (int login = 1; login <= 10; login++)
+            {
+                run.WaitFor("[UILogin]");
+                run.Do("type UILogin.login/input_Account hero");
+                run.Do("type UILogin.login/input_Password wrongpw1");
+                run.Do("click UILogin.Login_OnClick login/sprite_Login");
+                run.WaitFor("label_Message: 密碼不正確");
+                run.Login("hero", "secret1");
+                run.WaitCount("4 12", login);
+                Assert.DoesNotContain("[UICheckBox]", run.Screen);
+
+                run.StopServer();
+                run.WaitFor("label_Button_2: 離開");
+                run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
+                run.StartServer();
+                WaitListening(ServerPort(run));
+            }
+            Assert.DoesNotMatch("(?m)^(Exception|Error): (?!Start )", run.Log);
         }
     }
 
@@ -52,7 +84,9 @@ public class AccountTests
             run.Do("click UILogin.Login_OnClick login/sprite_Login");
             run.WaitFor("serverList/label_Choosed: 本機伺服器");
             run.Do("click UILogin.Choose_OnClick serverList/sprite_Choose");
+            Assert.Contains("scrollView_Server/Grid/Item0/Label_Name: 本機伺服器", run.Screen);
             run.Do("click UILogin.Server_OnClick serverList/sprite_ServerBG/scrollView_Server/Grid/Item0/Sprite_BG");
+            Assert.DoesNotContain("scrollView_Server/", run.Screen);
             run.Do("click UILogin.ServerListLogin_OnClick serverList/sprite_Enter");
             run.WaitFor("[UIMain]");
             run.WaitFor("_HUD/label_Name: Hero");
@@ -68,8 +102,7 @@ public class AccountTests
             // It comes back; 重新連線 logs in again (ELogin.Reconnect) and enters the town again: its stage loads and
             // the client says so (4 12).
             run.StartServer();
-            string port = Regex.Match(Encoding.UTF8.GetString(run.patchFiles["1/ResourcesAndroid/ServerList.txt"]), "\"port\": (\\d+)").Groups[1].Value;
-            WaitListening(int.Parse(port));
+            WaitListening(ServerPort(run));
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             for (int waited = 0; run.Received.Count(r => r.StartsWith("4 12 ")) < 2; waited += 10)
             {
@@ -79,6 +112,27 @@ public class AccountTests
             Assert.Equal("1 1 " + LoginBody(3, "hero", "secret1"), run.Received.Last(r => r.StartsWith("1 1 ")));
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
         }
+    }
+
+    // The server sends "traveller" on to server 1 (1 19): the client drops its connection, connects again and logs in
+    // with ELogin.Redirect, to the town.
+    [Fact]
+    public void ARedirectedLoginReachesTheTown()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
+            run.Login("traveller", "secret1");
+            run.WaitCount("4 12", 1);
+            Assert.Equal("1 1 " + LoginBody(4, "traveller", "secret1"), run.Received.Last(r => r.StartsWith("1 1 ")));
+            Assert.Equal(3, run.Count("1 1"));
+        }
+    }
+
+    static int ServerPort(GameRun run)
+    {
+        return int.Parse(Regex.Match(Encoding.UTF8.GetString(run.patchFiles["1/ResourcesAndroid/ServerList.txt"]), "\"port\": (\\d+)").Groups[1].Value);
     }
 
     static void WaitListening(int port)
