@@ -1714,7 +1714,19 @@ public struct RewardData
         if (kind == EReward.LuckyBag && Singleton<Data>.Inst.luckyBagData.ContainsKey(luckyBagId))
             return Text.Get(Singleton<Data>.Inst.luckyBagData[luckyBagId].name);
         string name = Function.GetItemName(itemId, withColor);
-        return string.IsNullOrEmpty(name) ? kind.ToString() : name;
+        if (!string.IsNullOrEmpty(name))
+            return name;
+        // The currencies, named as the other screens name them.
+        switch (kind)
+        {
+            case EReward.Money:
+                return Text.Get(581);
+            case EReward.Cash:
+                return Text.Get(846);
+            case EReward.Exp:
+                return Text.Get(97100);
+        }
+        return kind.ToString();
     }
 
     public Color GetColor()
@@ -2255,7 +2267,7 @@ public enum TeamMsg : byte
     CSCheckPassword = 30,
     CSReady = 34,
     CSFinishDebate = 35,
-    CSLeaveTeam = 41,
+    CSLeaveTeam = 43,
     CSAcceptInvite = 45,
 }
 

@@ -57,17 +57,19 @@ public class BattleTests
             Assert.Contains("label_Exp: 80", run.Screen);
             Assert.Contains("label_Hint: 請翻開3張卡牌（可得3張）", run.Screen);
 
-            // Leaving waits for the three picks; a fourth card stays shut.
-            run.Do("click UIStageEnd.Exit_OnClick");
+            // Leaving waits for the three picks (the exit shows then, the mask does nothing); a fourth card stays shut.
+            Assert.DoesNotContain("sprite_Exit/Label", run.Screen);
+            run.Do("click UIStageEnd.Mask_OnClick Mask");
             Assert.Equal(0, run.Count("10 9"));
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask2");
-            Assert.Contains("itemWidget_Reward2/label_Name: Money", run.Screen);
+            Assert.Contains("itemWidget_Reward2/label_Name: 金幣", run.Screen);
+            Assert.Contains("itemWidget_Reward2/label_Stack: 200", run.Screen);
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask0");
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask4");
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask1");
             Assert.Equal(3, run.Count("10 7"));
             Assert.Contains("label_CountDown: 翻牌完畢", run.Screen);
-            run.Do("click UIStageEnd.Exit_OnClick");
+            run.Do("click UIStageEnd.Exit_OnClick sprite_Exit");
             run.WaitReceived(10, 9);
 
             run.WaitFor("[UIMain]");
@@ -84,6 +86,34 @@ public class BattleTests
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             run.WaitFor("label_Message: 需要等級10才能進入");
             Assert.Equal(1, run.Count("10 1"));
+        }
+    }
+
+    // At too little energy (3 of stage 1001's 5) the start offers energy for cash (5 98: EUISell 1, 50 cash); bought
+    // (5 90: u8 1, u8 kind, u32 50), it is full and the stage starts. hero is past the tutorial: no lesson is skipped
+    // for him (17 10).
+    [Fact]
+    public void AtTooLittleEnergyTheStageStartOffersEnergyToBuy()
+    {
+        using (GameRun run = GameRun.InTown(change: (file, text) => text.Replace("u16 100                                 # energy\n", "u16 3 # energy\n")))
+        {
+            ProgressTests.CloseLoginNotices(run);
+            run.Menu("關卡");
+            run.WaitFor("[UIPuzzle]");
+            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
+            run.WaitFor("[UIStageStart]");
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            run.WaitReceived("5 98 0101");
+            run.WaitFor("label_Content: 是否花費50元寶購買體力？");
+            Assert.Contains("今日已購買次數：0/1", run.Screen);
+            Assert.Equal(0, run.Count("10 1"));
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitReceived("5 90 010132000000");
+            run.WaitFor("label_Message: 購買體力成功");
+            Assert.Contains("label_Energy: 100/100", run.Screen);
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            Assert.Equal("E9030100000000000000", run.WaitReceived(10, 1));
+            Assert.Equal(0, run.Count("17 10"));
         }
     }
 
@@ -155,6 +185,58 @@ public class BattleTests
             Assert.Contains("label_DonePhase: 擊敗山賊頭目", run.Screen);
             Assert.Contains("label_Achieve[0]: 擊敗山賊頭目", run.Screen);
             Assert.Contains("label_MateName[0]: Lin", run.Screen);
+            // Lin (a girl) and the chief got their models.
+            Assert.DoesNotContain("CombineManager", run.Log);
+        }
+    }
+
+    // With no tries left, Join offers a reset for cash (5 98: EUISell 37, 20 cash; 5 90); then it lists the teams
+    // (10 30), hero joins Lin's (10 45) and leaves it from his seat (10 43, TeamMsg.CSLeaveTeam: u32 role, u8 seat).
+    // In a team of his own he kicks Lin (10 43 too), and closing the screen leaves it (10 43, then 10 35).
+    [Fact]
+    public void DungeonTeamIsJoinedFromTheListAndLeft()
+    {
+        using (GameRun run = GameRun.InTown(change: (file, text) => text.Replace("send 2 3 u8 25 u8 3", "send 2 3 u8 25 u8 0")))
+        {
+            ProgressTests.CloseLoginNotices(run);
+            run.Menu("副本");
+            run.WaitFor("label_Count: 今日次數已用完");
+            run.Do("click UIDungeon.Join_OnClick Join");
+            run.WaitReceived("5 98 0125");
+            run.WaitFor("label_Content: 是否花費20元寶重置副本次數？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitReceived("5 90 250114000000");
+            run.WaitFor("label_Count: 今日剩餘次數 3");
+            Assert.Equal(0, run.Count("10 30"));
+
+            run.Do("click UIDungeon.Join_OnClick Join");
+            Assert.Equal("0000", run.WaitReceived(10, 30));
+            run.WaitFor("Item0/Label_LeaderName: Lin");
+            Assert.Contains("Item0/Label_Number: 1/3", run.Screen);
+            run.Do("click UIDungeonTeam.TeamFunction_OnClick panel_Team/scrollController_Team/Item0/Sprite_Function");
+            // no activity, stage 3001, team 7002, formation 1.
+            Assert.Equal("0000B90B5A1B000001", run.WaitReceived(10, 45));
+            run.WaitFor("label_MateName[1]: Hero");
+            Assert.Contains("MateKick2/Label: 離開", run.Screen);
+            Assert.DoesNotContain("MateKick1/Label", run.Screen);
+            run.Do("click UIDungeonTeam.Kick_OnClick MateKick2");
+            Assert.Equal("E903000002", run.WaitReceived(10, 43));
+            run.WaitFor("Item0/Label_Function: 加入");
+            Assert.DoesNotContain("label_MateName", run.Screen);
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+
+            run.Do("click UIDungeonTeam.Close_OnClick Sprite_Close");
+            run.Do("click UIDungeon.Create_OnClick Create");
+            run.WaitFor("label_MateName[1]: Lin");
+            Assert.Contains("MateKick2/Label: 踢出", run.Screen);
+            run.Do("click UIDungeonTeam.Kick_OnClick MateKick2");
+            Assert.Equal("D107000002", run.WaitReceived(10, 43));
+            run.WaitFor("Item0/Label_Number: 1/3");
+            Assert.DoesNotContain("label_MateName[1]", run.Screen);
+            run.Do("click UIDungeonTeam.Close_OnClick Sprite_Close");
+            run.WaitReceived("10 43 E903000001");
+            run.WaitCount("10 35", 2);
+            Assert.DoesNotContain("[UIDungeonTeam]", run.Screen);
         }
     }
 
@@ -232,6 +314,10 @@ public class BattlePlantTests
             run.WaitFor("label_Message: 山賊頭目現身了！");
             run.WaitFor("label_EnemyLeft: 剩餘敵人：2");
             Assert.Contains("50003(Npc)_HUD/label_Name: 山賊", run.Screen);
+            // The change of phase (10 21, sent waiting) is answered: the stage goes on; the second bandit's model is a copy
+            // of the first's (npc 2001's body).
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+            Assert.DoesNotContain("CombineManager", run.Log);
             run.Do("wait 60");
             run.Do("click UIJoystick.Joystick_OnClick");
             run.WaitReceived("10 22 0400");

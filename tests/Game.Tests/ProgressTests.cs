@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-// Jobs 16-19 (missions, achievements, teaching, hints), run as a player runs them from the town.
+// Jobs 5 and 16-19 (the town; missions, achievements, teaching, hints), run as a player runs them from the town.
 public class ProgressTests
 {
     const string MissionRow = "scrollView_Mission/scrollController/Item0/";
@@ -13,7 +13,7 @@ public class ProgressTests
     {
         run.Do(GameRun.Menu(EUIFunction.Mission));
         run.WaitFor("[UIMission]");
-        run.Do("click UIMission.EventTag_OnClick");
+        run.Do("click UIMission.EventTag_OnClick sprite_EventTag");
         Assert.Contains(MissionRow + "Label_Name: 江湖傳聞", run.Screen);
         Assert.Contains("sprite_TitleBG/label_Done: 進行中 0/5", run.Screen);
         run.Do("click UIMission.MissionGo_OnClick " + MissionRow + "Sprite_Go");
@@ -27,39 +27,71 @@ public class ProgressTests
         Assert.Equal("0401A10F", run.WaitReceived(11, 4));
     }
 
+    // hero is past the tutorial: entering the town shows the daily login reward and the notices, which hold the
+    // town's other pop-ups (rewards, level-ups) until they are closed.
+    internal static void CloseLoginNotices(GameRun run)
+    {
+        run.WaitFor("[UILoginAward]");
+        run.Do("click UILoginAward.Close_OnClick sprite_Close");
+        run.WaitFor("[UIAnnouncement]");
+        run.Do("click UIAnnouncement.Close_OnClick gameObject_Close");
+    }
+
     [Fact]
     public void MissionsAreTakenAndHandedIn()
     {
         using (GameRun run = GameRun.InTown())
         {
+            CloseLoginNotices(run);
             // The main mission from UIMain's quest button: the role goes to the master, whose story sequence
             // shows two lines of UIDialog; then the mission is taken (11 2: Main, slot 1, 101) and is done.
-            run.Do("click UIMain.GetQuest_OnClick");
+            run.Do("click UIMain.GetQuest_OnClick sprite_Quest");
             run.WaitFor("Label_Content: 你來了。江湖險惡，先把基本功練好再說。");
             Assert.Contains("object_title/Label_Title: 師父", run.Screen);
             Assert.Contains("label_Quest: 拜見師父：前往接取", run.Screen);
             Assert.DoesNotContain(run.Received, r => r.StartsWith("11 2 "));
-            run.Do("click UIDialog.Mask_OnClick");
+            run.Do("click UIDialog.Mask_OnClick Mask");
             Assert.Contains("Label_Content: 是，師父！", run.Screen);
-            run.Do("click UIDialog.Mask_OnClick");
+            run.Do("click UIDialog.Mask_OnClick Mask");
             Assert.Equal("00016500", run.WaitReceived(11, 2));
             Assert.DoesNotContain("[UIDialog]", run.Screen);
+            // The quest notice's slide and fade end, and the next notice takes its place.
+            run.WaitFor("label_Quest: 拜見師父：任務進行中");
             // Handed in to the master after his line (11 1) for its reward.
             run.Do("wait 10");
-            run.Do("click UIMain.GetQuest_OnClick");
+            run.Do("click UIMain.GetQuest_OnClick sprite_Quest");
             run.WaitFor("Label_Content: 不錯，有長進。這些盤纏你拿去吧。");
-            run.Do("click UIDialog.Mask_OnClick");
+            run.Do("click UIDialog.Mask_OnClick Mask");
             Assert.Equal("00016500", run.WaitReceived(11, 1));
             run.WaitFor("label_Message: 完成任務：拜見師父");
             run.WaitFor("label_Title: 拜見師父");
+            Assert.Contains("itemWidget/label_Name: 金幣", run.Screen);
             Assert.Contains("itemWidget/label_Stack: 500", run.Screen);
-            run.Do("click UIGetItemBox.Close_OnClick");
-            // The next main mission needs level 2: the button offers the stages and takes nothing.
-            run.Do("click UIMain.GetQuest_OnClick");
-            run.WaitFor("label_Content: 主線任務需要等級2，是否前往關卡提升等級？");
+            Assert.Contains("itemWidget(Clone)/label_Name: 經驗", run.Screen);
+            run.Do("click UIGetItemBox.Close_OnClick Sprite_Close");
+            // Its exp brings level 2, which opens the NPC guide.
+            run.WaitFor("Label_CurLv: 2");
+            Assert.Contains("Label_CurrentLevelOpen[0]: NPC導引", run.Screen);
+            run.Do("wait 20");
+            run.Do("click UILevelUp.Close_OnClick Group/BG");
+            // Main mission 102 has no npc: the button takes it (11 2), then hands it in (11 1); level 3.
+            run.Do("click UIMain.GetQuest_OnClick sprite_Quest");
+            Assert.Equal("00016600", run.WaitReceived(11, 2));
+            run.Do("wait 10");
+            run.Do("click UIMain.GetQuest_OnClick sprite_Quest");
+            Assert.Equal("00016600", run.WaitReceived(11, 1));
+            run.WaitFor("label_Title: 初試身手");
+            run.Do("click UIGetItemBox.Close_OnClick Sprite_Close");
+            run.WaitFor("Label_CurLv: 3");
+            Assert.Contains("Label_Hint: 等級提升，各項能力都增強了！", run.Screen);
+            run.Do("wait 20");
+            run.Do("click UILevelUp.Close_OnClick Group/BG");
+            // The next main mission needs level 5: the button offers the stages and takes nothing.
+            run.Do("click UIMain.GetQuest_OnClick sprite_Quest");
+            run.WaitFor("label_Content: 主線任務需要等級5，是否前往關卡提升等級？");
             run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
-            Assert.Single(run.Received, r => r.StartsWith("11 2 "));
+            Assert.Equal(2, run.Count("11 2"));
 
             // UIMission opens on its Activity tab: the activity missions and points that the town entry sent.
             run.Do(GameRun.Menu(EUIFunction.Mission));
@@ -69,19 +101,56 @@ public class ProgressTests
             Assert.Contains("Label_Progress: 1/1", run.Screen);
             Assert.Contains("Label_Reward: 歷練+15", run.Screen);
             // Daily missions wait for main mission 109, guild missions for level 23.
-            run.Do("click UIMission.DailyTag_OnClick");
+            run.Do("click UIMission.DailyTag_OnClick sprite_DailyTag");
             run.WaitFor("label_Message: 完成主線「步兵學校」後開放");
-            run.Do("click UIMission.GuildTag_OnClick");
+            run.Do("click UIMission.GuildTag_OnClick sprite_GuildTag");
             run.WaitFor("label_Message: 等級23開放");
             Assert.Contains("sprite_ActivityBG/label_ActivityDone: 歷練值 20", run.Screen);
-            // The first chest (15 points) is claimed: 11 6 with its number.
+            // The first chest (15 points) is claimed: 11 6 with its number; the second (40) is not reached and only
+            // shows what it holds.
             run.Do("click UIMission.ActivityReward_OnClick progressBar_Activity/sprite_ActivityReward0");
             Assert.Equal("01", run.WaitReceived(11, 6));
-            run.Do("click UIMission.Close_OnClick");
+            run.Do("click UIMission.ActivityReward_OnClick progressBar_Activity/sprite_ActivityReward1");
+            run.WaitFor("label_Title: 任務獎勵");
+            Assert.Contains("itemWidget/label_Stack: 2000", run.Screen);
+            Assert.Contains("itemWidget(Clone)/label_Name: 淬體丹", run.Screen);
+            run.Do("click UIGetItemBox.Close_OnClick Sprite_Close");
+            Assert.Equal(1, run.Count("11 6"));
+            run.Do("click UIMission.Close_OnClick Sprite_Close");
 
             DoEventMission(run);
             run.WaitFor("label_Message: 完成任務：江湖傳聞");
             Assert.Contains("label_Title: 江湖傳聞", run.Screen);
+        }
+    }
+
+    // The carter at town 1's portal (npc stage 3102, rank Portal), reached from the NPC guide, offers the towns that
+    // smith has been to (11 26: town 2); the one chosen is the change of stage (4 1: u16 stage 2, i32 0), and the
+    // carter of town 2 offers the way back.
+    [Fact]
+    public void ThePortalTakesTheRoleToTheSecondTown()
+    {
+        using (GameRun run = new GameRun())
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
+            run.Login("smith", "secret1");
+            run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
+            run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
+            Assert.Contains("scrollView/Grid/Item1/Label_Name: 車夫", run.Screen);
+            run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item1/Sprite_BG");
+            run.WaitFor("label_Content: 目前位於新手村，請選擇要前往的地點");
+            Assert.Contains("label_Kind: 傳送", run.Screen);
+            Assert.DoesNotContain("scrollView/Grid/Item1/Label_Name", run.Screen);
+            run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item0/Sprite_BG");
+            Assert.Equal("020000000000", run.WaitReceived(4, 1));
+            run.WaitReceived("4 12 020000");
+
+            run.WaitFor("50104(Npc)_HUD/label_Name: 車夫");
+            run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
+            run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item0/Sprite_BG");
+            run.WaitFor("label_Content: 目前位於洛陽城，請選擇要前往的地點");
+            Assert.Contains("scrollView/Grid/Item0/Label_Name: 新手村", run.Screen);
         }
     }
 
@@ -90,6 +159,7 @@ public class ProgressTests
     {
         using (GameRun run = GameRun.InTown())
         {
+            CloseLoginNotices(run);
             Assert.DoesNotContain("17 1 6500", run.Received);
             // Finishing event mission 4001 sets its flag (11 25): achievement 101 is reached (17 1), the server
             // confirms it (17 4) and the notice shows.
@@ -98,8 +168,8 @@ public class ProgressTests
             run.WaitFor("label_Achievement: 江湖百曉生");
             // ... and the server tells every player (17 7, the marquee).
             run.WaitFor("label_Marquee: 恭喜Hero達成「江湖百曉生」：完成活動任務「江湖傳聞」");
-            run.Do("click UIMission.Close_OnClick");
-            run.Do("click UIGetItemBox.Close_OnClick");
+            run.Do("click UIMission.Close_OnClick Sprite_Close");
+            run.Do("click UIGetItemBox.Close_OnClick Sprite_Close");
 
             // The menu opens the tab with the red dot: the row has its claim button and no state yet.
             run.Do(GameRun.Menu(EUIFunction.Achievement));
@@ -116,7 +186,7 @@ public class ProgressTests
             run.WaitFor("label_Title: 成就獎勵");
             Assert.Contains("itemWidget/label_Stack: 1000", run.Screen);
 
-            run.Do("click UIAchievement.OverviewTag_OnClick");
+            run.Do("click UIAchievement.OverviewTag_OnClick achievementObject/sprite_OverviewTag");
             Assert.Contains("achievementObject/label_Progress_Overview: 1/2", run.Screen);
             Assert.Contains("sprite_OverviewBG/label_Progress_Special: 1/1", run.Screen);
             Assert.Contains("sprite_OverviewBG/label_AchievementProgress: 1/15", run.Screen);
@@ -134,16 +204,16 @@ public class ProgressTests
             // The server's tutorial flag at login: the first new-hand lesson opens with its dialog.
             run.WaitFor("MissMaTeach_Title: 新手教學");
             Assert.Contains("MissMaTeach_Message: 少俠初入江湖，先去拜見師父吧！", run.Screen);
-            run.Do("click UITeach.MissMaButton1_OnClick");
+            run.Do("click UITeach.MissMaButton1_OnClick Show_Panel/MissMaTeachGroup/MissMaButton1");
             Assert.Contains("MaskTeach_Message: 點這裡接取主線任務", run.Screen);
             Assert.DoesNotContain("MissMaTeach_Title", run.Screen);
             Assert.DoesNotContain(run.Received, r => r.StartsWith("17 10 "));
             // Taking the mission ends the lesson: its flag goes to the server (17 10), which confirms it, and no
             // lesson is left.
-            run.Do("click UIMain.GetQuest_OnClick");
+            run.Do("click UIMain.GetQuest_OnClick sprite_Quest");
             run.WaitFor("[UIDialog]");
-            run.Do("click UIDialog.Mask_OnClick");
-            run.Do("click UIDialog.Mask_OnClick");
+            run.Do("click UIDialog.Mask_OnClick Mask");
+            run.Do("click UIDialog.Mask_OnClick Mask");
             Assert.Equal("0B00", run.WaitReceived(17, 10));
             run.Do("wait 10");
             Assert.DoesNotContain("[UITeach]", run.Screen);
@@ -151,14 +221,14 @@ public class ProgressTests
             // The help pages, from the skill screen's help button.
             run.Do(GameRun.Menu(EUIFunction.Skill));
             run.WaitFor("[UISkill]");
-            run.Do("click UISkill.Tutorial_OnClick");
+            run.Do("click UISkill.Tutorial_OnClick sprite_Tutorial");
             run.WaitFor("[UITutorial]");
             Assert.Contains("label_Title: 技能", run.Screen);
             Assert.Contains("scrollView_Tag/scrollController/Item1/Label_Name: 連擊", run.Screen);
             run.Do("click UITutorial.Tutorial_OnClick scrollView_Tag/scrollController/Item1/Sprite_BG");
             Assert.Contains("label_Title: 連擊", run.Screen);
             Assert.Contains("label_Content: 連續攻擊敵人", run.Screen);
-            run.Do("click UITutorial.SocialTag_OnClick");
+            run.Do("click UITutorial.SocialTag_OnClick sprite_SocialTag");
             Assert.Contains("label_Title: 好友", run.Screen);
             Assert.DoesNotContain("Label_Name: 連擊", run.Screen);
         }
@@ -182,7 +252,7 @@ public class ProgressTests
             run.Do("wait 10");
             Assert.DoesNotContain("sprite_ActivityRedDot", run.Screen);
             Assert.Contains("sprite_EventRedDot/Label_Dot: ●", run.Screen);
-            run.Do("click UIMission.Close_OnClick");
+            run.Do("click UIMission.Close_OnClick Sprite_Close");
 
             // A friend's row opens the player hint: the rows for a friend, and Info asks for the player (15 1:
             // u16 server 1, u8 0, u32 role 2001).
