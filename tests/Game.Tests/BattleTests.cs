@@ -97,7 +97,6 @@ public class BattleTests
     {
         using (GameRun run = GameRun.InTown(change: (file, text) => text.Replace("u16 100                                 # energy\n", "u16 3 # energy\n")))
         {
-            ProgressTests.CloseLoginNotices(run);
             run.Menu("關卡");
             run.WaitFor("[UIPuzzle]");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
@@ -198,7 +197,6 @@ public class BattleTests
     {
         using (GameRun run = GameRun.InTown(change: (file, text) => text.Replace("send 2 3 u8 25 u8 3", "send 2 3 u8 25 u8 0")))
         {
-            ProgressTests.CloseLoginNotices(run);
             run.Menu("副本");
             run.WaitFor("label_Count: 今日次數已用完");
             run.Do("click UIDungeon.Join_OnClick Join");

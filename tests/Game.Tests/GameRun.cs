@@ -84,7 +84,21 @@ public sealed class GameRun : IDisposable
         run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
         run.Login("hero", "secret1");
         run.WaitFor("[UIMain]");
+        run.CloseLoginNotices();
         return run;
+    }
+
+    /// <summary>A role past the tutorial enters the town to the daily login reward, then the notices, which hold the
+    /// town's other pop-ups until they are closed: closed as a player closes them, when they come.</summary>
+    public void CloseLoginNotices()
+    {
+        for (int waited = 0; waited < 100 && !Screen.Contains("[UILoginAward]"); waited += 10)
+            Do("wait 10");
+        if (!Screen.Contains("[UILoginAward]"))
+            return;
+        Do("click UILoginAward.Close_OnClick sprite_Close");
+        WaitFor("[UIAnnouncement]");
+        Do("click UIAnnouncement.Close_OnClick gameObject_Close");
     }
 
     public void Login(string account, string password)

@@ -27,22 +27,11 @@ public class ProgressTests
         Assert.Equal("0401A10F", run.WaitReceived(11, 4));
     }
 
-    // hero is past the tutorial: entering the town shows the daily login reward and the notices, which hold the
-    // town's other pop-ups (rewards, level-ups) until they are closed.
-    internal static void CloseLoginNotices(GameRun run)
-    {
-        run.WaitFor("[UILoginAward]");
-        run.Do("click UILoginAward.Close_OnClick sprite_Close");
-        run.WaitFor("[UIAnnouncement]");
-        run.Do("click UIAnnouncement.Close_OnClick gameObject_Close");
-    }
-
     [Fact]
     public void MissionsAreTakenAndHandedIn()
     {
         using (GameRun run = GameRun.InTown())
         {
-            CloseLoginNotices(run);
             // The main mission from UIMain's quest button: the role goes to the master, whose story sequence
             // shows two lines of UIDialog; then the mission is taken (11 2: Main, slot 1, 101) and is done.
             run.Do("click UIMain.GetQuest_OnClick sprite_Quest");
@@ -159,7 +148,6 @@ public class ProgressTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            CloseLoginNotices(run);
             Assert.DoesNotContain("17 1 6500", run.Received);
             // Finishing event mission 4001 sets its flag (11 25): achievement 101 is reached (17 1), the server
             // confirms it (17 4) and the notice shows.
