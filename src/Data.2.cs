@@ -1241,8 +1241,8 @@ public enum EModelCombine : byte
 public enum EMosaic : byte
 {
     None = 0,
+    Mosaic_1 = None,
     Mosaic1,
-    Mosaic_1 = Mosaic1,
     Mosaic2,
 }
 

@@ -248,7 +248,7 @@ public class UIPuzzle : UIController
 		int count = 0;
 		for (int i = Item.Inst.distributionIndex; i < Item.Inst.distributionMaxIndex; i++)
 		{
-			Item.Inst.Init_dropEquipInfoList(currentTownId, i);
+			Item.Inst.Init_dropEquipInfoList(currentTownId, i, true);
 			count += Item.Inst.dropEquipInfoList_ForCount.Count;
 		}
 		sprite_EquipInfo.gameObject.SetActive(count != 0);

@@ -18,6 +18,14 @@ public class ItemsTests
         return Bag + cell.Groups[1].Value;
     }
 
+    // The item hint's function button that shows that name.
+    static string Func(GameRun run, string name)
+    {
+        Match func = new Regex(@"(label_subFuncs\[\d\]): " + name + "\n").Match(run.Screen.Replace("\r", ""));
+        Assert.True(func.Success, name + " is not offered:\n" + run.Screen);
+        return func.Groups[1].Value;
+    }
+
     // Account "smith" (50-login.txt) has a role of level 20 (enhancing needs 11) that wears gem 33001, with a bag of
     // the items these jobs need: slot 0 the knife 61003, 1 five 31042, 2 two lucky bags 32001, 3 three energy
     // tonics 32002, 4 the wrist guard 62001 with two sockets, 5 two stones 64001, 6 the purple boots 62002 (level
@@ -54,14 +62,14 @@ public class ItemsTests
             run.WaitFor("[UIItemHint]");
             Assert.Contains("攻擊 20", run.Screen);
             Assert.Contains("label_subFuncs[0]: 刪除\n  label_subFuncs[1]: 出售\n  label_subFuncs[2]: 裝備", run.Screen.Replace("\r", ""));
-            run.Do("click UIItemHint.Equip_OnClick");
+            run.Do("click UIItemHint.Equip_OnClick " + Func(run, "裝備"));
             Assert.Equal("01004BEE000000000601", run.WaitReceived(5, 55));
             run.WaitFor("label_Bag: 3/40");
             Assert.Contains("gearItems5/label_Name: 青鋼刀", run.Screen);
 
             // Selling one of the five 31042 (price 10) through UICountBox: 5 60 (1 entry: bag 1, slot 1, item, 1).
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "淬體丹"));
-            run.Do("click UIItemHint.Sell_OnClick");
+            run.Do("click UIItemHint.Sell_OnClick " + Func(run, "出售"));
             Assert.Contains("sprite_BG/label_Content: 可獲得金幣：10", run.Screen);
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("01010142790100", run.WaitReceived(5, 60));
@@ -72,7 +80,7 @@ public class ItemsTests
             // back to the bag.
             run.Do("click UIWarrior.Gear_OnClick gearItems5/eventTrigger");
             run.WaitFor("label_subFuncs[2]: 卸下");
-            run.Do("click UIItemHint.OffEquip_OnClick");
+            run.Do("click UIItemHint.OffEquip_OnClick " + Func(run, "卸下"));
             Assert.Equal("00000000064BEE", run.WaitReceived(5, 56));
             run.WaitFor("label_Bag: 4/40");
             Assert.DoesNotContain("gearItems5/label_Name", run.Screen);
@@ -89,13 +97,13 @@ public class ItemsTests
             // An energy tonic is refused while the energy is full (100/100): a message, nothing sent.
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "體力丹"));
             Assert.Contains("label_subFuncs[2]: 使用", run.Screen);
-            run.Do("click UIItemHint.UseItem_OnClick");
+            run.Do("click UIItemHint.UseItem_OnClick " + Func(run, "使用"));
             run.WaitFor("體力已滿");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("6 31 "));
 
             // One lucky bag (6 31: last, 1, item 32001, bag 1, slot 2): the server's rewards open UIGetItemBox.
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "如意福袋"));
-            run.Do("click UIItemHint.UseItem_OnClick");
+            run.Do("click UIItemHint.UseItem_OnClick " + Func(run, "使用"));
             Assert.Equal("010100017D0102", run.WaitReceived(6, 31));
             run.WaitFor("[UIGetItemBox]");
             Assert.Contains("label_Name: 鐵盔", run.Screen);
@@ -103,10 +111,10 @@ public class ItemsTests
             Assert.Contains(Cell(run, "體力丹") + "/label_Stack: 5", run.Screen);
 
             // The helm beats the empty head slot: UIQuickEquip offers it, and equipping sends 5 55 for bag 1 slot 9.
-            run.Do("click UIGetItemBox.Submit_OnClick");
+            run.Do("click UIGetItemBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("[UIQuickEquip]");
             Assert.Contains("item/label_Name: 鐵盔", run.Screen);
-            run.Do("click UIQuickEquip.Equip_OnClick");
+            run.Do("click UIQuickEquip.Equip_OnClick sprite_Equip");
             Assert.Equal("010933F2000000000101", run.WaitReceived(5, 55));
             run.WaitFor("gearItems0/label_Name: 鐵盔");
             Assert.DoesNotContain("[UIQuickEquip]", run.Screen);
@@ -120,7 +128,7 @@ public class ItemsTests
         {
             OpenBag(run);
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
-            run.Do("click UIItemHint.Mosaic_OnClick");
+            run.Do("click UIItemHint.Mosaic_OnClick " + Func(run, "鑲孔"));
             run.WaitFor("[UIMosaic]");
             Assert.Contains("mosaicGear/label_Title: 玄鐵護腕", run.Screen);
 
@@ -128,18 +136,27 @@ public class ItemsTests
             // 64001; gear: bag 1, npc 0, slot 4; socket 1).
             run.Do("click UIMosaic.BagItem_OnClick " + Bag + "0");
             Assert.Contains("label_subFuncs[0]: 鑲嵌", run.Screen);
-            run.Do("click UIItemHint.Equip_OnClick");
+            run.Do("click UIItemHint.Equip_OnClick " + Func(run, "鑲嵌"));
             Assert.Equal("010501FA010000000401", run.WaitReceived(5, 54));
             run.WaitFor("mosaic1/label_Title: 赤血石");
             Assert.DoesNotContain(Bag + "0/label_Stack", run.Screen);
 
+            // The other stone in socket 2: the answer's gear holds both, and both show at once.
+            run.Do("click UIMosaic.MosaicKind2_OnClick mosaic2/sprite_BG");
+            run.Do("click UIMosaic.BagItem_OnClick " + Bag + "0");
+            run.Do("click UIItemHint.Equip_OnClick " + Func(run, "鑲嵌"));
+            Assert.Equal("010501FA010000000402", run.WaitReceived(5, 54));
+            run.WaitFor("mosaic2/label_Title: 赤血石");
+            Assert.Contains("mosaic1/label_Title: 赤血石", run.Screen);
+
             // The set stone's hint takes it off: 5 53 (gear's bag 1, npc 0, slot 4, item 62001, socket 1).
             run.Do("click UIMosaic.GearItem_OnClick mosaic1/item");
             Assert.Contains("卸下", run.Screen);
-            run.Do("click UIItemHint.OffEquip_OnClick");
+            run.Do("click UIItemHint.OffEquip_OnClick " + Func(run, "卸下"));
             Assert.Equal("010000000431F201", run.WaitReceived(5, 53));
-            run.WaitFor(Bag + "0/label_Stack: 2");
+            run.WaitFor(Bag + "0/label_Name: 赤血石");
             Assert.DoesNotContain("mosaic1/label_Title: 赤血石", run.Screen);
+            Assert.Contains("mosaic2/label_Title: 赤血石", run.Screen);
         }
     }
 
@@ -157,7 +174,7 @@ public class ItemsTests
             Assert.DoesNotContain("裝備", run.Screen.Substring(run.Screen.IndexOf("[UIItemHint]")));
 
             // Selling a purple item asks again; saying no sends nothing.
-            run.Do("click UIItemHint.Sell_OnClick");
+            run.Do("click UIItemHint.Sell_OnClick " + Func(run, "出售"));
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("這件物品很珍貴，確定要出售嗎？");
             run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
@@ -173,14 +190,14 @@ public class ItemsTests
         using (GameRun run = GameRun.InTown())
         {
             // At level 1 UIImprove does not offer enhancing, and the enhance tab refuses with a message.
-            run.Do("click UIMain.GearScore_OnClick");
+            run.Do("click UIMain.GearScore_OnClick label_Score");
             run.WaitFor("[UIImprove]");
             Assert.Contains("Label_Name: 更換裝備", run.Screen);
             Assert.DoesNotContain("強化裝備", run.Screen);
             run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item0/Sprite_BG");
             run.WaitFor("[UIWarrior]");
-            run.Do("click UIWarrior.Tag_OnClick");
-            run.Do("click UIWarrior.EnhanceOne_OnClick");
+            run.Do("click UIWarrior.Tag_OnClick Sprite_EnhanceTag");
+            run.Do("click UIWarrior.EnhanceOne_OnClick panel_Enhance/sprite_EnhanceOne");
             run.WaitFor("等級11開放強化");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("6 21 "));
         }
@@ -193,7 +210,7 @@ public class ItemsTests
         {
             run.Do(GameRun.Menu(EUIFunction.Puzzle));
             run.WaitFor("[UIPuzzle]");
-            run.Do("click UIPuzzle.EquipInfo_OnClick");
+            run.Do("click UIPuzzle.EquipInfo_OnClick sprite_EquipInfo");
             run.WaitFor("[UIDropEquipInfo]");
             // Town 1's stages of levels 1-10 that drop a helm (the first kind): 青石小徑's general drops 鐵盔.
             Assert.Contains("equips0/label_Caption: 頭盔", run.Screen);
@@ -222,7 +239,16 @@ public class ItemsTests
             run.Do("click UIFurnace.BagItem_OnClick " + Bag + "0");
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("label_SellMoney: 可獲得5裝備碎片");
-            run.Do("click UIFurnace.BagSell_OnClick");
+
+            // Tapped in the sell list, the knife goes back to the bag; chosen again, it is smelted.
+            Assert.Contains("panel_Sell/ItemWidget/label_Name: 青鋼刀", run.Screen);
+            run.Do("click UIFurnace.SellItem_OnClick panel_Sell/ItemWidget");
+            run.WaitFor("label_SellMoney: 可獲得0裝備碎片");
+            Assert.DoesNotContain("panel_Sell/ItemWidget/label_Name", run.Screen);
+            run.Do("click UIFurnace.BagItem_OnClick " + Bag + "0");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            run.WaitFor("label_SellMoney: 可獲得5裝備碎片");
+            run.Do("click UIFurnace.BagSell_OnClick sprite_Sell");
             run.WaitFor("[UICheckBox]");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // 6 61: gear page (1), 1 entry: bag 1, slot 0, item 61003, 1.
@@ -248,7 +274,7 @@ public class ItemsTests
             Assert.Contains("mTitleLab: 合成融合", run.Screen);
             Assert.Contains("clipData0/stack: 5/2", run.Screen);
             Assert.Contains("mDemandLab: 1000/100", run.Screen);
-            run.Do("click UIComposite.DoComposite");
+            run.Do("click UIComposite.DoComposite mCompositeP/sprite_Composite");
             Assert.Equal("0100010142790101000200", run.WaitReceived(6, 60));
             run.WaitFor("合成成功");
             Assert.Contains("clipData0/stack: 3/2", run.Screen);
@@ -260,11 +286,11 @@ public class ItemsTests
             run.Do("click UIComposite.Tag_OnClick panel_Tag/mTagScroll/Tag1/Sprite_BG");
             Assert.Contains("panel_Item/mItemScroll/Item0/Label_Name: 體力丹", run.Screen);
             Assert.Contains("clipData1/stack: 0", run.Screen);
-            run.Do("click UIComposite.Clip_OnClick clipData1/eventTrigger");
+            run.Do("click UIComposite.Clip_OnClick clipData1/go");
             Assert.Equal("01FA", run.WaitReceived(6, 53));
             run.WaitFor("Role0/Label_Name: 石敢當");
             run.Do("click UIComposite.ChallengeRole_OnClick mFight/panel_Challenge/scrollController_Challenge/Role0/Sprite_BG");
-            run.Do("click UIComposite.SendFight");
+            run.Do("click UIComposite.SendFight mFight/sprite_Fight");
             Assert.Equal("01010000000101", run.WaitReceived(6, 51));
             run.WaitFor("[UICompositeFightEnd]");
             Assert.Contains("label_Result: 第1場挑戰勝利", run.Screen);
@@ -282,11 +308,11 @@ public class ItemsTests
 
             // Adding challenges offers the bag's challenge tonics (UIUseItemBox); using one sends 6 31 (last, 1,
             // item 31065, bag 1, slot 8) and the server raises the challenges left to 10.
-            run.Do("click UIComposite.AddFightCount");
+            run.Do("click UIComposite.AddFightCount mFightObj/sprite_AddFightCount");
             run.WaitFor("[UIUseItemBox]");
             Assert.Contains("itemWidget/label_Name: 挑戰令", run.Screen);
             Assert.Contains("itemWidget/label_Stack: 3", run.Screen);
-            run.Do("click UIUseItemBox.Submit_OnClick");
+            run.Do("click UIUseItemBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("01010059790108", run.WaitReceived(6, 31));
             run.WaitFor("itemWidget/label_Stack: 2");
             Assert.Contains("mFightLab2: 剩餘挑戰次數：10", run.Screen);
@@ -301,12 +327,12 @@ public class ItemsTests
             OpenBag(run);
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
             Assert.Contains("升星", run.Screen);
-            run.Do("click UIItemHint.Evolution_OnClick");
+            run.Do("click UIItemHint.Evolution_OnClick " + Func(run, "升星"));
             Assert.Contains("label_Evolution_Money: [ebe6d7]1000[-]/50", run.Screen);
             Assert.Contains("label_Evolution_Rate: 成功率：100%", run.Screen);
 
             // 6 27: item 62001, npc 0, bag 1, slot 4, 50 money, no materials, no stone; star 1 makes it 10% stronger.
-            run.Do("click UIItemHint.DoEvolutionLvUp");
+            run.Do("click UIItemHint.DoEvolutionLvUp panel_EvolutionLvUp/label_Evolution_Btn");
             Assert.Equal("31F20000010004320000000000", run.WaitReceived(6, 27));
             run.WaitFor("[UIResultItem]");
             Assert.Contains("compareHint/label_Detail: 內功 10", run.Screen);
@@ -320,7 +346,7 @@ public class ItemsTests
     {
         using (GameRun run = InTownAsSmith())
         {
-            run.Do("click UIMain.GearScore_OnClick");
+            run.Do("click UIMain.GearScore_OnClick label_Score");
             run.WaitFor("[UIImprove]");
             Match enhance = new Regex(@"scrollController/Item(\d+)/Label_Name: 強化裝備").Match(run.Screen);
             Assert.True(enhance.Success, run.Screen);
@@ -329,14 +355,14 @@ public class ItemsTests
             Assert.Contains("label_RequireMoneyNumber: 1000/10", run.Screen);
 
             // Once, the weapon slot (6 21: mode 1, npc 0, warrior 0, EGear 6, no materials): level 1 for 10.
-            run.Do("click UIWarrior.EnhanceOne_OnClick");
+            run.Do("click UIWarrior.EnhanceOne_OnClick panel_Enhance/sprite_EnhanceOne");
             Assert.Equal("01000000000600", run.WaitReceived(6, 21));
             run.WaitFor("label_Action: 強化成功");
             run.WaitFor("label_RequireMoneyNumber: 990/20");
 
             // Ten times (the role is VIP 1 once UIWarrior has asked, 2 40; VipData_C flag 11): mode 2; the server
             // managed three levels for 10, 20 and 30, which UIEnhanceResult lists.
-            run.Do("click UIWarrior.EnhanceTen_OnClick");
+            run.Do("click UIWarrior.EnhanceTen_OnClick panel_Enhance/sprite_EnhanceTen");
             Assert.Equal("02000000000600", run.WaitReceived(6, 21));
             run.WaitFor("[UIEnhanceResult]");
             Assert.Contains("Item0/label_Caption: 第1次", run.Screen);
@@ -352,9 +378,10 @@ public class ItemsTests
     {
         using (GameRun run = InTownAsSmith())
         {
-            run.Do("click UIMain.Career_OnClick");
+            run.Do("click UIMain.Career_OnClick sprite_Career");
             run.WaitFor("[UIWarrior]");
-            run.Do("click UIWarrior.GemEffect_OnClick");
+            run.Do("click UIWarrior.GemTag_OnClick sprite_GemTag");
+            run.Do("click UIWarrior.GemEffect_OnClick panel_Gem/sprite_GemEffect");
             run.WaitFor("[UIGemEffect]");
             Assert.Contains("label_Description: 攻擊 20", run.Screen);
         }
@@ -384,7 +411,7 @@ public class ItemsTests
             Assert.Contains("生命 100 ~ 150和防禦 20 ~ 30", run.Screen);
 
             // 6 29: one charm 31012 of bag 1 slot 7 on the boots 62002 of bag 1 slot 6.
-            run.Do("click UIAppraiser.Identify_OnClick");
+            run.Do("click UIAppraiser.Identify_OnClick panel_Identify/sprite_Identify");
             Assert.Equal("01002479010732F200000100060000", run.WaitReceived(6, 29));
             run.WaitFor("[UIResultItem]");
             string screen = run.Screen.Replace("\r", "");
@@ -392,7 +419,7 @@ public class ItemsTests
             Assert.Contains("特技一：需搭配 武器 (水)[-]\n    [969696]生命 120[-]", screen);
             Assert.Contains("compareHint/label_Name: 龍紋戰靴\n", screen);
 
-            run.Do("click UIResultItem.Close_OnClick");
+            run.Do("click UIResultItem.Close_OnClick sprite_Close");
             run.WaitFor("Label_LimitCaption: 沒有可鑑定的裝備");
             Assert.DoesNotContain(Cells + "0/", run.Screen);
             Assert.Contains("label_ItemNum: 2/1", run.Screen);
