@@ -160,6 +160,30 @@ public class ItemsTests
         }
     }
 
+    // Where an item comes from (job 9): the wardrobe's 前往 lists the sources of the fashion piece tried on
+    // (ItemData_C tip, SourceData_C), and a source leads there.
+    [Fact]
+    public void TheWardrobeListsWhereAFashionPieceComesFrom()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            OpenBag(run);
+            run.Do("click UIWarrior.Wardrobe_OnClick sprite_Wardrobe");
+            run.WaitFor("[UIWardrobe]");
+            run.Do("click UIWardrobe.Item_OnClick panel_Bag/scrollController_ShowBag/Page0/Item0");
+            Assert.Contains("華麗的錦衣。", run.Screen);
+            run.Do("click UIItemHint.TryOn_OnClick " + Func(run, "試穿"));
+            run.Do("click UIWardrobe.GearSource_OnClick btn_GearSource");
+            string source = "panel_Source/scrollController_Source/Row";
+            Assert.Contains(source + "0/Item/Label_Caption: 元寶商店", run.Screen);
+            Assert.Contains(source + "1/Item/Label_Caption: 每月登入獎勵", run.Screen);
+
+            run.Do("click UIWardrobe.SourceBtn_OnClick " + source + "0/Item");
+            run.WaitFor("[UIStore]");
+            Assert.Contains("label_Time: 十顆淬體丹。", run.Screen);
+        }
+    }
+
     [Fact]
     public void GearAboveTheLevelCannotBeWornAndAPreciousSaleIsConfirmedFirst()
     {

@@ -74,6 +74,13 @@ public class ShopsTests
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("label_Content: 元寶不足");
             Assert.Equal(sent, run.Received.Count(r => r.StartsWith("5 80 ")));
+
+            // One of them (50 cash): 5 80 with cost kind 1; the answer leaves 50 cash.
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal("030001000132000000" + "00", run.WaitReceived(5, 80));
+            run.WaitFor("label_MyCash: 50");
         }
     }
 
@@ -118,10 +125,10 @@ public class ShopsTests
             Assert.Contains("label_NowCashCount: 50", run.Screen);
 
             // The market asks for VIP 2.
-            run.Do("click UIVIP.Close_OnClick");
+            run.Do("click UIVIP.Close_OnClick sprite_Close");
             run.Do(GameRun.Menu(EUIFunction.Market));
             run.WaitFor("[UIMarket]");
-            run.Do("click UIMarket.Buy_OnClick");
+            run.Do("click UIMarket.Buy_OnClick panel_Buy/sprite_BuyGoods");
             run.WaitFor("label_Content: 需要VIP2才能使用，是否前往儲值？");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("16 7 "));
         }
@@ -158,7 +165,8 @@ public class ShopsTests
         {
             run.Do(GameRun.Menu(EUIFunction.Activity));
             run.WaitFor("[UIActivity]");
-            run.Do("click UIActivity.ActivityStor_OnClick");
+            run.Do("click UIActivity.Store_OnClick Store");
+            run.Do("click UIActivity.ActivityStor_OnClick sprite_StoreBG/ActivityStore");
             run.WaitFor("[UIExchange]");
             // The prestige page opens at level 17.
             Assert.Contains("label_NoOpen: 等級達到17級開放", run.Screen);
@@ -166,6 +174,7 @@ public class ShopsTests
             run.Do("click UIExchange.Tag_OnClick panel_Tags/scrollController_Tags/Tag1");
             Assert.Contains("label_MyCash: 5", run.Screen);
             Assert.Contains(Goods + "/item/label_Name: 青鋼刀", run.Screen);
+            Assert.Contains(Goods + "/label_Prece2: 3[img=31042]", run.Screen);
 
             // Two knives need 6 pills, more than the 5 in the bag: refused, nothing sent.
             run.Do("click UIExchange.Exchange_OnClick " + Goods + "/sprite_Buy");
@@ -204,6 +213,21 @@ public class ShopsTests
             run.Do("click UIChange.Lottery changeController0");
             Assert.Equal("01", run.WaitReceived(20, 55));
             run.WaitFor("changeController0/lotteryText: 已兌換1/1");
+
+            // The item exchange, confirmed, sends the two pills it takes: 2 stacks (bag 1, slot 8, 31042, 1: the pill
+            // just won; bag 1, slot 1, 31042, 1).
+            run.Do("click UIChange.Lottery changeController3");
+            Assert.Contains("label_Content: 是否花費2個淬體丹兌換？", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("04" + "02" + "0108" + "4279" + "0100" + "0101" + "4279" + "0100", run.WaitReceived(20, 55));
+            run.WaitFor("changeController3/lotteryText: 已兌換1/2");
+
+            // The warrior coins' exchange (10 of 石敢當's 60), confirmed.
+            run.Do("click UIChange.Lottery changeController4");
+            Assert.Contains("label_Content: 是否花費10個石敢當碎片兌換？", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("05", run.WaitReceived(20, 55));
+            run.WaitFor("changeController4/lotteryText: 已兌換1/1");
         }
     }
 
@@ -225,8 +249,20 @@ public class ShopsTests
             Assert.Contains(goods + "/item/label_Name: 青鋼刀", run.Screen);
             Assert.Contains(goods + "/label_Price: 300", run.Screen);
 
+            // The search keeps the goods whose name holds the text; the level band asks for all of them again.
+            run.Do("type UIMarket.panel_Buy/input_Search 鐵盔");
+            run.Do("click UIMarket.Search_OnClick panel_Buy/sprite_Search");
+            Assert.Contains("panel_Buy/label_Tip: 搜尋：刀查無商品", run.Screen);
+            Assert.DoesNotContain(goods, run.Screen);
+            run.Do("type UIMarket.panel_Buy/input_Search 青鋼");
+            run.Do("click UIMarket.Search_OnClick panel_Buy/sprite_Search");
+            Assert.Contains(goods + "/item/label_Name: 青鋼刀", run.Screen);
+            run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag2");
+            run.WaitCount("16 1", 2);
+            run.WaitFor(goods + "/label_Name: Smith");
+
             run.Do("click UIMarket.MarketGoods_OnClick " + goods);
-            run.Do("click UIMarket.Buy_OnClick");
+            run.Do("click UIMarket.Buy_OnClick panel_Buy/sprite_BuyGoods");
             Assert.Equal("010101" + "0100" + "4BEE" + "591B0000" + "2C010000", run.WaitReceived(16, 7));
             run.WaitFor("label_Message: 購買成功");
             Assert.Contains("label_Money: 9700", run.Screen);
@@ -234,19 +270,27 @@ public class ShopsTests
 
             // Selling one pill for 200: 16 5 (u16 item, u8 bag, u16 slot, u8 main 4, u8 sub 2, u8 band 1, u32 price,
             // u16 count).
-            run.Do("click UIMarket.SellTag_OnClick");
+            run.Do("click UIMarket.SellTag_OnClick sprite_Sell");
             run.Do("click UIMarket.SellSubTag_OnClick panel_SellTag/scrollController_SellSubTag/Line1/Item");
             Assert.Contains("BagItem0/item/label_Name: 淬體丹", run.Screen);
             run.Do("click UIMarket.BagItem_OnClick panel_Sell/scrollController_Bag/BagItem0");
             run.Do("type UIMarket.panel_SellInfo/marketSellInfo/input_Price 200");
-            run.Do("click UIMarket.AddGoods_OnClick");
+            run.Do("click UIMarket.AddGoods_OnClick panel_SellInfo/sprite_AddGoods");
             Assert.Equal("4279" + "01" + "0100" + "040201" + "C8000000" + "0100", run.WaitReceived(16, 5));
             run.WaitFor("label_Message: 上架成功");
 
-            run.Do("click UIMarket.SellingTag_OnClick");
+            run.Do("click UIMarket.SellingTag_OnClick sprite_Selling");
             run.WaitFor("MyGoods0/label_Caption: 淬體丹");
             Assert.Contains("MyGoods0/label_Price: 200", run.Screen);
             Assert.Contains("label_SellingCount: 1/20", run.Screen);
+
+            // Taken down: 16 6 (u8 index 1, u32 item 31042, u32 serial 7101); the pill comes back to the bag.
+            run.Do("click UIMarket.MyGoods_OnClick panel_Selling/scrollController_Selling/MyGoods0");
+            run.Do("click UIMarket.Remove_OnClick panel_Selling/sprite_Remove");
+            Assert.Equal("01" + "42790000" + "BD1B0000", run.WaitReceived(16, 6));
+            run.WaitFor("label_Message: 下架成功");
+            Assert.Contains("label_SellingCount: 0/20", run.Screen);
+            Assert.DoesNotContain("MyGoods0/label_Caption", run.Screen);
         }
     }
 
@@ -293,21 +337,30 @@ public class ShopsRewardsTests
             Assert.Contains("rewardItem7/label_Name: 青鋼刀", run.Screen);
 
             // The free spin: asked (5 98, EUISell 80), bought (5 90: u8 80, u8 kind, u32 price 0), the prize shown.
-            run.Do("click UILittleMary.Start_OnClick");
+            run.Do("click UILittleMary.Start_OnClick sprite_Start");
             Assert.Equal("0150", run.WaitReceived(5, 98));
             Assert.Equal("500000000000", run.WaitReceived(5, 90));
             run.WaitFor("[UIGetItemBox]");
             Assert.Contains("itemWidget/label_Name: 淬體丹", run.Screen);
             Assert.Contains("freeTimeLab: 免費次數：0", run.Screen);
-            run.Do("click UIGetItemBox.Close_OnClick");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
 
             // No free spin left: the paid one (81) asks before spending 50 cash; declined, nothing is bought.
-            run.Do("click UILittleMary.Start_OnClick");
+            run.Do("click UILittleMary.Start_OnClick sprite_Start");
             Assert.Equal("0151", run.WaitReceived(5, 98));
             run.WaitFor("label_Content: 是否花費50元寶轉一次？");
             run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             run.Do("wait 10");
             Assert.Single(run.Received, r => r.StartsWith("5 90 "));
+
+            // Asked again and accepted: 5 90 (u8 81, u8 kind, u32 price 50); the knife is won for 50 of the 100 cash.
+            run.Do("click UILittleMary.Start_OnClick sprite_Start");
+            run.WaitFor("label_Content: 是否花費50元寶轉一次？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("510032000000", run.WaitReceived(5, 90));
+            run.WaitFor("[UIGetItemBox]");
+            Assert.Contains("itemWidget/label_Name: 青鋼刀", run.Screen);
+            Assert.Contains("label_Cash: 50", run.Screen);
         }
     }
 
@@ -319,6 +372,8 @@ public class ShopsRewardsTests
             run.Do(GameRun.Menu(EUIFunction.MoneyCome));
             run.WaitFor("tabPage0/label_Play: 拉下金幣：20元寶");
             Assert.Contains("tabPage0/label_Explain: 花費20元寶，最多可得300金幣", run.Screen);
+            // The event lasts a week from the role's creation (today): 167 hours and some minutes are left.
+            Assert.Contains("label_Hint: 活動剩餘 167:", run.Screen);
 
             // The coin dragged part way comes back by itself; dragged to the bottom it plays stage 1 (22 21).
             run.Do("drag UIMoneyCome.tabPage0/texture_Money 0 -50");
