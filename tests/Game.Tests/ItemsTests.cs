@@ -21,7 +21,7 @@ public class ItemsTests
     // The item hint's function button that shows that name.
     static string Func(GameRun run, string name)
     {
-        Match func = new Regex(@"(label_subFuncs\[\d\]): " + name + "\n").Match(run.Screen.Replace("\r", ""));
+        Match func = new Regex(@"(label_subFuncs\[\d\]): " + Regex.Escape(name) + "\n").Match(run.Screen.Replace("\r", ""));
         Assert.True(func.Success, name + " is not offered:\n" + run.Screen);
         return func.Groups[1].Value;
     }
@@ -148,6 +148,7 @@ public class ItemsTests
             Assert.Equal("010501FA010000000402", run.WaitReceived(5, 54));
             run.WaitFor("mosaic2/label_Title: 赤血石");
             Assert.Contains("mosaic1/label_Title: 赤血石", run.Screen);
+            Assert.DoesNotContain(Bag + "0/label_Name", run.Screen);
 
             // The set stone's hint takes it off: 5 53 (gear's bag 1, npc 0, slot 4, item 62001, socket 1).
             run.Do("click UIMosaic.GearItem_OnClick mosaic1/item");
