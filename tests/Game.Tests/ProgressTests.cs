@@ -57,7 +57,7 @@ public class ProgressTests
             Assert.Contains("itemWidget/label_Name: 金幣", run.Screen);
             Assert.Contains("itemWidget/label_Stack: 500", run.Screen);
             Assert.Contains("itemWidget(Clone)/label_Name: 經驗", run.Screen);
-            run.Do("click UIGetItemBox.Close_OnClick Sprite_Close");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
             // Its exp brings level 2, which opens the NPC guide.
             run.WaitFor("Label_CurLv: 2");
             Assert.Contains("Label_CurrentLevelOpen[0]: NPC導引", run.Screen);
@@ -70,7 +70,7 @@ public class ProgressTests
             run.Do("click UIMain.GetQuest_OnClick sprite_Quest");
             Assert.Equal("00016600", run.WaitReceived(11, 1));
             run.WaitFor("label_Title: 初試身手");
-            run.Do("click UIGetItemBox.Close_OnClick Sprite_Close");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
             run.WaitFor("Label_CurLv: 3");
             Assert.Contains("Label_Hint: 等級提升，各項能力都增強了！", run.Screen);
             run.Do("wait 20");
@@ -103,7 +103,7 @@ public class ProgressTests
             run.WaitFor("label_Title: 任務獎勵");
             Assert.Contains("itemWidget/label_Stack: 2000", run.Screen);
             Assert.Contains("itemWidget(Clone)/label_Name: 淬體丹", run.Screen);
-            run.Do("click UIGetItemBox.Close_OnClick Sprite_Close");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
             Assert.Equal(1, run.Count("11 6"));
             run.Do("click UIMission.Close_OnClick Sprite_Close");
 
@@ -157,7 +157,7 @@ public class ProgressTests
             // ... and the server tells every player (17 7, the marquee).
             run.WaitFor("label_Marquee: 恭喜Hero達成「江湖百曉生」：完成活動任務「江湖傳聞」");
             run.Do("click UIMission.Close_OnClick Sprite_Close");
-            run.Do("click UIGetItemBox.Close_OnClick Sprite_Close");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
 
             // The menu opens the tab with the red dot: the row has its claim button and no state yet.
             run.Do(GameRun.Menu(EUIFunction.Achievement));

@@ -14,7 +14,7 @@ public class WarriorsTests
     }
 
     /// <summary>The item hint's function button that shows the text: its path.</summary>
-    static string Func(GameRun run, string text)
+    internal static string Func(GameRun run, string text)
     {
         Match func = Regex.Match(run.Screen, @"(panel_Func/Func\d): " + Regex.Escape(text) + "\n");
         Assert.True(func.Success, text + " is not offered:\n" + run.Screen);
