@@ -59,6 +59,7 @@ public class AccountTests
                 run.WaitFor("label_Message: 密碼不正確");
                 run.Login("hero", "secret1");
                 run.WaitCount("4 12", login);
+                run.CloseLoginNotices();
                 Assert.DoesNotContain("[UICheckBox]", run.Screen);
 
                 run.StopServer();
@@ -89,6 +90,7 @@ public class AccountTests
             Assert.DoesNotContain("scrollView_Server/", run.Screen);
             run.Do("click UILogin.ServerListLogin_OnClick serverList/sprite_Enter");
             run.WaitFor("[UIMain]");
+            run.CloseLoginNotices();
             run.WaitFor("_HUD/label_Name: Hero");
             Assert.Contains("label_Level: Lv.1", run.Screen);
             // SendLogin: u32 20200, u8 3, u32 check code, u8 ELogin, u8 EAccount (RMS), the account (lower-cased), the password.
@@ -198,7 +200,9 @@ public class AccountTests
             Assert.Equal(((byte)ECareer.Taoism).ToString("X2") + "0100000001" + nameHex, run.WaitReceived(2, 2));
             run.WaitFor("[UIMain]");
             Assert.Contains("label_Level: Lv.1", run.Screen);
-            // A new role that skipped the tutorial is shown the notices.
+            // A new role that skipped the tutorial is shown the login reward, then the notices.
+            run.WaitFor("[UILoginAward]");
+            run.Do("click UILoginAward.Close_OnClick sprite_Close");
             run.WaitFor("label_Title: 歡迎來到江湖");
         }
     }
@@ -243,7 +247,7 @@ on 4 2
 
             // Closed, the level-up gives way to the function it opened, which then takes its place on UIMain.
             run.Do("wait 20");
-            run.Do("click UILevelUp.Close_OnClick");
+            run.Do("click UILevelUp.Close_OnClick Group/BG");
             run.WaitFor("Function/label_Name: NPC導引");
             run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
 
@@ -252,7 +256,7 @@ on 4 2
             run.WaitFor("label_Title: 目前位於第2線");
             Assert.Equal(2, run.Received.Count(r => r.StartsWith("4 12 ")));
 
-            run.Do("click UIPortal.Close_OnClick");
+            run.Do("click UIPortal.Close_OnClick sprite_Close");
             run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
             Assert.Contains("label_Kind: NPC導引", run.Screen);
         }

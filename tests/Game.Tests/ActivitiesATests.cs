@@ -442,9 +442,9 @@ public class ActivitiesATests
     [Fact]
     public void HonorBetIsPlacedOnAChampionInTheMonthsFirstDays()
     {
-        const string login = "str \"hero\" str \"secret1\" u8 0 date now date 2024-01-01T00:00:00\n    use town\n";
-        using (GameRun run = GameRun.InTown(change: (file, text) => file != "50-login.txt" ? text : text.Replace(login,
-            login.Replace("date now", "date 2026-03-05T12:00:00") + "    send 3 0 u16 36 u8 1 u32 150\n")))
+        Regex login = new Regex(@"(str ""hero"" str ""secret1"" u8 0 )date now( date [^\n]*\n(    use [^\n]*\n)+)");
+        using (GameRun run = GameRun.InTown(change: (file, text) => file != "50-login.txt" ? text : login.Replace(text,
+            "$1date 2026-03-05T12:00:00$2    send 3 0 u16 36 u8 1 u32 150\n", 1)))
         {
             Start(run, "趣味", "榮譽獻禮", 20, 38);
             run.WaitFor("Sprite_HonorShop/Label_HaveHonorPrice: 150");

@@ -526,6 +526,7 @@ on 20 83
             run.Do("click UIMissMa.MissMaButton1_OnClick label_Button1");
             run.WaitFor("[UIActivity_PVP]");
             Assert.Contains("積分：350", run.Screen);
+            run.CloseLoginNotices();
 
             run.WaitFor("label_Title: 英雄榜");
             Assert.Contains("label_Message: 有人在英雄榜上向你挑戰，要去應戰嗎？", run.Screen);

@@ -301,14 +301,14 @@ public class BattlePlantTests
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             run.WaitFor("label_EnemyLeft: 剩餘敵人：1");
 
-            run.Do("click UIJoystick.Joystick_OnClick");
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 0 0");
             run.Do("wait 60");
-            run.Do("click UIJoystick.Joystick_OnClick");
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 0 0");
             run.WaitFor("label_Message: 前方有山賊埋伏，小心！");
             run.WaitReceived(10, 24);
             run.Do("wait 10");
 
-            run.Do("click UIJoystick.Joystick_OnClick");
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 0 0");
             run.WaitFor("label_Message: 山賊頭目現身了！");
             run.WaitFor("label_EnemyLeft: 剩餘敵人：2");
             Assert.Contains("50003(Npc)_HUD/label_Name: 山賊", run.Screen);
@@ -317,7 +317,7 @@ public class BattlePlantTests
             Assert.DoesNotContain("[UIWaiting]", run.Screen);
             Assert.DoesNotContain("CombineManager", run.Log);
             run.Do("wait 60");
-            run.Do("click UIJoystick.Joystick_OnClick");
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 0 0");
             run.WaitReceived("10 22 0400");
 
             // The trigger of phase 2 (object 1), met in phase 1 on the way in and out, sent nothing; object 2 its

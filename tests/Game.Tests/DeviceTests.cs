@@ -18,15 +18,7 @@ public class DeviceTests
     /// <summary>A new player's run, or one on the data folder of an earlier run, logged in to the town.</summary>
     static GameRun Town(string account, string data = null)
     {
-        GameRun run = new GameRun(data: data);
-        if (data == null || !File.Exists(Path.Combine(data, "PlayerPrefs.txt")))
-        {
-            run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
-        }
-        run.Login(account, "secret1");
-        run.WaitFor("[UIMain]");
-        return run;
+        return GameRun.InTown(account: account, data: data);
     }
 
     /// <summary>Packet.cs's form of a string: UInt16 count of UTF-16 units, then UTF-16LE, as hex.</summary>

@@ -76,13 +76,18 @@ public sealed class GameRun : IDisposable
         player.BeginErrorReadLine();
     }
 
-    /// <summary>A run started to the town with the account that has a role.</summary>
-    public static GameRun InTown(string replies = null, string entries = null, Func<string, string, string> change = null)
+    /// <summary>A run started to the town with an account that has a role (password secret1); with data, on the data
+    /// folder of an earlier run, whose contract was accepted once it saved its preferences.</summary>
+    public static GameRun InTown(string replies = null, string entries = null, Func<string, string, string> change = null,
+        string account = "hero", string data = null)
     {
-        GameRun run = new GameRun(replies, entries: entries, change: change);
-        run.WaitFor("[UIContract]");
-        run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
-        run.Login("hero", "secret1");
+        GameRun run = new GameRun(replies, entries: entries, change: change, data: data);
+        if (data == null || !File.Exists(Path.Combine(data, "PlayerPrefs.txt")))
+        {
+            run.WaitFor("[UIContract]");
+            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
+        }
+        run.Login(account, "secret1");
         run.WaitFor("[UIMain]");
         run.CloseLoginNotices();
         return run;

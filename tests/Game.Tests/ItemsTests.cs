@@ -25,12 +25,7 @@ public class ItemsTests
     // 71), 7 three identify charms 31012, 8 three challenge tonics 31065.
     static GameRun InTownAsSmith()
     {
-        GameRun run = new GameRun();
-        run.WaitFor("[UIContract]");
-        run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
-        run.Login("smith", "secret1");
-        run.WaitFor("[UIMain]");
-        return run;
+        return GameRun.InTown(account: "smith");
     }
 
     static void OpenBag(GameRun run)
@@ -164,8 +159,8 @@ public class ItemsTests
             OpenBag(run);
             run.Do("click UIWarrior.Wardrobe_OnClick sprite_Wardrobe");
             run.WaitFor("[UIWardrobe]");
-            run.Do("click UIWardrobe.Item_OnClick panel_Bag/scrollController_ShowBag/Page0/Item0");
-            Assert.Contains("華麗的錦衣。", run.Screen);
+            run.Do("click UIWardrobe.Item_OnClick panel_Bag/scrollController_ShowBag/Page0/Item1");
+            Assert.Contains("文士的青衫。", run.Screen);
             run.Do("click UIItemHint.TryOn_OnClick " + WarriorsTests.Func(run, "試穿"));
             run.Do("click UIWardrobe.GearSource_OnClick btn_GearSource");
             string source = "panel_Source/scrollController_Source/Row";

@@ -18,12 +18,7 @@ public class PeopleTests
     /// <summary>A run started to the town with that account (password secret1); entries answer before the reply files.</summary>
     static GameRun InTownAs(string account, string entries = null)
     {
-        GameRun run = new GameRun(entries: entries);
-        run.WaitFor("[UIContract]");
-        run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
-        run.Login(account, "secret1");
-        run.WaitFor("[UIMain]");
-        return run;
+        return GameRun.InTown(entries: entries, account: account);
     }
 
     static string Hex(params object[] values)

@@ -25,12 +25,7 @@ public class WarriorsTests
     /// level 1; the bag holds the pass-power potion, the rebirth pill, the suit helm and the suit stone.</summary>
     static GameRun Captain()
     {
-        GameRun run = new GameRun();
-        run.WaitFor("[UIContract]");
-        run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
-        run.Login("captain", "secret1");
-        run.WaitFor("[UIMain]");
-        return run;
+        return GameRun.InTown(account: "captain");
     }
 
     [Fact]
