@@ -268,12 +268,8 @@ on 4 2
     public void ASavedAccountIsPickedFromTheLoginList()
     {
         string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.IO.Path.GetRandomFileName());
-        using (GameRun run = new GameRun(data: data))
+        using (GameRun.InTown(data: data))
         {
-            run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
-            run.Login("hero", "secret1");
-            run.WaitFor("[UIMain]");
         }
         using (GameRun run = new GameRun(data: data))
         {
@@ -458,11 +454,8 @@ public class AccountNpcTalkTests
     [Fact]
     public void WalkingToAnNpcFromTheGuideTalksToHimOnArrival()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.InTown(account: "smith"))
         {
-            run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
-            run.Login("smith", "secret1");
             run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
 
             run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");

@@ -521,12 +521,8 @@ public class ActivitiesATests
     [Fact]
     public void HeroesFeastOpensFromLevelThirty()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.InTown(account: "innkeeper"))
         {
-            run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
-            run.Login("innkeeper", "secret1");
-            run.WaitFor("[UIMain]");
             Assert.Equal("7E0C", Start(run, "限時", "群英會", 22, 16));
             run.WaitFor("[UIActivity_Feast]");
             run.WaitReceived(22, 17, 600);

@@ -119,11 +119,8 @@ public class ProgressTests
     [Fact]
     public void ThePortalTakesTheRoleToTheSecondTown()
     {
-        using (GameRun run = new GameRun())
+        using (GameRun run = GameRun.InTown(account: "smith"))
         {
-            run.WaitFor("[UIContract]");
-            run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
-            run.Login("smith", "secret1");
             run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
             run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
             Assert.Contains("scrollView/Grid/Item1/Label_Name: 車夫", run.Screen);
