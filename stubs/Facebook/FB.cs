@@ -1,8 +1,8 @@
 // Stands in for the Facebook SDK for Unity (FB, FBResult, FacebookDelegate, Facebook.MiniJSON).
 // Nothing is sent to Facebook here. Signing in answers with the user id and access token that the
 // start command gives in the environment variables GAME_SDK_USER_ID and GAME_SDK_TOKEN, and as not
-// signed in without them; posting a story and sending requests answer with an error. Answers come
-// a frame after the call, as the SDK's do.
+// signed in without them; posting a story (logged: its name and caption) and sending requests answer with
+// an error. Answers come a frame after the call, as the SDK's do.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -77,6 +77,7 @@ namespace Facebook
             string mediaSource, string actionName, string actionLink, string reference, Dictionary<string, string[]> properties,
             FacebookDelegate callback)
         {
+            Debug.Log("[Facebook] story not posted: " + linkName + " / " + linkCaption);
             Answer(callback, new FBResult("{\"error\":\"unavailable\"}", "posting is not available here"));
         }
 

@@ -86,6 +86,13 @@ public class BattleTests
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             run.WaitFor("label_Message: 需要等級10才能進入");
             Assert.Equal(1, run.Count("10 1"));
+
+            // The money that the stage gave (the role's money sent at its end, outside the town) is a line of the
+            // chat's system channel.
+            run.Do("click UIMain.Chat_OnClick sprite_Chat");
+            run.WaitFor("[UIChat]");
+            run.Do("click UIChat.System_OnClick Tabs/sprite_System");
+            Assert.Contains("Item0/Label_Message: 獲得 120 金幣", run.Screen);
         }
     }
 
@@ -104,6 +111,7 @@ public class BattleTests
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             run.WaitReceived("5 98 0101");
             run.WaitFor("label_Content: 是否花費50元寶購買體力？");
+            Assert.Contains("sprite_BG/label_Title: 購買體力", run.Screen);
             Assert.Contains("今日已購買次數：0/1", run.Screen);
             Assert.Equal(0, run.Count("10 1"));
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
@@ -202,6 +210,7 @@ public class BattleTests
             run.Do("click UIDungeon.Join_OnClick Join");
             run.WaitReceived("5 98 0125");
             run.WaitFor("label_Content: 是否花費20元寶重置副本次數？");
+            Assert.Contains("sprite_BG/label_Title: 重置副本", run.Screen);
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived("5 90 250114000000");
             run.WaitFor("label_Count: 今日剩餘次數 3");

@@ -339,6 +339,7 @@ public class DeviceTests
 
             run.Menu("限時獎勵");
             run.WaitFor(Row + "label_Title: 戰力0/100000");
+            Assert.Contains("label_Info: 戰力達到要求即可領取獎勵。", run.Screen);
             run.Do("click UILimitReward.GetReward_OnClick " + Row + "btn");
             run.WaitFor("label_Content: 是否分享成就「戰力達人」？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
@@ -413,6 +414,7 @@ public class DeviceFacebookTests
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("B30200", run.WaitReceived(17, 2));
             run.WaitFor(Row + "label_Complete: 已領取");
+            Assert.Contains("[Facebook] story not posted: 遊戲通知 / 快來和我一起闖蕩江湖！", run.Log);
         }
     }
 }

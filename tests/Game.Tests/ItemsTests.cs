@@ -299,6 +299,8 @@ public class ItemsTests
             run.Do("click UIComposite.Tag_OnClick panel_Tag/mTagScroll/Tag1/Sprite_BG");
             Assert.Contains("panel_Item/mItemScroll/Item0/Label_Name: 體力丹", run.Screen);
             Assert.Contains("clipData1/stack: 0", run.Screen);
+            run.Do("click UIComposite.DoComposite mCompositeP/sprite_Composite");
+            Assert.Contains("label_Message: 碎片不足，無法合成", run.Screen);
             run.Do("click UIComposite.Clip_OnClick clipData1/go");
             Assert.Equal("01FA", run.WaitReceived(6, 53));
             run.WaitFor("Role0/Label_Name: 石敢當");

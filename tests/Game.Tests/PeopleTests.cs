@@ -456,6 +456,10 @@ public class PeopleTests
             run.WaitFor("label_Message: 淬體丹2");
             run.WaitFor("Grid/Item0/Label_Function: 喝酒");
             Assert.Matches(@"HotSpring1/Label: \d+:\d\d", run.Screen);
+            // A spring in use offers to be cleaned for cash at once; not taken.
+            run.Do("click UIInn.HotSpring_OnClick tab0/HotSpringGroup/HotSpring2");
+            Assert.Contains("sprite_BG/label_Title: 整理溫泉", run.Screen);
+            run.Do("click UICheckBox.Button_3_OnClick sprite_BG/sprite_Button_3");
 
             // The wine guest gets the free wine.
             run.Do("click UIInn.Costom_Onclick tab0/scrollView_Custom/Grid/Item0/Button_BG");

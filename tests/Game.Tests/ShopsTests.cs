@@ -123,6 +123,12 @@ public class ShopsTests
             Assert.Equal("010132000000", run.WaitReceived(2, 41));
             run.WaitFor("label_Message: 購買成功");
             Assert.Contains("label_NowCashCount: 50", run.Screen);
+            Assert.Contains("label_Chat: 獲得[url=Item]淬體丹[/url]×1", run.Screen);
+            // Its free reward, taken already (2 41 kind 2; the answer u8 3).
+            run.Do("click UIVIP.Get_OnClick panel_Vip/scrollController_Vip/Page0/GetBtn");
+            run.WaitFor("sprite_BG/label_Title: 操作失敗");
+            Assert.Contains("label_Content: 已領取", run.Screen);
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
 
             // The market asks for VIP 2.
             run.Do("click UIVIP.Close_OnClick sprite_Close");
@@ -299,10 +305,16 @@ public class ShopsTests
 // Job 24, the rewards: the daily login, the limited rewards, the god of wealth, the little Mary wheel.
 public class ShopsRewardsTests
 {
+    // The money tree's query (5 98: u8 3, EUISell 4 FreeMoneyTree, 17 MoneyTree, 51 BuyLoginDay), at the town entry's
+    // login days and on its tab, answered for this run only (an answer asks the VIP level again, 2 40): no free shake, a
+    // shake for 20 cash, the login day not sold.
+    const string MoneyTree = "on 5 98 at 0 u8 3 at 1 u8 4\n" +
+        "    send 5 98 u8 3 u8 1 u16 4 u8 1 i32 0 i32 0 u8 0 u8 1 u16 17 u8 1 i32 20 i32 0 u8 0 u8 0\n";
+
     [Fact]
     public void TheDailyLoginRewardIsClaimedOnce()
     {
-        using (GameRun run = GameRun.InTown(change: ShopsTests.Role()))
+        using (GameRun run = GameRun.InTown(change: ShopsTests.Role(), entries: MoneyTree))
         {
             run.Do(GameRun.Menu(EUIFunction.LoginAward));
             run.WaitFor("[UILoginAward]");
@@ -322,6 +334,13 @@ public class ShopsRewardsTests
             run.WaitFor("label_Message: 領取成功");
             Assert.Contains(award + "1/Sprite_MonthGet/Label_Got: 已領取", run.Screen);
             Assert.DoesNotContain("Sprite_Light/Label_Light", run.Screen);
+
+            // Its money tree, from the ways to grow stronger (ImproveData_C 4): a shake's price.
+            run.Do("click UILoginAward.Close_OnClick sprite_Close");
+            run.Do("click UIMain.GearScore_OnClick label_Score");
+            run.WaitFor("panel_List/scrollController/Item2/Label_Name: 搖錢樹");
+            run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item2/Sprite_BG");
+            run.WaitFor("tab4/label_GoldNum: 花費20元寶，獲得金幣：");
         }
     }
 

@@ -20,6 +20,9 @@ public class StartTests
             run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.WaitFor("[UILogin]");
             Assert.DoesNotContain("[UIContract]", run.Screen);
+            // Start-up loads every screen, and the texts that they ask for then (the stronghold's hand-in, 38973) have
+            // their rows.
+            Assert.DoesNotContain("] is empty.", run.Log);
         }
         using (GameRun again = new GameRun(data: data))
         {

@@ -186,6 +186,11 @@ public class WarriorsTests
             Assert.Contains("label_BookTitle: 石敢當傳·卷一（未完成）", run.Screen);
             Assert.Contains("Chapter2/Label_ChapterName: 第2章 追賊", run.Screen);
             Assert.Contains("label_LeftCount: 剩餘次數：3", run.Screen);
+            // Chapter 1, done, may be skipped with skip tokens (31078); not taken.
+            run.Do("click UIWarriorStory.PassStage_OnClick warriorBookWindow/passStageButton");
+            run.WaitFor("sprite_BG/label_Title: 領取獎勵");
+            Assert.Contains("sprite_BG/label_Hint: 擁有掃蕩令：0", run.Screen);
+            run.Do("click UICheckBox.Button_3_OnClick sprite_BG/sprite_Button_3");
 
             // Chapters 2 to 4 won, one play each: each opens the next.
             string[] names = { "追賊", "破寨", "歸鄉" };
@@ -227,6 +232,7 @@ public class WarriorsTests
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitFor("[UIWarriorInfo]");
             Assert.Contains("label_WarrionrName: 柳如煙", run.Screen);
+            Assert.Contains("sourceItemController/Item0/Button_GoToGet/Label: 尋訪名將", run.Screen);
             run.Do("click UIWarriorInfo.GoToGet_OnClick HoToGetGroup/panel_Source/sourceItemController/Item0/Button_GoToGet");
             // The store opens on its warrior search (MallPageData_C 4), with the draws' prices (5 98).
             run.WaitFor("object_Warrior/label_StealthPrice: 100");
