@@ -1528,7 +1528,7 @@ public class Role : Singleton<Role>
                 //关闭背包界面
                 UIs.CloseUI<UIUseItemBox>();
                 //领取
-                Singleton<Mall>.Inst.Send_UIConsume(EUISell.OfflineEnergy, new UIConsumerParams((uint)param, 0), null);
+                Singleton<Mall>.Inst.Send_UIConsume(EUISell.OfflineEnergy, new UIConsumerParams((ushort)param, 0), null);
                 break;
             case UICheckBox.ECheckResult.False:
                 UIs.CloseUI<UICheckBox>();

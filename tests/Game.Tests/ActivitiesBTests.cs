@@ -195,15 +195,13 @@ on 20 2 at 0 u16 3208
     }
 
     // At the boosts' cap a boost is refused; in the cooldown the start offers the paid reset (its price, 5 98 with
-    // EUISell 65) instead of a fight. With no plays left the boss's screen does not open.
+    // EUISell 65) instead of a fight: paid, the start fights. With no plays left the boss's screen does not open.
     [Fact]
     public void PublicEnemyRefusesBoostsAtTheCapAndFightsInTheCooldown()
     {
         WithReplies(@"
 on 20 2 at 0 u16 3203
     send 20 2 u16 3203 u8 3 u16 600 u8 37 u8 10 u8 30 u32 1200 u8 0
-on 5 98 at 1 u8 65
-    send 5 98 u8 1 u8 1 u16 65 u8 0 i32 10 i32 0 u8 0
 ", run =>
         {
             Start(run, "全民公敵");
@@ -216,6 +214,12 @@ on 5 98 at 1 u8 65
             run.WaitReceived("5 98 0141");
             run.WaitFor("label_Content: 花費10元寶立即重置冷卻？");
             Assert.Equal(0, run.Count("20 1"));
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            // EUISell 65, kind 0, 10 cash, activity 3203, 0.
+            Assert.Equal("41000A000000830C000000000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_Start: 挑戰");
+            run.Do("click UIActivity_PublicEnemy.Start_OnClick Start");
+            Assert.Equal("830C0001", run.WaitReceived(20, 1));
         });
         WithReplies(@"
 on 20 2 at 0 u16 3203
@@ -511,7 +515,8 @@ on 20 83
 
     // UIMissMa, opened by the server's commands that account wanderer's login brings: the mysterious man of 天下第一
     // (24 1's last flag; 確定 opens the PVP's info), then in the town (2 3) the black board's challenge (kind 40; 前往
-    // opens the list on 英雄榜 and starts it, 20 2) and the energy saved while away (kind 42), given up.
+    // opens the list on 英雄榜 and starts it, 20 2) and the energy saved while away (kind 42): 不要了 asks first and is
+    // taken back; 領取 (2 50) offers the ways to take it (UIUseItemBox), the one chosen is paid after its confirmation.
     [Fact]
     public void MissMaDialogsAnswerThroughTheirCallers()
     {
@@ -540,9 +545,18 @@ on 20 83
             Assert.DoesNotContain("label_Button1", run.Screen);
             run.Do("click UIMissMa.MissMaButton3_OnClick label_Button3");
             Assert.Contains("label_Content: 放棄後這些體力就沒有了，確定不要嗎？", run.Screen);
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
+            run.Do("click UIMissMa.MissMaButton2_OnClick label_Button2");
+            run.WaitReceived(2, 50);
+            run.WaitFor("itemWidget/label_Stack: 60");
+            run.Do("click UIUseItemBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Contains("label_Content: 是否花費10元寶領取60點體力？", run.Screen);
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
-            run.WaitReceived(2, 51);
+            // EUISell 79, kind 1, 10 cash, 60 energy, 0.
+            Assert.Equal("4F010A0000003C00000000000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_Energy: 160/100");
             WaitGone(run, "[UIMissMa]");
+            Assert.Equal(0, run.Count("2 51"));
         }
     }
 }
