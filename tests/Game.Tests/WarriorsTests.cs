@@ -189,6 +189,7 @@ public class WarriorsTests
             // Chapter 1, done, may be skipped with skip tokens (31078); not taken.
             run.Do("click UIWarriorStory.PassStage_OnClick warriorBookWindow/passStageButton");
             run.WaitFor("sprite_BG/label_Title: 領取獎勵");
+            Assert.Contains("label_Content: 是否消耗1個掃蕩令，直接領取獎勵？", run.Screen);
             Assert.Contains("sprite_BG/label_Hint: 擁有掃蕩令：0", run.Screen);
             run.Do("click UICheckBox.Button_3_OnClick sprite_BG/sprite_Button_3");
 
