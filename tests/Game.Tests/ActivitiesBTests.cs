@@ -152,6 +152,14 @@ on 20 2 at 0 u16 3208
             run.WaitReceived(20, 6);
             run.WaitFor("label_Progress: 目前進度：第0關");
             Assert.Contains("label_ResetTimes: 剩餘重置次數：0", run.Screen);
+            // Asked about for 10 cash (5 90: EUISell 63, kind, price, activity 3205), the opponents are known.
+            run.Do("click UIActivity_ThroughStage.Ask_OnClick sprite_Ask");
+            run.WaitFor("label_Content: 花費10元寶打聽對手的底細？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("3F000A000000850C000000000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_WeakLv: ");
+            Assert.Contains("Lv.12", run.Screen);
+            Assert.DoesNotContain("弱敵（未知）", run.Screen);
 
             run.Do("click UIActivity_ThroughStage.Weak_OnClick sprite_Weak");
             run.Do("click UIActivity_ThroughStage.Start_OnClick sprite_Start");
