@@ -23,10 +23,10 @@ public class AccountTests
             run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.WaitFor("[UILogin]");
             run.Do("click UILogin.Login_OnClick login/sprite_Login");
-            Assert.Contains("label_Message: 帳號不可為空白", run.Screen);
+            run.WaitFor("label_Message: 帳號不可為空白");
             run.Do("type UILogin.login/input_Account abc");
             run.Do("click UILogin.Login_OnClick login/sprite_Login");
-            Assert.Contains("label_Message: 帳號至少需要4個字元", run.Screen);
+            run.WaitFor("label_Message: 帳號至少需要4個字元");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("1 1 "));
 
             run.Do("type UILogin.login/input_Account hero");
@@ -34,7 +34,7 @@ public class AccountTests
             run.Do("click UILogin.Login_OnClick login/sprite_Login");
             Assert.Equal(LoginBody(0, "hero", "wrongpw1"), run.WaitReceived(1, 1));
             run.WaitFor("label_Message: 密碼不正確，密碼需為6到20個英文字母、數字或底線");
-            Assert.Contains("login/input_Account = \"hero\"", run.Screen);
+            run.WaitFor("login/input_Account = \"hero\"");
             Assert.DoesNotContain("serverList/", run.Screen);
         }
     }
@@ -85,14 +85,14 @@ public class AccountTests
             run.Do("click UILogin.Login_OnClick login/sprite_Login");
             run.WaitFor("serverList/label_Choosed: 本機伺服器");
             run.Do("click UILogin.Choose_OnClick serverList/sprite_Choose");
-            Assert.Contains("scrollView_Server/Grid/Item0/Label_Name: 本機伺服器", run.Screen);
+            run.WaitFor("scrollView_Server/Grid/Item0/Label_Name: 本機伺服器");
             run.Do("click UILogin.Server_OnClick serverList/sprite_ServerBG/scrollView_Server/Grid/Item0/Sprite_BG");
             Assert.DoesNotContain("scrollView_Server/", run.Screen);
             run.Do("click UILogin.ServerListLogin_OnClick serverList/sprite_Enter");
             run.WaitFor("[UIMain]");
             run.CloseLoginNotices();
             run.WaitFor("_HUD/label_Name: Hero");
-            Assert.Contains("label_Level: Lv.1", run.Screen);
+            run.WaitFor("label_Level: Lv.1");
             // SendLogin: u32 20200, u8 3, u32 check code, u8 ELogin, u8 EAccount (RMS), the account (lower-cased), the password.
             List<string> logins = run.Received.Where(r => r.StartsWith("1 1 ")).ToList();
             Assert.Equal(new[] { "1 1 " + LoginBody(0, "hero", "secret1"), "1 1 " + LoginBody(2, "hero", "secret1") }, logins);
@@ -100,7 +100,7 @@ public class AccountTests
             // The server goes down: the client sees the connection close, fails to connect again and asks.
             run.StopServer();
             run.WaitFor("label_Content: 與伺服器的連線中斷，是否重新連線？");
-            Assert.Contains("label_Button_1: 重新連線", run.Screen);
+            run.WaitFor("label_Button_1: 重新連線");
             // It comes back; 重新連線 logs in again (ELogin.Reconnect) and enters the town again: its stage loads and
             // the client says so (4 12).
             run.StartServer();
@@ -128,7 +128,7 @@ public class AccountTests
             run.Login("traveller", "secret1");
             run.WaitCount("4 12", 1);
             Assert.Equal("1 1 " + LoginBody(4, "traveller", "secret1"), run.Received.Last(r => r.StartsWith("1 1 ")));
-            Assert.Equal(3, run.Count("1 1"));
+            run.WaitCount("1 1", 3);
         }
     }
 
@@ -184,7 +184,7 @@ public class AccountTests
 
             run.Do("type UICreateRole.Basic/input_Name GM小明");
             run.Do("click UICreateRole.Create_OnClick Basic/Sprite_Create");
-            Assert.Contains("label_Message: 名稱含有不允許使用的文字", run.Screen);
+            run.WaitFor("label_Message: 名稱含有不允許使用的文字");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("2 4 "));
 
             run.Do("click UICreateRole.Taoism_OnClick Basic/sprite_Taoism");
@@ -199,7 +199,7 @@ public class AccountTests
             // 2 2: career (ECareer.Taoism), gender, hair style, hair colour, tutorial, weapon, the name.
             Assert.Equal(((byte)ECareer.Taoism).ToString("X2") + "0100000001" + nameHex, run.WaitReceived(2, 2));
             run.WaitFor("[UIMain]");
-            Assert.Contains("label_Level: Lv.1", run.Screen);
+            run.WaitFor("label_Level: Lv.1");
             // A new role that skipped the tutorial is shown the login reward, then the notices.
             run.WaitFor("[UILoginAward]");
             run.Do("click UILoginAward.Close_OnClick sprite_Close");
@@ -227,7 +227,7 @@ on 4 2
         using (GameRun run = GameRun.InTown(entries: TownReplies))
         {
             run.WaitFor("_HUD/label_Name: Hero");
-            Assert.Contains("label_Level: Lv.1", run.Screen);
+            run.WaitFor("label_Level: Lv.1");
             Assert.DoesNotContain("NPC導引", run.Screen);
 
             // A tap on the ground left of the role (at 640 341, the camera behind him) walks him there; the joystick
@@ -241,9 +241,9 @@ on 4 2
             int[] dragged = Position(run.WaitReceived(4, 2));
             Assert.True(Math.Abs(dragged[0] - tapped[0]) < 10 && dragged[2] > tapped[2] + 50, string.Join(" ", dragged));
             run.WaitFor("Label_CurLv: 2");
-            Assert.Contains("label_Level: Lv.2", run.Screen);
-            Assert.Contains("Label_CurrentLevelOpen[0]: NPC導引", run.Screen);
-            Assert.Contains("label_Title: 目前位於第0線", run.Screen);
+            run.WaitFor("label_Level: Lv.2");
+            run.WaitFor("Label_CurrentLevelOpen[0]: NPC導引");
+            run.WaitFor("label_Title: 目前位於第0線");
 
             // Closed, the level-up gives way to the function it opened, which then takes its place on UIMain.
             run.Do("wait 20");
@@ -254,11 +254,11 @@ on 4 2
             run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item1/Sprite_BG");
             Assert.Equal("01000200", run.WaitReceived(4, 1));
             run.WaitFor("label_Title: 目前位於第2線");
-            Assert.Equal(2, run.Received.Count(r => r.StartsWith("4 12 ")));
+            run.WaitCount("4 12", 2);
 
             run.Do("click UIPortal.Close_OnClick sprite_Close");
             run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
-            Assert.Contains("label_Kind: NPC導引", run.Screen);
+            run.WaitFor("label_Kind: NPC導引");
         }
     }
 
@@ -280,10 +280,10 @@ on 4 2
         using (GameRun run = new GameRun(data: data))
         {
             run.WaitFor("login/popupList_Account = \"smith\" (items: hero, smith)");
-            Assert.Contains("login/input_Account = \"smith\"", run.Screen);
+            run.WaitFor("login/input_Account = \"smith\"");
             run.Do("type UILogin.login/popupList_Account hero");
-            Assert.Contains("login/input_Account = \"hero\"", run.Screen);
-            Assert.Contains("login/input_Password = \"secret1\"", run.Screen);
+            run.WaitFor("login/input_Account = \"hero\"");
+            run.WaitFor("login/input_Password = \"secret1\"");
             run.Do("click UILogin.Login_OnClick login/sprite_Login");
             Assert.Equal(LoginBody(0, "hero", "secret1"), run.WaitReceived(1, 1));
         }
@@ -459,7 +459,7 @@ public class AccountNpcTalkTests
             run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
 
             run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
-            Assert.Contains("scrollView/Grid/Item0/Label_Name: 鑑定師", run.Screen);
+            run.WaitFor("scrollView/Grid/Item0/Label_Name: 鑑定師");
             run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item0/Sprite_BG");
             Assert.DoesNotContain("[UIPortal]", run.Screen);
             Assert.DoesNotContain("[UIAppraiser]", run.Screen);

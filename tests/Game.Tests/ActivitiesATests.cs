@@ -46,41 +46,41 @@ public class ActivitiesATests
             run.Menu("活動");
             run.WaitFor("[UIActivity]");
             // The tags in their enum's order, each with a dot while one of its activities has plays left.
-            Assert.Contains(Tags + "Item0/Label_Name: 趣味", run.Screen);
-            Assert.Contains(Tags + "Item1/Label_Name: 日常", run.Screen);
-            Assert.Contains(Tags + "Item2/Label_Name: 限時", run.Screen);
-            Assert.Contains(Tags + "Item0/Sprite_RedDot/Label_Dot: ●", run.Screen);
+            run.WaitFor(Tags + "Item0/Label_Name: 趣味");
+            run.WaitFor(Tags + "Item1/Label_Name: 日常");
+            run.WaitFor(Tags + "Item2/Label_Name: 限時");
+            run.WaitFor(Tags + "Item0/Sprite_RedDot/Label_Dot: ●");
             // The Fun tag's activities by level, then id; the server's first day's event is over: not listed.
             string[] fun = { "宴席上菜", "擲筊問神", "求籤", "榮譽獻禮", "是非問答" };
             int[] places = fun.Select(name => run.Screen.IndexOf("/Label_Name: " + name + "\n")).ToArray();
             Assert.True(places.All(p => p > 0) && places.Zip(places.Skip(1), (a, b) => a < b).All(x => x), run.Screen);
             Assert.DoesNotContain("開服慶典", run.Screen);
             // The first with a dot is chosen: its condition, plays, hours, description and rewards.
-            Assert.Contains("sprite_ActivityBG/label_Require: 參加條件：等級1以上", run.Screen);
-            Assert.Contains("sprite_ActivityBG/label_Times: 參加次數：3 次", run.Screen);
-            Assert.Contains("sprite_ActivityBG/label_Time: 開放時間：00:00~00:00", run.Screen);
-            Assert.Contains("label_Description: 為客人端上想吃的菜，越快越好。", run.Screen);
-            Assert.Contains("itemController_Rewards0/label_Stack: 300", run.Screen);
+            run.WaitFor("sprite_ActivityBG/label_Require: 參加條件：等級1以上");
+            run.WaitFor("sprite_ActivityBG/label_Times: 參加次數：3 次");
+            run.WaitFor("sprite_ActivityBG/label_Time: 開放時間：00:00~00:00");
+            run.WaitFor("label_Description: 為客人端上想吃的菜，越快越好。");
+            run.WaitFor("itemController_Rewards0/label_Stack: 300");
             // The honor gifts have no limit of plays, and so no dot.
             string gifts = Item(run, List, "榮譽獻禮");
             Assert.DoesNotContain(gifts + "/Sprite_RedDot", run.Screen);
             run.Do("click UIActivity.Activity_OnClick " + gifts + "/Sprite_BG");
-            Assert.Contains("sprite_ActivityBG/label_Times: 參加次數：不限", run.Screen);
+            run.WaitFor("sprite_ActivityBG/label_Times: 參加次數：不限");
 
             // A level 30 activity is listed without a dot, and its start is refused at level 1: nothing is sent.
             run.Do("click UIActivity.Tag_OnClick " + Item(run, Tags, "限時") + "/Sprite_BG");
             string heroes = Item(run, List, "群英會");
             Assert.DoesNotContain(heroes + "/Sprite_RedDot", run.Screen);
-            Assert.Contains(Item(run, List, "三人競技") + "/Sprite_RedDot/Label_Dot: ●", run.Screen);
+            run.WaitFor(Item(run, List, "三人競技") + "/Sprite_RedDot/Label_Dot: ●");
             run.Do("click UIActivity.Activity_OnClick " + heroes + "/Sprite_BG");
-            Assert.Contains("sprite_ActivityBG/label_Require: 參加條件：等級30以上", run.Screen);
+            run.WaitFor("sprite_ActivityBG/label_Require: 參加條件：等級30以上");
             run.Do("click UIActivity.Start_OnClick sprite_Start");
-            Assert.Contains("label_Message: 等級不足", run.Screen);
+            run.WaitFor("label_Message: 等級不足");
             Assert.Equal(0, run.Count("22 16"));
 
             // The store shows the coins in the activity's place.
             run.Do("click UIActivity.Store_OnClick Store");
-            Assert.Contains("sprite_StoreBG/label_ActivityCoin: 0", run.Screen);
+            run.WaitFor("sprite_StoreBG/label_ActivityCoin: 0");
             Assert.DoesNotContain("sprite_ActivityBG/", run.Screen);
         }
     }
@@ -93,18 +93,18 @@ public class ActivitiesATests
             run.Menu("活動指南");
             run.WaitFor("[UIActivityItemGuide]");
             string rows = "panel_Guide/scrollController/";
-            Assert.Contains(rows + "Item0/Label_Content: 宴席、擲筊、求籤、問答，輕鬆賺取經驗與金幣。", run.Screen);
-            Assert.Contains(rows + "Item0/ItemWidget_Reward_2/label_Stack: 500", run.Screen);
+            run.WaitFor(rows + "Item0/Label_Content: 宴席、擲筊、求籤、問答，輕鬆賺取經驗與金幣。");
+            run.WaitFor(rows + "Item0/ItemWidget_Reward_2/label_Stack: 500");
             // A row locked below level 10, and one that leads nowhere yet.
             run.Do("click UIActivityItemGuide.GoUI_OnClick " + rows + "Item1/Sprite_Go");
-            Assert.Contains("label_Message: 等級10開放", run.Screen);
+            run.WaitFor("label_Message: 等級10開放");
             run.Do("click UIActivityItemGuide.GoUI_OnClick " + rows + "Item2/Sprite_Go");
-            Assert.Contains("label_Message: 敬請期待", run.Screen);
+            run.WaitFor("label_Message: 敬請期待");
             Assert.DoesNotContain("[UIActivity]", run.Screen);
             // The first leads to the list's Fun tag.
             run.Do("click UIActivityItemGuide.GoUI_OnClick " + rows + "Item0/Sprite_Go");
             run.WaitFor("[UIActivity]");
-            Assert.Contains("label_Description: 為客人端上想吃的菜，越快越好。", run.Screen);
+            run.WaitFor("label_Description: 為客人端上想吃的菜，越快越好。");
         }
     }
 
@@ -117,26 +117,26 @@ public class ActivitiesATests
             run.WaitFor("Item1/Label_Name: WuSong");
             // The challengers by rank; the own rank, its reward, the plays left.
             string rows = "panel_Challenge/scrollController_Challenge/";
-            Assert.Contains(rows + "Item0/Label_Rank: 99", run.Screen);
-            Assert.Contains(rows + "Item0/Label_Name: Lin", run.Screen);
-            Assert.Contains("label_CurrentRank: 我的排名：120", run.Screen);
-            Assert.Contains("label_RankReward: 排名獎勵：300", run.Screen);
-            Assert.Contains("label_LeftTimes: 剩餘次數：5", run.Screen);
+            run.WaitFor(rows + "Item0/Label_Rank: 99");
+            run.WaitFor(rows + "Item0/Label_Name: Lin");
+            run.WaitFor("label_CurrentRank: 我的排名：120");
+            run.WaitFor("label_RankReward: 排名獎勵：300");
+            run.WaitFor("label_LeftTimes: 剩餘次數：5");
             // The record, and back to the challengers.
             run.Do("click UIActivity_BlackBoard.Record_OnClick Record");
             run.WaitFor("scrollController_Record/Item1/Label_Name: WuSong");
-            Assert.Contains("scrollController_Record/Item0/Label_Kind: 挑戰", run.Screen);
-            Assert.Contains("scrollController_Record/Item0/Label_Rank: 99", run.Screen);
-            Assert.Contains("scrollController_Record/Item1/Label_Kind: 被挑戰", run.Screen);
+            run.WaitFor("scrollController_Record/Item0/Label_Kind: 挑戰");
+            run.WaitFor("scrollController_Record/Item0/Label_Rank: 99");
+            run.WaitFor("scrollController_Record/Item1/Label_Kind: 被挑戰");
             run.Do("click UIActivity_BlackBoard.Record_OnClick Record");
             Assert.DoesNotContain("scrollController_Record/", run.Screen);
 
             // No challenger chosen: refused. A new list within 4 seconds: refused, none asked.
             run.Do("click UIActivity_BlackBoard.Start_OnClick Start");
-            Assert.Contains("label_Message: 請選擇挑戰對象", run.Screen);
+            run.WaitFor("label_Message: 請選擇挑戰對象");
             run.Do("click UIActivity_BlackBoard.Reset_OnClick Reset");
-            Assert.Contains("label_Message: 刷新太頻繁，請稍後再試", run.Screen);
-            Assert.Equal(1, run.Count("20 32"));
+            run.WaitFor("label_Message: 刷新太頻繁，請稍後再試");
+            run.WaitCount("20 32", 1);
             Assert.Equal(0, run.Count("20 33"));
 
             // Lin, second in the server's list: activity, no items, place 2, role 2001, formation 1.
@@ -144,19 +144,19 @@ public class ActivitiesATests
             run.Do("click UIActivity_BlackBoard.Start_OnClick Start");
             Assert.Equal("1F0C0002D107000001", run.WaitReceived(20, 33));
             run.WaitFor("[UIActivityEnd]");
-            Assert.Contains("label_Result: 英雄榜", run.Screen);
-            Assert.Contains("label_Time: 01:35", run.Screen);
-            Assert.Contains("label_Content1: 挑戰勝利", run.Screen);
-            Assert.Contains("label_Content2: 排名升至第99名", run.Screen);
-            Assert.Contains("itemWidget0/label_Stack: 500", run.Screen);
-            Assert.Contains("itemWidget1/label_Name: Prestige", run.Screen);
+            run.WaitFor("label_Result: 英雄榜");
+            run.WaitFor("label_Time: 01:35");
+            run.WaitFor("label_Content1: 挑戰勝利");
+            run.WaitFor("label_Content2: 排名升至第99名");
+            run.WaitFor("itemWidget0/label_Stack: 500");
+            run.WaitFor("itemWidget1/label_Name: Prestige");
 
             // Leaving goes back to the town, where the list opens on the black board and starts it again.
             run.Do("click UIActivityEnd.Close_OnClick Close");
             run.WaitReceived(10, 9);
             run.WaitFor("[UIActivity_BlackBoard]");
-            Assert.Contains(Item(run, List, "英雄榜") + "/Sprite_RedDot/Label_Dot: ●", run.Screen);
-            Assert.Equal(2, run.Count("20 2"));
+            run.WaitFor(Item(run, List, "英雄榜") + "/Sprite_RedDot/Label_Dot: ●");
+            run.WaitCount("20 2", 2);
         }
     }
 
@@ -167,9 +167,9 @@ public class ActivitiesATests
         {
             Assert.Equal("230C", Start(run, "日常", "無盡塔", 20, 2));
             run.WaitFor("[UIActivity_EndlessTower]");
-            Assert.Contains("activity/label_HighestFloor: 最高層數 5", run.Screen);
-            Assert.Contains("activity/label_LeftTimes: 剩餘次數：2", run.Screen);
-            Assert.Contains("activity/label_RewardCount: 塔令：1", run.Screen);
+            run.WaitFor("activity/label_HighestFloor: 最高層數 5");
+            run.WaitFor("activity/label_LeftTimes: 剩餘次數：2");
+            run.WaitFor("activity/label_RewardCount: 塔令：1");
 
             // The climb: activity, no items. The role's warrior falls in the tower: the next is chosen within five
             // seconds, or the strongest (warrior 1, the only one) goes.
@@ -179,10 +179,10 @@ public class ActivitiesATests
             Assert.Equal(0, run.Count("20 41"));
             Assert.Equal("0100", run.WaitReceived(20, 41, 600));
             run.WaitFor("[UIActivityEnd]");
-            Assert.Contains("label_Result: 無盡塔", run.Screen);
-            Assert.Contains("label_Content2: 到達第6層", run.Screen);
-            Assert.Contains("itemWidget0/label_Name: 布陣令", run.Screen);
-            Assert.Contains("itemWidget0/label_Stack: 2", run.Screen);
+            run.WaitFor("label_Result: 無盡塔");
+            run.WaitFor("label_Content2: 到達第6層");
+            run.WaitFor("itemWidget0/label_Name: 布陣令");
+            run.WaitFor("itemWidget0/label_Stack: 2");
 
             // Back in the town the tower opens again; climbing by itself runs up from floor 0, and while it runs
             // neither a climb nor another start of it is sent.
@@ -190,12 +190,12 @@ public class ActivitiesATests
             run.WaitFor("activity/label_HighestFloor: 最高層數 5");
             run.Do("click UIActivity_EndlessTower.Pass_OnClick activity/sprite_Pass");
             run.WaitFor("activity/label_Passing: 掃蕩中");
-            Assert.Contains("activity/label_CurrentFloor: 目前層數 0", run.Screen);
+            run.WaitFor("activity/label_CurrentFloor: 目前層數 0");
             run.Do("click UIActivity_EndlessTower.Start_OnClick activity/sprite_Start");
-            Assert.Contains("label_Message: 掃蕩中", run.Screen);
+            run.WaitFor("label_Message: 掃蕩中");
             run.Do("click UIActivity_EndlessTower.Pass_OnClick activity/sprite_Pass");
-            Assert.Equal(1, run.Count("20 1"));
-            Assert.Equal(1, run.Count("20 43"));
+            run.WaitCount("20 1", 1);
+            run.WaitCount("20 43", 1);
         }
     }
 
@@ -206,7 +206,7 @@ public class ActivitiesATests
         {
             Assert.Equal("1D0C", Start(run, "限時", "三人競技", 20, 2));
             run.WaitFor("[UIActivity_3V3]");
-            Assert.Contains("label_State: 尚未組隊，請組隊或以傭兵身分報名", run.Screen);
+            run.WaitFor("label_State: 尚未組隊，請組隊或以傭兵身分報名");
 
             // The teams of the activity; with none, the role asks for one (activity, stage 0, any team, formation 1).
             run.Do("click UIActivity_3V3.Team_OnClick Team");
@@ -216,25 +216,25 @@ public class ActivitiesATests
             Assert.Equal("1D0C00000000000001", run.WaitReceived(10, 45));
             run.WaitFor("label_MateName[0]: Hero");
             Assert.DoesNotContain("[UIDungeonTeam]", run.Screen);
-            Assert.Contains("label_MateName[1]: 等待隊友", run.Screen);
-            Assert.Contains("label_Count: 場次：3  勝場：2", run.Screen);
-            Assert.Contains("label_Time: 配對倒數 00:", run.Screen);
+            run.WaitFor("label_MateName[1]: 等待隊友");
+            run.WaitFor("label_Count: 場次：3  勝場：2");
+            run.WaitFor("label_Time: 配對倒數 00:");
 
             // A mercenary for the empty places: Lin for 300.
             run.Do("click UIActivity_3V3.Hire_OnClick Hire");
             run.WaitFor("panel_Hire/scrollController/Item1/Label_Name: WuSong");
             run.Do("click UIActivity_3V3.HirePlayer_OnClick panel_Hire/scrollController/Item0/Sprite_BG");
             run.Do("click UIActivity_3V3.HireSubmit_OnClick panel_Hire/HireSubmit");
-            Assert.Contains("label_Content: 確定花費300金幣僱用Lin嗎？", run.Screen);
+            run.WaitFor("label_Content: 確定花費300金幣僱用Lin嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("1D0CD1070000", run.WaitReceived(24, 13));
 
             // Paired: the fight is asked for once the pairing's effect has run, and lost.
             run.WaitReceived(24, 16);
             run.WaitFor("[UIActivityEnd]");
-            Assert.Contains("label_Result: 三人競技", run.Screen);
-            Assert.Contains("label_Content1: 三人競技落敗", run.Screen);
-            Assert.Contains("label_Content2: 本隊積分3321", run.Screen);
+            run.WaitFor("label_Result: 三人競技");
+            run.WaitFor("label_Content1: 三人競技落敗");
+            run.WaitFor("label_Content2: 本隊積分3321");
         }
     }
 
@@ -247,39 +247,39 @@ public class ActivitiesATests
             Assert.Equal("1E0C", run.WaitReceived(20, 71));
             string card = "panel_ArathiBasin/scrollController_ArathiBasin/Item0/";
             run.WaitFor(card + "Label_Name: 青石據點");
-            Assert.Contains(card + "Label_Kind: 三人據點", run.Screen);
-            Assert.Contains(card + "Label_InActivity: 爭奪中", run.Screen);
-            Assert.Contains(card + "Label_Empty: 無人佔領", run.Screen);
+            run.WaitFor(card + "Label_Kind: 三人據點");
+            run.WaitFor(card + "Label_InActivity: 爭奪中");
+            run.WaitFor(card + "Label_Empty: 無人佔領");
 
             // Its record, by score, then guild score.
             run.Do("click UIActivity_ArathiBasin.Record_OnClick sprite_Record");
             Assert.Equal("1E0C01", run.WaitReceived(20, 72));
             string rows = "panel_Record/panel_List/scrollController_Record/";
             run.WaitFor(rows + "Item2/Label_GuildName: Pine");
-            Assert.Contains("panel_Record/label_RecordName: 青石據點戰況", run.Screen);
-            Assert.Contains(rows + "Item0/Label_GuildName: Iron", run.Screen);
-            Assert.Contains(rows + "Item1/Label_GuildName: Jade", run.Screen);
+            run.WaitFor("panel_Record/label_RecordName: 青石據點戰況");
+            run.WaitFor(rows + "Item0/Label_GuildName: Iron");
+            run.WaitFor(rows + "Item1/Label_GuildName: Jade");
             run.Do("click UIActivity_ArathiBasin.RecordClose_OnClick panel_Record/RecordClose");
 
             // Signing up: the stronghold's map, a flag on each stage.
             run.Do("click UIActivity_ArathiBasin.Submit_OnClick sprite_Submit");
             Assert.Equal("1E0C01", run.WaitReceived(20, 73));
             run.WaitFor("[UIPuzzle]");
-            Assert.Contains("scrollView_Puzzle/Town_1/ArathiBasin_2/Label_Name: 青石西哨", run.Screen);
+            run.WaitFor("scrollView_Puzzle/Town_1/ArathiBasin_2/Label_Name: 青石西哨");
 
             // Stage 3122's defenders, held by another guild: attacked.
             run.Do("click UIPuzzle.ArathiBasin_OnClick scrollView_Puzzle/Town_1/ArathiBasin_2/Sprite_Flag");
             Assert.Equal("1E0C320C", run.WaitReceived(20, 74));
             run.WaitFor("[UIActivity_ArathiBasin_Defense]");
-            Assert.Contains("label_arathiBasin_DefGuild: 青石西哨 - 松風", run.Screen);
-            Assert.Contains("panel_Defense/scrollController/Item0/Label_Name: Lin", run.Screen);
-            Assert.Contains("Fight/label_arathiBasin_DefFight: 挑戰", run.Screen);
+            run.WaitFor("label_arathiBasin_DefGuild: 青石西哨 - 松風");
+            run.WaitFor("panel_Defense/scrollController/Item0/Label_Name: Lin");
+            run.WaitFor("Fight/label_arathiBasin_DefFight: 挑戰");
             Assert.DoesNotContain("label_GiveUp", run.Screen);
             run.Do("click UIActivity_ArathiBasin_Defense.Fight_OnClick Fight");
             Assert.Equal("1E0C320C0000000001", run.WaitReceived(10, 41));
             run.WaitFor("[UIActivityEnd]");
-            Assert.Contains("label_Result: 據點爭奪", run.Screen);
-            Assert.Contains("label_Content1: 佔領成功", run.Screen);
+            run.WaitFor("label_Result: 據點爭奪");
+            run.WaitFor("label_Content1: 佔領成功");
         }
     }
 
@@ -290,30 +290,30 @@ public class ActivitiesATests
         {
             Assert.Equal("02", Start(run, "趣味", "求籤", 22, 23));
             run.WaitFor("mTabGO0/mMoney: 擁有金幣：1000");
-            Assert.Contains("mTabGO0/mLastPlayer: 上次求籤：WuSong", run.Screen);
+            run.WaitFor("mTabGO0/mLastPlayer: 上次求籤：WuSong");
 
             // The box asks first; cancelled, nothing is paid or drawn, and the box asks again.
             run.Do("click UIActivity_DrawLots.Box_OnClick mTabGO0/Box");
-            Assert.Contains("mTabGO0/mCheckBox/mCheckContext: 是否花費100金幣求一支籤？", run.Screen);
+            run.WaitFor("mTabGO0/mCheckBox/mCheckContext: 是否花費100金幣求一支籤？");
             run.Do("click UIActivity_DrawLots.CheckClose_OnClick mTabGO0/mCheckBox/CheckClose");
             Assert.DoesNotContain("mCheckContext", run.Screen);
             run.Do("click UIActivity_DrawLots.Box_OnClick mTabGO0/Box");
-            Assert.Contains("mCheckContext", run.Screen);
+            run.WaitFor("mCheckContext");
 
             // Confirmed: a second later the price (EUISell 72, money, 100) and the draw go out; lot 1 is shown.
             run.Do("click UIActivity_DrawLots.CheckOk_OnClick mTabGO0/mCheckBox/CheckOk");
             Assert.Equal("02", run.WaitReceived(22, 24));
             Assert.Equal("480264000000", run.WaitReceived(5, 90));
             run.WaitFor("mTabGO0/mLottory/mLotNo: 第一籤");
-            Assert.Contains("mTabGO0/mLottory/mLotType: 上上籤", run.Screen);
-            Assert.Contains("mTabGO0/mLottory/mLotText: 所求皆如意，出門遇貴人。", run.Screen);
-            Assert.Contains("mTabGO0/mMoney: 擁有金幣：900", run.Screen);
+            run.WaitFor("mTabGO0/mLottory/mLotType: 上上籤");
+            run.WaitFor("mTabGO0/mLottory/mLotText: 所求皆如意，出門遇貴人。");
+            run.WaitFor("mTabGO0/mMoney: 擁有金幣：900");
 
             // The billboard, asked from its first entry's place.
             run.Do("click UIActivity_DrawLots.SubTab_OnClick tab_Billboard");
             Assert.Equal("0201000000", run.WaitReceived(22, 25));
             run.WaitFor("Item1/Item/label_th: 第2名 Hero");
-            Assert.Contains("Item0/Item/label_Money: 5000金幣", run.Screen);
+            run.WaitFor("Item0/Item/label_Money: 5000金幣");
         }
     }
 
@@ -325,17 +325,17 @@ public class ActivitiesATests
             Assert.Equal("01", Start(run, "趣味", "元寶求籤", 22, 23));
             run.WaitFor("mTabGO0/mMoney: 擁有元寶：100");
             run.Do("click UIActivity_DrawLots.Box_OnClick mTabGO0/Box");
-            Assert.Contains("mTabGO0/mCheckBox/mCheckContext: 是否花費10元寶求一支籤？", run.Screen);
+            run.WaitFor("mTabGO0/mCheckBox/mCheckContext: 是否花費10元寶求一支籤？");
             // The price (EUISell 71, gold, 10) and the draw; the box shakes out gold.
             run.Do("click UIActivity_DrawLots.CheckOk_OnClick mTabGO0/mCheckBox/CheckOk");
             Assert.Equal("01", run.WaitReceived(22, 24));
             Assert.Equal("47010A000000", run.WaitReceived(5, 90));
             run.WaitFor("mTabGO0/mMoney: 擁有元寶：90");
-            Assert.Contains("mTabGO0/mLastPlayer: 上次求籤：Hero", run.Screen);
+            run.WaitFor("mTabGO0/mLastPlayer: 上次求籤：Hero");
             run.Do("click UIActivity_DrawLots.SubTab_OnClick tab_Billboard");
             Assert.Equal("0101000000", run.WaitReceived(22, 25));
             run.WaitFor("Item1/Item/label_th: 第2名 Hero");
-            Assert.Contains("Item0/Item/label_Money: 50元寶", run.Screen);
+            run.WaitFor("Item0/Item/label_Money: 50元寶");
         }
     }
 
@@ -347,9 +347,9 @@ public class ActivitiesATests
             Assert.Equal("210C", Start(run, "趣味", "擲筊問神", 22, 1));
             // The cups are drawn once their pictures have loaded: the last throw, a yes.
             run.WaitFor("Label_GameTypeText: 聖筊");
-            Assert.Contains("Label_BoxMessage: 搖一搖手機或點擊擲筊", run.Screen);
-            Assert.Contains("Label_RankNo: 最高連莊：3", run.Screen);
-            Assert.Contains("Label_ContinuousCount: 1", run.Screen);
+            run.WaitFor("Label_BoxMessage: 搖一搖手機或點擊擲筊");
+            run.WaitFor("Label_RankNo: 最高連莊：3");
+            run.WaitFor("Label_ContinuousCount: 1");
 
             // While a yes is shown (a second), a throw is not taken.
             run.Do("click UIActivity_DropCup.DoDropCup Cups");
@@ -360,17 +360,17 @@ public class ActivitiesATests
             Assert.Equal("210C", run.WaitReceived(22, 3));
             Assert.Equal("210C", run.WaitReceived(22, 2));
             run.WaitFor("label_Title: 擲筊獎勵");
-            Assert.Contains("Label_GameTypeText: 陰筊", run.Screen);
-            Assert.Contains("Label_EndGameText: 遊戲結束", run.Screen);
-            Assert.Contains("itemWidget/label_Stack: 1000", run.Screen);
+            run.WaitFor("Label_GameTypeText: 陰筊");
+            run.WaitFor("Label_EndGameText: 遊戲結束");
+            run.WaitFor("itemWidget/label_Stack: 1000");
 
             // The day's one play is used: the list shows no dot on it any more; a throw sends nothing.
             run.Do("click UIActivity_DropCup.DoDropCup Cups");
-            Assert.Equal(1, run.Count("22 3"));
+            run.WaitCount("22 3", 1);
             run.Do("click UIActivity_DropCup.Close_OnClick Close");
             run.Do("click UIActivity.Activity_OnClick " + Item(run, List, "求籤") + "/Sprite_BG");
             Assert.DoesNotContain(Item(run, List, "擲筊問神") + "/Sprite_RedDot", run.Screen);
-            Assert.Contains(Item(run, List, "宴席上菜") + "/Sprite_RedDot/Label_Dot: ●", run.Screen);
+            run.WaitFor(Item(run, List, "宴席上菜") + "/Sprite_RedDot/Label_Dot: ●");
         }
     }
 
@@ -390,10 +390,10 @@ public class ActivitiesATests
             uint score = BitConverter.ToUInt32(Convert.FromHexString(run.WaitReceived(22, 18, 4000)), 0);
             Assert.Contains(score, new uint[] { 0, 250, 503 });
             run.WaitFor("mContinue/mScoreLab: " + score + "\n");
-            Assert.Contains("mContinue/mTopScoreLab: 5000", run.Screen);
+            run.WaitFor("mContinue/mTopScoreLab: 5000");
 
             run.Do("click UIActivity_Feast.GetGift_OnClick mContinue/GetGift");
-            Assert.Contains("label_Content: 是否領取獎勵？領取後今日將無法再挑戰。", run.Screen);
+            run.WaitFor("label_Content: 是否領取獎勵？領取後今日將無法再挑戰。");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("200C", run.WaitReceived(22, 19));
             Assert.DoesNotContain("[UIActivity_Feast]", run.Screen);
@@ -407,33 +407,33 @@ public class ActivitiesATests
         {
             Assert.Equal("-", Start(run, "趣味", "榮譽獻禮", 20, 38));
             run.WaitFor("Sprite_FlowerBG/label_LastWinnerName: Lin");
-            Assert.Contains("Sprite_FlowerBG/label_LastWinnerInfo: 積分：9,800", run.Screen);
-            Assert.Contains("Sprite_HonorShop/GiftFree/Label_HonorFreeNum: 剩餘1次", run.Screen);
-            Assert.Contains("Sprite_HonorShop/GiftMoney/Label_HonorMoneyNum: 剩餘3次", run.Screen);
-            Assert.Contains("Sprite_HonorShop/Label_HaveHonorPrice: 0", run.Screen);
+            run.WaitFor("Sprite_FlowerBG/label_LastWinnerInfo: 積分：9,800");
+            run.WaitFor("Sprite_HonorShop/GiftFree/Label_HonorFreeNum: 剩餘1次");
+            run.WaitFor("Sprite_HonorShop/GiftMoney/Label_HonorMoneyNum: 剩餘3次");
+            run.WaitFor("Sprite_HonorShop/Label_HaveHonorPrice: 0");
 
             // The free gift (EUISell 86, price 0): the honor comes, the day's gift is used.
             run.Do("click UIActivity_HonorGift.GiftFree_OnClick Sprite_HonorShop/GiftFree");
             Assert.Equal("560000000000", run.WaitReceived(5, 90));
             run.WaitFor("Sprite_HonorShop/GiftFree/Label_HonorFreeNum: 剩餘0次");
-            Assert.Contains("Sprite_HonorShop/Label_HaveHonorPrice: 10", run.Screen);
+            run.WaitFor("Sprite_HonorShop/Label_HaveHonorPrice: 10");
             // A second is refused: nothing sent.
             run.Do("click UIActivity_HonorGift.GiftFree_OnClick Sprite_HonorShop/GiftFree");
-            Assert.Contains("label_Message: 今日購買次數已達上限", run.Screen);
-            Assert.Equal(1, run.Count("5 90"));
+            run.WaitFor("label_Message: 今日購買次數已達上限");
+            run.WaitCount("5 90", 1);
 
             // The money gift (87, 100 money) and the gold one (88, 20 gold), each after its confirmation.
             run.Do("click UIActivity_HonorGift.GiftMoney_OnClick Sprite_HonorShop/GiftMoney");
-            Assert.Contains("label_Content: 是否花費100金幣獻禮？", run.Screen);
+            run.WaitFor("label_Content: 是否花費100金幣獻禮？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("570064000000", run.WaitReceived(5, 90));
             run.WaitFor("Sprite_HonorShop/GiftMoney/Label_HonorMoneyNum: 剩餘2次");
             run.Do("click UIActivity_HonorGift.GiftGold_OnClick Sprite_HonorShop/GiftGold");
-            Assert.Contains("label_Content: 是否花費20元寶獻禮？", run.Screen);
+            run.WaitFor("label_Content: 是否花費20元寶獻禮？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("580014000000", run.WaitReceived(5, 90));
             run.WaitFor("Sprite_HonorShop/GiftGold/Label_HonorGoldNum: 剩餘0次");
-            Assert.Contains("Sprite_HonorShop/Label_HaveHonorPrice: 70", run.Screen);
+            run.WaitFor("Sprite_HonorShop/Label_HaveHonorPrice: 70");
         }
     }
 
@@ -453,22 +453,22 @@ public class ActivitiesATests
             run.WaitFor("Sprite_BitBG/BitTitle/Label_Bit1: 尚未押注");
             run.Do("click UIActivity_HonorGift.BitTitle_OnClick Sprite_BitBG/BitTitle");
             string rows = "Panel_SelectBit/panel_List/scrollController/";
-            Assert.Contains(rows + "Item0/Label_Name: Lin - 本機伺服器", run.Screen);
-            Assert.Contains(rows + "Item4/Label_Name: Zhao - 本機伺服器", run.Screen);
+            run.WaitFor(rows + "Item0/Label_Name: Lin - 本機伺服器");
+            run.WaitFor(rows + "Item4/Label_Name: Zhao - 本機伺服器");
 
             // No pick yet: refused. WuSong picked, 100 honor staked at three times.
             run.Do("click UIActivity_HonorGift.Bet1_OnClick Panel_SelectBit/Bet1");
-            Assert.Contains("label_Message: 請先選擇押注對象", run.Screen);
+            run.WaitFor("label_Message: 請先選擇押注對象");
             run.Do("click UIActivity_HonorGift.LoserRole_OnClick " + rows + "Item1/Sprite_BG");
-            Assert.Contains("Panel_SelectBit/Sprite_Select1/label_SelectName1: WuSong", run.Screen);
+            run.WaitFor("Panel_SelectBit/Sprite_Select1/label_SelectName1: WuSong");
             run.Do("click UIActivity_HonorGift.Bet1_OnClick Panel_SelectBit/Bet1");
-            Assert.Contains("label_Content: 押注100榮譽於所選對象，賠率3倍，確定嗎？", run.Screen);
+            run.WaitFor("label_Content: 押注100榮譽於所選對象，賠率3倍，確定嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // The single pick, 100, one: server 1, role 2002.
             Assert.Equal("0164000000010100D2070000", run.WaitReceived(24, 67));
             run.WaitFor("Sprite_Bit1Title/Label_Bit1_Name: WuSong");
-            Assert.Contains("Sprite_Bit1ConutBG/Label_Bit1ConutRate: 賠率：3倍", run.Screen);
-            Assert.Contains("Sprite_HonorShop/Label_HaveHonorPrice: 50", run.Screen);
+            run.WaitFor("Sprite_Bit1ConutBG/Label_Bit1ConutRate: 賠率：3倍");
+            run.WaitFor("Sprite_HonorShop/Label_HaveHonorPrice: 50");
             Assert.DoesNotContain("Label_Bit1: 尚未押注", run.Screen);
         }
     }
@@ -481,9 +481,9 @@ public class ActivitiesATests
             // The quiz takes one 淬體丹: bag 1, slot 1, item 31042, 1.
             Assert.StartsWith("1027" + "01" + "0101" + "4279" + "0100", Start(run, "趣味", "是非問答", 20, 1));
             run.WaitFor("mQuestion: 太陽從東方升起。");
-            Assert.Contains("mNo: 第1題", run.Screen);
-            Assert.Contains("mGO0/mName: Hero", run.Screen);
-            Assert.Contains("mGO1/mName: Lin", run.Screen);
+            run.WaitFor("mNo: 第1題");
+            run.WaitFor("mGO0/mName: Hero");
+            run.WaitFor("mGO1/mName: Lin");
             // A ready line over the role, then a face in its place.
             run.Do("click UIActivity_OOXX.Msg_OnClick Msg");
             run.Do("click UIActivity_OOXX.Msg_1_OnClick defMessage/Msg_1");
@@ -501,7 +501,7 @@ public class ActivitiesATests
             Assert.Contains("0101", run.Received.Where(r => r.StartsWith("23 5 ")).Select(r => r.Substring(5)));
             run.WaitFor("mNo: 第3題");
             Assert.DoesNotContain("mGO1/mName: Lin", run.Screen);
-            Assert.Contains("label_Message: 答錯了！下一題答對可抵銷這一題", run.Screen);
+            run.WaitFor("label_Message: 答錯了！下一題答對可抵銷這一題");
             Assert.DoesNotContain("mContinue/", run.Screen);
 
             // The second wrong answer ends the role's game: its end counts down; leaving tells the server.

@@ -50,18 +50,18 @@ public class ActivitiesBTests
             Start(run, "勇悍之戰");
             Assert.Equal("870C", run.WaitReceived(20, 2));
             run.WaitFor("[UIActivity_Warrior]");
-            Assert.Contains("label_WarriorName: 石敢當", run.Screen);
-            Assert.Contains("label_Stage[1]: 勇悍之戰·中", run.Screen);
-            Assert.Contains("label_LeftTimes: 剩餘次數：3", run.Screen);
+            run.WaitFor("label_WarriorName: 石敢當");
+            run.WaitFor("label_Stage[1]: 勇悍之戰·中");
+            run.WaitFor("label_LeftTimes: 剩餘次數：3");
 
             run.Do("click UIActivity_Warrior.Stage_OnClick sprite_Stage1");
             run.Do("click UIActivity_Warrior.Start_OnClick Start");
             // 3207, no items, the second stage 3212, formation 1, no friend, no assistant.
             Assert.Equal("870C00028C0C010000000000", run.WaitReceived(20, 1));
             run.WaitFor("label_Content1: 勇闖第2關");
-            Assert.Contains("label_Result: 勇悍之戰", run.Screen);
-            Assert.Contains("label_Content2: 武將魂+10", run.Screen);
-            Assert.Contains("itemWidget0/label_Stack: 300", run.Screen);
+            run.WaitFor("label_Result: 勇悍之戰");
+            run.WaitFor("label_Content2: 武將魂+10");
+            run.WaitFor("itemWidget0/label_Stack: 300");
             EndAndBack(run, "勇闖第2關", "[UIActivity_Warrior]");
             run.WaitCount("20 2", 2);
         }
@@ -99,9 +99,9 @@ on 5 98 at 1 u8 3
         {
             Start(run, "伏擊");
             run.WaitFor("[UIActivity_Ambush]");
-            Assert.Contains("label_Point[3]: 伏擊·大營", run.Screen);
-            Assert.Contains("label_LeftTimes: 剩餘次數：2", run.Screen);
-            Assert.Contains("itemWidget_Rewards0/label_Stack: 400", run.Screen);
+            run.WaitFor("label_Point[3]: 伏擊·大營");
+            run.WaitFor("label_LeftTimes: 剩餘次數：2");
+            run.WaitFor("itemWidget_Rewards0/label_Stack: 400");
 
             run.Do("click UIActivity_Ambush.Start_OnClick Start");
             // The point reached (1) is the second: 2 and its stage 3222.
@@ -134,31 +134,31 @@ on 20 2 at 0 u16 3208
         {
             Start(run, "過關斬將");
             run.WaitFor("[UIActivity_ThroughStage]");
-            Assert.Contains("label_Progress: 目前進度：第2關", run.Screen);
-            Assert.Contains("label_WeakWeapon: 弱敵（未知）", run.Screen);
-            Assert.Contains("label_ResetTimes: 剩餘重置次數：1", run.Screen);
+            run.WaitFor("label_Progress: 目前進度：第2關");
+            run.WaitFor("label_WeakWeapon: 弱敵（未知）");
+            run.WaitFor("label_ResetTimes: 剩餘重置次數：1");
 
             run.Do("click UIActivity_ThroughStage.Start_OnClick sprite_Start");
-            Assert.Contains("label_Message: 請先選擇對手", run.Screen);
+            run.WaitFor("label_Message: 請先選擇對手");
             // The chest opens after the fifth stage only.
             run.Do("click UIActivity_ThroughStage.Reward_OnClick sprite_Reward");
-            Assert.Contains("label_Content: 通過全部五關後才能領取寶箱", run.Screen);
+            run.WaitFor("label_Content: 通過全部五關後才能領取寶箱");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal(0, run.Count("20 1") + run.Count("20 5"));
             // A reset, confirmed, starts the five stages over.
             run.Do("click UIActivity_ThroughStage.Reset_OnClick sprite_Reset");
-            Assert.Contains("label_Content: 確定要重置過關斬將嗎？", run.Screen);
+            run.WaitFor("label_Content: 確定要重置過關斬將嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived(20, 6);
             run.WaitFor("label_Progress: 目前進度：第0關");
-            Assert.Contains("label_ResetTimes: 剩餘重置次數：0", run.Screen);
+            run.WaitFor("label_ResetTimes: 剩餘重置次數：0");
             // Asked about for 10 cash (5 90: EUISell 63, kind, price, activity 3205), the opponents are known.
             run.Do("click UIActivity_ThroughStage.Ask_OnClick sprite_Ask");
             run.WaitFor("label_Content: 花費10元寶打聽對手的底細？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("3F000A000000850C000000000000", run.WaitReceived(5, 90));
             run.WaitFor("label_WeakLv: ");
-            Assert.Contains("Lv.12", run.Screen);
+            run.WaitFor("Lv.12");
             Assert.DoesNotContain("弱敵（未知）", run.Screen);
 
             run.Do("click UIActivity_ThroughStage.Weak_OnClick sprite_Weak");
@@ -166,7 +166,7 @@ on 20 2 at 0 u16 3208
             // 3205, no items, formation 1, the weak one.
             Assert.Equal("850C000101", run.WaitReceived(20, 1));
             run.WaitFor("label_Content1: 過關斬將第3關");
-            Assert.Contains("label_Content2: 積分+12", run.Screen);
+            run.WaitFor("label_Content2: 積分+12");
         }
     }
 
@@ -177,13 +177,13 @@ on 20 2 at 0 u16 3208
         {
             Start(run, "全民公敵");
             run.WaitFor("[UIActivity_PublicEnemy]");
-            Assert.Contains("label_EnemyName: 山大王", run.Screen);
-            Assert.Contains("label_EnemyHp: 37%", run.Screen);
-            Assert.Contains("label_MyHurt: 我的傷害：1,200", run.Screen);
-            Assert.Contains("label_Enhance: 鼓舞 2/10", run.Screen);
-            Assert.Contains("Item0/Label_Name: Lin", run.Screen);
-            Assert.Contains("Item0/Label_Hurt: 5,000", run.Screen);
-            Assert.Contains("Item1/Label_Rank: 第2名", run.Screen);
+            run.WaitFor("label_EnemyName: 山大王");
+            run.WaitFor("label_EnemyHp: 37%");
+            run.WaitFor("label_MyHurt: 我的傷害：1,200");
+            run.WaitFor("label_Enhance: 鼓舞 2/10");
+            run.WaitFor("Item0/Label_Name: Lin");
+            run.WaitFor("Item0/Label_Hurt: 5,000");
+            run.WaitFor("Item1/Label_Rank: 第2名");
             Assert.Matches(@"label_Time: 剩餘時間 9:\d\d", run.Screen);
 
             // A boost: its price (5 98, EUISell 19), then bought (19, kind 0, 10 cash, activity 3203, 0).
@@ -216,7 +216,7 @@ on 20 2 at 0 u16 3203
             run.WaitFor("label_Enhance: 鼓舞 10/10");
             Assert.Matches(@"label_Start: 冷卻中（\d+秒）", run.Screen);
             run.Do("click UIActivity_PublicEnemy.Enhance_OnClick Enhance");
-            Assert.Contains("label_Message: 鼓舞次數已達上限", run.Screen);
+            run.WaitFor("label_Message: 鼓舞次數已達上限");
 
             run.Do("click UIActivity_PublicEnemy.Start_OnClick Start");
             run.WaitReceived("5 98 0141");
@@ -248,25 +248,25 @@ on 20 2 at 0 u16 3203
             Start(run, "天下第一");
             run.WaitReceived(24, 1);
             run.WaitFor("[UIActivity_PVP]");
-            Assert.Contains("label_Title: 我的戰績", run.Screen);
-            Assert.Contains("積分：350", run.Screen);
-            Assert.Contains("累計勝場：12（每日勝場上限10）", run.Screen);
-            Assert.Contains("Start/label_Start: 開始配對", run.Screen);
+            run.WaitFor("label_Title: 我的戰績");
+            run.WaitFor("積分：350");
+            run.WaitFor("累計勝場：12（每日勝場上限10）");
+            run.WaitFor("Start/label_Start: 開始配對");
             run.Do("click UIActivity_PVP.Rule_OnClick sprite_Rule");
-            Assert.Contains("label_Title: 規則", run.Screen);
+            run.WaitFor("label_Title: 規則");
             run.Do("click UIActivity_PVP.Info_OnClick sprite_Info");
 
             run.Do("click UIActivity_PVP.Start_OnClick Start");
             Assert.Equal("01", run.WaitReceived(24, 11));
             run.WaitFor("label_EnemyName: Lin");
-            Assert.Contains("label_EnemyServer: 本機伺服器", run.Screen);
-            Assert.Contains("label_EnemyTotalScore: 總戰力 2,300", run.Screen);
-            Assert.Contains("Item0/Label_Name: 柳如煙", run.Screen);
+            run.WaitFor("label_EnemyServer: 本機伺服器");
+            run.WaitFor("label_EnemyTotalScore: 總戰力 2,300");
+            run.WaitFor("Item0/Label_Name: 柳如煙");
             // The reveal over, the client is ready (24 17) and the server sends it to the arena.
             run.WaitReceived(24, 17);
             run.WaitFor("label_Content1: 今日勝2場");
-            Assert.Contains("label_Result: 天下第一", run.Screen);
-            Assert.Contains("itemWidget0/label_Name: Prestige", run.Screen);
+            run.WaitFor("label_Result: 天下第一");
+            run.WaitFor("itemWidget0/label_Name: Prestige");
             EndAndBack(run, "今日勝2場", "[UIActivity_PVP]");
         }
     }
@@ -312,7 +312,7 @@ on 24 11
             run.WaitReceived(24, 13);
             run.WaitCount("24 1", 2);
             WaitGone(run, "label_WaitTime");
-            Assert.Contains("label_Title: 我的戰績", run.Screen);
+            run.WaitFor("label_Title: 我的戰績");
         });
     }
 
@@ -324,12 +324,12 @@ on 24 11
             Start(run, "擂台約戰");
             run.WaitFor("[UIActivity_PVPRoom]");
             string room = "gameObject_Room/panel_Room/scrollController/Item0/";
-            Assert.Contains(room + "Label_OwnerName: Lin", run.Screen);
-            Assert.Contains(room + "Player1/Label_Level: Lv.5", run.Screen);
+            run.WaitFor(room + "Label_OwnerName: Lin");
+            run.WaitFor(room + "Player1/Label_Level: Lv.5");
 
             // Joining needs a room chosen; room 7 is full.
             run.Do("click UIActivity_PVPRoom.Join_OnClick Join");
-            Assert.Contains("label_Message: 請先選擇房間", run.Screen);
+            run.WaitFor("label_Message: 請先選擇房間");
             run.Do("click UIActivity_PVPRoom.Room_OnClick " + room + "Sprite_BG");
             run.Do("click UIActivity_PVPRoom.Join_OnClick Join");
             Assert.Equal("07", run.WaitReceived(20, 91));
@@ -337,10 +337,10 @@ on 24 11
 
             run.Do("click UIActivity_PVPRoom.Create_OnClick Create");
             run.WaitFor("[UIDungeonTeam]");
-            Assert.Equal(2, run.Count("20 91"));
-            Assert.Contains("label_MateName[0]: Hero", run.Screen);
-            Assert.Contains("label_EnemyName[0]: Lin", run.Screen);
-            Assert.Contains("sprite_Ready/Label: 開始", run.Screen);
+            run.WaitCount("20 91", 2);
+            run.WaitFor("label_MateName[0]: Hero");
+            run.WaitFor("label_EnemyName[0]: Lin");
+            run.WaitFor("sprite_Ready/Label: 開始");
             Assert.Matches(@"label_RoomId: 房號\s+8", run.Screen);
 
             run.Do("click UIDungeonTeam.ReadySwitch_OnClick sprite_Ready");
@@ -357,17 +357,17 @@ on 24 11
         {
             Start(run, "楊公寶藏");
             run.WaitFor("[UIActivity_TreasureYang]");
-            Assert.Contains("Town_1/Puzzle_1/Label_PuzzleName: 藏寶洞", run.Screen);
-            Assert.Contains("label_LeftTimes: 剩餘次數：2", run.Screen);
+            run.WaitFor("Town_1/Puzzle_1/Label_PuzzleName: 藏寶洞");
+            run.WaitFor("label_LeftTimes: 剩餘次數：2");
 
             run.Do("click UIActivity_TreasureYang.Puzzle_OnClick Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("[UIDungeon]");
-            Assert.Contains("Item0/Label_Name: 藏寶洞", run.Screen);
+            run.WaitFor("Item0/Label_Name: 藏寶洞");
             run.Do("click UIDungeon.Create_OnClick Create");
             // 3206, no items, stage 3206, formation 1.
             Assert.Equal("860C00860C01", run.WaitReceived(20, 1));
             run.WaitFor("label_Content1: 找到楊公的第1份寶藏");
-            Assert.Contains("itemWidget0/label_Stack: 500", run.Screen);
+            run.WaitFor("itemWidget0/label_Stack: 500");
         }
     }
 
@@ -383,7 +383,7 @@ on 20 2 at 0 u16 3206
             Start(run, "楊公寶藏");
             run.WaitFor("[UIActivity_TreasureYang]");
             run.Do("click UIActivity_TreasureYang.Puzzle_OnClick Town_1/Puzzle_1/Sprite_BG");
-            Assert.Contains("label_Message: 這裡的寶藏已經找到了", run.Screen);
+            run.WaitFor("label_Message: 這裡的寶藏已經找到了");
             Assert.DoesNotContain("[UIDungeon]", run.Screen);
         });
     }
@@ -396,29 +396,29 @@ on 20 2 at 0 u16 3206
             run.Menu("戰船遠征");
             Assert.Equal("3B4E", run.WaitReceived(20, 2));
             run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
-            Assert.Contains("rootObj_Intro/Reward0/label_Stack: 1000", run.Screen);
+            run.WaitFor("rootObj_Intro/Reward0/label_Stack: 1000");
 
             run.Do("click UIBattleShip.OnClick_EnterNormal rootObj_Intro/EnterNormal");
             Assert.Equal("01", run.WaitReceived(20, 81));
             run.WaitFor("label_SelectInfo: 請先選擇出航的武將");
             run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
             run.Do("click UIBattleShip.OnClick_AutoSelect rootObj_Select/AutoSelect");
-            Assert.Contains("label_WarriorCount: 已選武將 1 / 12", run.Screen);
-            Assert.Contains("Item0/Label_Name: [ebe6d7]石敢當[-]", run.Screen);
+            run.WaitFor("label_WarriorCount: 已選武將 1 / 12");
+            run.WaitFor("Item0/Label_Name: [ebe6d7]石敢當[-]");
             run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
             run.Do("click UIBattleShip.OnClick_StartJourny rootObj_Select/StartJourny");
             // the normal route, one warrior: npc 1.
             Assert.Equal("01010100", run.WaitReceived(20, 82));
 
             run.WaitFor("label_TimeProgressed: 已航行4小時0分");
-            Assert.Contains("Item0/Label_Message: 戰船抵達寶島，擊退了海盜船，敵軍剩餘40%。", run.Screen);
-            Assert.Contains("Item1/Label_Message: 戰船揚帆出港，石敢當站上船頭。", run.Screen);
-            Assert.Contains("label_ResultBtn: 領取寶物", run.Screen);
+            run.WaitFor("Item0/Label_Message: 戰船抵達寶島，擊退了海盜船，敵軍剩餘40%。");
+            run.WaitFor("Item1/Label_Message: 戰船揚帆出港，石敢當站上船頭。");
+            run.WaitFor("label_ResultBtn: 領取寶物");
 
             run.Do("click UIBattleShip.OnClick_ResultBtn rootObj_ShipUpper/rootObj_SelectBtnGroup/Result");
             Assert.Equal("01", run.WaitReceived(20, 85));
             run.WaitFor("[UIGetItemBox]");
-            Assert.Contains("itemWidget/label_Stack: 1000", run.Screen);
+            run.WaitFor("itemWidget/label_Stack: 1000");
             // Taken, the screen asks for the state again and shows the intro.
             run.WaitCount("20 2", 2);
             run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
@@ -442,7 +442,7 @@ on 20 83
             run.WaitFor("label_Mode: 困難航線");
             // Its stops (20 81's answer): the first stop's hint.
             run.Do("click UIBattleShip.OnClick_StageSpot rootObj_ShipBase/Spot1");
-            Assert.Contains("hint_Label_Name: 海盜船", run.Screen);
+            run.WaitFor("hint_Label_Name: 海盜船");
             run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
             run.Do("click UIBattleShip.OnClick_AutoSelect rootObj_Select/AutoSelect");
             run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
@@ -450,7 +450,7 @@ on 20 83
             Assert.Equal("02010100", run.WaitReceived(20, 82));
             run.WaitFor("label_ResultBtn: 航行失敗");
             run.Do("click UIBattleShip.OnClick_ResultBtn rootObj_ShipUpper/rootObj_SelectBtnGroup/Result");
-            Assert.Contains("label_Content: 是否花費元寶繼續航行？", run.Screen);
+            run.WaitFor("label_Content: 是否花費元寶繼續航行？");
             Assert.Equal(0, run.Count("20 85"));
         });
     }
@@ -462,27 +462,27 @@ on 20 83
         {
             Start(run, "單人運鏢");
             run.WaitFor("[UIActivity_SingleTransport]");
-            Assert.Contains("label_PlayCount: 今日剩餘運送次數：3", run.Screen);
+            run.WaitFor("label_PlayCount: 今日剩餘運送次數：3");
             // 14 trips: rank 新手鏢師 (5), 9 of the next rank's 10.
-            Assert.Contains("label_FinishCount: 升級進度：9/10", run.Screen);
-            Assert.Contains("label_TransPortInfo: 新手鏢師", run.Screen);
-            Assert.Contains("label_Target: 目的地：揚州（1000米）", run.Screen);
-            Assert.Contains("label_GoodsId: 糧草", run.Screen);
+            run.WaitFor("label_FinishCount: 升級進度：9/10");
+            run.WaitFor("label_TransPortInfo: 新手鏢師");
+            run.WaitFor("label_Target: 目的地：揚州（1000米）");
+            run.WaitFor("label_GoodsId: 糧草");
             // The open asked the refresh's price (5 98, EUISell 68).
             run.WaitReceived("5 98 0144");
             WaitGone(run, "[UIWaiting]");
 
             run.Do("click UIActivity_SingleTransport.RefreshGood_OnClick button_RefreshGoodObj");
-            Assert.Contains("label_Content: 花費20元寶刷新貨物？", run.Screen);
+            run.WaitFor("label_Content: 花費20元寶刷新貨物？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // EUISell 68, kind 0, 20 cash, activity 3204, 0.
             Assert.Equal("440014000000840C000000000000", run.WaitReceived(5, 90));
             run.WaitFor("label_GoodsId: 絲綢");
-            Assert.Contains("label_Location: 0 / 3000", run.Screen);
+            run.WaitFor("label_Location: 0 / 3000");
 
             // The phone's location is off: the trip can't set out.
             run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick sprite_transportButton");
-            Assert.Contains("label_Message: 請先開啟定位服務", run.Screen);
+            run.WaitFor("label_Message: 請先開啟定位服務");
             Assert.Equal(0, run.Count("20 1"));
         }
     }
@@ -499,7 +499,7 @@ on 20 83
             run.WaitFor("[UIActivity_SingleTransport]");
             run.Do("location 25.03 121.56");
             run.Do("click UIActivity_SingleTransport.SingleTransport_OnClick sprite_transportButton");
-            Assert.Contains("lable_GetGps: 正在取得出發點的位置…", run.Screen);
+            run.WaitFor("lable_GetGps: 正在取得出發點的位置…");
             Assert.Equal("840C00D8DA0100C661000000000000", run.WaitReceived(20, 1));
             run.WaitFor("label_RunHourse: 出發了！");
             run.WaitFor("label_Content: 路上遇到山賊攔路，還要等0分鐘才能繼續趕路。");
@@ -515,9 +515,9 @@ on 20 83
             run.WaitCount("20 1", 2);
             Assert.Equal("840C00D8DA0100C6610000E8030000", run.WaitReceived(20, 1));
             run.WaitFor("label_Content: 恭喜升級！能運送的貨物更多了。");
-            Assert.Contains("label_RunHourse: 抵達了！", run.Screen);
-            Assert.Contains("label_TransPortInfo: 老練鏢師", run.Screen);
-            Assert.Contains("label_PlayCount: 今日剩餘運送次數：2", run.Screen);
+            run.WaitFor("label_RunHourse: 抵達了！");
+            run.WaitFor("label_TransPortInfo: 老練鏢師");
+            run.WaitFor("label_PlayCount: 今日剩餘運送次數：2");
         }
     }
 
@@ -534,16 +534,16 @@ on 20 83
             run.Do("click UIContract.Yes_OnClick Sprite_BG/Sprite_Yes");
             run.Login("wanderer", "secret1");
             run.WaitFor("label_Title: 神秘人");
-            Assert.Contains("label_Button1: 確定", run.Screen);
+            run.WaitFor("label_Button1: 確定");
             Assert.DoesNotContain("[UIActivity_PVP]", run.Screen);
             run.Do("click UIMissMa.MissMaButton1_OnClick label_Button1");
             run.WaitFor("[UIActivity_PVP]");
-            Assert.Contains("積分：350", run.Screen);
+            run.WaitFor("積分：350");
             run.CloseLoginNotices();
 
             run.WaitFor("label_Title: 英雄榜");
-            Assert.Contains("label_Message: 有人在英雄榜上向你挑戰，要去應戰嗎？", run.Screen);
-            Assert.Contains("label_Button1: 前往", run.Screen);
+            run.WaitFor("label_Message: 有人在英雄榜上向你挑戰，要去應戰嗎？");
+            run.WaitFor("label_Button1: 前往");
             Assert.DoesNotContain("label_Button2", run.Screen);
             run.Do("click UIMissMa.MissMaButton1_OnClick label_Button1");
             Assert.Equal("1F0C", run.WaitReceived(20, 2));
@@ -552,13 +552,13 @@ on 20 83
             run.WaitFor("label_Title: 離線體力");
             Assert.DoesNotContain("label_Button1", run.Screen);
             run.Do("click UIMissMa.MissMaButton3_OnClick label_Button3");
-            Assert.Contains("label_Content: 放棄後這些體力就沒有了，確定不要嗎？", run.Screen);
+            run.WaitFor("label_Content: 放棄後這些體力就沒有了，確定不要嗎？");
             run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             run.Do("click UIMissMa.MissMaButton2_OnClick label_Button2");
             run.WaitReceived(2, 50);
             run.WaitFor("itemWidget/label_Stack: 60");
             run.Do("click UIUseItemBox.Submit_OnClick sprite_BG/sprite_Submit");
-            Assert.Contains("label_Content: 是否花費10元寶領取60點體力？", run.Screen);
+            run.WaitFor("label_Content: 是否花費10元寶領取60點體力？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             // EUISell 79, kind 1, 10 cash, 60 energy, 0.
             Assert.Equal("4F010A0000003C00000000000000", run.WaitReceived(5, 90));

@@ -15,22 +15,22 @@ public class BattleTests
         {
             run.Menu("關卡");
             run.WaitFor("[UIPuzzle]");
-            Assert.Contains("Town_1/Label_TownName: 新手村", run.Screen);
-            Assert.Contains("Puzzle_1/Label_PuzzleName: 青石小徑", run.Screen);
-            Assert.Contains("Puzzle_1/Label_PuzzleAchieve: 1/6", run.Screen);
+            run.WaitFor("Town_1/Label_TownName: 新手村");
+            run.WaitFor("Puzzle_1/Label_PuzzleName: 青石小徑");
+            run.WaitFor("Puzzle_1/Label_PuzzleAchieve: 1/6");
 
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("[UIStageStart]");
-            Assert.Contains("Item0/Label_Title: 第一章　山賊出沒", run.Screen);
-            Assert.Contains("label_EnergyRequire: -5", run.Screen);
+            run.WaitFor("Item0/Label_Title: 第一章　山賊出沒");
+            run.WaitFor("label_EnergyRequire: -5");
 
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             // stage 1001, no deploy, friend or assistant, EMission.Main, index 0.
             Assert.Equal("E9030100000000000000", run.WaitReceived(10, 1));
             run.WaitFor("label_EnemyLeft: 剩餘敵人：1");
-            Assert.Contains("label_StageName: 青石小徑", run.Screen);
-            Assert.Contains("label_PlayerHP: 100/100", run.Screen);
-            Assert.Contains("50001(Npc)_HUD/label_Name: 山賊", run.Screen);
+            run.WaitFor("label_StageName: 青石小徑");
+            run.WaitFor("label_PlayerHP: 100/100");
+            run.WaitFor("50001(Npc)_HUD/label_Name: 山賊");
 
             // Skill 14 on hot key 1 at the bandit; a second tap within its 3 s cooldown sends nothing.
             run.Do("click UIBattle.Skill_OnClick Skill1");
@@ -42,39 +42,39 @@ public class BattleTests
             // The attack (skill 13) kills him; the beaten bandit begs in the stage's sequence 1.
             run.Do("click UIBattle.Attack_OnClick Attack");
             run.WaitFor("Label_Content: 好漢饒命！小的再也不敢了！");
-            Assert.Contains("label_EnemyLeft: 剩餘敵人：0", run.Screen);
-            Assert.Contains("object_title/Label_Title: 山賊", run.Screen);
+            run.WaitFor("label_EnemyLeft: 剩餘敵人：0");
+            run.WaitFor("object_title/Label_Title: 山賊");
             run.Do("click UIDialog.Mask_OnClick Mask");
-            Assert.Contains("Label_Content: 滾吧，別再讓我看見你作惡。", run.Screen);
-            Assert.Contains("object_title/Label_Title: Hero", run.Screen);
+            run.WaitFor("Label_Content: 滾吧，別再讓我看見你作惡。");
+            run.WaitFor("object_title/Label_Title: Hero");
             Assert.Equal(0, run.Count("10 3"));
             run.Do("click UIDialog.Mask_OnClick Mask");
 
             run.WaitFor("[UIStageEnd]");
-            Assert.Equal(1, run.Count("10 3"));
-            Assert.Contains("label_Time: 00:35", run.Screen);
-            Assert.Contains("label_Money: 120", run.Screen);
-            Assert.Contains("label_Exp: 80", run.Screen);
-            Assert.Contains("label_Hint: 請翻開3張卡牌（可得3張）", run.Screen);
+            run.WaitCount("10 3", 1);
+            run.WaitFor("label_Time: 00:35");
+            run.WaitFor("label_Money: 120");
+            run.WaitFor("label_Exp: 80");
+            run.WaitFor("label_Hint: 請翻開3張卡牌（可得3張）");
 
             // Leaving waits for the three picks (the exit shows then, the mask does nothing); a fourth card stays shut.
             Assert.DoesNotContain("sprite_Exit/Label", run.Screen);
             run.Do("click UIStageEnd.Mask_OnClick Mask");
             Assert.Equal(0, run.Count("10 9"));
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask2");
-            Assert.Contains("itemWidget_Reward2/label_Name: 金幣", run.Screen);
-            Assert.Contains("itemWidget_Reward2/label_Stack: 200", run.Screen);
+            run.WaitFor("itemWidget_Reward2/label_Name: 金幣");
+            run.WaitFor("itemWidget_Reward2/label_Stack: 200");
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask0");
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask4");
             run.Do("click UIStageEnd.RewardMask_OnClick sprite_RewardMask1");
-            Assert.Equal(3, run.Count("10 7"));
-            Assert.Contains("label_CountDown: 翻牌完畢", run.Screen);
+            run.WaitCount("10 7", 3);
+            run.WaitFor("label_CountDown: 翻牌完畢");
             run.Do("click UIStageEnd.Exit_OnClick sprite_Exit");
             run.WaitReceived(10, 9);
 
             run.WaitFor("[UIMain]");
-            Assert.Contains("label_Money: 1,120", run.Screen);
-            Assert.Contains("label_Energy: 95/100", run.Screen);
+            run.WaitFor("label_Money: 1,120");
+            run.WaitFor("label_Energy: 95/100");
 
             // Three stars open the puzzle's Nightmare, which the stage list now shows first; at level 1
             // its level 10 turns the start away.
@@ -82,17 +82,17 @@ public class BattleTests
             run.WaitFor("Puzzle_1/Label_PuzzleAchieve: 3/6");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("Item1/Label_Title: 第一章　山賊出沒·惡夢");
-            Assert.Contains("label_EnergyRequire: -8", run.Screen);
+            run.WaitFor("label_EnergyRequire: -8");
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             run.WaitFor("label_Message: 需要等級10才能進入");
-            Assert.Equal(1, run.Count("10 1"));
+            run.WaitCount("10 1", 1);
 
             // The money that the stage gave (the role's money sent at its end, outside the town) is a line of the
             // chat's system channel.
             run.Do("click UIMain.Chat_OnClick sprite_Chat");
             run.WaitFor("[UIChat]");
             run.Do("click UIChat.System_OnClick Tabs/sprite_System");
-            Assert.Contains("Item0/Label_Message: 獲得 120 金幣", run.Screen);
+            run.WaitFor("Item0/Label_Message: 獲得 120 金幣");
         }
     }
 
@@ -111,13 +111,13 @@ public class BattleTests
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             run.WaitReceived("5 98 0101");
             run.WaitFor("label_Content: 是否花費50元寶購買體力？");
-            Assert.Contains("sprite_BG/label_Title: 購買體力", run.Screen);
-            Assert.Contains("今日已購買次數：0/1", run.Screen);
+            run.WaitFor("sprite_BG/label_Title: 購買體力");
+            run.WaitFor("今日已購買次數：0/1");
             Assert.Equal(0, run.Count("10 1"));
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived("5 90 010132000000");
             run.WaitFor("label_Message: 購買體力成功");
-            Assert.Contains("label_Energy: 100/100", run.Screen);
+            run.WaitFor("label_Energy: 100/100");
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             Assert.Equal("E9030100000000000000", run.WaitReceived(10, 1));
             Assert.Equal(0, run.Count("17 10"));
@@ -133,7 +133,7 @@ public class BattleTests
             run.WaitFor("[UIDeploy]");
 
             run.Do("click UIDeploy.DeployTag_OnClick sprite_TeamTag");
-            Assert.Contains("scrollController_Warrior/Item0/Label_Name: [ebe6d7]石敢當[-]", run.Screen);
+            run.WaitFor("scrollController_Warrior/Item0/Label_Name: [ebe6d7]石敢當[-]");
             run.Do("click UIDeploy.Warrior_OnClick scrollView_Warrior/scrollController_Warrior/Item0/Sprite_BG");
             // formation 1: warrior 1 on the first guard, no backups.
             Assert.Equal("0101000000000000000000", run.WaitReceived(8, 11));
@@ -143,13 +143,13 @@ public class BattleTests
 
             run.Do("click UIDeploy.TeamFormatTag_OnClick sprite_TeamFormat_Tag");
             string slots = "rootObj_TeamFormat/panel_TeamFormat/scrollController_TeamFormat/Item0/";
-            Assert.Contains(slots + "WarriorWidget1/Label_Value: 天樞位 [dcb42d]攻擊[-]", run.Screen);
-            Assert.Contains(slots + "WarriorWidget2/Label_RequireLv: Lv.10", run.Screen);
-            Assert.Contains("rootObj_TeamFormat/Detail/Label: 請選擇陣位", run.Screen);
+            run.WaitFor(slots + "WarriorWidget1/Label_Value: 天樞位 [dcb42d]攻擊[-]");
+            run.WaitFor(slots + "WarriorWidget2/Label_RequireLv: Lv.10");
+            run.WaitFor("rootObj_TeamFormat/Detail/Label: 請選擇陣位");
 
             run.Do("click UIDeploy.OnClick_TeamFormatIcon " + slots + "WarriorWidget1");
             run.Do("click UIDeploy.OnClick_TeamFormatChangeBtn rootObj_TeamFormat/Change");
-            Assert.Contains("rootObj_TeamFormat/ChangeBtn/Random/Label: 1 / 1", run.Screen);
+            run.WaitFor("rootObj_TeamFormat/ChangeBtn/Random/Label: 1 / 1");
             run.Do("click UIDeploy.OnClick_RamdonChange rootObj_TeamFormat/ChangeBtn/Random");
             // random, slot 1, one item: bag 1, slot 2, 布陣令 31100, 1.
             Assert.Equal("01010101027C790100", run.WaitReceived(8, 22));
@@ -164,34 +164,34 @@ public class BattleTests
         {
             run.Menu("副本");
             run.WaitFor("[UIDungeon]");
-            Assert.Contains("Item0/Label_Name: 山賊營寨", run.Screen);
-            Assert.Contains("Item0/Label_Score: 推薦戰力 1500", run.Screen);
-            Assert.Contains("label_Count: 今日剩餘次數 3", run.Screen);
+            run.WaitFor("Item0/Label_Name: 山賊營寨");
+            run.WaitFor("Item0/Label_Score: 推薦戰力 1500");
+            run.WaitFor("label_Count: 今日剩餘次數 3");
 
             run.Do("click UIDungeon.Create_OnClick Create");
             // no activity, stage 3001, 0, formation 1.
             Assert.Equal("0000B90B0000000001", run.WaitReceived(10, 41));
             run.WaitFor("[UIDungeonTeam]");
-            Assert.Contains("Item0/Label_LeaderName: Hero", run.Screen);
-            Assert.Contains("Item0/Label_Number: 2/3", run.Screen);
-            Assert.Contains("label_MateName[1]: Lin", run.Screen);
-            Assert.Contains("sprite_Ready/Label: 開始挑戰", run.Screen);
+            run.WaitFor("Item0/Label_LeaderName: Hero");
+            run.WaitFor("Item0/Label_Number: 2/3");
+            run.WaitFor("label_MateName[1]: Lin");
+            run.WaitFor("sprite_Ready/Label: 開始挑戰");
 
             run.Do("click UIDungeonTeam.ReadySwitch_OnClick sprite_Ready");
             Assert.Equal("0101", run.WaitReceived(10, 34));
             run.WaitFor("label_EnemyLeft: 第1階段");
-            Assert.Contains("label_GeneralName: 山賊頭目", run.Screen);
-            Assert.Contains("2001(Player)_HUD/label_Name: Lin", run.Screen);
+            run.WaitFor("label_GeneralName: 山賊頭目");
+            run.WaitFor("2001(Player)_HUD/label_Name: Lin");
 
             run.Do("click UIBattle.Attack_OnClick Attack");
             run.WaitFor("[UIStageEnd]");
-            Assert.Contains("label_DungeonName: 山賊營寨", run.Screen);
-            Assert.Contains("label_DungeonTime: 01:35", run.Screen);
-            Assert.Contains("label_DungeonChance: 今日剩餘次數 2", run.Screen);
-            Assert.Contains("label_MVPName: Hero", run.Screen);
-            Assert.Contains("label_DonePhase: 擊敗山賊頭目", run.Screen);
-            Assert.Contains("label_Achieve[0]: 擊敗山賊頭目", run.Screen);
-            Assert.Contains("label_MateName[0]: Lin", run.Screen);
+            run.WaitFor("label_DungeonName: 山賊營寨");
+            run.WaitFor("label_DungeonTime: 01:35");
+            run.WaitFor("label_DungeonChance: 今日剩餘次數 2");
+            run.WaitFor("label_MVPName: Hero");
+            run.WaitFor("label_DonePhase: 擊敗山賊頭目");
+            run.WaitFor("label_Achieve[0]: 擊敗山賊頭目");
+            run.WaitFor("label_MateName[0]: Lin");
             // Lin (a girl) and the chief got their models.
             Assert.DoesNotContain("CombineManager", run.Log);
         }
@@ -210,7 +210,7 @@ public class BattleTests
             run.Do("click UIDungeon.Join_OnClick Join");
             run.WaitReceived("5 98 0125");
             run.WaitFor("label_Content: 是否花費20元寶重置副本次數？");
-            Assert.Contains("sprite_BG/label_Title: 重置副本", run.Screen);
+            run.WaitFor("sprite_BG/label_Title: 重置副本");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived("5 90 250114000000");
             run.WaitFor("label_Count: 今日剩餘次數 3");
@@ -219,12 +219,12 @@ public class BattleTests
             run.Do("click UIDungeon.Join_OnClick Join");
             Assert.Equal("0000", run.WaitReceived(10, 30));
             run.WaitFor("Item0/Label_LeaderName: Lin");
-            Assert.Contains("Item0/Label_Number: 1/3", run.Screen);
+            run.WaitFor("Item0/Label_Number: 1/3");
             run.Do("click UIDungeonTeam.TeamFunction_OnClick panel_Team/scrollController_Team/Item0/Sprite_Function");
             // no activity, stage 3001, team 7002, formation 1.
             Assert.Equal("0000B90B5A1B000001", run.WaitReceived(10, 45));
             run.WaitFor("label_MateName[1]: Hero");
-            Assert.Contains("MateKick2/Label: 離開", run.Screen);
+            run.WaitFor("MateKick2/Label: 離開");
             Assert.DoesNotContain("MateKick1/Label", run.Screen);
             run.Do("click UIDungeonTeam.Kick_OnClick MateKick2");
             Assert.Equal("E903000002", run.WaitReceived(10, 43));
@@ -235,7 +235,7 @@ public class BattleTests
             run.Do("click UIDungeonTeam.Close_OnClick Sprite_Close");
             run.Do("click UIDungeon.Create_OnClick Create");
             run.WaitFor("label_MateName[1]: Lin");
-            Assert.Contains("MateKick2/Label: 踢出", run.Screen);
+            run.WaitFor("MateKick2/Label: 踢出");
             run.Do("click UIDungeonTeam.Kick_OnClick MateKick2");
             Assert.Equal("D107000002", run.WaitReceived(10, 43));
             run.WaitFor("Item0/Label_Number: 1/3");
@@ -320,7 +320,7 @@ public class BattlePlantTests
             run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 0 0");
             run.WaitFor("label_Message: 山賊頭目現身了！");
             run.WaitFor("label_EnemyLeft: 剩餘敵人：2");
-            Assert.Contains("50003(Npc)_HUD/label_Name: 山賊", run.Screen);
+            run.WaitFor("50003(Npc)_HUD/label_Name: 山賊");
             // The change of phase (10 21, sent waiting) is answered: the stage goes on; the second bandit's model is a copy
             // of the first's (npc 2001's body).
             Assert.DoesNotContain("[UIWaiting]", run.Screen);

@@ -50,13 +50,13 @@ public class DeviceTests
                 // Other roles' names off: the master's goes, the role's own stays.
                 run.Do("click UISetting.ShowName_OnClick toggle_ShowName");
                 Assert.DoesNotContain(Master, run.Screen);
-                Assert.Contains("1001(Role)_HUD/label_Name: Hero", run.Screen);
+                run.WaitFor("1001(Role)_HUD/label_Name: Hero");
                 run.Do("click UISetting.Music_OnClick toggle_Music");
                 // A quality picked by hand ends the automatic one; high quality warns of the battery.
                 run.Do("click UISetting.QualityLow_OnClick toggle_QualityLow");
                 Assert.DoesNotContain("label_Message", run.Screen);
                 run.Do("click UISetting.QualityHigh_OnClick toggle_QualityHigh");
-                Assert.Contains("label_Message: 高畫質會使裝置較耗電", run.Screen);
+                run.WaitFor("label_Message: 高畫質會使裝置較耗電");
                 run.Do("click UISetting.Close_OnClick Close");
                 Assert.DoesNotContain("[UISetting]", run.Screen);
 
@@ -92,7 +92,7 @@ public class DeviceTests
             run.Do("click UISetting.SwitchZone_OnClick SwitchZone");
             Assert.Equal("0100", run.WaitReceived(4, 9));
             run.WaitFor("scrollView/Grid/Item1/Label_Name: 第2線");
-            Assert.Contains("label_Title: 目前位於第0線", run.Screen);
+            run.WaitFor("label_Title: 目前位於第0線");
             run.Do("click UIPortal.Close_OnClick sprite_Close");
 
             // A bug report is a mail to the support, with the device, the account and the role filled in.
@@ -134,7 +134,7 @@ public class DeviceTests
             run.WaitReceived(1, 12);
             run.WaitFor("[UILogin]");
             Assert.DoesNotContain("[UIMain]", run.Screen);
-            Assert.Contains("login/input_Account = \"hero\"", run.Screen);
+            run.WaitFor("login/input_Account = \"hero\"");
         }
     }
 
@@ -150,9 +150,9 @@ public class DeviceTests
             run.Menu("設定");
             run.WaitFor("[UISetting]");
             run.Do("click UISetting.GiftCard_OnClick sprite_GiftCard");
-            Assert.Contains("sprite_BG/label_Title: 禮品卡", run.Screen);
+            run.WaitFor("sprite_BG/label_Title: 禮品卡");
             run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
-            Assert.Contains("label_Message: 請輸入正確的序號", run.Screen);
+            run.WaitFor("label_Message: 請輸入正確的序號");
             Assert.Equal(0, run.Count("2 7"));
             run.Do("click UISetting.GiftCard_OnClick sprite_GiftCard");
             run.Do("type UIInputBox.sprite_BG/input_Value USED0001");
@@ -168,8 +168,8 @@ public class DeviceTests
                 run.Do("type UIInputBox.sprite_BG/input_Value " + typed[0]);
                 run.Do("type UIInputBox.sprite_BG/input_Check " + typed[1]);
                 run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
-                Assert.Contains("label_Message: " + typed[2], run.Screen);
-                Assert.Contains("sprite_BG/input_Value = \"" + typed[0] + "\"", run.Screen);
+                run.WaitFor("label_Message: " + typed[2]);
+                run.WaitFor("sprite_BG/input_Value = \"" + typed[0] + "\"");
             }
             // Taken: the server refuses "hero".
             run.Do("type UIInputBox.sprite_BG/input_Value hero");
@@ -178,7 +178,7 @@ public class DeviceTests
             run.WaitFor("sprite_BG/label_Description: 請再輸入一次密碼");
             run.Do("type UIInputBox.sprite_BG/input_Value newpass2");
             run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
-            Assert.Contains("label_Message: 兩次輸入的密碼不一致", run.Screen);
+            run.WaitFor("label_Message: 兩次輸入的密碼不一致");
             run.Do("type UIInputBox.sprite_BG/input_Value newpass1");
             run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
             // 1 (bind), the login password, the account (lower-cased), its password.
@@ -205,8 +205,8 @@ public class DeviceTests
             run.WaitFor("[UICheckBox]");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitFor("[UILogin]");
-            Assert.Contains("login/input_Account = \"newname\"", run.Screen);
-            Assert.Contains("login/input_Password = \"newpass1\"", run.Screen);
+            run.WaitFor("login/input_Account = \"newname\"");
+            run.WaitFor("login/input_Password = \"newpass1\"");
         }
     }
 
@@ -221,17 +221,17 @@ public class DeviceTests
             run.WaitFor("[UIPuzzle]");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("[UIAssistant]");
-            Assert.Contains("label_DeployIndex: 1", run.Screen);
+            run.WaitFor("label_DeployIndex: 1");
             string power = Regex.Match(run.Screen, @"label_DeployScore: 戰力 (\d+)").Groups[1].Value;
             Assert.DoesNotContain("label_Friend:", run.Screen);
 
             run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
             run.WaitFor("[UIChooseFriend]");
-            Assert.Contains("scrollView/Grid/Item0/Label_Name: LinYi", run.Screen);
+            run.WaitFor("scrollView/Grid/Item0/Label_Name: LinYi");
             run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
             Assert.DoesNotContain("[UIChooseFriend]", run.Screen);
-            Assert.Contains("label_Friend: Lv.12", run.Screen);
-            Assert.Contains("label_DeployScore: 戰力 " + (int.Parse(power) + 3400), run.Screen);
+            run.WaitFor("label_Friend: Lv.12");
+            run.WaitFor("label_DeployScore: 戰力 " + (int.Parse(power) + 3400));
 
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             Assert.Equal("E9030101D10700000000", run.WaitReceived(10, 1));
@@ -269,18 +269,18 @@ public class DeviceTests
             run.WaitFor("[UIPuzzle]");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("[UIAssistant]");
-            Assert.Contains(Guard + "label_Level: Lv.1", run.Screen);
+            run.WaitFor(Guard + "label_Level: Lv.1");
             run.Do("click UIAssistant.Warrior_OnClick " + Guard + "eventTrigger");
-            Assert.Contains(Guard + "label_Level: Lv.1", run.Screen);
-            Assert.Equal(1, run.Count("8 10"));
+            run.WaitFor(Guard + "label_Level: Lv.1");
+            run.WaitCount("8 10", 1);
 
             run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
             run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
-            Assert.Contains("label_Friend: Lv.12", run.Screen);
+            run.WaitFor("label_Friend: Lv.12");
             run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
-            Assert.Contains("scrollView/Grid/Item0/Label_Choose: 已選擇", run.Screen);
+            run.WaitFor("scrollView/Grid/Item0/Label_Choose: 已選擇");
             run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
-            Assert.Contains("scrollView/Grid/Item0/Label_Choose: 選擇", run.Screen);
+            run.WaitFor("scrollView/Grid/Item0/Label_Choose: 選擇");
             run.Do("click UIChooseFriend.Close_OnClick sprite_Close");
             Assert.DoesNotContain("label_Friend:", run.Screen);
 
@@ -339,13 +339,13 @@ public class DeviceTests
 
             run.Menu("限時獎勵");
             run.WaitFor(Row + "label_Title: 戰力0/100000");
-            Assert.Contains("label_Info: 戰力達到要求即可領取獎勵。", run.Screen);
+            run.WaitFor("label_Info: 戰力達到要求即可領取獎勵。");
             run.Do("click UILimitReward.GetReward_OnClick " + Row + "btn");
             run.WaitFor("label_Content: 是否分享成就「戰力達人」？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("B30200", run.WaitReceived(17, 2));
             run.WaitFor(Row + "label_Complete: 已領取");
-            Assert.Contains("itemWidget/label_Stack: 500", run.Screen);
+            run.WaitFor("itemWidget/label_Stack: 500");
             Assert.Equal(0, run.Count("2 8"));
         }
     }

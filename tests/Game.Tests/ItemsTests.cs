@@ -41,28 +41,28 @@ public class ItemsTests
         using (GameRun run = GameRun.InTown())
         {
             OpenBag(run);
-            Assert.Contains("label_Bag: 4/40", run.Screen);
-            Assert.Contains(Cell(run, "淬體丹") + "/label_Stack: 5", run.Screen);
+            run.WaitFor("label_Bag: 4/40");
+            run.WaitFor(Cell(run, "淬體丹") + "/label_Stack: 5");
 
             // The knife's hint offers what a bag's gear allows; equipping sends 5 55 (bag 1, slot 0, item 61003,
             // warrior 0, npc 0, EGear 6 the weapon, last), and the answer moves it to the weapon slot.
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "青鋼刀"));
             run.WaitFor("[UIItemHint]");
-            Assert.Contains("攻擊 20", run.Screen);
+            run.WaitFor("攻擊 20");
             Assert.Contains("panel_Func/Func0: 刪除\n  panel_Func/Func1: 出售\n  panel_Func/Func2: 裝備", run.Screen.Replace("\r", ""));
             run.Do("click UIItemHint.Equip_OnClick " + WarriorsTests.Func(run, "裝備"));
             Assert.Equal("01004BEE000000000601", run.WaitReceived(5, 55));
             run.WaitFor("label_Bag: 3/40");
-            Assert.Contains("gearItems5/label_Name: 青鋼刀", run.Screen);
+            run.WaitFor("gearItems5/label_Name: 青鋼刀");
 
             // Selling one of the five 31042 (price 10) through UICountBox: 5 60 (1 entry: bag 1, slot 1, item, 1).
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "淬體丹"));
             run.Do("click UIItemHint.Sell_OnClick " + WarriorsTests.Func(run, "出售"));
-            Assert.Contains("sprite_BG/label_Content: 可獲得金幣：10", run.Screen);
+            run.WaitFor("sprite_BG/label_Content: 可獲得金幣：10");
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("01010142790100", run.WaitReceived(5, 60));
             run.WaitFor("label_Money: 1,010");
-            Assert.Contains(Cell(run, "淬體丹") + "/label_Stack: 4", run.Screen);
+            run.WaitFor(Cell(run, "淬體丹") + "/label_Stack: 4");
 
             // The worn knife's hint offers to take it off (5 56: warrior 0, npc 0, EGear 6, item 61003); it comes
             // back to the bag.
@@ -84,7 +84,7 @@ public class ItemsTests
 
             // An energy tonic is refused while the energy is full (100/100): a message, nothing sent.
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "體力丹"));
-            Assert.Contains("panel_Func/Func2: 使用", run.Screen);
+            run.WaitFor("panel_Func/Func2: 使用");
             run.Do("click UIItemHint.UseItem_OnClick " + WarriorsTests.Func(run, "使用"));
             run.WaitFor("體力已滿");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("6 31 "));
@@ -94,14 +94,14 @@ public class ItemsTests
             run.Do("click UIItemHint.UseItem_OnClick " + WarriorsTests.Func(run, "使用"));
             Assert.Equal("010100017D0102", run.WaitReceived(6, 31));
             run.WaitFor("[UIGetItemBox]");
-            Assert.Contains("label_Name: 鐵盔", run.Screen);
-            Assert.Contains("label_Name: 體力丹", run.Screen);
-            Assert.Contains(Cell(run, "體力丹") + "/label_Stack: 5", run.Screen);
+            run.WaitFor("label_Name: 鐵盔");
+            run.WaitFor("label_Name: 體力丹");
+            run.WaitFor(Cell(run, "體力丹") + "/label_Stack: 5");
 
             // The helm beats the empty head slot: UIQuickEquip offers it, and equipping sends 5 55 for bag 1 slot 9.
             run.Do("click UIGetItemBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("[UIQuickEquip]");
-            Assert.Contains("item/label_Name: 鐵盔", run.Screen);
+            run.WaitFor("item/label_Name: 鐵盔");
             run.Do("click UIQuickEquip.Equip_OnClick sprite_Equip");
             Assert.Equal("010933F2000000000101", run.WaitReceived(5, 55));
             run.WaitFor("gearItems0/label_Name: 鐵盔");
@@ -118,12 +118,12 @@ public class ItemsTests
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
             run.Do("click UIItemHint.Mosaic_OnClick " + WarriorsTests.Func(run, "鑲孔"));
             run.WaitFor("[UIMosaic]");
-            Assert.Contains("mosaicGear/label_Title: 玄鐵護腕", run.Screen);
+            run.WaitFor("mosaicGear/label_Title: 玄鐵護腕");
 
             // The bag's stone, set in socket 1 of the guard in bag 1 slot 4: 5 54 (stone: bag 1, slot 5, item
             // 64001; gear: bag 1, npc 0, slot 4; socket 1).
             run.Do("click UIMosaic.BagItem_OnClick " + Bag + "0");
-            Assert.Contains("panel_Func/Func0: 鑲嵌", run.Screen);
+            run.WaitFor("panel_Func/Func0: 鑲嵌");
             run.Do("click UIItemHint.Equip_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
             Assert.Equal("010501FA010000000401", run.WaitReceived(5, 54));
             run.WaitFor("mosaic1/label_Title: 赤血石");
@@ -135,17 +135,17 @@ public class ItemsTests
             run.Do("click UIItemHint.Equip_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
             Assert.Equal("010501FA010000000402", run.WaitReceived(5, 54));
             run.WaitFor("mosaic2/label_Title: 赤血石");
-            Assert.Contains("mosaic1/label_Title: 赤血石", run.Screen);
+            run.WaitFor("mosaic1/label_Title: 赤血石");
             Assert.DoesNotContain(Bag + "0/label_Name", run.Screen);
 
             // The set stone's hint takes it off: 5 53 (gear's bag 1, npc 0, slot 4, item 62001, socket 1).
             run.Do("click UIMosaic.GearItem_OnClick mosaic1/item");
-            Assert.Contains("卸下", run.Screen);
+            run.WaitFor("卸下");
             run.Do("click UIItemHint.OffEquip_OnClick " + WarriorsTests.Func(run, "卸下"));
             Assert.Equal("010000000431F201", run.WaitReceived(5, 53));
             run.WaitFor(Bag + "0/label_Name: 赤血石");
             Assert.DoesNotContain("mosaic1/label_Title: 赤血石", run.Screen);
-            Assert.Contains("mosaic2/label_Title: 赤血石", run.Screen);
+            run.WaitFor("mosaic2/label_Title: 赤血石");
         }
     }
 
@@ -160,16 +160,16 @@ public class ItemsTests
             run.Do("click UIWarrior.Wardrobe_OnClick sprite_Wardrobe");
             run.WaitFor("[UIWardrobe]");
             run.Do("click UIWardrobe.Item_OnClick panel_Bag/scrollController_ShowBag/Page0/Item1");
-            Assert.Contains("文士的青衫。", run.Screen);
+            run.WaitFor("文士的青衫。");
             run.Do("click UIItemHint.TryOn_OnClick " + WarriorsTests.Func(run, "試穿"));
             run.Do("click UIWardrobe.GearSource_OnClick btn_GearSource");
             string source = "panel_Source/scrollController_Source/Row";
-            Assert.Contains(source + "0/Item/Label_Caption: 元寶商店", run.Screen);
-            Assert.Contains(source + "1/Item/Label_Caption: 每月登入獎勵", run.Screen);
+            run.WaitFor(source + "0/Item/Label_Caption: 元寶商店");
+            run.WaitFor(source + "1/Item/Label_Caption: 每月登入獎勵");
 
             run.Do("click UIWardrobe.SourceBtn_OnClick " + source + "0/Item");
             run.WaitFor("[UIStore]");
-            Assert.Contains("label_Time: 十顆淬體丹。", run.Screen);
+            run.WaitFor("label_Time: 十顆淬體丹。");
         }
     }
 
@@ -182,8 +182,8 @@ public class ItemsTests
 
             // The purple boots need level 71 (the role is 20): the hint offers no 裝備.
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "龍紋戰靴"));
-            Assert.Contains("需要等級：71", run.Screen);
-            Assert.Contains("panel_Func/Func1: 出售", run.Screen);
+            run.WaitFor("需要等級：71");
+            run.WaitFor("panel_Func/Func1: 出售");
             Assert.DoesNotContain("裝備", run.Screen.Substring(run.Screen.IndexOf("[UIItemHint]")));
 
             // Selling a purple item asks again; saying no sends nothing.
@@ -205,7 +205,7 @@ public class ItemsTests
             // At level 1 UIImprove does not offer enhancing, and the enhance tab refuses with a message.
             run.Do("click UIMain.GearScore_OnClick label_Score");
             run.WaitFor("[UIImprove]");
-            Assert.Contains("Label_Name: 更換裝備", run.Screen);
+            run.WaitFor("Label_Name: 更換裝備");
             Assert.DoesNotContain("強化裝備", run.Screen);
             run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item0/Sprite_BG");
             run.WaitFor("[UIWarrior]");
@@ -226,14 +226,14 @@ public class ItemsTests
             run.Do("click UIPuzzle.EquipInfo_OnClick sprite_EquipInfo");
             run.WaitFor("[UIDropEquipInfo]");
             // Town 1's stages of levels 1-10 that drop a helm (the first kind): 青石小徑's general drops 鐵盔.
-            Assert.Contains("equips0/label_Caption: 頭盔", run.Screen);
-            Assert.Contains("distributions0/label_Caption: LV.1~10", run.Screen);
-            Assert.Contains("scrollController_SubTags/Item0/item/label_Name: 鐵盔", run.Screen);
-            Assert.Contains("scrollController_SubTags/Item0/sprite_Btn/label_Caption: 青石小徑", run.Screen);
+            run.WaitFor("equips0/label_Caption: 頭盔");
+            run.WaitFor("distributions0/label_Caption: LV.1~10");
+            run.WaitFor("scrollController_SubTags/Item0/item/label_Name: 鐵盔");
+            run.WaitFor("scrollController_SubTags/Item0/sprite_Btn/label_Caption: 青石小徑");
 
             // The wrist guards (the seventh kind) that the same stage drops.
             run.Do("click UIDropEquipInfo.Equip_OnClick equips6");
-            Assert.Contains("scrollController_SubTags/Item0/item/label_Name: 玄鐵護腕", run.Screen);
+            run.WaitFor("scrollController_SubTags/Item0/item/label_Name: 玄鐵護腕");
             Assert.DoesNotContain("label_Name: 鐵盔", run.Screen);
         }
     }
@@ -245,16 +245,16 @@ public class ItemsTests
         {
             run.Do(GameRun.Menu(EUIFunction.Furnace));
             run.WaitFor("[UIFurnace]");
-            Assert.Contains("Tab0/Label_Caption: 裝備熔煉", run.Screen);
-            Assert.Contains(Bag + "0/label_Name: 青鋼刀", run.Screen);
-            Assert.Contains("label_HavePrice: 0", run.Screen);
+            run.WaitFor("Tab0/Label_Caption: 裝備熔煉");
+            run.WaitFor(Bag + "0/label_Name: 青鋼刀");
+            run.WaitFor("label_HavePrice: 0");
 
             run.Do("click UIFurnace.BagItem_OnClick " + Bag + "0");
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("label_SellMoney: 可獲得5裝備碎片");
 
             // Tapped in the sell list, the knife goes back to the bag; chosen again, it is smelted.
-            Assert.Contains("panel_Sell/ItemWidget/label_Name: 青鋼刀", run.Screen);
+            run.WaitFor("panel_Sell/ItemWidget/label_Name: 青鋼刀");
             run.Do("click UIFurnace.SellItem_OnClick panel_Sell/ItemWidget");
             run.WaitFor("label_SellMoney: 可獲得0裝備碎片");
             Assert.DoesNotContain("panel_Sell/ItemWidget/label_Name", run.Screen);
@@ -284,23 +284,23 @@ public class ItemsTests
             // The composite tag fuses the bag's materials: 2 of 31042 and 100 money make a lucky bag (6 60:
             // composite 1, once, 1 material: 31042 of bag 1 slot 1, 2).
             run.Do("click UIComposite.Tag_OnClick panel_Tag/mTagScroll/Tag2/Sprite_BG");
-            Assert.Contains("mTitleLab: 合成融合", run.Screen);
-            Assert.Contains("clipData0/stack: 5/2", run.Screen);
-            Assert.Contains("mDemandLab: 1000/100", run.Screen);
+            run.WaitFor("mTitleLab: 合成融合");
+            run.WaitFor("clipData0/stack: 5/2");
+            run.WaitFor("mDemandLab: 1000/100");
             run.Do("click UIComposite.DoComposite mCompositeP/sprite_Composite");
             Assert.Equal("0100010142790101000200", run.WaitReceived(6, 60));
             run.WaitFor("合成成功");
-            Assert.Contains("clipData0/stack: 3/2", run.Screen);
-            Assert.Contains("mDemandLab: 900/100", run.Screen);
+            run.WaitFor("clipData0/stack: 3/2");
+            run.WaitFor("mDemandLab: 900/100");
 
             // The items tag makes 體力丹 of pieces: the missing one (64001) is won by challenging npc 1
             // (6 53 for the material, then 6 51: challenger 1, role 1, once, formation 0); UICompositeFightEnd
             // shows the win.
             run.Do("click UIComposite.Tag_OnClick panel_Tag/mTagScroll/Tag1/Sprite_BG");
-            Assert.Contains("panel_Item/mItemScroll/Item0/Label_Name: 體力丹", run.Screen);
-            Assert.Contains("clipData1/stack: 0", run.Screen);
+            run.WaitFor("panel_Item/mItemScroll/Item0/Label_Name: 體力丹");
+            run.WaitFor("clipData1/stack: 0");
             run.Do("click UIComposite.DoComposite mCompositeP/sprite_Composite");
-            Assert.Contains("label_Message: 碎片不足，無法合成", run.Screen);
+            run.WaitFor("label_Message: 碎片不足，無法合成");
             run.Do("click UIComposite.Clip_OnClick clipData1/go");
             Assert.Equal("01FA", run.WaitReceived(6, 53));
             run.WaitFor("Role0/Label_Name: 石敢當");
@@ -308,8 +308,8 @@ public class ItemsTests
             run.Do("click UIComposite.SendFight mFight/sprite_Fight");
             Assert.Equal("01010000000101", run.WaitReceived(6, 51));
             run.WaitFor("[UICompositeFightEnd]");
-            Assert.Contains("label_Result: 第1場挑戰勝利", run.Screen);
-            Assert.Contains("itemName: 赤血石", run.Screen);
+            run.WaitFor("label_Result: 第1場挑戰勝利");
+            run.WaitFor("itemName: 赤血石");
         }
     }
 
@@ -325,12 +325,12 @@ public class ItemsTests
             // item 31065, bag 1, slot 8) and the server raises the challenges left to 10.
             run.Do("click UIComposite.AddFightCount mFightObj/sprite_AddFightCount");
             run.WaitFor("[UIUseItemBox]");
-            Assert.Contains("itemWidget/label_Name: 挑戰令", run.Screen);
-            Assert.Contains("itemWidget/label_Stack: 3", run.Screen);
+            run.WaitFor("itemWidget/label_Name: 挑戰令");
+            run.WaitFor("itemWidget/label_Stack: 3");
             run.Do("click UIUseItemBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("01010059790108", run.WaitReceived(6, 31));
             run.WaitFor("itemWidget/label_Stack: 2");
-            Assert.Contains("mFightLab2: 剩餘挑戰次數：10", run.Screen);
+            run.WaitFor("mFightLab2: 剩餘挑戰次數：10");
         }
     }
 
@@ -341,17 +341,17 @@ public class ItemsTests
         {
             OpenBag(run);
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
-            Assert.Contains("升星", run.Screen);
+            run.WaitFor("升星");
             run.Do("click UIItemHint.Evolution_OnClick " + WarriorsTests.Func(run, "升星"));
-            Assert.Contains("label_Evolution_Money: [ebe6d7]1000[-]/50", run.Screen);
-            Assert.Contains("label_Evolution_Rate: 成功率：100%", run.Screen);
+            run.WaitFor("label_Evolution_Money: [ebe6d7]1000[-]/50");
+            run.WaitFor("label_Evolution_Rate: 成功率：100%");
 
             // 6 27: item 62001, npc 0, bag 1, slot 4, 50 money, no materials, no stone; star 1 makes it 10% stronger.
             run.Do("click UIItemHint.DoEvolutionLvUp panel_EvolutionLvUp/label_Evolution_Btn");
             Assert.Equal("31F20000010004320000000000", run.WaitReceived(6, 27));
             run.WaitFor("[UIResultItem]");
-            Assert.Contains("compareHint/label_Detail: 內功 10", run.Screen);
-            Assert.Contains("hint/label_Detail: 內功 11", run.Screen);
+            run.WaitFor("compareHint/label_Detail: 內功 10");
+            run.WaitFor("hint/label_Detail: 內功 11");
             run.WaitFor("label_Money: 950");
         }
     }
@@ -367,7 +367,7 @@ public class ItemsTests
             Assert.True(enhance.Success, run.Screen);
             run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item" + enhance.Groups[1].Value + "/Sprite_BG");
             run.WaitFor("[UIWarrior]");
-            Assert.Contains("label_RequireMoneyNumber: 1000/10", run.Screen);
+            run.WaitFor("label_RequireMoneyNumber: 1000/10");
 
             // Once, the weapon slot (6 21: mode 1, npc 0, warrior 0, EGear 6, no materials): level 1 for 10.
             run.Do("click UIWarrior.EnhanceOne_OnClick panel_Enhance/sprite_EnhanceOne");
@@ -380,11 +380,11 @@ public class ItemsTests
             run.Do("click UIWarrior.EnhanceTen_OnClick panel_Enhance/sprite_EnhanceTen");
             Assert.Equal("02000000000600", run.WaitReceived(6, 21));
             run.WaitFor("[UIEnhanceResult]");
-            Assert.Contains("Item0/label_Caption: 第1次", run.Screen);
-            Assert.Contains("Item2/label_Caption: 第3次", run.Screen);
-            Assert.Contains("Item2/label_Level2: 3", run.Screen);
-            Assert.Contains("Item2/label_Need2: 30", run.Screen);
-            Assert.Contains("label_Money: 940", run.Screen);
+            run.WaitFor("Item0/label_Caption: 第1次");
+            run.WaitFor("Item2/label_Caption: 第3次");
+            run.WaitFor("Item2/label_Level2: 3");
+            run.WaitFor("Item2/label_Need2: 30");
+            run.WaitFor("label_Money: 940");
         }
     }
 
@@ -398,7 +398,7 @@ public class ItemsTests
             run.Do("click UIWarrior.GemTag_OnClick sprite_GemTag");
             run.Do("click UIWarrior.GemEffect_OnClick panel_Gem/sprite_GemEffect");
             run.WaitFor("[UIGemEffect]");
-            Assert.Contains("label_Description: 攻擊 20", run.Screen);
+            run.WaitFor("label_Description: 攻擊 20");
         }
     }
 
@@ -416,14 +416,14 @@ public class ItemsTests
             run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
             run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item0/Sprite_BG");
             run.WaitFor("[UIAppraiser]");
-            Assert.Contains(Cells + "0/label_Caption: 龍紋戰靴", run.Screen);
+            run.WaitFor(Cells + "0/label_Caption: 龍紋戰靴");
             Assert.DoesNotContain(Cells + "1/", run.Screen);
             Assert.DoesNotContain("Label_LimitCaption", run.Screen);
-            Assert.Contains("label_ItemNum: 3/1", run.Screen);
+            run.WaitFor("label_ItemNum: 3/1");
 
             // Chosen, the boots show what identifying them can give (FiveElements_C's row of the boots).
             run.Do("click UIAppraiser.ChoiceItem_OnClick " + Cells + "0/sprite_BG");
-            Assert.Contains("生命 100 ~ 150和防禦 20 ~ 30", run.Screen);
+            run.WaitFor("生命 100 ~ 150和防禦 20 ~ 30");
 
             // 6 29: one charm 31012 of bag 1 slot 7 on the boots 62002 of bag 1 slot 6.
             run.Do("click UIAppraiser.Identify_OnClick panel_Identify/sprite_Identify");
@@ -437,7 +437,7 @@ public class ItemsTests
             run.Do("click UIResultItem.Close_OnClick sprite_Close");
             run.WaitFor("Label_LimitCaption: 沒有可鑑定的裝備");
             Assert.DoesNotContain(Cells + "0/", run.Screen);
-            Assert.Contains("label_ItemNum: 2/1", run.Screen);
+            run.WaitFor("label_ItemNum: 2/1");
         }
     }
 }

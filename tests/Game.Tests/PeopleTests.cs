@@ -37,8 +37,8 @@ public class PeopleTests
             // BaiLu's invitation lights Social's red dot, so the screen opens on the invitations.
             run.Menu("社交");
             run.WaitFor("[UISocial]");
-            Assert.Contains(FriendRow + "0/Label_Name: BaiLu", run.Screen);
-            Assert.Contains("friend/label_FriendLimit: 好友數量 2/20", run.Screen);
+            run.WaitFor(FriendRow + "0/Label_Name: BaiLu");
+            run.WaitFor("friend/label_FriendLimit: 好友數量 2/20");
 
             run.Do("click UISocial.InviteYes_OnClick " + FriendRow + "0/Sprite_Yes");
             Assert.Equal(Hex((byte)1, (uint)2004), run.WaitReceived(15, 3));
@@ -51,29 +51,29 @@ public class PeopleTests
             run.Menu("社交");
             run.WaitFor("friend/label_FriendLimit: 好友數量 3/20");
             run.WaitCount("15 5", 2);
-            Assert.Contains(FriendRow + "0/Label_Name: LinYi", run.Screen);
-            Assert.Contains(FriendRow + "0/Label_Level: 等級 12", run.Screen);
-            Assert.Contains(FriendRow + "1/Label_Name: BaiLu", run.Screen);
-            Assert.Contains(FriendRow + "2/Label_State: 3月5日離線", run.Screen);
+            run.WaitFor(FriendRow + "0/Label_Name: LinYi");
+            run.WaitFor(FriendRow + "0/Label_Level: 等級 12");
+            run.WaitFor(FriendRow + "1/Label_Name: BaiLu");
+            run.WaitFor(FriendRow + "2/Label_State: 3月5日離線");
 
             run.Do("type UISocial.friend/input_Search WuSong");
             run.Do("click UISocial.Search_OnClick friend/sprite_Search");
             Assert.Equal(Hex("WuSong"), run.WaitReceived(15, 7));
             run.WaitFor(FriendRow + "0/Label_Name: WuSong");
-            Assert.Contains(FriendRow + "0/Label_Score: 9,100", run.Screen);
+            run.WaitFor(FriendRow + "0/Label_Score: 9,100");
             Assert.DoesNotContain(FriendRow + "1/", run.Screen);
 
             // Back to the friends; a friend's card and his details.
             run.Do("click UISocial.FunctionTag1_OnClick FunctionTag1/sprite_FunctionTag1");
             run.Do("click UISocial.Friend_OnClick " + FriendRow + "0/Sprite_BG");
             run.WaitFor("[UIPlayerHint]");
-            Assert.Contains("label_Name: LinYi", run.Screen);
+            run.WaitFor("label_Name: LinYi");
             run.Do("click UIPlayerHint.Info_OnClick label_Info");
             Assert.Equal(Hex((ushort)1, (byte)0, (uint)2001), run.WaitReceived(15, 1));
             run.WaitFor("[UICheckOtherPlayer]");
-            Assert.Contains("label_OtherPlayerLv: Lv.12", run.Screen);
-            Assert.Contains("label_Power: 戰力3400", run.Screen);
-            Assert.Contains("Cell0/Item/label_Lv: Lv.10", run.Screen);
+            run.WaitFor("label_OtherPlayerLv: Lv.12");
+            run.WaitFor("label_Power: 戰力3400");
+            run.WaitFor("Cell0/Item/label_Lv: Lv.10");
 
             // His warrior's tab (its NpcTabController takes the tap): the warrior's power (15 1 with his index).
             run.Do("click UICheckOtherPlayer.OnClick scrollView_Npc/scroll_npc/Cell0/Item");
@@ -92,7 +92,7 @@ public class PeopleTests
             run.Menu("社交");
             run.WaitFor("[UISocial]");
             run.Do("click UISocial.FunctionTag2_OnClick FunctionTag2/sprite_FunctionTag2");
-            Assert.Contains(FriendRow + "0/Label_Name: ZhaoYun", run.Screen);
+            run.WaitFor(FriendRow + "0/Label_Name: ZhaoYun");
             run.Do("click UISocial.Delete_OnClick " + FriendRow + "0/Sprite_Delete");
             Assert.Equal(Hex((byte)1, (uint)2003), run.WaitReceived(15, 21));
             run.Do("wait 20");
@@ -101,12 +101,12 @@ public class PeopleTests
 
             run.Do("click UISocial.FunctionTag1_OnClick FunctionTag1/sprite_FunctionTag1");
             run.Do("click UISocial.Friend_OnClick " + FriendRow + "0/Sprite_BG");
-            Assert.Contains("label_Invite: 刪除好友", run.Screen);
+            run.WaitFor("label_Invite: 刪除好友");
             run.Do("click UIPlayerHint.Invite_OnClick label_Invite");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal(Hex((byte)1, (uint)2001), run.WaitReceived(15, 4));
             run.WaitFor("friend/label_FriendLimit: 好友數量 1/20");
-            Assert.Contains(FriendRow + "0/Label_Name: MeiLing", run.Screen);
+            run.WaitFor(FriendRow + "0/Label_Name: MeiLing");
         }
     }
 
@@ -121,20 +121,20 @@ public class PeopleTests
             run.Menu("社交");
             run.WaitFor("[UISocial]");
             run.Do("click UISocial.GiftTag_OnClick Tags/sprite_GiftTag");
-            Assert.Contains("gift/itemWidget_GetGift0/label_Name: 淬體丹", run.Screen);
-            Assert.Contains("gift/itemWidget_GetGift5/label_Name: 陣型石", run.Screen);
-            Assert.Contains("gift/SendGift3/itemWidget_SendGift/label_Name: 贈禮禮盒·十", run.Screen);
-            Assert.Contains("gift/label_GiftCode: 我的禮物碼： GIFT77", run.Screen);
-            Assert.Contains("gift/label_SendGiftDone: 已贈送 0/10", run.Screen);
+            run.WaitFor("gift/itemWidget_GetGift0/label_Name: 淬體丹");
+            run.WaitFor("gift/itemWidget_GetGift5/label_Name: 陣型石");
+            run.WaitFor("gift/SendGift3/itemWidget_SendGift/label_Name: 贈禮禮盒·十");
+            run.WaitFor("gift/label_GiftCode: 我的禮物碼： GIFT77");
+            run.WaitFor("gift/label_SendGiftDone: 已贈送 0/10");
 
             run.Do("type UISocial.gift/input_GiftCode LIN8");
             run.Do("click UISocial.SendGiftCode_OnClick gift/sprite_SendGiftCode");
-            Assert.Contains("label_Message: 無效的序號", run.Screen);
+            run.WaitFor("label_Message: 無效的序號");
             run.Do("type UISocial.gift/input_GiftCode LINYI8");
             run.Do("click UISocial.SendGiftCode_OnClick gift/sprite_SendGiftCode");
             Assert.Equal(Hex((byte)0, "LINYI8"), run.WaitReceived(12, 3));
             run.WaitFor("[UIGetItemBox]");
-            Assert.Contains("label_Message: 領取成功", run.Screen);
+            run.WaitFor("label_Message: 領取成功");
         }
     }
 
@@ -150,13 +150,13 @@ public class PeopleTests
             run.WaitFor("[UIAssistant]");
             run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
             run.WaitFor("[UIChooseFriend]");
-            Assert.Contains("scrollView/Grid/Item0/Label_Name: LinYi", run.Screen);
-            Assert.Contains("scrollView/Grid/Item1/Label_Score: 戰力1,500", run.Screen);
-            Assert.Contains("scrollView/Grid/Item0/Label_Choose: 選擇", run.Screen);
+            run.WaitFor("scrollView/Grid/Item0/Label_Name: LinYi");
+            run.WaitFor("scrollView/Grid/Item1/Label_Score: 戰力1,500");
+            run.WaitFor("scrollView/Grid/Item0/Label_Choose: 選擇");
 
             run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item0/Sprite_Choose");
             Assert.DoesNotContain("[UIChooseFriend]", run.Screen);
-            Assert.Contains("label_Friend: Lv.12", run.Screen);
+            run.WaitFor("label_Friend: Lv.12");
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             // stage 1001, deploy 1, friend key 1, his role id, EMission.Main, index 0.
             Assert.Equal(Hex((ushort)1001, (byte)1, (byte)1, (uint)2001, (byte)0, (byte)0), run.WaitReceived(10, 1));
@@ -175,10 +175,10 @@ public class PeopleTests
             run.Do("click UIWarrior.Warrior_OnClick panel_Warrior/scrollController_Warrior/Item0");
             run.Do("click UIWarrior.Experence_OnClick button_Experence");
             run.WaitFor("[UIRelation]");
-            Assert.Contains("label_warriorName: 石敢當", run.Screen);
-            Assert.Contains("Group0/label_RelationName: 結義兄弟", run.Screen);
-            Assert.Contains("Group0/label_RelationEffect: +生命300", run.Screen);
-            Assert.Contains("Group0/spriteGroupOne/Warrior1/label_Name: 柳如煙", run.Screen);
+            run.WaitFor("label_warriorName: 石敢當");
+            run.WaitFor("Group0/label_RelationName: 結義兄弟");
+            run.WaitFor("Group0/label_RelationEffect: +生命300");
+            run.WaitFor("Group0/spriteGroupOne/Warrior1/label_Name: 柳如煙");
             Assert.DoesNotContain("Group1/", run.Screen);
         }
     }
@@ -194,7 +194,7 @@ public class PeopleTests
             run.Do("type UIChat.sprite_InputBG/input_Message Hello");
             run.Do("click UIChat.Emoji_OnClick sprite_InputBG/sprite_Emoji");
             run.Do("click UIChat.ChooseEmoji_OnClick panel_Emoji/Grid/Item0/Sprite_Emoji");
-            Assert.Contains("input_Message = \"Hello[img=Emoji_Smile]\"", run.Screen);
+            run.WaitFor("input_Message = \"Hello[img=Emoji_Smile]\"");
             Assert.DoesNotContain("panel_Emoji/", run.Screen);
 
             run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
@@ -202,12 +202,12 @@ public class PeopleTests
             // Newest first; the answer's dirty word is masked, and the main screen shows it too. ZhaoYun,
             // on the black list, is not heard.
             run.WaitFor("Item0/Label_Message: Hi **");
-            Assert.Contains("Item0/Label_Name: [隊伍] LinYi:", run.Screen);
-            Assert.Contains("Item1/Label_Name: [隊伍] Hero:", run.Screen);
-            Assert.Contains("Item1/Label_Message: Hello[img=Emoji_Smile]", run.Screen);
+            run.WaitFor("Item0/Label_Name: [隊伍] LinYi:");
+            run.WaitFor("Item1/Label_Name: [隊伍] Hero:");
+            run.WaitFor("Item1/Label_Message: Hello[img=Emoji_Smile]");
             Assert.DoesNotContain("ZhaoYun", run.Screen);
-            Assert.Contains("label_Chat: LinYi：Hi **", run.Screen);
-            Assert.Contains("input_Message = \"\"", run.Screen);
+            run.WaitFor("label_Chat: LinYi：Hi **");
+            run.WaitFor("input_Message = \"\"");
 
             // The guild channel knows hero's guild from his login, the guild screen unopened: the line goes out
             // (channel 4) and the boss's answer bears his rank.
@@ -216,7 +216,7 @@ public class PeopleTests
             run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
             Assert.Equal(Hex((byte)4, "今晚見", false), run.WaitReceived(9, 1));
             run.WaitFor("Item0/Label_Name: [家族] LinYi-族長:");
-            Assert.Contains("Item1/Label_Message: 今晚見", run.Screen);
+            run.WaitFor("Item1/Label_Message: 今晚見");
         }
     }
 
@@ -232,12 +232,12 @@ public class PeopleTests
             run.Do("click UIChat.World_OnClick Tabs/sprite_World");
             run.Do("type UIChat.sprite_InputBG/input_Message Hi all");
             run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
-            Assert.Contains("label_Message: 等級達到10級才能在世界頻道發言", run.Screen);
+            run.WaitFor("label_Message: 等級達到10級才能在世界頻道發言");
 
             run.Do("click UIChat.Whisper_OnClick Tabs/sprite_Whisper");
             run.Do("type UIChat.sprite_InputBG/input_Name Wu");
             run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
-            Assert.Contains("label_Message: 名稱不正確或已被使用，名稱需為4到14個中文、英文字母、數字或底線", run.Screen);
+            run.WaitFor("label_Message: 名稱不正確或已被使用，名稱需為4到14個中文、英文字母、數字或底線");
             Assert.Equal(0, run.Count("9 1"));
 
             run.Do("type UIChat.sprite_InputBG/input_Name Nobody");
@@ -256,31 +256,31 @@ public class PeopleTests
             // with the funds button's red dot.
             run.Menu("家族");
             run.WaitFor("TabGroup/tab0/label_GuildName: 青龍幫");
-            Assert.Contains("sprite_GoldPluse/sprite_GuildMoneyPluseRedDot/Label_Dot: ●", run.Screen);
-            Assert.Contains("label_GuildMenber: 3 / 20", run.Screen);
-            Assert.Contains("Grid/Item0/Label_GuildJob: 族長", run.Screen);
-            Assert.Contains("Grid/Item1/Label_Online: 2月10日離線", run.Screen);
-            Assert.Contains("Grid/Item2/Label_Name: Hero", run.Screen);
+            run.WaitFor("sprite_GoldPluse/sprite_GuildMoneyPluseRedDot/Label_Dot: ●");
+            run.WaitFor("label_GuildMenber: 3 / 20");
+            run.WaitFor("Grid/Item0/Label_GuildJob: 族長");
+            run.WaitFor("Grid/Item1/Label_Online: 2月10日離線");
+            run.WaitFor("Grid/Item2/Label_Name: Hero");
             // A plain member may leave, and the applications' tab is the bosses'.
-            Assert.Contains("label_BtnQuitGuild: 退出家族", run.Screen);
+            run.WaitFor("label_BtnQuitGuild: 退出家族");
             Assert.DoesNotContain("Tabs/Tab3/", run.Screen);
 
             // A donation of money: the window asks the prices and today's count (UISellData_C 11, 12), then pays 500.
             run.Do("click UIGuild.GoldPluse_OnClick TabGroup/tab0/sprite_GoldPluse");
             run.WaitFor("GoldPlusWindow/label_MoneyPrice: 花費：500");
-            Assert.Contains("GoldPlusWindow/label_DonateMax: 今日捐獻次數：0/2", run.Screen);
+            run.WaitFor("GoldPlusWindow/label_DonateMax: 今日捐獻次數：0/2");
             run.Do("click UIGuild.DonateMoney_OnClick GoldPlusWindow/sprite_DonateMoney");
             Assert.Equal(Hex((byte)12, (byte)1, (uint)500), run.WaitReceived(5, 90));
             run.WaitFor("label_DonateMax: 今日捐獻次數：1/2");
-            Assert.Contains("label_Message: 捐獻成功", run.Screen);
-            Assert.Contains("label_Money: 500", run.Screen);
+            run.WaitFor("label_Message: 捐獻成功");
+            run.WaitFor("label_Money: 500");
             run.Do("click UIGuild.Mask_OnClick GoldPlusWindow/sprite_Close");
 
             run.Do("click UIGuild.GuildLook_OnClick TabGroup/tab0/sprite_GuildLook");
             run.WaitFor("GuildApply/scrollView_Guild/Grid/Item0/Label_GuildName: 白虎堂");
-            Assert.Contains("Item1/Label_GuildMemberNum: 3 / 20", run.Screen);
+            run.WaitFor("Item1/Label_GuildMemberNum: 3 / 20");
             run.Do("click UIGuild.Close_OnClick sprite_Close");
-            Assert.Contains("TabGroup/tab0/label_GuildName: 青龍幫", run.Screen);
+            run.WaitFor("TabGroup/tab0/label_GuildName: 青龍幫");
 
             // The activity tab opens on the money activity (21 56).
             run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
@@ -290,16 +290,16 @@ public class PeopleTests
             run.Do("click UIGuild.RobTransport_OnClick TabGroup/tab1/activityLocation/button_RobTransport");
             Assert.Equal(Hex((ushort)2701), run.WaitReceived(20, 2));
             run.WaitFor("[UIGuildActivity_RobTransport]");
-            Assert.Contains("Page0/Item0/Label_GuildName: 白虎堂", run.Screen);
-            Assert.Contains("Page0/Item1/Label_GuildName: 朱雀門", run.Screen);
+            run.WaitFor("Page0/Item0/Label_GuildName: 白虎堂");
+            run.WaitFor("Page0/Item1/Label_GuildName: 朱雀門");
             Assert.DoesNotContain("Page0/Item2/", run.Screen);
 
             // A robbed car is refused; the other shows its guard, and robbing it names car, guild and guard.
             run.Do("click UIGuildActivity_RobTransport.HourseCar_OnClick scrollView_Car/Grid/Page0/Item1/Sprite_HourseCar");
-            Assert.Contains("label_Message: 這輛鏢車已經被劫走了", run.Screen);
+            run.WaitFor("label_Message: 這輛鏢車已經被劫走了");
             run.Do("click UIGuildActivity_RobTransport.HourseCar_OnClick scrollView_Car/Grid/Page0/Item0/Sprite_HourseCar");
-            Assert.Contains("protectPeopleWindow/label_protectPeopleName: WuSong", run.Screen);
-            Assert.Contains("protectPeopleWindow/label_GuildLv: 家族等級：2", run.Screen);
+            run.WaitFor("protectPeopleWindow/label_protectPeopleName: WuSong");
+            run.WaitFor("protectPeopleWindow/label_GuildLv: 家族等級：2");
             run.Do("click UIGuildActivity_RobTransport.RobHourseCar_OnClick protectPeopleWindow/sprite_Rob");
             Assert.Equal(Hex((ushort)2701, (byte)0, (byte)1, (uint)3002, (uint)2005, (byte)1), run.WaitReceived(20, 1));
         }
@@ -315,13 +315,13 @@ public class PeopleTests
         {
             run.Menu("家族");
             run.WaitFor(GuildRow + "0/Label_GuildName: 白虎堂");
-            Assert.Contains("GuildApply/label_ApplyNum: 0 / 5", run.Screen);
+            run.WaitFor("GuildApply/label_ApplyNum: 0 / 5");
             run.Do("click UIGuild.Apply_OnClick " + GuildRow + "0/SpriteBG");
             Assert.Equal(Hex((ushort)2, (uint)3002), run.WaitReceived(21, 2));
             run.WaitFor("GuildApply/label_ApplyNum: 1 / 5");
-            Assert.Contains(GuildRow + "0/Label_Apply: 已申請", run.Screen);
+            run.WaitFor(GuildRow + "0/Label_Apply: 已申請");
             run.Do("click UIGuild.CreatGuild_Onclick GuildApply/button_Creat");
-            Assert.Contains("label_Message: 申請加入家族期間無法建立家族", run.Screen);
+            run.WaitFor("label_Message: 申請加入家族期間無法建立家族");
             run.Do("click UIGuild.Apply_OnClick " + GuildRow + "0/SpriteBG");
             Assert.Equal(Hex((uint)3002), run.WaitReceived(21, 15));
             run.WaitFor("GuildApply/label_ApplyNum: 0 / 5");
@@ -333,9 +333,9 @@ public class PeopleTests
             run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
             Assert.Equal(Hex("飛鷹堡", "鷹擊長空"), run.WaitReceived(21, 1));
             run.WaitFor("TabGroup/tab0/label_GuildName: 飛鷹堡");
-            Assert.Contains("Grid/Item0/Label_GuildJob: 族長", run.Screen);
-            Assert.Contains("label_BtnQuitGuild: 解散家族", run.Screen);
-            Assert.Contains("label_Money: 10,000", run.Screen);
+            run.WaitFor("Grid/Item0/Label_GuildJob: 族長");
+            run.WaitFor("label_BtnQuitGuild: 解散家族");
+            run.WaitFor("label_Money: 10,000");
         }
     }
 
@@ -363,10 +363,10 @@ public class PeopleTests
             GuildLocation(run);
             run.Do("location 25.03 121.56");
             run.Do(StartGps);
-            Assert.Contains("lable_GetGps: 正在取得出發點的位置…", run.Screen);
+            run.WaitFor("lable_GetGps: 正在取得出發點的位置…");
             Assert.Equal(Hex(121560, 25030), run.WaitReceived(21, 53));
             run.WaitFor("label_GPS: 已在據點中");
-            Assert.Contains("label_LocationGetGpsHint: 出發了！", run.Screen);
+            run.WaitFor("label_LocationGetGpsHint: 出發了！");
 
             run.Do("location 25.034 121.56");
             run.Do(StartGps);
@@ -374,8 +374,8 @@ public class PeopleTests
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal(Hex(121560000, 25034000, (ushort)400), run.WaitReceived(21, 54));
             run.WaitFor("label_Self: 個人貢獻：[FFFFFF]700[-]/1000");
-            Assert.Contains("label_GPS: 尚未進入據點", run.Screen);
-            Assert.Contains("label_LocationGetGpsHint: 抵達了！", run.Screen);
+            run.WaitFor("label_GPS: 尚未進入據點");
+            run.WaitFor("label_LocationGetGpsHint: 抵達了！");
         }
     }
 
@@ -388,12 +388,12 @@ public class PeopleTests
         {
             GuildLocation(run);
             run.Do(StartGps);
-            Assert.Contains("label_Message: 請先開啟定位服務", run.Screen);
+            run.WaitFor("label_Message: 請先開啟定位服務");
             Assert.DoesNotContain("lable_GetGps: ", run.Screen);
 
             run.Do("location 25.03 121.56");
             run.Do(StartGps);
-            Assert.Contains("lable_GetGps: 正在取得出發點的位置…", run.Screen);
+            run.WaitFor("lable_GetGps: 正在取得出發點的位置…");
             run.Do("location off");
             run.WaitFor("label_Message: 定位失敗，請稍後再試");
             Assert.DoesNotContain("lable_GetGps: ", run.Screen);
@@ -409,30 +409,30 @@ public class PeopleTests
             run.Menu("排行榜");
             Assert.Equal(Hex((byte)0), run.WaitReceived(19, 1));
             run.WaitFor("[UILeaderboard]");
-            Assert.Contains("label_Description: 江湖中戰力最高的高手", run.Screen);
-            Assert.Contains("label_CurrentRank: 我的排名： 4", run.Screen);
-            Assert.Contains("Winner0/label_WinnerName: WuSong\n    本機伺服器", run.Screen);
-            Assert.Contains("Winner2/label_WinnerInfo: 戰力：3,400", run.Screen);
-            Assert.Contains("scrollView_Kind/Grid/Item1/Label_Name: 等級排行", run.Screen);
+            run.WaitFor("label_Description: 江湖中戰力最高的高手");
+            run.WaitFor("label_CurrentRank: 我的排名： 4");
+            run.WaitFor("Winner0/label_WinnerName: WuSong\n    本機伺服器");
+            run.WaitFor("Winner2/label_WinnerInfo: 戰力：3,400");
+            run.WaitFor("scrollView_Kind/Grid/Item1/Label_Name: 等級排行");
 
             // The others, from rank 4.
             run.Do("click UILeaderboard.Loser_OnClick sprite_WinnerBG/sprite_Loser");
             Assert.Equal(Hex((byte)1, (byte)0), run.WaitReceived(19, 2));
             run.WaitFor("Grid/Item1/Label_Rank: 5");
-            Assert.Contains("Grid/Item1/Label_Name: MeiLing - 本機伺服器", run.Screen);
-            Assert.Contains("Grid/Item1/Label_Info: 戰力：1,500", run.Screen);
+            run.WaitFor("Grid/Item1/Label_Name: MeiLing - 本機伺服器");
+            run.WaitFor("Grid/Item1/Label_Info: 戰力：1,500");
             Assert.DoesNotContain("Winner0/", run.Screen);
 
             run.Do("click UILeaderboard.KindTag_OnClick scrollView_Kind/Grid/Item1/Sprite_BG");
             run.WaitFor("label_Description: 江湖中等級最高的高手");
-            Assert.Contains("label_CurrentRank: 我的排名： ---", run.Screen);
-            Assert.Contains("Winner0/label_WinnerInfo: 等級：30", run.Screen);
+            run.WaitFor("label_CurrentRank: 我的排名： ---");
+            run.WaitFor("Winner0/label_WinnerInfo: 等級：30");
             Assert.DoesNotContain("Winner1/", run.Screen);
 
             // A group without an open board asks nothing.
             run.Do("click UILeaderboard.GroupTag3_OnClick Groups/sprite_GroupTag3");
-            Assert.Contains("label_Message: 目前沒有開放的排行榜", run.Screen);
-            Assert.Equal(2, run.Count("19 1"));
+            run.WaitFor("label_Message: 目前沒有開放的排行榜");
+            run.WaitCount("19 1", 2);
         }
     }
 
@@ -444,10 +444,10 @@ public class PeopleTests
             run.Menu("客棧");
             run.WaitFor("[UIInn]");
             run.Do("click UIInn.Tab_OnClick Tabs/Tab0");
-            Assert.Contains("tab0/label_InnStar: 3", run.Screen);
-            Assert.Contains("tab0/label_CustomGetNum: 今日招攬：2 / 3", run.Screen);
-            Assert.Contains("Grid/Item0/Label_Function: 泡溫泉", run.Screen);
-            Assert.Contains("Grid/Item1/Label_Hint: 想喝一杯好酒", run.Screen);
+            run.WaitFor("tab0/label_InnStar: 3");
+            run.WaitFor("tab0/label_CustomGetNum: 今日招攬：2 / 3");
+            run.WaitFor("Grid/Item0/Label_Function: 泡溫泉");
+            run.WaitFor("Grid/Item1/Label_Hint: 想喝一杯好酒");
             Assert.Matches(@"HotSpring2/Label: \d+:\d\d", run.Screen);
 
             // The hot spring guest takes spring 1 (2 is in use), pays and leaves.
@@ -458,13 +458,13 @@ public class PeopleTests
             Assert.Matches(@"HotSpring1/Label: \d+:\d\d", run.Screen);
             // A spring in use offers to be cleaned for cash at once; not taken.
             run.Do("click UIInn.HotSpring_OnClick tab0/HotSpringGroup/HotSpring2");
-            Assert.Contains("sprite_BG/label_Title: 整理溫泉", run.Screen);
+            run.WaitFor("sprite_BG/label_Title: 整理溫泉");
             run.Do("click UICheckBox.Button_3_OnClick sprite_BG/sprite_Button_3");
 
             // The wine guest gets the free wine.
             run.Do("click UIInn.Costom_Onclick tab0/scrollView_Custom/Grid/Item0/Button_BG");
-            Assert.Contains("WineWindow/Wine1/Label: 免費", run.Screen);
-            Assert.Contains("WineWindow/Wine2/Label: 剩餘2", run.Screen);
+            run.WaitFor("WineWindow/Wine1/Label: 免費");
+            run.WaitFor("WineWindow/Wine2/Label: 剩餘2");
             run.Do("click UIInn.Wine_OnClcik tab0/WineWindow/Wine1");
             Assert.Equal(Hex((byte)2, (byte)0), run.WaitReceived(18, 10));
             run.WaitFor("label_Message: 淬體丹1");
@@ -472,16 +472,16 @@ public class PeopleTests
             run.Do("click UIInn.GetComstom_OnClick tab0/OpenInMyInn/sprite_GetComstom");
             run.WaitFor("label_Message: 新的客人上門了");
             run.WaitFor("Grid/Item0/Label_Function: 打賞");
-            Assert.Contains("tab0/label_CustomGetNum: 今日招攬：1 / 3", run.Screen);
+            run.WaitFor("tab0/label_CustomGetNum: 今日招攬：1 / 3");
 
             // The book: the beauty he has met (star 2, feel 300 of the 600 to star 3), and her page.
             run.Do("click UIInn.Tab_OnClick Tabs/Tab1");
-            Assert.Contains(Beauty + "Label_Name: 蘇小小", run.Screen);
-            Assert.Contains(Beauty + "Label_Feel: 300 / 600", run.Screen);
+            run.WaitFor(Beauty + "Label_Name: 蘇小小");
+            run.WaitFor(Beauty + "Label_Feel: 300 / 600");
             Assert.DoesNotContain(Beauty + "Label_NoGet", run.Screen);
             run.Do("click UIInn.IllustratedNpc_OnClick tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Point");
-            Assert.Contains("functionTab0/lable_NpcDescription: 江南名妓，琴藝無雙。", run.Screen);
-            Assert.Contains("functionTab0/label_NextStar: 3 / 20", run.Screen);
+            run.WaitFor("functionTab0/lable_NpcDescription: 江南名妓，琴藝無雙。");
+            run.WaitFor("functionTab0/label_NextStar: 3 / 20");
             // The town's red dots read the black market's counts of his login (kind 21).
             Assert.DoesNotContain("KeyNotFoundException", run.Log);
         }
@@ -497,10 +497,10 @@ public class PeopleTests
             run.WaitFor("(Npc)_HUD/label_Name: 客棧掌櫃");
             run.Menu("客棧");
             run.WaitFor("[UIInn]");
-            Assert.Contains("Tabs/Tab1/Label: 美人圖鑑", run.Screen);
+            run.WaitFor("Tabs/Tab1/Label: 美人圖鑑");
             Assert.DoesNotContain("Tabs/Tab0/", run.Screen);
             Assert.DoesNotContain("tab0/", run.Screen);
-            Assert.Contains(Beauty + "Label_NoGet: 未獲得", run.Screen);
+            run.WaitFor(Beauty + "Label_NoGet: 未獲得");
         }
     }
 

@@ -14,12 +14,12 @@ public class ProgressTests
         run.Do(GameRun.Menu(EUIFunction.Mission));
         run.WaitFor("[UIMission]");
         run.Do("click UIMission.EventTag_OnClick sprite_EventTag");
-        Assert.Contains(MissionRow + "Label_Name: 江湖傳聞", run.Screen);
-        Assert.Contains("sprite_TitleBG/label_Done: 進行中 0/5", run.Screen);
+        run.WaitFor(MissionRow + "Label_Name: 江湖傳聞");
+        run.WaitFor("sprite_TitleBG/label_Done: 進行中 0/5");
         run.Do("click UIMission.MissionGo_OnClick " + MissionRow + "Sprite_Go");
         run.WaitFor(MissionRow + "Label_Go: 進行中");
         Assert.Equal("0400A10F", run.WaitReceived(11, 2));
-        Assert.Contains("sprite_TitleBG/label_Done: 進行中 1/5", run.Screen);
+        run.WaitFor("sprite_TitleBG/label_Done: 進行中 1/5");
         run.Do("click UIMission.MissionDone_OnClick " + MissionRow + "Sprite_Done");
         run.WaitFor("label_Content: 確定完成此活動任務嗎？");
         run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
@@ -36,11 +36,11 @@ public class ProgressTests
             // shows two lines of UIDialog; then the mission is taken (11 2: Main, slot 1, 101) and is done.
             run.Do("click UIMain.GetQuest_OnClick sprite_Quest");
             run.WaitFor("Label_Content: 你來了。江湖險惡，先把基本功練好再說。");
-            Assert.Contains("object_title/Label_Title: 師父", run.Screen);
-            Assert.Contains("label_Quest: 拜見師父：前往接取", run.Screen);
+            run.WaitFor("object_title/Label_Title: 師父");
+            run.WaitFor("label_Quest: 拜見師父：前往接取");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("11 2 "));
             run.Do("click UIDialog.Mask_OnClick Mask");
-            Assert.Contains("Label_Content: 是，師父！", run.Screen);
+            run.WaitFor("Label_Content: 是，師父！");
             run.Do("click UIDialog.Mask_OnClick Mask");
             Assert.Equal("00016500", run.WaitReceived(11, 2));
             Assert.DoesNotContain("[UIDialog]", run.Screen);
@@ -54,13 +54,13 @@ public class ProgressTests
             Assert.Equal("00016500", run.WaitReceived(11, 1));
             run.WaitFor("label_Message: 完成任務：拜見師父");
             run.WaitFor("label_Title: 拜見師父");
-            Assert.Contains("itemWidget/label_Name: 金幣", run.Screen);
-            Assert.Contains("itemWidget/label_Stack: 500", run.Screen);
-            Assert.Contains("itemWidget(Clone)/label_Name: 經驗", run.Screen);
+            run.WaitFor("itemWidget/label_Name: 金幣");
+            run.WaitFor("itemWidget/label_Stack: 500");
+            run.WaitFor("itemWidget(Clone)/label_Name: 經驗");
             run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
             // Its exp brings level 2, which opens the NPC guide.
             run.WaitFor("Label_CurLv: 2");
-            Assert.Contains("Label_CurrentLevelOpen[0]: NPC導引", run.Screen);
+            run.WaitFor("Label_CurrentLevelOpen[0]: NPC導引");
             run.Do("wait 20");
             run.Do("click UILevelUp.Close_OnClick Group/BG");
             // Main mission 102 has no npc: the button takes it (11 2), then hands it in (11 1); level 3.
@@ -72,7 +72,7 @@ public class ProgressTests
             run.WaitFor("label_Title: 初試身手");
             run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
             run.WaitFor("Label_CurLv: 3");
-            Assert.Contains("Label_Hint: 等級提升，各項能力都增強了！", run.Screen);
+            run.WaitFor("Label_Hint: 等級提升，各項能力都增強了！");
             run.Do("wait 20");
             run.Do("click UILevelUp.Close_OnClick Group/BG");
             // The next main mission needs level 5: the button offers the stages and takes nothing.
@@ -80,36 +80,36 @@ public class ProgressTests
             run.WaitFor("label_Content: 主線任務需要等級5，是否前往關卡提升等級？");
             run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
-            Assert.Equal(2, run.Count("11 2"));
+            run.WaitCount("11 2", 2);
 
             // UIMission opens on its Activity tab: the activity missions and points that the town entry sent.
             run.Do(GameRun.Menu(EUIFunction.Mission));
             run.WaitFor("[UIMission]");
-            Assert.Contains("sprite_ActivityBG/label_ActivityDone: 歷練值 20", run.Screen);
-            Assert.Contains("Label_Name: 每日登入", run.Screen);
-            Assert.Contains("Label_Progress: 1/1", run.Screen);
-            Assert.Contains("Label_Reward: 歷練+15", run.Screen);
+            run.WaitFor("sprite_ActivityBG/label_ActivityDone: 歷練值 20");
+            run.WaitFor("Label_Name: 每日登入");
+            run.WaitFor("Label_Progress: 1/1");
+            run.WaitFor("Label_Reward: 歷練+15");
             // Daily missions wait for main mission 109, guild missions for level 23.
             run.Do("click UIMission.DailyTag_OnClick sprite_DailyTag");
             run.WaitFor("label_Message: 完成主線「步兵學校」後開放");
             run.Do("click UIMission.GuildTag_OnClick sprite_GuildTag");
             run.WaitFor("label_Message: 等級23開放");
-            Assert.Contains("sprite_ActivityBG/label_ActivityDone: 歷練值 20", run.Screen);
+            run.WaitFor("sprite_ActivityBG/label_ActivityDone: 歷練值 20");
             // The first chest (15 points) is claimed: 11 6 with its number; the second (40) is not reached and only
             // shows what it holds.
             run.Do("click UIMission.ActivityReward_OnClick progressBar_Activity/sprite_ActivityReward0");
             Assert.Equal("01", run.WaitReceived(11, 6));
             run.Do("click UIMission.ActivityReward_OnClick progressBar_Activity/sprite_ActivityReward1");
             run.WaitFor("label_Title: 任務獎勵");
-            Assert.Contains("itemWidget/label_Stack: 2000", run.Screen);
-            Assert.Contains("itemWidget(Clone)/label_Name: 淬體丹", run.Screen);
+            run.WaitFor("itemWidget/label_Stack: 2000");
+            run.WaitFor("itemWidget(Clone)/label_Name: 淬體丹");
             run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
-            Assert.Equal(1, run.Count("11 6"));
+            run.WaitCount("11 6", 1);
             run.Do("click UIMission.Close_OnClick Sprite_Close");
 
             DoEventMission(run);
             run.WaitFor("label_Message: 完成任務：江湖傳聞");
-            Assert.Contains("label_Title: 江湖傳聞", run.Screen);
+            run.WaitFor("label_Title: 江湖傳聞");
         }
     }
 
@@ -123,10 +123,10 @@ public class ProgressTests
         {
             run.WaitFor("Top/Grid/Item0/Label_Name: NPC導引");
             run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
-            Assert.Contains("scrollView/Grid/Item1/Label_Name: 車夫", run.Screen);
+            run.WaitFor("scrollView/Grid/Item1/Label_Name: 車夫");
             run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item1/Sprite_BG");
             run.WaitFor("label_Content: 目前位於新手村，請選擇要前往的地點");
-            Assert.Contains("label_Kind: 傳送", run.Screen);
+            run.WaitFor("label_Kind: 傳送");
             Assert.DoesNotContain("scrollView/Grid/Item1/Label_Name", run.Screen);
             run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item0/Sprite_BG");
             Assert.Equal("020000000000", run.WaitReceived(4, 1));
@@ -136,7 +136,7 @@ public class ProgressTests
             run.Do("click UIMain.Function_OnClick Top/Grid/Item0/Sprite_BG");
             run.Do("click UIPortal.Town_OnClick scrollView/Grid/Item0/Sprite_BG");
             run.WaitFor("label_Content: 目前位於洛陽城，請選擇要前往的地點");
-            Assert.Contains("scrollView/Grid/Item0/Label_Name: 新手村", run.Screen);
+            run.WaitFor("scrollView/Grid/Item0/Label_Name: 新手村");
         }
     }
 
@@ -159,9 +159,9 @@ public class ProgressTests
             // The menu opens the tab with the red dot: the row has its claim button and no state yet.
             run.Do(GameRun.Menu(EUIFunction.Achievement));
             run.WaitFor("[UIAchievement]");
-            Assert.Contains("sprite_SpecialTag/sprite_SpecialRedDot/Label_Dot: ●", run.Screen);
-            Assert.Contains(AchievementRow + "Label_Name: 江湖百曉生", run.Screen);
-            Assert.Contains(AchievementRow + "Sprite_GetReward/Label: 領取", run.Screen);
+            run.WaitFor("sprite_SpecialTag/sprite_SpecialRedDot/Label_Dot: ●");
+            run.WaitFor(AchievementRow + "Label_Name: 江湖百曉生");
+            run.WaitFor(AchievementRow + "Sprite_GetReward/Label: 領取");
             Assert.DoesNotContain(AchievementRow + "Label_State", run.Screen);
             run.Do("click UIAchievement.GetReward_OnClick " + AchievementRow + "Sprite_GetReward");
             Assert.Equal("650000", run.WaitReceived(17, 2));
@@ -169,12 +169,12 @@ public class ProgressTests
             Assert.DoesNotContain("Sprite_GetReward/Label", run.Screen);
             Assert.DoesNotContain("sprite_SpecialRedDot", run.Screen);
             run.WaitFor("label_Title: 成就獎勵");
-            Assert.Contains("itemWidget/label_Stack: 1000", run.Screen);
+            run.WaitFor("itemWidget/label_Stack: 1000");
 
             run.Do("click UIAchievement.OverviewTag_OnClick achievementObject/sprite_OverviewTag");
-            Assert.Contains("achievementObject/label_Progress_Overview: 1/2", run.Screen);
-            Assert.Contains("sprite_OverviewBG/label_Progress_Special: 1/1", run.Screen);
-            Assert.Contains("sprite_OverviewBG/label_AchievementProgress: 1/15", run.Screen);
+            run.WaitFor("achievementObject/label_Progress_Overview: 1/2");
+            run.WaitFor("sprite_OverviewBG/label_Progress_Special: 1/1");
+            run.WaitFor("sprite_OverviewBG/label_AchievementProgress: 1/15");
         }
     }
 
@@ -188,9 +188,9 @@ public class ProgressTests
             run.Login("pupil", "secret1");
             // The server's tutorial flag at login: the first new-hand lesson opens with its dialog.
             run.WaitFor("MissMaTeach_Title: 新手教學");
-            Assert.Contains("MissMaTeach_Message: 少俠初入江湖，先去拜見師父吧！", run.Screen);
+            run.WaitFor("MissMaTeach_Message: 少俠初入江湖，先去拜見師父吧！");
             run.Do("click UITeach.MissMaButton1_OnClick Show_Panel/MissMaTeachGroup/MissMaButton1");
-            Assert.Contains("MaskTeach_Message: 點這裡接取主線任務", run.Screen);
+            run.WaitFor("MaskTeach_Message: 點這裡接取主線任務");
             Assert.DoesNotContain("MissMaTeach_Title", run.Screen);
             Assert.DoesNotContain(run.Received, r => r.StartsWith("17 10 "));
             // Taking the mission ends the lesson: its flag goes to the server (17 10), which confirms it, and no
@@ -208,13 +208,13 @@ public class ProgressTests
             run.WaitFor("[UISkill]");
             run.Do("click UISkill.Tutorial_OnClick sprite_Tutorial");
             run.WaitFor("[UITutorial]");
-            Assert.Contains("label_Title: 技能", run.Screen);
-            Assert.Contains("scrollView_Tag/scrollController/Item1/Label_Name: 連擊", run.Screen);
+            run.WaitFor("label_Title: 技能");
+            run.WaitFor("scrollView_Tag/scrollController/Item1/Label_Name: 連擊");
             run.Do("click UITutorial.Tutorial_OnClick scrollView_Tag/scrollController/Item1/Sprite_BG");
-            Assert.Contains("label_Title: 連擊", run.Screen);
-            Assert.Contains("label_Content: 連續攻擊敵人", run.Screen);
+            run.WaitFor("label_Title: 連擊");
+            run.WaitFor("label_Content: 連續攻擊敵人");
             run.Do("click UITutorial.SocialTag_OnClick sprite_SocialTag");
-            Assert.Contains("label_Title: 好友", run.Screen);
+            run.WaitFor("label_Title: 好友");
             Assert.DoesNotContain("Label_Name: 連擊", run.Screen);
         }
     }
@@ -234,17 +234,17 @@ public class ProgressTests
         {
             // The mission menu item has a dot: a chest is claimable and the event mission is open.
             string missionDot = "Grid/Item" + GameRun.MenuIndex(EUIFunction.Mission) + "/Sprite_Dot/Label_Dot: ●";
-            Assert.Contains(missionDot, run.Screen);
+            run.WaitFor(missionDot);
             run.Do(GameRun.Menu(EUIFunction.Mission));
             run.WaitFor("[UIMission]");
-            Assert.Contains("sprite_ActivityRedDot/Label_Dot: ●", run.Screen);
-            Assert.Contains("sprite_EventRedDot/Label_Dot: ●", run.Screen);
+            run.WaitFor("sprite_ActivityRedDot/Label_Dot: ●");
+            run.WaitFor("sprite_EventRedDot/Label_Dot: ●");
             Assert.DoesNotContain("sprite_DailyRedDot", run.Screen);
             run.Do("click UIMission.ActivityReward_OnClick progressBar_Activity/sprite_ActivityReward0");
             run.WaitFor("[UIMission]");
             run.Do("wait 10");
             Assert.DoesNotContain("sprite_ActivityRedDot", run.Screen);
-            Assert.Contains("sprite_EventRedDot/Label_Dot: ●", run.Screen);
+            run.WaitFor("sprite_EventRedDot/Label_Dot: ●");
             run.Do("click UIMission.Close_OnClick Sprite_Close");
 
             // A tap on a friend standing in the town, at the point that the screen shows beside his name, opens the

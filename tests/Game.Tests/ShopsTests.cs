@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -43,30 +44,30 @@ public class ShopsTests
         {
             run.Do(GameRun.Menu(EUIFunction.Store));
             run.WaitFor("[UIStore]");
-            Assert.Contains("Tag0/label_Caption: 金幣商店", run.Screen);
-            Assert.Contains("Tag1/label_Caption: 元寶商店", run.Screen);
-            Assert.Contains(Goods + "/item/label_Name: 淬體丹", run.Screen);
-            Assert.Contains(Goods + "/label_Prece2: 100", run.Screen);
-            Assert.Contains("label_Time: 五顆淬體丹，每人限購兩次。\n    （可購買2/2）", run.Screen);
+            run.WaitFor("Tag0/label_Caption: 金幣商店");
+            run.WaitFor("Tag1/label_Caption: 元寶商店");
+            run.WaitFor(Goods + "/item/label_Name: 淬體丹");
+            run.WaitFor(Goods + "/label_Prece2: 100");
+            run.WaitFor("label_Time: 五顆淬體丹，每人限購兩次。\n    （可購買2/2）");
 
             // One of goods 1 for 100 money: 5 80 (u16 id, u16 count, u8 money, u32 total, no items); the answer
             // leaves 900.
             run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
-            Assert.Contains("sprite_BG/label_Title: 購買數量", run.Screen);
+            run.WaitFor("sprite_BG/label_Title: 購買數量");
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("010001000264000000" + "00", run.WaitReceived(5, 80));
             run.WaitFor("label_MyMoney: 900");
-            Assert.Contains("label_Money: 900", run.Screen);
+            run.WaitFor("label_Money: 900");
 
             // The limited goods: once bought, the buy record that the server sends leaves one of two.
             run.Do("click UIStore.Buy_OnClick " + Goods + "(Clone)/sprite_Buy");
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("（可購買1/2）");
-            Assert.Contains("label_MyMoney: 450", run.Screen);
+            run.WaitFor("label_MyMoney: 450");
 
             // The cash page: three of goods 3 cost 150, more than the role's 100 cash; nothing is sent.
             run.Do("click UIStore.Tag_OnClick panel_Tags/scrollController_Tags/Tag1");
-            Assert.Contains(Goods + "/label_Time: 十顆淬體丹。", run.Screen);
+            run.WaitFor(Goods + "/label_Time: 十顆淬體丹。");
             int sent = run.Received.Count(r => r.StartsWith("5 80 "));
             run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
             run.Do("click UICountBox.Add_OnPress sprite_BG/sprite_AddBtn");
@@ -112,9 +113,9 @@ public class ShopsTests
         {
             run.Do(GameRun.Menu(EUIFunction.Vip));
             run.WaitFor("label_StoredValue: 再儲值350元寶即可成為VIP2");
-            Assert.Contains("Page0/label_VipLv: VIP 1", run.Screen);
-            Assert.Contains("Page0/goodsitem/label_Name: 淬體丹", run.Screen);
-            Assert.Contains("Page1/label_NotBuy: VIP2可購買", run.Screen);
+            run.WaitFor("Page0/label_VipLv: VIP 1");
+            run.WaitFor("Page0/goodsitem/label_Name: 淬體丹");
+            run.WaitFor("Page1/label_NotBuy: VIP2可購買");
             // Outside open beta there are no payment pages.
             Assert.DoesNotContain("panel_Prepaid", run.Screen);
 
@@ -122,12 +123,12 @@ public class ShopsTests
             run.Do("click UIVIP.Buy_OnClick panel_Vip/scrollController_Vip/Page0/BuyBtn");
             Assert.Equal("010132000000", run.WaitReceived(2, 41));
             run.WaitFor("label_Message: 購買成功");
-            Assert.Contains("label_NowCashCount: 50", run.Screen);
-            Assert.Contains("label_Chat: 獲得[url=Item]淬體丹[/url]×1", run.Screen);
+            run.WaitFor("label_NowCashCount: 50");
+            run.WaitFor("label_Chat: 獲得[url=Item]淬體丹[/url]×1");
             // Its free reward, taken already (2 41 kind 2; the answer u8 3).
             run.Do("click UIVIP.Get_OnClick panel_Vip/scrollController_Vip/Page0/GetBtn");
             run.WaitFor("sprite_BG/label_Title: 操作失敗");
-            Assert.Contains("label_Content: 已領取", run.Screen);
+            run.WaitFor("label_Content: 已領取");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
 
             // The market asks for VIP 2.
@@ -149,18 +150,19 @@ public class ShopsTests
             run.WaitFor("[UIVIP]");
             run.Do("click UIVIP.Tag_OnClick tag_Prepaid");
             string package = "panel_Prepaid_MyCard/scrollController_Prepaid_MyCard/Page0/Item";
-            Assert.Contains(package + "/payNum: NT$ 150", run.Screen);
-            Assert.Contains(package + "/getNum: 300", run.Screen);
-            Assert.Contains("label_NowCashCount: 100", run.Screen);
+            run.WaitFor(package + "/payNum: NT$ 150");
+            run.WaitFor(package + "/getNum: 300");
+            run.WaitFor("label_NowCashCount: 100");
 
-            int received = run.Received.Count;
+            Func<string, string> kind = r => string.Join(" ", r.Split(' ').Take(2));
+            List<string> before = run.Received.Select(kind).ToList();
             run.Do("click UIVIP.MCBuyBtn_OnClick " + package + "/button_Buy");
             run.Do("wait 30");
             Assert.Contains("[CashFlow] buy with MyCard: 300元寶 for 150", run.Log);
-            // Nothing is credited and nothing of the purchase reaches the game server.
-            Assert.Contains("label_NowCashCount: 100", run.Screen);
-            Assert.Contains("label_Cash: 100", run.Screen);
-            Assert.Equal(received, run.Received.Count);
+            // Nothing is credited and nothing of the purchase reaches the game server (only the town's usual queries).
+            run.WaitFor("label_NowCashCount: 100");
+            run.WaitFor("label_Cash: 100");
+            Assert.All(run.Received.Skip(before.Count), r => Assert.Contains(kind(r), before));
         }
     }
 
@@ -175,16 +177,16 @@ public class ShopsTests
             run.Do("click UIActivity.ActivityStor_OnClick sprite_StoreBG/ActivityStore");
             run.WaitFor("[UIExchange]");
             // The prestige page opens at level 17.
-            Assert.Contains("label_NoOpen: 等級達到17級開放", run.Screen);
+            run.WaitFor("label_NoOpen: 等級達到17級開放");
 
             run.Do("click UIExchange.Tag_OnClick panel_Tags/scrollController_Tags/Tag1");
-            Assert.Contains("label_MyCash: 5", run.Screen);
-            Assert.Contains(Goods + "/item/label_Name: 青鋼刀", run.Screen);
-            Assert.Contains(Goods + "/label_Prece2: 3[img=31042]", run.Screen);
+            run.WaitFor("label_MyCash: 5");
+            run.WaitFor(Goods + "/item/label_Name: 青鋼刀");
+            run.WaitFor(Goods + "/label_Prece2: 3[img=31042]");
 
             // Two knives need 6 pills, more than the 5 in the bag: refused, nothing sent.
             run.Do("click UIExchange.Exchange_OnClick " + Goods + "/sprite_Buy");
-            Assert.Contains("label_Content: 需要3個淬體丹", run.Screen);
+            run.WaitFor("label_Content: 需要3個淬體丹");
             run.Do("click UICountBox.Add_OnPress sprite_BG/sprite_AddBtn");
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("label_Message: 淬體丹不足");
@@ -205,9 +207,9 @@ public class ShopsTests
         {
             run.Do(GameRun.Menu(EUIFunction.Change));
             run.WaitFor("[UIChange]");
-            Assert.Contains("changeController0/limitText: 5/3", run.Screen);
-            Assert.Contains("changeController0/lotteryText: 已兌換0/1", run.Screen);
-            Assert.Contains("changeController3/limitText: 淬體丹", run.Screen);
+            run.WaitFor("changeController0/limitText: 5/3");
+            run.WaitFor("changeController0/lotteryText: 已兌換0/1");
+            run.WaitFor("changeController3/limitText: 淬體丹");
 
             // Not reached (1 of 3) and used up (1 of 1): refused on the client.
             run.Do("click UIChange.Lottery changeController1");
@@ -223,14 +225,14 @@ public class ShopsTests
             // The item exchange, confirmed, sends the two pills it takes: 2 stacks (bag 1, slot 8, 31042, 1: the pill
             // just won; bag 1, slot 1, 31042, 1).
             run.Do("click UIChange.Lottery changeController3");
-            Assert.Contains("label_Content: 是否花費2個淬體丹兌換？", run.Screen);
+            run.WaitFor("label_Content: 是否花費2個淬體丹兌換？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("04" + "02" + "0108" + "4279" + "0100" + "0101" + "4279" + "0100", run.WaitReceived(20, 55));
             run.WaitFor("changeController3/lotteryText: 已兌換1/2");
 
             // The warrior coins' exchange (10 of 石敢當's 60), confirmed.
             run.Do("click UIChange.Lottery changeController4");
-            Assert.Contains("label_Content: 是否花費10個石敢當碎片兌換？", run.Screen);
+            run.WaitFor("label_Content: 是否花費10個石敢當碎片兌換？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("05", run.WaitReceived(20, 55));
             run.WaitFor("changeController4/lotteryText: 已兌換1/1");
@@ -244,25 +246,25 @@ public class ShopsTests
         {
             run.Do(GameRun.Menu(EUIFunction.Market));
             run.WaitFor("[UIMarket]");
-            Assert.Contains("panel_Buy/label_Tip: 目前沒有商品", run.Screen);
+            run.WaitFor("panel_Buy/label_Tip: 目前沒有商品");
             // Weapons, then knives: 16 1 for main 1, sub 1, the level band of level 1.
             run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag0");
-            Assert.Contains("Tag1/label_Caption: 刀", run.Screen);
+            run.WaitFor("Tag1/label_Caption: 刀");
             run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag1");
             Assert.Equal("010101", run.WaitReceived(16, 1));
             string goods = "panel_Buy/scrollController_Buy/Goods0";
             run.WaitFor(goods + "/label_Name: Smith");
-            Assert.Contains(goods + "/item/label_Name: 青鋼刀", run.Screen);
-            Assert.Contains(goods + "/label_Price: 300", run.Screen);
+            run.WaitFor(goods + "/item/label_Name: 青鋼刀");
+            run.WaitFor(goods + "/label_Price: 300");
 
             // The search keeps the goods whose name holds the text; the level band asks for all of them again.
             run.Do("type UIMarket.panel_Buy/input_Search 鐵盔");
             run.Do("click UIMarket.Search_OnClick panel_Buy/sprite_Search");
-            Assert.Contains("panel_Buy/label_Tip: 搜尋：刀查無商品", run.Screen);
+            run.WaitFor("panel_Buy/label_Tip: 搜尋：刀查無商品");
             Assert.DoesNotContain(goods, run.Screen);
             run.Do("type UIMarket.panel_Buy/input_Search 青鋼");
             run.Do("click UIMarket.Search_OnClick panel_Buy/sprite_Search");
-            Assert.Contains(goods + "/item/label_Name: 青鋼刀", run.Screen);
+            run.WaitFor(goods + "/item/label_Name: 青鋼刀");
             run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag2");
             run.WaitCount("16 1", 2);
             run.WaitFor(goods + "/label_Name: Smith");
@@ -271,14 +273,14 @@ public class ShopsTests
             run.Do("click UIMarket.Buy_OnClick panel_Buy/sprite_BuyGoods");
             Assert.Equal("010101" + "0100" + "4BEE" + "591B0000" + "2C010000", run.WaitReceived(16, 7));
             run.WaitFor("label_Message: 購買成功");
-            Assert.Contains("label_Money: 9700", run.Screen);
-            Assert.Contains("panel_Buy/label_Tip: 目前沒有商品", run.Screen);
+            run.WaitFor("label_Money: 9700");
+            run.WaitFor("panel_Buy/label_Tip: 目前沒有商品");
 
             // Selling one pill for 200: 16 5 (u16 item, u8 bag, u16 slot, u8 main 4, u8 sub 2, u8 band 1, u32 price,
             // u16 count).
             run.Do("click UIMarket.SellTag_OnClick sprite_Sell");
             run.Do("click UIMarket.SellSubTag_OnClick panel_SellTag/scrollController_SellSubTag/Line1/Item");
-            Assert.Contains("BagItem0/item/label_Name: 淬體丹", run.Screen);
+            run.WaitFor("BagItem0/item/label_Name: 淬體丹");
             run.Do("click UIMarket.BagItem_OnClick panel_Sell/scrollController_Bag/BagItem0");
             run.Do("type UIMarket.panel_SellInfo/marketSellInfo/input_Price 200");
             run.Do("click UIMarket.AddGoods_OnClick panel_SellInfo/sprite_AddGoods");
@@ -287,15 +289,15 @@ public class ShopsTests
 
             run.Do("click UIMarket.SellingTag_OnClick sprite_Selling");
             run.WaitFor("MyGoods0/label_Caption: 淬體丹");
-            Assert.Contains("MyGoods0/label_Price: 200", run.Screen);
-            Assert.Contains("label_SellingCount: 1/20", run.Screen);
+            run.WaitFor("MyGoods0/label_Price: 200");
+            run.WaitFor("label_SellingCount: 1/20");
 
             // Taken down: 16 6 (u8 index 1, u32 item 31042, u32 serial 7101); the pill comes back to the bag.
             run.Do("click UIMarket.MyGoods_OnClick panel_Selling/scrollController_Selling/MyGoods0");
             run.Do("click UIMarket.Remove_OnClick panel_Selling/sprite_Remove");
             Assert.Equal("01" + "42790000" + "BD1B0000", run.WaitReceived(16, 6));
             run.WaitFor("label_Message: 下架成功");
-            Assert.Contains("label_SellingCount: 0/20", run.Screen);
+            run.WaitFor("label_SellingCount: 0/20");
             Assert.DoesNotContain("MyGoods0/label_Caption", run.Screen);
         }
     }
@@ -319,11 +321,11 @@ public class ShopsRewardsTests
             run.Do(GameRun.Menu(EUIFunction.LoginAward));
             run.WaitFor("[UILoginAward]");
             string award = "LoginAward/panel_Award/awardController/Award";
-            Assert.Contains("tabButton1/tabLabel: 連續登入", run.Screen);
-            Assert.Contains(award + "0/ItemWidget_Reward/Label_Name: 第1天", run.Screen);
-            Assert.Contains(award + "0/Sprite_MonthGet/Label_Got: 已領取", run.Screen);
-            Assert.Contains(award + "1/ItemWidget_Reward/label_ItemName: 淬體丹", run.Screen);
-            Assert.Contains(award + "1/Sprite_Light/Label_Light: 領取", run.Screen);
+            run.WaitFor("tabButton1/tabLabel: 連續登入");
+            run.WaitFor(award + "0/ItemWidget_Reward/Label_Name: 第1天");
+            run.WaitFor(award + "0/Sprite_MonthGet/Label_Got: 已領取");
+            run.WaitFor(award + "1/ItemWidget_Reward/label_ItemName: 淬體丹");
+            run.WaitFor(award + "1/Sprite_Light/Label_Light: 領取");
             // Day 3 is not reached yet.
             Assert.DoesNotContain(award + "2/Sprite_Light", run.Screen);
 
@@ -332,7 +334,7 @@ public class ShopsRewardsTests
             run.Do("click UILoginAward.Award_OnClick " + award + "1/Sprite_Button");
             Assert.Equal(((ushort)(month * 10 + 2)).ToString("X2") + "00" + "0102", run.WaitReceived(2, 30));
             run.WaitFor("label_Message: 領取成功");
-            Assert.Contains(award + "1/Sprite_MonthGet/Label_Got: 已領取", run.Screen);
+            run.WaitFor(award + "1/Sprite_MonthGet/Label_Got: 已領取");
             Assert.DoesNotContain("Sprite_Light/Label_Light", run.Screen);
 
             // Its money tree, from the ways to grow stronger (ImproveData_C 4): a shake's price.
@@ -351,17 +353,17 @@ public class ShopsRewardsTests
         {
             run.Do(GameRun.Menu(EUIFunction.LittleMary));
             run.WaitFor("[UILittleMary]");
-            Assert.Contains("freeTimeLab: 免費次數：1", run.Screen);
-            Assert.Contains("rewardItem1/label_Name: 淬體丹", run.Screen);
-            Assert.Contains("rewardItem7/label_Name: 青鋼刀", run.Screen);
+            run.WaitFor("freeTimeLab: 免費次數：1");
+            run.WaitFor("rewardItem1/label_Name: 淬體丹");
+            run.WaitFor("rewardItem7/label_Name: 青鋼刀");
 
             // The free spin: asked (5 98, EUISell 80), bought (5 90: u8 80, u8 kind, u32 price 0), the prize shown.
             run.Do("click UILittleMary.Start_OnClick sprite_Start");
             Assert.Equal("0150", run.WaitReceived(5, 98));
             Assert.Equal("500000000000", run.WaitReceived(5, 90));
             run.WaitFor("[UIGetItemBox]");
-            Assert.Contains("itemWidget/label_Name: 淬體丹", run.Screen);
-            Assert.Contains("freeTimeLab: 免費次數：0", run.Screen);
+            run.WaitFor("itemWidget/label_Name: 淬體丹");
+            run.WaitFor("freeTimeLab: 免費次數：0");
             run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
 
             // No free spin left: the paid one (81) asks before spending 50 cash; declined, nothing is bought.
@@ -378,8 +380,8 @@ public class ShopsRewardsTests
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("510032000000", run.WaitReceived(5, 90));
             run.WaitFor("[UIGetItemBox]");
-            Assert.Contains("itemWidget/label_Name: 青鋼刀", run.Screen);
-            Assert.Contains("label_Cash: 50", run.Screen);
+            run.WaitFor("itemWidget/label_Name: 青鋼刀");
+            run.WaitFor("label_Cash: 50");
         }
     }
 
@@ -390,9 +392,9 @@ public class ShopsRewardsTests
         {
             run.Do(GameRun.Menu(EUIFunction.MoneyCome));
             run.WaitFor("tabPage0/label_Play: 拉下金幣：20元寶");
-            Assert.Contains("tabPage0/label_Explain: 花費20元寶，最多可得300金幣", run.Screen);
+            run.WaitFor("tabPage0/label_Explain: 花費20元寶，最多可得300金幣");
             // The event lasts a week from the role's creation (today): 167 hours and some minutes are left.
-            Assert.Contains("label_Hint: 活動剩餘 167:", run.Screen);
+            run.WaitFor("label_Hint: 活動剩餘 167:");
 
             // The coin dragged part way comes back by itself; dragged to the bottom it plays stage 1 (22 21).
             run.Do("drag UIMoneyCome.tabPage0/texture_Money 0 -50");
@@ -401,8 +403,8 @@ public class ShopsRewardsTests
             run.Do("drag UIMoneyCome.tabPage0/texture_Money 0 -100");
             Assert.Equal("01", run.WaitReceived(22, 21));
             run.WaitFor("label_Message: 獲得250金幣");
-            Assert.Contains("label_Cash: 80", run.Screen);
-            Assert.Contains("tabPage0/label_Play: 拉下金幣：50元寶", run.Screen);
+            run.WaitFor("label_Cash: 80");
+            run.WaitFor("tabPage0/label_Play: 拉下金幣：50元寶");
         }
     }
 
@@ -416,8 +418,8 @@ public class ShopsRewardsTests
             run.Do(GameRun.Menu(EUIFunction.LimitReward));
             string row = "panel_Reward/scrollController_Reward/Row0/Item";
             run.WaitFor(row + "/label_Title: 等級1/1");
-            Assert.Contains(row + "/reward_Item0/label_Name: 淬體丹", run.Screen);
-            Assert.Contains(row + "/btn/label_Caption: 領取", run.Screen);
+            run.WaitFor(row + "/reward_Item0/label_Name: 淬體丹");
+            run.WaitFor(row + "/btn/label_Caption: 領取");
 
             run.Do("click UILimitReward.GetReward_OnClick " + row + "/btn");
             Assert.Equal("5902" + "00", run.WaitReceived(17, 2));
@@ -444,7 +446,7 @@ public class ShopsScratchTests
             run.WaitFor("scratchRootObj/label_ResultMoney: ？？？");
             run.Do("click UIScratch.SkipToEnd scratchRootObj/autoScratchButton");
             run.WaitFor("scratchRootObj/label_ResultMoney: 淬體丹 5");
-            Assert.Contains("scratchRootObj/label_ResultInfo: 恭喜獲得", run.Screen);
+            run.WaitFor("scratchRootObj/label_ResultInfo: 恭喜獲得");
             Assert.Equal("-", run.WaitReceived(22, 8));
         }
     }

@@ -37,7 +37,7 @@ public class StartTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            Assert.Contains("label_Money: 1,000", run.Screen);
+            run.WaitFor("label_Money: 1,000");
         }
     }
 

@@ -35,17 +35,17 @@ public class WarriorsTests
         {
             run.Do("click UIMain.Career_OnClick sprite_Career");
             run.WaitFor("[UIWarrior]");
-            Assert.Contains("label_RoleId: ID：1001", run.Screen);
+            run.WaitFor("label_RoleId: ID：1001");
             // The role's base life 300, and 50 of the fashion collection (Collect: CollectData_C 1, one piece owned).
-            Assert.Contains("label_Hp: 350", run.Screen);
-            Assert.Contains("scrollController_Warrior/Item0/Label_Name: 石敢當", run.Screen);
+            run.WaitFor("label_Hp: 350");
+            run.WaitFor("scrollController_Warrior/Item0/Label_Name: 石敢當");
 
             run.Do("click UIWarrior.Warrior_OnClick panel_Warrior/scrollController_Warrior/Item0");
             // npc 1 at star 1: NpcGrowData_C grow 1, star 1; a knife fighter at close range.
-            Assert.Contains("label_PlayerName: 石敢當", run.Screen);
-            Assert.Contains("label_Career: 類型  近戰 - 刀", run.Screen);
-            Assert.Contains("label_Hp: 1200", run.Screen);
-            Assert.Contains("label_Atk: 120", run.Screen);
+            run.WaitFor("label_PlayerName: 石敢當");
+            run.WaitFor("label_Career: 類型  近戰 - 刀");
+            run.WaitFor("label_Hp: 1200");
+            run.WaitFor("label_Atk: 120");
             Assert.DoesNotContain("label_RoleId", run.Screen);
 
             // On the bag tab, the tonics the role took, against the most it may (CountTonicData_C, ItemData_C
@@ -54,12 +54,12 @@ public class WarriorsTests
             run.Do("click UIWarrior.BagTag_OnClick sprite_BagTag");
             run.Do("click UIWarrior.CountTonic_OnClick sprite_countTonic");
             run.WaitFor("[UICountTonic]");
-            Assert.Contains("Page0/Item/lable_Title: 氣血丹服用數", run.Screen);
-            Assert.Contains("Page0/Item/label_Detail: 0 / 20", run.Screen);
-            Assert.Contains("Page0/Item(Clone)/lable_Title: 力氣丹服用數", run.Screen);
+            run.WaitFor("Page0/Item/lable_Title: 氣血丹服用數");
+            run.WaitFor("Page0/Item/label_Detail: 0 / 20");
+            run.WaitFor("Page0/Item(Clone)/lable_Title: 力氣丹服用數");
             run.Do("click UICountTonic.Close_OnClick sprite_Close");
             Assert.DoesNotContain("[UICountTonic]", run.Screen);
-            Assert.Contains("[UIWarrior]", run.Screen);
+            run.WaitFor("[UIWarrior]");
         }
     }
 
@@ -73,41 +73,41 @@ public class WarriorsTests
             run.WaitFor("[UIDeploy]");
             // The town entry's coins: npc 2 (30, its hire price), npc 1 (60 of 20 for its next star), npc 3 (400 of 330).
             string liu = Item(run, list, "Label_Name", "[be55cd]柳如煙[-]");
-            Assert.Contains(liu + "/Label_MaxCoin: /30", run.Screen);
+            run.WaitFor(liu + "/Label_MaxCoin: /30");
             run.Do("click UIDeploy.Hire_OnClick " + liu + "/Sprite_Hire");
             Assert.Equal("0200", run.WaitReceived(8, 1));
             run.WaitFor("[UINewWarrior]");
-            Assert.Contains("label_Name: 柳如煙", run.Screen);
+            run.WaitFor("label_Name: 柳如煙");
             run.Do("click UINewWarrior.Exit_OnClick sprite_Exit");
 
             string shi = Item(run, list, "Label_Name", "[ebe6d7]石敢當[-]");
-            Assert.Contains(shi + "/Label_Hire: 升星", run.Screen);
+            run.WaitFor(shi + "/Label_Hire: 升星");
             run.Do("click UIDeploy.Hire_OnClick " + shi + "/Sprite_Hire");
             // warrior 1, no items (star 1 needs none).
             Assert.Equal("010000", run.WaitReceived(8, 4));
             run.WaitFor("[UIWarriorStarUp]");
             // Stars 1 and 2 of grow 1: attack 120, 150.
-            Assert.Contains("label_PreAtk: 120", run.Screen);
-            Assert.Contains("label_AfterAtk: 150", run.Screen);
-            Assert.Contains("label_SkillName: 蠻牛衝撞", run.Screen);
+            run.WaitFor("label_PreAtk: 120");
+            run.WaitFor("label_AfterAtk: 150");
+            run.WaitFor("label_SkillName: 蠻牛衝撞");
             run.Do("click UIWarriorStarUp.CloseUI_OnClick sprite_Close");
-            Assert.Contains(Item(run, list, "Label_Name", "[ebe6d7]石敢當[-]") + "/Label_Coin:  40", run.Screen);
+            run.WaitFor(Item(run, list, "Label_Name", "[ebe6d7]石敢當[-]") + "/Label_Coin:  40");
 
             // npc 3 has five stars: hired, it may fly (50 coins and one 淬體丹 a level, FormulaData_C 20078, 20079).
             run.Do("click UIDeploy.Hire_OnClick " + Item(run, list, "Label_Name", "[dcb42d]燕北飛[-]") + "/Sprite_Hire");
             run.WaitFor("[UINewWarrior]");
             run.Do("click UINewWarrior.Exit_OnClick sprite_Exit");
             string yan = Item(run, list, "Label_Name", "[dcb42d]燕北飛[-]");
-            Assert.Contains(yan + "/Label_Hire: 飛升", run.Screen);
+            run.WaitFor(yan + "/Label_Hire: 飛升");
             run.Do("click UIDeploy.Hire_OnClick " + yan + "/Sprite_Hire");
             run.WaitFor("[UIWarriorFly]");
-            Assert.Contains("label_Attack: 攻擊 +30", run.Screen);
-            Assert.Contains("label_Life: 生命 +300", run.Screen);
+            run.WaitFor("label_Attack: 攻擊 +30");
+            run.WaitFor("label_Life: 生命 +300");
             run.Do("click UIWarriorFly.Yes_OnClick sprite_Yes");
             // warrior 3, one item: bag 1, slot 1, 31042, 1.
             Assert.Equal("030001010142790100", run.WaitReceived(8, 16));
             run.WaitFor("label_Message: [dcb42d]燕北飛[-]飛升成功");
-            Assert.Contains(yan + "/Label_FlyLevel: +1", run.Screen);
+            run.WaitFor(yan + "/Label_FlyLevel: +1");
         }
     }
 
@@ -129,10 +129,10 @@ public class WarriorsTests
             run.WaitFor("[UIItemHint]");
             run.Do("click UIItemHint.UseItem_OnClick " + Func(run, "使用"));
             run.WaitFor("[UIPassPowerMed]");
-            Assert.Contains("label_targetInfo: 選擇要將功力傳給[be55cd]柳如煙[-]的武將", run.Screen);
+            run.WaitFor("label_targetInfo: 選擇要將功力傳給[be55cd]柳如煙[-]的武將");
             run.Do("click UIPassPowerMed.Warrior_OnClick " + Item(run, "panel_WarriorSource/scrollController_Warrior/", "Label_Name", "[ebe6d7]石敢當[-]") + "/Sprite_BG");
             run.Do("click UIPassPowerMed.Confirm_OnClick group_Select/sprite_Confirm");
-            Assert.Contains("label_Message: 傳功武將的等級過高", run.Screen);
+            run.WaitFor("label_Message: 傳功武將的等級過高");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("6 31 "));
             run.Do("click UIPassPowerMed.Cancel_OnClick sprite_Cancel");
 
@@ -147,9 +147,9 @@ public class WarriorsTests
             // open 1, one potion 31062 of bag 1 slot 10, taken by npc 2 from npc 1.
             Assert.Equal("0101005679010A02000100", run.WaitReceived(6, 31));
             run.WaitFor("label_Message: 使用成功");
-            Assert.Contains("warrior_nameLabel: 柳如煙", run.Screen);
-            Assert.Contains("levelLabel: Lv.8", run.Screen);
-            Assert.Contains("skillLabels[0]: Lv.1", run.Screen);
+            run.WaitFor("warrior_nameLabel: 柳如煙");
+            run.WaitFor("levelLabel: Lv.8");
+            run.WaitFor("skillLabels[0]: Lv.1");
             run.Do("click UIPassPowerMed.Cancel_OnClick sprite_Cancel");
             Assert.DoesNotContain("label_Name: 普通傳功丹", run.Screen);
 
@@ -159,7 +159,7 @@ public class WarriorsTests
             run.WaitFor("[UISelectReincarnationCareer]");
             // Nothing chosen, or the role's own career (佛門): not taken.
             run.Do("click UISelectReincarnationCareer.OKButton_OnClick sprite_OKbutton");
-            Assert.Contains("label_Message: 請選擇轉生後的門派", run.Screen);
+            run.WaitFor("label_Message: 請選擇轉生後的門派");
             run.Do("click UISelectReincarnationCareer.BuddhismButton_OnClick sprite_ButtonBuddhism");
             run.Do("click UISelectReincarnationCareer.OKButton_OnClick sprite_OKbutton");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
@@ -180,17 +180,17 @@ public class WarriorsTests
             run.Menu("名將傳");
             run.WaitFor("[UIWarriorStory]");
             Assert.Equal("1B00", run.WaitReceived(20, 70));
-            Assert.Contains("warriorController/Item0/Label_Compelete: 1 / 4", run.Screen);
+            run.WaitFor("warriorController/Item0/Label_Compelete: 1 / 4");
 
             run.Do("click UIWarriorStory.OpenWarriorBook_OnClick tag_warrior/panel_Warrior/warriorController/Item0/Sprite_Button");
-            Assert.Contains("label_BookTitle: 石敢當傳·卷一（未完成）", run.Screen);
-            Assert.Contains("Chapter2/Label_ChapterName: 第2章 追賊", run.Screen);
-            Assert.Contains("label_LeftCount: 剩餘次數：3", run.Screen);
+            run.WaitFor("label_BookTitle: 石敢當傳·卷一（未完成）");
+            run.WaitFor("Chapter2/Label_ChapterName: 第2章 追賊");
+            run.WaitFor("label_LeftCount: 剩餘次數：3");
             // Chapter 1, done, may be skipped with skip tokens (31078); not taken.
             run.Do("click UIWarriorStory.PassStage_OnClick warriorBookWindow/passStageButton");
             run.WaitFor("sprite_BG/label_Title: 領取獎勵");
-            Assert.Contains("label_Content: 是否消耗1個掃蕩令，直接領取獎勵？", run.Screen);
-            Assert.Contains("sprite_BG/label_Hint: 擁有掃蕩令：0", run.Screen);
+            run.WaitFor("label_Content: 是否消耗1個掃蕩令，直接領取獎勵？");
+            run.WaitFor("sprite_BG/label_Hint: 擁有掃蕩令：0");
             run.Do("click UICheckBox.Button_3_OnClick sprite_BG/sprite_Button_3");
 
             // Chapters 2 to 4 won, one play each: each opens the next.
@@ -202,21 +202,21 @@ public class WarriorsTests
                 // activity 27, no items, npc 1, the chapter (book 0 x 4 + chapter), not passed.
                 run.WaitReceived("20 69 1B000001000" + chapter + "00");
                 run.WaitFor("label_Content: 石敢當傳 第" + chapter + "章 " + names[chapter - 2] + " 已完成");
-                Assert.Contains("label_LeftCount: " + (chapter < 4 ? "剩餘次數：" + (4 - chapter) : "今日次數已用完"), run.Screen);
+                run.WaitFor("label_LeftCount: " + (chapter < 4 ? "剩餘次數：" + (4 - chapter) : "今日次數已用完"));
                 run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             }
-            Assert.Contains("label_BookTitle: 石敢當傳·卷一（已完成）", run.Screen);
+            run.WaitFor("label_BookTitle: 石敢當傳·卷一（已完成）");
             run.Do("click UIWarriorStory.CloseWarriorBook_OnClick warriorBookWindow/sprite_Close");
-            Assert.Contains("warriorController/Item0/Label_Compelete: （已完成）", run.Screen);
+            run.WaitFor("warriorController/Item0/Label_Compelete: （已完成）");
 
             // The collection: each book's reward, then the collection's own (CollectData_C 2: one book, attack +10), both
             // reached.
             run.Do("click UIWarriorStory.Tag_OnClick eventTrigger_Tag5");
             Assert.DoesNotContain("warriorController/Item0", run.Screen);
-            Assert.Contains("collectController/Item0/Label_CollectTarget: 石敢當傳·卷一", run.Screen);
-            Assert.Contains("collectController/Item2/Label_CollectTarget: 收藏名將傳1本", run.Screen);
-            Assert.Contains("label_CollectedBookCount: 已收藏1本", run.Screen);
-            Assert.Contains("label_CollectedReward: 生命100\n    攻擊10", run.Screen);
+            run.WaitFor("collectController/Item0/Label_CollectTarget: 石敢當傳·卷一");
+            run.WaitFor("collectController/Item2/Label_CollectTarget: 收藏名將傳1本");
+            run.WaitFor("label_CollectedBookCount: 已收藏1本");
+            run.WaitFor("label_CollectedReward: 生命100\n    攻擊10");
         }
     }
 
@@ -232,8 +232,8 @@ public class WarriorsTests
             run.WaitFor("label_Content: 尚未擁有此名將，是否前往尋訪？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitFor("[UIWarriorInfo]");
-            Assert.Contains("label_WarrionrName: 柳如煙", run.Screen);
-            Assert.Contains("sourceItemController/Item0/Button_GoToGet/Label: 尋訪名將", run.Screen);
+            run.WaitFor("label_WarrionrName: 柳如煙");
+            run.WaitFor("sourceItemController/Item0/Button_GoToGet/Label: 尋訪名將");
             run.Do("click UIWarriorInfo.GoToGet_OnClick HoToGetGroup/panel_Source/sourceItemController/Item0/Button_GoToGet");
             // The store opens on its warrior search (MallPageData_C 4), with the draws' prices (5 98).
             run.WaitFor("object_Warrior/label_StealthPrice: 100");
@@ -244,18 +244,18 @@ public class WarriorsTests
             // EUISell Stealth 40, kind 1, price 100.
             Assert.Equal("280164000000", run.WaitReceived(5, 90));
             run.WaitFor("[UINewWarrior]");
-            Assert.Contains("items2/label_Name: 柳如煙", run.Screen);
-            Assert.Contains("label_Talk: 既然有緣相遇，如煙便陪你走一程。", run.Screen);
-            Assert.Contains("label_Cash: 0", run.Screen);
+            run.WaitFor("items2/label_Name: 柳如煙");
+            run.WaitFor("label_Talk: 既然有緣相遇，如煙便陪你走一程。");
+            run.WaitFor("label_Cash: 0");
 
             // The new warrior (star 2) previewed one star up: NpcGrowData_C grow 1, stars 2 and 3 (attack 150, 180); star 3
             // opens its first passive skill.
             run.Do("click UINewWarrior.Exit_OnClick sprite_Exit");
             run.Do("click UIWarriorInfo.StarUp_OnClick StartUpButton");
             run.WaitFor("[UIWarriorStarUp]");
-            Assert.Contains("label_PreAtk: 150", run.Screen);
-            Assert.Contains("label_AfterAtk: 180", run.Screen);
-            Assert.Contains("label_SkillName: 身輕如燕", run.Screen);
+            run.WaitFor("label_PreAtk: 150");
+            run.WaitFor("label_AfterAtk: 180");
+            run.WaitFor("label_SkillName: 身輕如燕");
         }
     }
 
@@ -266,8 +266,8 @@ public class WarriorsTests
         {
             run.Menu("技能");
             run.WaitFor("[UISkill]");
-            Assert.Contains("skillController/Item1/Sprite_Skill/label_SkillName: 旋風斬", run.Screen);
-            Assert.Contains("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 0", run.Screen);
+            run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillName: 旋風斬");
+            run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 0");
 
             run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item1/Button_BG");
             run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
@@ -277,13 +277,13 @@ public class WarriorsTests
             // 破軍式 is learnt from level 5: refused at level 1, nothing sent.
             run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item2/Button_BG");
             run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
-            Assert.Contains("label_Message: 等級不足，無法升級", run.Screen);
+            run.WaitFor("label_Message: 等級不足，無法升級");
             Assert.Single(run.Received, r => r.StartsWith("6 1 "));
 
             // The warriors' tab: 石敢當's seven skills (attack, backup, normal, three passives, the fly skill).
             run.Do("click UISkill.Tab_OnClick tabButton2");
-            Assert.Contains("panel_Tab/weaponController/Item0/Label_Weapon: 石敢當", run.Screen);
-            Assert.Contains("skillController/Item6/Sprite_Skill/label_SkillName: 力拔山河", run.Screen);
+            run.WaitFor("panel_Tab/weaponController/Item0/Label_Weapon: 石敢當");
+            run.WaitFor("skillController/Item6/Sprite_Skill/label_SkillName: 力拔山河");
             run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item0/Button_BG");
             run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
             // warrior 1, slot 1 (its attack), no items.
@@ -295,7 +295,7 @@ public class WarriorsTests
             run.WaitFor("[UIHotkeySetting]");
             for (int i = 0; i < 4; i++)
                 run.Do("click UIHotkeySetting.Function_OnClick panel_Function/scrollController/Item" + i + "/Sprite_BG");
-            Assert.Contains("label_Message: 最多只能設定三個快捷鍵", run.Screen);
+            run.WaitFor("label_Message: 最多只能設定三個快捷鍵");
         }
     }
 
@@ -310,13 +310,13 @@ public class WarriorsTests
             run.Do("click UIWarrior.Wardrobe_OnClick sprite_Wardrobe");
             run.WaitFor("[UIWardrobe]");
             // 錦衣 owned: one fashion piece, the collection's reward (CollectData_C 1: one piece, life +50).
-            Assert.Contains("label_TotalClothes: 時裝收藏：1", run.Screen);
-            Assert.Contains("label_GetBuff: 生命50", run.Screen);
+            run.WaitFor("label_TotalClothes: 時裝收藏：1");
+            run.WaitFor("label_GetBuff: 生命50");
             run.Do("click UIWardrobe.Item_OnClick " + Item(run, "panel_Bag/scrollController_ShowBag/Page0/", "label_Name", "青衫"));
             run.WaitFor("[UIItemHint]");
             run.Do("click UIItemHint.TryOn_OnClick " + Func(run, "試穿"));
-            Assert.Contains("item_CashClothes/label_Name: 青衫", run.Screen);
-            Assert.Contains("label_GearAbility_Top: 攻擊20", run.Screen);
+            run.WaitFor("item_CashClothes/label_Name: 青衫");
+            run.WaitFor("label_GearAbility_Top: 攻擊20");
             // 錦衣, owned, is put on: item 15001, EGear CashClothes 11.
             run.Do("click UIWardrobe.Item_OnClick " + Item(run, "panel_Bag/scrollController_ShowBag/Page0/", "label_Name", "錦衣"));
             run.WaitFor("[UIItemHint]");
@@ -333,14 +333,14 @@ public class WarriorsTests
             run.Do("click UIItemHint.MakeSuit_OnClick " + Func(run, "打造套裝"));
             run.Do("click UIItemHint.SuitView_OnClick panel_MakeSuit/sprite_SuitView");
             run.WaitFor("[UISuitView]");
-            Assert.Contains("label_suits[1]: 玄鐵套裝", run.Screen);
-            Assert.Contains("label_effects[1]: 攻擊20", run.Screen);
-            Assert.Contains("label_effects[9]: 內功20", run.Screen);
+            run.WaitFor("label_suits[1]: 玄鐵套裝");
+            run.WaitFor("label_effects[1]: 攻擊20");
+            run.WaitFor("label_effects[9]: 內功20");
             run.Do("click UISuitView.Close_OnClick sprite_Close");
             run.Do("click UIWarrior.BagItem_OnClick " + helm);
             run.WaitFor("[UIItemHint]");
             run.Do("click UIItemHint.MakeSuit_OnClick " + Func(run, "打造套裝"));
-            Assert.Contains("panel_MakeSuit/label_EffectItemNum_Assign: 1/1", run.Screen);
+            run.WaitFor("panel_MakeSuit/label_EffectItemNum_Assign: 1/1");
             run.Do("click UIItemHint.AssignMakeSuit_OnClick panel_MakeSuit/sprite_AssignMakeSuit");
             run.WaitFor("[UISuit]");
             run.Do("click UISuit.MakeSuit_OnClick suitIndexs1");
