@@ -247,33 +247,6 @@ public class BattleTests
         }
     }
 
-    // A puzzle's achieve counts the stars of its Normal, Nightmare and Hell stages in turn, three each.
-    [Theory]
-    [InlineData(2, EStageDifficulty.Normal, 2)]
-    [InlineData(5, EStageDifficulty.Normal, 3)]
-    [InlineData(5, EStageDifficulty.Nightmare, 2)]
-    [InlineData(5, EStageDifficulty.Hell, 0)]
-    [InlineData(9, EStageDifficulty.Hell, 3)]
-    public void StageStarsComeFromThePuzzleAchieve(byte achieve, EStageDifficulty difficulty, byte stars)
-    {
-        if (Data.Inst.stageData == null)
-            Data.Inst.stageData = new Dictionary<ushort, StageData>();
-        ushort stageId = (ushort)(65000 + (int)difficulty);
-        StageData stage = new StageData();
-        stage.Id = stageId;
-        stage.kind = EStage.Quest;
-        stage.townId = 1;
-        stage.puzzleId = 7;
-        stage.difficulty = difficulty;
-        lock (Data.Inst.stageData)
-            Data.Inst.stageData[stageId] = stage;
-
-        TownSaveData town = new TownSaveData();
-        town.AddPuzzleAchieve(7, achieve);
-
-        Assert.Equal(stars, town.GetStageAchieve(stageId));
-    }
-
     // Flags (the role's common flags behind the battle buttons, the dungeon achievements) are 1-based over
     // the whole array: bit (index - 1) % 8 of byte (index - 1) / 8.
     [Theory]
@@ -334,5 +307,36 @@ public class BattlePlantTests
             Assert.Equal(new[] { "10 22 0200", "10 24 0200", "10 21 0300", "10 22 0400" },
                 run.Received.Where(r => Regex.IsMatch(r, "^10 2[124] ")));
         }
+    }
+}
+
+[Collection("The game's singletons")]
+public class BattleRuleTests
+{
+    // A puzzle's achieve counts the stars of its Normal, Nightmare and Hell stages in turn, three each.
+    [Theory]
+    [InlineData(2, EStageDifficulty.Normal, 2)]
+    [InlineData(5, EStageDifficulty.Normal, 3)]
+    [InlineData(5, EStageDifficulty.Nightmare, 2)]
+    [InlineData(5, EStageDifficulty.Hell, 0)]
+    [InlineData(9, EStageDifficulty.Hell, 3)]
+    public void StageStarsComeFromThePuzzleAchieve(byte achieve, EStageDifficulty difficulty, byte stars)
+    {
+        if (Data.Inst.stageData == null)
+            Data.Inst.stageData = new Dictionary<ushort, StageData>();
+        ushort stageId = (ushort)(65000 + (int)difficulty);
+        StageData stage = new StageData();
+        stage.Id = stageId;
+        stage.kind = EStage.Quest;
+        stage.townId = 1;
+        stage.puzzleId = 7;
+        stage.difficulty = difficulty;
+        lock (Data.Inst.stageData)
+            Data.Inst.stageData[stageId] = stage;
+
+        TownSaveData town = new TownSaveData();
+        town.AddPuzzleAchieve(7, achieve);
+
+        Assert.Equal(stars, town.GetStageAchieve(stageId));
     }
 }

@@ -350,18 +350,6 @@ public class DeviceTests
         }
     }
 
-    // CustomerPlugin's order ids, as the billing server reads them: the user (before any "@"), the game type 51,
-    // server, database and charge, then the trade number (the UTC+8 time to the second and four random characters);
-    // the 恩宝 form: database and server in two digits, the amount in three, MMdd and three characters, the user.
-    [Fact]
-    public void OrderIdsCarryTheUserServerAndCharge()
-    {
-        string id = Singleton<CustomerPlugin>.Inst.GetTrackId("player@fb", "2", "1", "45");
-        Assert.Matches(@"^player_51_2_1_45_\d{14}[0-9A-Z]{4}$", id);
-        string time = DateTime.UtcNow.AddHours(8.0).ToString("yyyyMMddHH");
-        Assert.StartsWith("player_51_2_1_45_" + time, id);
-        Assert.Matches(@"^0305060\d{4}[0-9A-Z]{3}player$", Singleton<CustomerPlugin>.Inst.GetCNEGAMETrackId("player@egame", 5, 60, 3));
-    }
 }
 
 // The Facebook stand-in signs in with the user of GAME_SDK_USER_ID and GAME_SDK_TOKEN, which the Player takes from
@@ -416,5 +404,22 @@ public class DeviceFacebookTests
             run.WaitFor(Row + "label_Complete: 已領取");
             Assert.Contains("[Facebook] story not posted: 遊戲通知 / 快來和我一起闖蕩江湖！", run.Log);
         }
+    }
+}
+
+[Collection("The game's singletons")]
+public class DeviceRuleTests
+{
+    // CustomerPlugin's order ids, as the billing server reads them: the user (before any "@"), the game type 51,
+    // server, database and charge, then the trade number (the UTC+8 time to the second and four random characters);
+    // the 恩宝 form: database and server in two digits, the amount in three, MMdd and three characters, the user.
+    [Fact]
+    public void OrderIdsCarryTheUserServerAndCharge()
+    {
+        string id = Singleton<CustomerPlugin>.Inst.GetTrackId("player@fb", "2", "1", "45");
+        Assert.Matches(@"^player_51_2_1_45_\d{14}[0-9A-Z]{4}$", id);
+        string time = DateTime.UtcNow.AddHours(8.0).ToString("yyyyMMddHH");
+        Assert.StartsWith("player_51_2_1_45_" + time, id);
+        Assert.Matches(@"^0305060\d{4}[0-9A-Z]{3}player$", Singleton<CustomerPlugin>.Inst.GetCNEGAMETrackId("player@egame", 5, 60, 3));
     }
 }

@@ -29,6 +29,9 @@ public sealed class GameRun : IDisposable
     public readonly string data;
     readonly bool keepData;
     readonly List<string> received = new List<string>();
+    // Where WaitReceived looks from: the count received at the first tap after the last WaitReceived.
+    int tappedAt;
+    bool waited = true;
     readonly StringBuilder log = new StringBuilder();
     // Files of the patch tree that this run's patch host serves in place of the tree's own (null: not found).
     public readonly ConcurrentDictionary<string, byte[]> patchFiles = new ConcurrentDictionary<string, byte[]>();
@@ -148,6 +151,11 @@ public sealed class GameRun : IDisposable
     /// Player (a line starting with "!") fails the test.</summary>
     public string Do(string command)
     {
+        if (waited && Regex.IsMatch(command, "^(click|type|drag) "))
+        {
+            tappedAt = Received.Count;
+            waited = false;
+        }
         player.StandardInput.WriteLine(command);
         player.StandardInput.WriteLine("screen");
         player.StandardInput.Flush();
@@ -185,15 +193,19 @@ public sealed class GameRun : IDisposable
         get { lock (received) return received.ToList(); }
     }
 
-    /// <summary>Lets frames pass until the server has received a command of that main and sub; gives back its body's hex.</summary>
+    /// <summary>Lets frames pass until the server has received a command of that main and sub since the first tap after
+    /// the last such wait (what the taps since then sent, not an earlier one); gives back the last one's body's hex.</summary>
     public string WaitReceived(int main, int sub, int frames = 300)
     {
         string prefix = main + " " + sub + " ";
         for (int waited = 0; ; waited += 10)
         {
-            string found = Received.LastOrDefault(r => r.StartsWith(prefix));
+            string found = Received.Skip(tappedAt).LastOrDefault(r => r.StartsWith(prefix));
             if (found != null)
+            {
+                this.waited = true;
                 return found.Substring(prefix.Length);
+            }
             if (waited >= frames)
                 throw new Xunit.Sdk.XunitException("the server received no " + main + " " + sub + "; it received:\n" + string.Join("\n", Received) + "\nlog:\n" + Log);
             Do("wait 10");

@@ -266,7 +266,15 @@ public class ProgressTests
     }
 }
 
+// The tests that set and read the game's singletons (Singleton<Data>, <Role>, <Mall> ...) in this process run one
+// after another: Singleton<T>.Inst makes its instance without a lock.
+[CollectionDefinition("The game's singletons")]
+public class GameSingletonsCollection
+{
+}
+
 // The rules that the mission screen's red dots rest on (Mission's *HaveRedDot), called directly.
+[Collection("The game's singletons")]
 public class ProgressRuleTests
 {
     static Mission NewMission(byte level = 30)
@@ -335,6 +343,7 @@ public class ProgressRuleTests
 }
 
 // The rules of the achievements' red dots (Achievement.AchieveRankHaveRedDot, AchieveHaveRedDot), called directly.
+[Collection("The game's singletons")]
 public class ProgressAchievementRuleTests
 {
     // Sixteen Normal achievements (ids 1-16) and one limit reward (20), the first `done` of them done and

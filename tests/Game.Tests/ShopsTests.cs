@@ -85,27 +85,6 @@ public class ShopsTests
         }
     }
 
-    [Theory]
-    [InlineData(Mall.ELimitKind.Count, 0, false, 2)]
-    [InlineData(Mall.ELimitKind.Count, 1, false, 1)]
-    [InlineData(Mall.ELimitKind.Count, 2, true, 0)]
-    [InlineData(Mall.ELimitKind.Once, 0, false, 1)]
-    [InlineData(Mall.ELimitKind.Once, 1, true, 0)]
-    public void LimitedGoodsSellOutAfterTheirLimit(Mall.ELimitKind limitKind, int bought, bool soldOut, int canBuy)
-    {
-        Mall mall = Singleton<Mall>.Inst;
-        MallData mallData = new MallData { id = 901, limitKind = (byte)limitKind, limitNum = 2, limitFlag = 1 };
-        mall.buyRecords.Clear();
-        mall.oneMallItems.Clear();
-        if (limitKind == Mall.ELimitKind.Count)
-            mall.buyRecords.Add((ushort)bought);
-        else
-            mall.oneMallItems[901] = new Mall.OneMallItem { storeId = 901, haved = (byte)bought };
-
-        Assert.Equal(soldOut, mall.Check_SoldOut(mallData, 0));
-        Assert.Equal(canBuy, mall.Get_CanBuyMaxNum(mallData, 0));
-    }
-
     [Fact]
     public void VipLevelsShowAndSellTheirGoodsForCash()
     {
@@ -449,5 +428,31 @@ public class ShopsScratchTests
             run.WaitFor("scratchRootObj/label_ResultInfo: 恭喜獲得");
             Assert.Equal("-", run.WaitReceived(22, 8));
         }
+    }
+}
+
+// The mall's limited goods (Mall.Check_SoldOut, Get_CanBuyMaxNum), called directly on the game's Mall.
+[Collection("The game's singletons")]
+public class ShopsRuleTests
+{
+    [Theory]
+    [InlineData(Mall.ELimitKind.Count, 0, false, 2)]
+    [InlineData(Mall.ELimitKind.Count, 1, false, 1)]
+    [InlineData(Mall.ELimitKind.Count, 2, true, 0)]
+    [InlineData(Mall.ELimitKind.Once, 0, false, 1)]
+    [InlineData(Mall.ELimitKind.Once, 1, true, 0)]
+    public void LimitedGoodsSellOutAfterTheirLimit(Mall.ELimitKind limitKind, int bought, bool soldOut, int canBuy)
+    {
+        Mall mall = Singleton<Mall>.Inst;
+        MallData mallData = new MallData { id = 901, limitKind = (byte)limitKind, limitNum = 2, limitFlag = 1 };
+        mall.buyRecords.Clear();
+        mall.oneMallItems.Clear();
+        if (limitKind == Mall.ELimitKind.Count)
+            mall.buyRecords.Add((ushort)bought);
+        else
+            mall.oneMallItems[901] = new Mall.OneMallItem { storeId = 901, haved = (byte)bought };
+
+        Assert.Equal(soldOut, mall.Check_SoldOut(mallData, 0));
+        Assert.Equal(canBuy, mall.Get_CanBuyMaxNum(mallData, 0));
     }
 }
