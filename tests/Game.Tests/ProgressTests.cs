@@ -5,7 +5,7 @@ using Xunit;
 // Jobs 5 and 16-19 (the town; missions, achievements, teaching, hints), run as a player runs them from the town.
 public class ProgressTests
 {
-    const string MissionRow = "scrollView_Mission/scrollController/Item0/";
+    const string MissionRow = "sprite_TitleBG/scrollView_Mission/scrollController/Item0/";
     const string AchievementRow = "achievementObject/sprite_AchievementBG/scrollView_Achievement/scrollController_Achievement/Item0/";
 
     // Takes event mission 4001 on UIMission's Event tab and finishes it (11 2, then 11 4 after the confirmation).
@@ -16,6 +16,7 @@ public class ProgressTests
         run.Do("click UIMission.EventTag_OnClick sprite_EventTag");
         run.WaitFor(MissionRow + "Label_Name: 江湖傳聞");
         run.WaitFor("sprite_TitleBG/label_Done: 進行中 0/5");
+        Assert.DoesNotContain("scrollView_Activity/", run.Screen);
         run.Do("click UIMission.MissionGo_OnClick " + MissionRow + "Sprite_Go");
         run.WaitFor(MissionRow + "Label_Go: 進行中");
         Assert.Equal("0400A10F", run.WaitReceived(11, 2));
@@ -32,6 +33,8 @@ public class ProgressTests
     {
         using (GameRun run = GameRun.InTown())
         {
+            // Level 1 with no exp: the bar is empty (LVData_C's requireExp of level 2).
+            run.WaitFor("label_Exp: 0%");
             // The main mission from UIMain's quest button: the role goes to the master, whose story sequence
             // shows two lines of UIDialog; then the mission is taken (11 2: Main, slot 1, 101) and is done.
             run.Do("click UIMain.GetQuest_OnClick sprite_Quest");
@@ -57,6 +60,8 @@ public class ProgressTests
             run.WaitFor("itemWidget/label_Name: 金幣");
             run.WaitFor("itemWidget/label_Stack: 500");
             run.WaitFor("itemWidget(Clone)/label_Name: 經驗");
+            // The money shown is credited (3 0 field 5).
+            run.WaitFor("label_Money: 1,500");
             run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
             // Its exp brings level 2, which opens the NPC guide.
             run.WaitFor("Label_CurLv: 2");
@@ -89,6 +94,7 @@ public class ProgressTests
             run.WaitFor("Label_Name: 每日登入");
             run.WaitFor("Label_Progress: 1/1");
             run.WaitFor("Label_Reward: 歷練+15");
+            Assert.DoesNotContain("scrollView_Mission/", run.Screen);
             // Daily missions wait for main mission 109, guild missions for level 23.
             run.Do("click UIMission.DailyTag_OnClick sprite_DailyTag");
             run.WaitFor("label_Message: 完成主線「步兵學校」後開放");
@@ -155,6 +161,9 @@ public class ProgressTests
             run.WaitFor("label_Marquee: 恭喜Hero達成「江湖百曉生」：完成活動任務「江湖傳聞」");
             run.Do("click UIMission.Close_OnClick Sprite_Close");
             run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            // The event mission's money and cash are credited (3 0 fields 5 and 7).
+            run.WaitFor("label_Money: 1,300");
+            run.WaitFor("label_Cash: 110");
 
             // The menu opens the tab with the red dot: the row has its claim button and no state yet.
             run.Do(GameRun.Menu(EUIFunction.Achievement));
@@ -170,11 +179,17 @@ public class ProgressTests
             Assert.DoesNotContain("sprite_SpecialRedDot", run.Screen);
             run.WaitFor("label_Title: 成就獎勵");
             run.WaitFor("itemWidget/label_Stack: 1000");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            run.WaitFor("label_Money: 2,300");
+            run.WaitFor("label_Cash: 130");
 
             run.Do("click UIAchievement.OverviewTag_OnClick achievementObject/sprite_OverviewTag");
             run.WaitFor("achievementObject/label_Progress_Overview: 1/2");
             run.WaitFor("sprite_OverviewBG/label_Progress_Special: 1/1");
             run.WaitFor("sprite_OverviewBG/label_AchievementProgress: 1/15");
+            // Rank 1's reward (lucky bag 12012) is previewed.
+            run.Do("click UIAchievement.RankReward_OnClick achievementObject/sprite_OverviewBG/sprite_AchievementRankReward");
+            run.WaitFor("itemWidget/label_Stack: 5000");
         }
     }
 
