@@ -1716,7 +1716,7 @@ public struct RewardData
         string name = Function.GetItemName(itemId, withColor);
         if (!string.IsNullOrEmpty(name))
             return name;
-        // The currencies, named as the other screens name them.
+        // The currencies and scores, named as the other screens name them.
         switch (kind)
         {
             case EReward.Money:
@@ -1725,6 +1725,14 @@ public struct RewardData
                 return Text.Get(846);
             case EReward.Exp:
                 return Text.Get(97100);
+            case EReward.ActiveScore:
+                return Text.Get(Text.Key.Activity_Achieve);
+            case EReward.GuildScore:
+                return Text.Get(38735);
+            case EReward.Prestige:
+                return Text.Get(947);
+            case EReward.OfflineEnergy:
+                return Text.Get(52556);
         }
         return kind.ToString();
     }

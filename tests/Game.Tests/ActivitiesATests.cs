@@ -149,7 +149,7 @@ public class ActivitiesATests
             run.WaitFor("label_Content1: 挑戰勝利");
             run.WaitFor("label_Content2: 排名升至第99名");
             run.WaitFor("itemWidget0/label_Stack: 500");
-            run.WaitFor("itemWidget1/label_Name: Prestige");
+            run.WaitFor("itemWidget1/label_Name: 聲望");
 
             // Leaving goes back to the town, where the list opens on the black board and starts it again.
             run.Do("click UIActivityEnd.Close_OnClick Close");
@@ -243,7 +243,10 @@ public class ActivitiesATests
     {
         using (GameRun run = GameRun.InTown())
         {
-            Assert.Equal("1E0C", Start(run, "限時", "據點爭奪", 20, 2));
+            Open(run, "限時", "據點爭奪");
+            run.WaitFor("itemController_Rewards0/label_Name: 家族積分");
+            run.Do("click UIActivity.Start_OnClick sprite_Start");
+            Assert.Equal("1E0C", run.WaitReceived(20, 2));
             Assert.Equal("1E0C", run.WaitReceived(20, 71));
             string card = "panel_ArathiBasin/scrollController_ArathiBasin/Item0/";
             run.WaitFor(card + "Label_Name: 青石據點");

@@ -266,7 +266,7 @@ on 20 2 at 0 u16 3203
             run.WaitReceived(24, 17);
             run.WaitFor("label_Content1: 今日勝2場");
             run.WaitFor("label_Result: 天下第一");
-            run.WaitFor("itemWidget0/label_Name: Prestige");
+            run.WaitFor("itemWidget0/label_Name: 聲望");
             EndAndBack(run, "今日勝2場", "[UIActivity_PVP]");
         }
     }
@@ -557,6 +557,7 @@ on 20 83
             run.Do("click UIMissMa.MissMaButton2_OnClick label_Button2");
             run.WaitReceived(2, 50);
             run.WaitFor("itemWidget/label_Stack: 60");
+            run.WaitFor("itemWidget/label_Name: 離線體力");
             run.Do("click UIUseItemBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("label_Content: 是否花費10元寶領取60點體力？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
