@@ -346,6 +346,7 @@ public class DeviceTests
             Assert.Equal("B30200", run.WaitReceived(17, 2));
             run.WaitFor(Row + "label_Complete: 已領取");
             run.WaitFor("itemWidget/label_Stack: 500");
+            run.WaitFor("label_Money: 1,500");
             Assert.Equal(0, run.Count("2 8"));
         }
     }

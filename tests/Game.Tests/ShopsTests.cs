@@ -405,6 +405,7 @@ public class ShopsRewardsTests
             run.WaitFor("[UIGetItemBox]");
             run.WaitFor(row + "/label_Complete: 已領取");
             Assert.DoesNotContain(row + "/btn/label_Caption", run.Screen);
+            run.WaitFor("label_Money: 1,500");
         }
     }
 }
