@@ -181,6 +181,21 @@ public class AccountTests
             run.WaitFor("[UICreateRole]");
             // The guest's server list answer gave it an account, which its login sends.
             Assert.Contains(LoginBody(2, "guest0001", "guest0001pw"), run.WaitReceived(1, 1));
+            // Back goes to the login screen, and the guest comes back.
+            run.Do("click UICreateRole.Back_OnClick sprite_Back");
+            run.WaitFor("[UILogin]");
+            run.Do("click UILogin.Quick_OnClick login/sprite_Quick");
+            run.WaitFor("serverList/");
+            run.Do("click UILogin.ServerListLogin_OnClick serverList/sprite_Enter");
+            run.WaitFor("[UICreateRole]");
+            // The look: a random hair, then style and colour 0 again, confirmed; the weapons' list.
+            run.Do("click UICreateRole.Customize_OnClick Basic/sprite_Custmize");
+            run.Do("click UICreateRole.RandomHair_OnClick Customize/sprite_RandomHair");
+            run.Do("click UICreateRole.Hair_OnClick Customize/Hair0");
+            run.Do("click UICreateRole.Color_OnClick Customize/Color0");
+            run.Do("click UICreateRole.Submit_OnClick Customize/sprite_Submit");
+            run.Do("click UICreateRole.Weapon_OnClick Basic/sprite_Weapon");
+            run.Do("click UICreateRole.Knife_OnClick Basic/Weapon/sprite_Knife");
 
             run.Do("type UICreateRole.Basic/input_Name GM小明");
             run.Do("click UICreateRole.Create_OnClick Basic/Sprite_Create");
@@ -229,6 +244,8 @@ on 4 2
             run.WaitFor("_HUD/label_Name: Hero");
             run.WaitFor("label_Level: Lv.1");
             Assert.DoesNotContain("NPC導引", run.Screen);
+            run.Do("click UIMain.BuyEnergy_OnClick sprite_BuyEnergy");
+            run.WaitFor("label_Message: 體力已達上限");
 
             // A tap on the ground left of the role (at 640 341, the camera behind him) walks him there; the joystick
             // sends where he is (4 2: i32 x, y, z in hundredths).
@@ -489,6 +506,28 @@ public class AccountNpcTalkTests
             string at = Regex.Match(run.Screen, @"鑑定師 @ (\d+ \d+)").Groups[1].Value;
             Assert.DoesNotContain("[UIAppraiser]", run.Screen);
             run.Do("click UIJoystick.Joystick_OnClick widget_Joystick " + at);
+            run.WaitFor("[UIAppraiser]");
+        }
+    }
+
+    // A role that walks up to an NPC without making for him is offered a talk (UIJoystick's talk button): a tap on
+    // the ground just short of the appraiser, then the talk opens his screen.
+    [Fact]
+    public void AnNpcWalkedUpToIsTalkedToByTheTalkButton()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.WaitFor("_HUD/label_Name: Hero");
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 100 240");
+            run.Do("wait 60");
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 400 240");
+            run.Do("wait 60");
+            run.WaitFor("_HUD/label_Name: 鑑定師 @ ");
+            Match at = Regex.Match(run.Screen, @"鑑定師 @ (\d+) (\d+)");
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick " + (int.Parse(at.Groups[1].Value) + 60) + " " + at.Groups[2].Value);
+            run.Do("wait 60");
+            Assert.DoesNotContain("[UIAppraiser]", run.Screen);
+            run.Do("click UIJoystick.Talk_OnClick sprite_Talk");
             run.WaitFor("[UIAppraiser]");
         }
     }

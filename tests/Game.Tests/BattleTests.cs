@@ -18,11 +18,22 @@ public class BattleTests
             run.WaitFor("Town_1/Label_TownName: 新手村");
             run.WaitFor("Puzzle_1/Label_PuzzleName: 青石小徑");
             run.WaitFor("Puzzle_1/Label_PuzzleAchieve: 1/6");
+            // The town's chest (3 stars) is not reached: a tap shows what it holds.
+            run.Do("click UIPuzzle.Achieve_OnClick sprite_Achievement0");
+            run.WaitFor("itemWidget/label_Stack: 1000");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
 
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("[UIStageStart]");
             run.WaitFor("Item0/Label_Title: 第一章　山賊出沒");
             run.WaitFor("label_EnergyRequire: -5");
+            // Sweeping waits for three stars; the screen closes and opens again.
+            run.Do("click UIStageStart.MultiPass_OnClick sprite_MultiPass");
+            run.WaitFor("label_Message: 三星通關後才能掃蕩");
+            run.Do("click UIStageStart.Close_OnClick Sprite_Close");
+            run.Do("wait 20");
+            Assert.DoesNotContain("[UIStageStart]", run.Screen);
+            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
 
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             // stage 1001, no deploy, friend or assistant, EMission.Main, index 0.
@@ -31,6 +42,8 @@ public class BattleTests
             run.WaitFor("label_StageName: 青石小徑");
             run.WaitFor("label_PlayerHP: 100/100");
             run.WaitFor("50001(Npc)_HUD/label_Name: 山賊");
+            run.Do("click UIBattle.EffectEnable_OnClick EffectEnable");
+            run.WaitFor("label_Message: 特效設定已變更");
 
             // Skill 14 on hot key 1 at the bandit; a second tap within its 3 s cooldown sends nothing.
             run.Do("click UIBattle.Skill_OnClick Skill1");
@@ -86,6 +99,10 @@ public class BattleTests
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             run.WaitFor("label_Message: 需要等級10才能進入");
             run.WaitCount("10 1", 1);
+            run.Do("click UIStageStart.Close_OnClick Sprite_Close");
+            run.Do("click UIPuzzle.Close_OnClick Sprite_Close");
+            run.Do("wait 20");
+            Assert.DoesNotContain("[UIPuzzle]", run.Screen);
 
             // The money that the stage gave (the role's money sent at its end, outside the town) is a line of the
             // chat's system channel.
@@ -148,12 +165,16 @@ public class BattleTests
             run.WaitFor("rootObj_TeamFormat/Detail/Label: 請選擇陣位");
 
             run.Do("click UIDeploy.OnClick_TeamFormatIcon " + slots + "WarriorWidget1");
+            // The server's slot 1 holds npc 2, whom hero doesn't have.
+            run.WaitFor("rootObj_TeamFormat/Detail/Label: 柳如煙（未擁有）駐守天樞位，強化0%");
             run.Do("click UIDeploy.OnClick_TeamFormatChangeBtn rootObj_TeamFormat/Change");
             run.WaitFor("rootObj_TeamFormat/ChangeBtn/Random/Label: 1 / 1");
             run.Do("click UIDeploy.OnClick_RamdonChange rootObj_TeamFormat/ChangeBtn/Random");
             // random, slot 1, one item: bag 1, slot 2, 布陣令 31100, 1.
             Assert.Equal("01010101027C790100", run.WaitReceived(8, 22));
             run.WaitFor("rootObj_TeamFormat/Detail/Label: 石敢當駐守天樞位，強化0%");
+            run.Do("click UIDeploy.Tutorial_OnClick sprite_Tutorial");
+            run.WaitFor("label_Title: 布陣");
         }
     }
 
@@ -167,6 +188,10 @@ public class BattleTests
             run.WaitFor("Item0/Label_Name: 山賊營寨");
             run.WaitFor("Item0/Label_Score: 推薦戰力 1500");
             run.WaitFor("label_Count: 今日剩餘次數 3");
+            // The loot line shows what the dungeon's general drops.
+            run.Do("click UIDungeon.Loot2_OnClick panel_Dungeon/scrollController_Dungeon/Item0/Label_Loot2");
+            run.WaitFor("label_Title: 山賊營寨掉落");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
 
             run.Do("click UIDungeon.Create_OnClick Create");
             // no activity, stage 3001, 0, formation 1.
@@ -194,6 +219,11 @@ public class BattleTests
             run.WaitFor("label_MateName[0]: Lin");
             // Lin (a girl) and the chief got their models.
             Assert.DoesNotContain("CombineManager", run.Log);
+            // Ready for another round (10 34: bool ready): hero is ready and the team goes in again.
+            run.WaitFor("sprite_Ready/label_Ready: 未準備");
+            run.Do("click UIStageEnd.Ready_OnClick dungeon/sprite_Ready");
+            run.WaitReceived("10 34 01");
+            run.WaitCount("4 12", 3);
         }
     }
 
@@ -226,6 +256,9 @@ public class BattleTests
             run.WaitFor("label_MateName[1]: Hero");
             run.WaitFor("MateKick2/Label: 離開");
             Assert.DoesNotContain("MateKick1/Label", run.Screen);
+            run.Do("click UIDungeonTeam.Chat_OnClick sprite_Chat");
+            run.WaitFor("[UIChat]");
+            run.Do("click UIChat.Close_OnClick sprite_Close");
             run.Do("click UIDungeonTeam.Kick_OnClick MateKick2");
             Assert.Equal("E903000002", run.WaitReceived(10, 43));
             run.WaitFor("Item0/Label_Function: 加入");
@@ -244,6 +277,8 @@ public class BattleTests
             run.WaitReceived("10 43 E903000001");
             run.WaitCount("10 35", 2);
             Assert.DoesNotContain("[UIDungeonTeam]", run.Screen);
+            run.Do("click UIDungeon.Close_OnClick Sprite_Close");
+            Assert.DoesNotContain("[UIDungeon]", run.Screen);
         }
     }
 
