@@ -342,6 +342,12 @@ on 24 11
             run.WaitFor("label_EnemyName[0]: Lin");
             run.WaitFor("sprite_Ready/Label: 開始");
             Assert.Matches(@"label_RoomId: 房號\s+8", run.Screen);
+            // town: the leader's stage switch (20 94) and a seat of the other side (20 95), answered.
+            run.Do("click UIDungeonTeam.TextureDungeon_OnClick texture_Dungeon");
+            run.WaitReceived(20, 94);
+            run.Do("click UIDungeonTeam.SwitchForce_OnClick SwitchForce5");
+            run.WaitReceived(20, 95);
+            run.WaitFor("label_EnemyName[1]: Hero");
 
             run.Do("click UIDungeonTeam.ReadySwitch_OnClick sprite_Ready");
             // ready, formation 1.

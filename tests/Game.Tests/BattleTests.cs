@@ -93,6 +93,10 @@ public class BattleTests
             // its level 10 turns the start away.
             run.Menu("關卡");
             run.WaitFor("Puzzle_1/Label_PuzzleAchieve: 3/6");
+            // Now the chest is reached: claimed (10 6: town 1, chest 1), its money credited.
+            run.Do("click UIPuzzle.Achieve_OnClick sprite_Achievement0");
+            run.WaitReceived("10 6 0101");
+            run.WaitFor("label_Money: 2,120");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("Item1/Label_Title: 第一章　山賊出沒·惡夢");
             run.WaitFor("label_EnergyRequire: -8");
@@ -105,11 +109,11 @@ public class BattleTests
             Assert.DoesNotContain("[UIPuzzle]", run.Screen);
 
             // The money that the stage gave (the role's money sent at its end, outside the town) is a line of the
-            // chat's system channel.
+            // chat's system channel, before the chest's pill.
             run.Do("click UIMain.Chat_OnClick sprite_Chat");
             run.WaitFor("[UIChat]");
             run.Do("click UIChat.System_OnClick Tabs/sprite_System");
-            run.WaitFor("Item0/Label_Message: 獲得 120 金幣");
+            run.WaitFor("Item1/Label_Message: 獲得 120 金幣");
         }
     }
 
