@@ -621,9 +621,9 @@ public struct ItemEvolutionInfo
 }
 
 /// <summary>
-/// An item the player holds. A default ItemSaveData has no arrays; one read from a packet has
-/// randomValues, specialEffects and mosaicEffects sized by their ArrayAttribute. specialEffects is
-/// null for an item made here, meaning it has none.
+/// An item the player holds. A default ItemSaveData has no arrays; one read from a packet, or made
+/// here, has randomValues, specialEffects and mosaicEffects sized by their ArrayAttribute (an item
+/// made here has no special effect: each kind 0).
 /// </summary>
 public struct ItemSaveData
 {
@@ -649,6 +649,7 @@ public struct ItemSaveData
         this.stackCount = stackCount;
         this.evolutionLv = evolutionLv;
         this.randomValues = new ushort[Consts.COP_RandomValues];
+        this.specialEffects = new SpecialEffect[Consts.COP_SpecialEffect];
         this.mosaicEffects = new MosaicEffect[2];
     }
 
