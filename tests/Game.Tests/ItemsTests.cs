@@ -44,16 +44,22 @@ public class ItemsTests
             run.WaitFor("label_Bag: 4/40");
             run.WaitFor(Cell(run, "淬體丹") + "/label_Stack: 5");
 
-            // The knife's hint offers what a bag's gear allows; equipping sends 5 55 (bag 1, slot 0, item 61003,
-            // warrior 0, npc 0, EGear 6 the weapon, last), and the answer moves it to the weapon slot.
+            // The knife's hint offers what a bag's gear allows; its mask closes it. Equipping sends 5 55 (bag 1, slot 0,
+            // item 61003, warrior 0, npc 0, EGear 6 the weapon, last), and the answer moves it to the weapon slot and,
+            // the last change, counts its attack in the 戰力.
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "青鋼刀"));
             run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            Assert.DoesNotContain("[UIItemHint]", run.Screen);
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "青鋼刀"));
             run.WaitFor("攻擊 20");
             Assert.Contains("panel_Func/Func0: 刪除\n  panel_Func/Func1: 出售\n  panel_Func/Func2: 裝備", run.Screen.Replace("\r", ""));
+            run.WaitFor("label_FightPoint: 戰力550");
             run.Do("click UIItemHint.Equip_OnClick " + WarriorsTests.Func(run, "裝備"));
             Assert.Equal("01004BEE000000000601", run.WaitReceived(5, 55));
             run.WaitFor("label_Bag: 3/40");
             run.WaitFor("gearItems5/label_Name: 青鋼刀");
+            run.WaitFor("label_FightPoint: 戰力630");
 
             // Selling one of the five 31042 (price 10) through UICountBox: 5 60 (1 entry: bag 1, slot 1, item, 1).
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "淬體丹"));
@@ -146,19 +152,45 @@ public class ItemsTests
             run.WaitFor(Bag + "0/label_Name: 赤血石");
             Assert.DoesNotContain("mosaic1/label_Title: 赤血石", run.Screen);
             run.WaitFor("mosaic2/label_Title: 赤血石");
+
+            // The help (UITutorial page 76), then the close button, back to the bag.
+            run.Do("click UIMosaic.QA_OnClick sprite_QA");
+            run.WaitFor("label_Content: 將寶石鑲嵌在裝備的孔上");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
+            run.Do("click UIMosaic.Close_OnClick sprite_Close");
+            run.WaitFor("[UIWarrior]");
+            Assert.DoesNotContain("[UIMosaic]", run.Screen);
         }
     }
 
-    // Where an item comes from (job 9): the wardrobe's 前往 lists the sources of the fashion piece tried on
-    // (ItemData_C tip, SourceData_C), and a source leads there.
+    // The wardrobe (account captain owns 錦衣): a piece's hint, which the wardrobe keeps reopening until it is closed,
+    // closes on its mask; the owned piece is put on (5 57, 30-warriors.txt) and taken off (5 58: EGear 11). Where an
+    // item comes from (job 9): the wardrobe's 前往 lists the sources of the fashion piece tried on (ItemData_C tip,
+    // SourceData_C), and a source leads there.
     [Fact]
-    public void TheWardrobeListsWhereAFashionPieceComesFrom()
+    public void TheWardrobePutsAPieceOnAndOffAndListsWhereAPieceComesFrom()
     {
-        using (GameRun run = GameRun.InTown())
+        using (GameRun run = GameRun.InTown(account: "captain"))
         {
-            OpenBag(run);
+            run.Do("click UIMain.Career_OnClick sprite_Career");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.BagTag_OnClick sprite_BagTag");
             run.Do("click UIWarrior.Wardrobe_OnClick sprite_Wardrobe");
             run.WaitFor("[UIWardrobe]");
+            run.Do("click UIWardrobe.Item_OnClick panel_Bag/scrollController_ShowBag/Page0/Item1");
+            run.WaitFor("文士的青衫。");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            run.Do("wait 30");
+            Assert.DoesNotContain("[UIItemHint]", run.Screen);
+
+            run.Do("click UIWardrobe.Item_OnClick panel_Bag/scrollController_ShowBag/Page0/Item0");
+            run.Do("click UIItemHint.Equip_OnClick " + WarriorsTests.Func(run, "裝備"));
+            run.WaitFor("label_ShowCashClothes: 目前時裝：錦衣");
+            run.Do("click UIWardrobe.Item_OnClick panel_Bag/scrollController_ShowBag/Page0/Item0");
+            run.Do("click UIItemHint.OffEquip_OnClick " + WarriorsTests.Func(run, "卸下"));
+            Assert.Equal("0B", run.WaitReceived(5, 58));
+            run.WaitFor("label_ShowCashClothes: 目前時裝：無");
+
             run.Do("click UIWardrobe.Item_OnClick panel_Bag/scrollController_ShowBag/Page0/Item1");
             run.WaitFor("文士的青衫。");
             run.Do("click UIItemHint.TryOn_OnClick " + WarriorsTests.Func(run, "試穿"));
@@ -174,7 +206,7 @@ public class ItemsTests
     }
 
     [Fact]
-    public void GearAboveTheLevelCannotBeWornAndAPreciousSaleIsConfirmedFirst()
+    public void GearAboveTheLevelCannotBeWornIsConfirmedBeforeASaleAndIsDeleted()
     {
         using (GameRun run = InTownAsSmith())
         {
@@ -194,6 +226,14 @@ public class ItemsTests
             run.Do("wait 10");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
             Assert.DoesNotContain(run.Received, r => r.StartsWith("5 60 "));
+
+            // Deleting them instead: 5 51 (bag 1, slot 6, item 62002, one); the slot empties.
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "龍紋戰靴"));
+            run.Do("click UIItemHint.Delete_OnClick " + WarriorsTests.Func(run, "刪除"));
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal("010632F20100", run.WaitReceived(5, 51));
+            run.WaitFor("label_Bag: 8/40");
+            Assert.DoesNotContain("龍紋戰靴", run.Screen);
         }
     }
 
@@ -207,6 +247,14 @@ public class ItemsTests
             run.WaitFor("[UIImprove]");
             run.WaitFor("Label_Name: 更換裝備");
             Assert.DoesNotContain("強化裝備", run.Screen);
+            // Its help (UITutorial) and its close button.
+            run.Do("click UIImprove.Hint_OnClick sprite_Hint");
+            run.WaitFor("[UITutorial]");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
+            run.Do("click UIImprove.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIImprove]", run.Screen);
+            run.Do("click UIMain.GearScore_OnClick label_Score");
+            run.WaitFor("Label_Name: 更換裝備");
             run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item0/Sprite_BG");
             run.WaitFor("[UIWarrior]");
             run.Do("click UIWarrior.Tag_OnClick Sprite_EnhanceTag");
@@ -235,39 +283,85 @@ public class ItemsTests
             run.Do("click UIDropEquipInfo.Equip_OnClick equips6");
             run.WaitFor("scrollController_SubTags/Item0/item/label_Name: 玄鐵護腕");
             Assert.DoesNotContain("label_Name: 鐵盔", run.Screen);
+
+            // The gear's item opens its hint; the close button leaves.
+            run.Do("click UIDropEquipInfo.Hint_OnClick panel_SubTags/scrollController_SubTags/Item0/item");
+            run.WaitFor("[UIItemHint]");
+            run.WaitFor("內功 10");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            run.Do("click UIDropEquipInfo.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIDropEquipInfo]", run.Screen);
         }
     }
 
+    // The furnace (account smith): the knife, then the wrist guard, smelted into gear splinters; its other buttons.
     [Fact]
-    public void TheFurnaceSmeltsTheKnifeIntoGearSplinters()
+    public void TheFurnaceSmeltsTheKnifeAndTheWristGuardIntoGearSplinters()
     {
-        using (GameRun run = GameRun.InTown())
+        using (GameRun run = InTownAsSmith())
         {
             run.Do(GameRun.Menu(EUIFunction.Furnace));
             run.WaitFor("[UIFurnace]");
             run.WaitFor("Tab0/Label_Caption: 裝備熔煉");
-            run.WaitFor(Bag + "0/label_Name: 青鋼刀");
             run.WaitFor("label_HavePrice: 0");
 
-            run.Do("click UIFurnace.BagItem_OnClick " + Bag + "0");
+            run.Do("click UIFurnace.BagItem_OnClick " + Cell(run, "青鋼刀"));
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("label_SellMoney: 可獲得5裝備碎片");
 
-            // Tapped in the sell list, the knife goes back to the bag; chosen again, it is smelted.
+            // Tapped in the sell list, the knife goes back to the bag; chosen again, the sell list is emptied at once.
             run.WaitFor("panel_Sell/ItemWidget/label_Name: 青鋼刀");
             run.Do("click UIFurnace.SellItem_OnClick panel_Sell/ItemWidget");
             run.WaitFor("label_SellMoney: 可獲得0裝備碎片");
             Assert.DoesNotContain("panel_Sell/ItemWidget/label_Name", run.Screen);
-            run.Do("click UIFurnace.BagItem_OnClick " + Bag + "0");
+            run.Do("click UIFurnace.BagItem_OnClick " + Cell(run, "青鋼刀"));
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            run.WaitFor("panel_Sell/ItemWidget/label_Name: 青鋼刀");
+            run.Do("click UIFurnace.SellSubmit_OnClick sprite_SellSubmit");
+            run.WaitFor("label_SellMoney: 可獲得0裝備碎片");
+            Assert.DoesNotContain("panel_Sell/ItemWidget/label_Name", run.Screen);
+
+            // Chosen again, it is smelted: 6 61: gear page (1), 1 entry: bag 1, slot 0, item 61003, 1.
+            run.Do("click UIFurnace.BagItem_OnClick " + Cell(run, "青鋼刀"));
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             run.WaitFor("label_SellMoney: 可獲得5裝備碎片");
             run.Do("click UIFurnace.BagSell_OnClick sprite_Sell");
             run.WaitFor("[UICheckBox]");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
-            // 6 61: gear page (1), 1 entry: bag 1, slot 0, item 61003, 1.
             Assert.Equal("010101004BEE0100", run.WaitReceived(6, 61));
             run.WaitFor("label_HavePrice: 5");
-            Assert.DoesNotContain(Bag + "0/label_Name: 青鋼刀", run.Screen);
+            Assert.DoesNotContain("label_Name: 青鋼刀", run.Screen);
+
+            // Then the wrist guard of slot 4.
+            run.Do("click UIFurnace.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            run.Do("click UIFurnace.BagSell_OnClick sprite_Sell");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("0101010431F20100", run.WaitReceived(6, 61));
+            run.WaitFor("label_HavePrice: 10");
+            Assert.DoesNotContain("label_Name: 玄鐵護腕", run.Screen);
+
+            // More bag space: its price (5 98) is asked about, then bought (5 90: EUISell 32).
+            run.Do("click UIFurnace.BagBuyBag_OnClick sprite_BagBuyBag");
+            run.WaitFor("是否花費元寶擴充背包空間？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("2001", run.WaitReceived(5, 90).Substring(0, 4));
+            run.WaitFor("背包擴充成功");
+
+            // The comparison marks go off at once and are asked about before they come back on; the help (UITutorial
+            // page 70); the coin shop; the close.
+            run.Do("click UIFurnace.ShowCompareInfo_OnClick sprite_ShowCompareInfo");
+            Assert.DoesNotContain("[UICheckBox]", run.Screen);
+            run.Do("click UIFurnace.ShowCompareInfo_OnClick sprite_ShowCompareInfo");
+            run.WaitFor("[UICheckBox]");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.Do("click UIFurnace.QA_OnClick sprite_QA");
+            run.WaitFor("label_Content: 將不需要的裝備放入熔爐熔煉");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
+            run.Do("click UIFurnace.FurnaceShop_OnClick sprite_FurnaceShop");
+            run.WaitFor("[UIExchange]");
+            run.Do("click UIFurnace.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIFurnace]", run.Screen);
         }
     }
 
@@ -304,12 +398,42 @@ public class ItemsTests
             run.Do("click UIComposite.Clip_OnClick clipData1/go");
             Assert.Equal("01FA", run.WaitReceived(6, 53));
             run.WaitFor("Role0/Label_Name: 石敢當");
+            // Other challengers are asked for again (6 53); the challenge page closes back to the pieces.
+            run.Do("click UIComposite.Reset_OnClick mFight/sprite_Reset");
+            run.WaitCount("6 53", 2);
+            run.Do("click UIComposite.CloseFight_OnClick mFight/sprite_CloseFight");
+            Assert.DoesNotContain("Role0/Label_Name", run.Screen);
+            run.Do("click UIComposite.Clip_OnClick clipData1/go");
+            run.WaitFor("Role0/Label_Name: 石敢當");
             run.Do("click UIComposite.ChallengeRole_OnClick mFight/panel_Challenge/scrollController_Challenge/Role0/Sprite_BG");
             run.Do("click UIComposite.SendFight mFight/sprite_Fight");
             Assert.Equal("01010000000101", run.WaitReceived(6, 51));
             run.WaitFor("[UICompositeFightEnd]");
             run.WaitFor("label_Result: 第1場挑戰勝利");
             run.WaitFor("itemName: 赤血石");
+
+            // Left (10 9), the role is back in the town, where the composite opens again with the piece won counted.
+            run.Do("click UICompositeFightEnd.Close_OnClick sprite_BG");
+            run.WaitReceived(10, 9);
+            run.WaitFor("clipData1/stack: 1");
+            Assert.DoesNotContain("[UICompositeFightEnd]", run.Screen);
+
+            // The record (6 50) lists who challenged the role; its page closes back to the pieces.
+            run.Do("click UIComposite.Record_OnClick mComposite/sprite_Record");
+            run.WaitReceived(6, 50);
+            run.WaitFor("Record0/Item/label_Name: 李逍遙");
+            run.Do("click UIComposite.CloseRecord_OnClick mRecord/sprite_CloseRecord");
+            Assert.DoesNotContain("Record0/Item/label_Name", run.Screen);
+
+            // The product's hint, the help on the pieces, and the screen's close.
+            run.Do("click UIComposite.Hint_OnClick endProduct");
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            run.Do("click UIComposite.Help_OnClick sprite_Help");
+            run.WaitFor("label_Content: 挑戰其他玩家或武將奪取碎片");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
+            run.Do("click UIComposite.CloseUI sprite_Close");
+            Assert.DoesNotContain("[UIComposite]", run.Screen);
         }
     }
 
@@ -325,12 +449,23 @@ public class ItemsTests
             // item 31065, bag 1, slot 8) and the server raises the challenges left to 10.
             run.Do("click UIComposite.AddFightCount mFightObj/sprite_AddFightCount");
             run.WaitFor("[UIUseItemBox]");
+            run.Do("click UIUseItemBox.Close_OnClick closeCorner");
+            Assert.DoesNotContain("[UIUseItemBox]", run.Screen);
+            run.Do("click UIComposite.AddFightCount mFightObj/sprite_AddFightCount");
             run.WaitFor("itemWidget/label_Name: 挑戰令");
             run.WaitFor("itemWidget/label_Stack: 3");
             run.Do("click UIUseItemBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("01010059790108", run.WaitReceived(6, 31));
             run.WaitFor("itemWidget/label_Stack: 2");
             run.WaitFor("mFightLab2: 剩餘挑戰次數：10");
+
+            // The other two at once (UICountBox starts at all): 6 31 with the two tonics of slot 8 taken; none are
+            // left, and the box closes.
+            run.Do("click UIUseItemBox.LotUse_OnClick lotUseBtn");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal("01020059790108015979010802", run.WaitReceived(6, 31));
+            run.WaitFor("mFightLab2: 剩餘挑戰次數：20");
+            Assert.DoesNotContain("[UIUseItemBox]", run.Screen);
         }
     }
 
@@ -341,10 +476,22 @@ public class ItemsTests
         {
             OpenBag(run);
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
-            run.WaitFor("升星");
+            // The value change panel: a value is chosen; its close button leaves it.
+            run.Do("click UIItemHint.EvolutionChangeValue_OnClick " + WarriorsTests.Func(run, "洗練"));
+            run.WaitFor("label_EvolutionChangeValue_ItemName: ");
+            run.Do("click UIItemHint.EvolutionChangeChoose_OnClick panel_EvolutionChangeValue/btn_EvolutionChangeValue0");
+            run.Do("click UIItemHint.CloseEvolutionChangeValue_OnClick panel_EvolutionChangeValue/sprite_Close");
+            Assert.DoesNotContain("label_EvolutionChangeValue_", run.Screen);
             run.Do("click UIItemHint.Evolution_OnClick " + WarriorsTests.Func(run, "升星"));
-            run.WaitFor("label_Evolution_Money: [ebe6d7]1000[-]/50");
-            run.WaitFor("label_Evolution_Rate: 成功率：100%");
+            run.WaitFor("panel_EvolutionLvUp/label_Evolution_Money: [ebe6d7]1000[-]/50");
+            run.WaitFor("panel_EvolutionLvUp/label_Evolution_Rate: 成功率：100%");
+            Assert.DoesNotContain("panel_Func/", run.Screen);
+
+            // Left, the panel takes its labels with it and the functions come back.
+            run.Do("click UIItemHint.CloseEvolution_OnClick panel_EvolutionLvUp/sprite_Close");
+            run.WaitFor("panel_Func/Func0: ");
+            Assert.DoesNotContain("label_Evolution_", run.Screen);
+            run.Do("click UIItemHint.Evolution_OnClick " + WarriorsTests.Func(run, "升星"));
 
             // 6 27: item 62001, npc 0, bag 1, slot 4, 50 money, no materials, no stone; star 1 makes it 10% stronger.
             run.Do("click UIItemHint.DoEvolutionLvUp panel_EvolutionLvUp/label_Evolution_Btn");
@@ -353,6 +500,13 @@ public class ItemsTests
             run.WaitFor("compareHint/label_Detail: 內功 10");
             run.WaitFor("hint/label_Detail: 內功 11");
             run.WaitFor("label_Money: 950");
+
+            // Again, from the result: star 2 for 100 makes it 20% stronger.
+            run.Do("click UIResultItem.EvolutionLvUp_OnClick btn_EvolutionLvUpAgain");
+            Assert.Equal("31F20000010004640000000000", run.WaitReceived(6, 27));
+            run.WaitFor("hint/label_Detail: 內功 12");
+            run.WaitFor("compareHint/label_Detail: 內功 11");
+            run.WaitFor("label_Money: 850");
         }
     }
 
@@ -385,6 +539,8 @@ public class ItemsTests
             run.WaitFor("Item2/label_Level2: 3");
             run.WaitFor("Item2/label_Need2: 30");
             run.WaitFor("label_Money: 940");
+            run.Do("click UIEnhanceResult.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIEnhanceResult]", run.Screen);
         }
     }
 
@@ -399,6 +555,8 @@ public class ItemsTests
             run.Do("click UIWarrior.GemEffect_OnClick panel_Gem/sprite_GemEffect");
             run.WaitFor("[UIGemEffect]");
             run.WaitFor("label_Description: 攻擊 20");
+            run.Do("click UIGemEffect.Submit_OnClick sprite_Submit");
+            Assert.DoesNotContain("[UIGemEffect]", run.Screen);
         }
     }
 
@@ -421,9 +579,16 @@ public class ItemsTests
             Assert.DoesNotContain("Label_LimitCaption", run.Screen);
             run.WaitFor("label_ItemNum: 3/1");
 
-            // Chosen, the boots show what identifying them can give (FiveElements_C's row of the boots).
+            // A cell's item shows the gear's hint. Chosen, the boots show what identifying them can give
+            // (FiveElements_C's row of the boots); Ok goes back to the list.
+            run.Do("click UIAppraiser.Hint_OnClick " + Cells + "0/item");
+            run.WaitFor("需要等級：71");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
             run.Do("click UIAppraiser.ChoiceItem_OnClick " + Cells + "0/sprite_BG");
             run.WaitFor("生命 100 ~ 150和防禦 20 ~ 30");
+            run.Do("click UIAppraiser.Ok_OnClick panel_Identify/sprite_Ok");
+            run.WaitFor(Cells + "0/label_Caption: 龍紋戰靴");
+            run.Do("click UIAppraiser.ChoiceItem_OnClick " + Cells + "0/sprite_BG");
 
             // 6 29: one charm 31012 of bag 1 slot 7 on the boots 62002 of bag 1 slot 6.
             run.Do("click UIAppraiser.Identify_OnClick panel_Identify/sprite_Identify");
@@ -438,6 +603,20 @@ public class ItemsTests
             run.WaitFor("Label_LimitCaption: 沒有可鑑定的裝備");
             Assert.DoesNotContain(Cells + "0/", run.Screen);
             run.WaitFor("label_ItemNum: 2/1");
+
+            // In the bag, the identified boots offer 鑑定 again: its panel wants the element stone (31013), which the
+            // bag lacks; the panel closes back to the functions.
+            run.Do("click UIAppraiser.Close_OnClick sprite_Close");
+            OpenBag(run);
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "龍紋戰靴(金)"));
+            run.Do("click UIItemHint.Identify_OnClick " + WarriorsTests.Func(run, "鑑定"));
+            run.WaitFor("panel_Identify/label_ElementItemNum: 0/1");
+            run.Do("click UIItemHint.Element_OnClick panel_Identify/sprite_IdentifyElement");
+            run.WaitFor("label_Message: 重鑑五行所需的道具不足");
+            Assert.Equal(1, run.Count("6 29"));
+            run.Do("click UIItemHint.CloseIdentify_OnClick panel_Identify/sprite_Close");
+            run.WaitFor("panel_Func/Func0: ");
+            Assert.DoesNotContain("panel_Identify/", run.Screen);
         }
     }
 }
