@@ -184,8 +184,17 @@ public class ActivitiesATests
             run.WaitFor("itemWidget0/label_Name: 布陣令");
             run.WaitFor("itemWidget0/label_Stack: 2");
 
-            // Back in the town the tower opens again; climbing by itself runs up from floor 0, and while it runs
-            // neither a climb nor another start of it is sent.
+            // Back in the town the tower opens again. A second climb starts with no warrior chosen: the pick
+            // comes again, and the climb ends.
+            run.Do("click UIActivityEnd.Close_OnClick Close");
+            run.WaitFor("activity/label_HighestFloor: 最高層數 5");
+            run.Do("click UIActivity_EndlessTower.Start_OnClick activity/sprite_Start");
+            run.WaitFor("warrior/label_CountDown: 選擇下一位出戰武將");
+            Assert.Equal("0100", run.WaitReceived(20, 41, 600));
+            run.WaitFor("[UIActivityEnd]");
+
+            // Climbing by itself runs up from floor 0, and while it runs neither a climb nor another start of it is
+            // sent.
             run.Do("click UIActivityEnd.Close_OnClick Close");
             run.WaitFor("activity/label_HighestFloor: 最高層數 5");
             run.Do("click UIActivity_EndlessTower.Pass_OnClick activity/sprite_Pass");
@@ -194,7 +203,7 @@ public class ActivitiesATests
             run.Do("click UIActivity_EndlessTower.Start_OnClick activity/sprite_Start");
             run.WaitFor("label_Message: 掃蕩中");
             run.Do("click UIActivity_EndlessTower.Pass_OnClick activity/sprite_Pass");
-            run.WaitCount("20 1", 1);
+            run.WaitCount("20 1", 2);
             run.WaitCount("20 43", 1);
         }
     }
@@ -220,7 +229,14 @@ public class ActivitiesATests
             run.WaitFor("label_Count: 場次：3  勝場：2");
             run.WaitFor("label_Time: 配對倒數 00:");
 
-            // A mercenary for the empty places: Lin for 300.
+            // A mercenary for the empty places: WuSong joins the team, then Lin for 300.
+            run.Do("click UIActivity_3V3.Hire_OnClick Hire");
+            run.Do("click UIActivity_3V3.HirePlayer_OnClick panel_Hire/scrollController/Item1/Sprite_BG");
+            run.Do("click UIActivity_3V3.HireSubmit_OnClick panel_Hire/HireSubmit");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("1D0CD2070000", run.WaitReceived(24, 13));
+            run.WaitFor("label_MateName[1]: WuSong");
+            Assert.DoesNotContain("[UIActivity_PVP]", run.Screen);
             run.Do("click UIActivity_3V3.Hire_OnClick Hire");
             run.WaitFor("panel_Hire/scrollController/Item1/Label_Name: WuSong");
             run.Do("click UIActivity_3V3.HirePlayer_OnClick panel_Hire/scrollController/Item0/Sprite_BG");
@@ -266,6 +282,17 @@ public class ActivitiesATests
             Assert.Equal("1E0C01", run.WaitReceived(20, 73));
             run.WaitFor("[UIPuzzle]");
             run.WaitFor("scrollView_Puzzle/Town_1/ArathiBasin_2/Label_Name: 青石西哨");
+
+            // Stages 3121 and 3123 are held by no guild.
+            run.Do("click UIPuzzle.ArathiBasin_OnClick scrollView_Puzzle/Town_1/ArathiBasin_1/Sprite_Flag");
+            Assert.Equal("1E0C310C", run.WaitReceived(20, 74));
+            run.WaitFor("label_arathiBasin_DefGuild: 青石東哨 - 無人佔領");
+            run.WaitFor("Fight/label_arathiBasin_DefFight: 點擊出戰佔領據點");
+            run.Do("click UIActivity_ArathiBasin_Defense.Close_OnClick Close");
+            run.Do("click UIPuzzle.ArathiBasin_OnClick scrollView_Puzzle/Town_1/ArathiBasin_3/Sprite_Flag");
+            Assert.Equal("1E0C330C", run.WaitReceived(20, 74));
+            run.WaitFor("label_arathiBasin_DefGuild: 青石中營 - 無人佔領");
+            run.Do("click UIActivity_ArathiBasin_Defense.Close_OnClick Close");
 
             // Stage 3122's defenders, held by another guild: attacked.
             run.Do("click UIPuzzle.ArathiBasin_OnClick scrollView_Puzzle/Town_1/ArathiBasin_2/Sprite_Flag");
@@ -517,15 +544,22 @@ public class ActivitiesATests
         }
     }
 
-    // 群英會 (level 30) at level 32 (account innkeeper): the feast opens on it.
+    // 群英會 (level 30) at level 32 (account innkeeper): the feast opens on it, and its gift is taken.
     [Fact]
-    public void HeroesFeastOpensFromLevelThirty()
+    public void HeroesFeastOpensFromLevelThirtyAndGivesItsGift()
     {
         using (GameRun run = GameRun.InTown(account: "innkeeper"))
         {
             Assert.Equal("7E0C", Start(run, "限時", "群英會", 22, 16));
             run.WaitFor("[UIActivity_Feast]");
             run.WaitReceived(22, 17, 600);
+            run.WaitReceived(22, 18, 4000);
+            run.WaitFor("mContinue/mTopScoreLab: 8000");
+            run.Do("click UIActivity_Feast.GetGift_OnClick mContinue/GetGift");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("7E0C", run.WaitReceived(22, 19));
+            ActivitiesBTests.WaitGone(run, "[UIWaiting]");
+            Assert.DoesNotContain("[UIActivity_Feast]", run.Screen);
         }
     }
 }

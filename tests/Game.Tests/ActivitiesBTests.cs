@@ -17,7 +17,7 @@ public class ActivitiesBTests
     }
 
     /// <summary>Lets frames pass while the screen shows the text.</summary>
-    static void WaitGone(GameRun run, string text)
+    internal static void WaitGone(GameRun run, string text)
     {
         for (int waited = 0; run.Screen.Contains(text); waited += 10)
         {
@@ -452,6 +452,14 @@ on 20 83
             run.Do("click UIBattleShip.OnClick_ResultBtn rootObj_ShipUpper/rootObj_SelectBtnGroup/Result");
             run.WaitFor("label_Content: 是否花費元寶繼續航行？");
             Assert.Equal(0, run.Count("20 85"));
+            // Falling back instead takes what the hard route gave (20 85, the hard route).
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
+            run.Do("click UIBattleShip.OnClick_FallBack rootObj_ShipUpper/rootObj_SelectBtnGroup/FallBack");
+            run.WaitFor("label_Content: 確定要返航嗎？將依目前進度領取寶物。");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("02", run.WaitReceived(20, 85));
+            run.WaitFor("itemWidget/label_Stack: 2000");
+            run.WaitCount("20 2", 2);
         });
     }
 
