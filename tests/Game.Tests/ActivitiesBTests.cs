@@ -342,6 +342,11 @@ on 24 11
             run.WaitFor("label_EnemyName[0]: Lin");
             run.WaitFor("sprite_Ready/Label: 開始");
             Assert.Matches(@"label_RoomId: 房號\s+8", run.Screen);
+            // The room list under the team screen asks no more (20 2) while the team screen stays.
+            int polls = run.Count("20 2");
+            run.Do("wait 400");
+            Assert.Contains("[UIDungeonTeam]", run.Screen);
+            Assert.Equal(polls, run.Count("20 2"));
 
             run.Do("click UIDungeonTeam.ReadySwitch_OnClick sprite_Ready");
             // ready, formation 1.
