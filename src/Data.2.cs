@@ -857,7 +857,7 @@ public enum EGender : byte
 /// </summary>
 public static class EGT
 {
-    public const byte OpenFunction = 2;
+    public const byte OpenFunction = 20;
     public const byte Leaderboard = 19;
     public const byte PVPBattle = 24;
 }
@@ -1101,11 +1101,11 @@ public enum ELayer
 }
 
 /// <summary>
-/// Leaderboard requests (EGT.Leaderboard); Roll refreshes an activity board.
+/// Leaderboard requests (EGT.Leaderboard); Roll asks for a board's leaders (19 1), which opens the leaderboard screen.
 /// </summary>
 public enum ELeaderboardEvent : byte
 {
-    Roll = 3,
+    Roll = 1,
 }
 
 public enum ELeaderboardGroup : byte
@@ -1351,11 +1351,12 @@ public enum EObjLayer
 }
 
 /// <summary>
-/// Requests that mark a function as seen (EGT.OpenFunction).
+/// Requests of the activities' group (EGT.OpenFunction): FirstPVP asks for 天下第一's last champion (20 38), whose
+/// answer opens the honor gifts.
 /// </summary>
 public enum EOpenFunctionEvent : byte
 {
-    FirstPVP = 1,
+    FirstPVP = 38,
 }
 
 public enum EOpenUI : byte

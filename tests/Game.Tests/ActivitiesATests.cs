@@ -78,6 +78,26 @@ public class ActivitiesATests
             run.WaitFor("label_Message: 等級不足");
             Assert.Equal(0, run.Count("22 16"));
 
+            // An activity's board (三人競技: 17) opens in the leaderboard, its help page (據點爭奪) in the help, its
+            // reward hint (英雄榜) in a box.
+            run.Do("click UIActivity.Activity_OnClick " + Item(run, List, "三人競技") + "/Sprite_BG");
+            run.Do("click UIActivity.Leaderboard_OnClick sprite_Leaderboard");
+            Assert.Equal("11", run.WaitReceived(19, 1));
+            run.WaitFor("label_Description: 三人競技中積分最高的高手");
+            run.WaitFor("Winner0/label_WinnerName: Guan");
+            run.Do("click UILeaderboard.Close_OnClick sprite_Close");
+            run.Do("click UIActivity.Activity_OnClick " + Item(run, List, "據點爭奪") + "/Sprite_BG");
+            run.Do("click UIActivity.Tutorial_OnClick sprite_Tutorial");
+            run.WaitFor("label_Title: 據點爭奪");
+            run.WaitFor("label_Content: 家族報名據點爭奪後，可挑戰據點中的守軍");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
+            run.Do("click UIActivity.Tag_OnClick " + Item(run, Tags, "日常") + "/Sprite_BG");
+            run.Do("click UIActivity.Activity_OnClick " + Item(run, List, "英雄榜") + "/Sprite_BG");
+            run.Do("click UIActivity.RewardHint_OnClick sprite_RewardHint");
+            run.WaitFor("label_Content: 每天依英雄榜的排名發放聲望與金幣");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.DoesNotContain("[UICheckBox]", run.Screen);
+
             // The store shows the coins in the activity's place.
             run.Do("click UIActivity.Store_OnClick Store");
             run.WaitFor("sprite_StoreBG/label_ActivityCoin: 0");
@@ -128,6 +148,7 @@ public class ActivitiesATests
             run.WaitFor("scrollController_Record/Item0/Label_Kind: 挑戰");
             run.WaitFor("scrollController_Record/Item0/Label_Rank: 99");
             run.WaitFor("scrollController_Record/Item1/Label_Kind: 被挑戰");
+            run.Do("click UIActivity_BlackBoard.RecordRole_OnClick record/panel_Record/scrollController_Record/Item0/Sprite_BG");
             run.Do("click UIActivity_BlackBoard.Record_OnClick Record");
             Assert.DoesNotContain("scrollController_Record/", run.Screen);
 
@@ -266,6 +287,12 @@ public class ActivitiesATests
             run.WaitFor(card + "Label_Kind: 三人據點");
             run.WaitFor(card + "Label_InActivity: 爭奪中");
             run.WaitFor(card + "Label_Empty: 無人佔領");
+            run.Do("click UIActivity_ArathiBasin.Chat_OnClick Chat");
+            run.WaitFor("[UIChat]");
+            run.Do("click UIChat.Close_OnClick sprite_Close");
+            run.Do("click UIActivity_ArathiBasin.Tutorial_OnClick Tutorial");
+            run.WaitFor("label_Content: 家族報名據點爭奪後");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
 
             // Its record, by score, then guild score.
             run.Do("click UIActivity_ArathiBasin.Record_OnClick sprite_Record");
@@ -381,8 +408,13 @@ public class ActivitiesATests
             // While a yes is shown (a second), a throw is not taken.
             run.Do("click UIActivity_DropCup.DoDropCup Cups");
             Assert.Equal(0, run.Count("22 3"));
-            // A no ends the streak: the prize is asked for and shown.
             run.Do("wait 90");
+            // The donation box shows its panel while the streak is on; closed, the cups go on.
+            run.Do("click UIActivity_DropCup.UseDonationBox Box");
+            run.WaitFor("Panel_BoxInfo/Label_BoxInfoRemainNum: 剩餘捐獻次數：3");
+            run.Do("click UIActivity_DropCup.CloseBoxInfo_OnClick Panel_BoxInfo/CloseBoxInfo");
+            Assert.DoesNotContain("Panel_BoxInfo/", run.Screen);
+            // A no ends the streak: the prize is asked for and shown.
             run.Do("click UIActivity_DropCup.DoDropCup Cups");
             Assert.Equal("210C", run.WaitReceived(22, 3));
             Assert.Equal("210C", run.WaitReceived(22, 2));
@@ -401,8 +433,34 @@ public class ActivitiesATests
         }
     }
 
+    // The cumulative cups (擲筊集福, 3110): the throws add up, and a prize whose total is reached is taken from the
+    // prize tag.
     [Fact]
-    public void FeastRoundSendsItsScoreAndTakesItsGift()
+    public void CumulativeCupsPrizeReachedIsTakenFromItsTag()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            Assert.Equal("260C", Start(run, "趣味", "擲筊集福", 20, 2));
+            run.WaitFor("Label_RankNo: 最高積分：12");
+            run.WaitFor("Label_EndGameText: 剩餘3次");
+            run.Do("click UIActivity_DropCup.DoTagExplain_OnClick Group_TagPage/Sprite_TagExplain");
+            run.WaitFor("Label_TagMessage: 1. 每次擲筊依結果獲得積分");
+            run.Do("click UIActivity_DropCup.DoTagPrize_OnClick Group_TagPage/Sprite_TagPrize");
+            run.WaitFor("Group_TagPrize/Label_ShowNumber: 最高積分：12/50");
+            run.WaitFor("Prize2/label_Name: 滿20分");
+            // The first prize (10) is reached: taken (activity, prize 1), its button goes.
+            string take = "click UIActivity_DropCup.DoTakePrize_OnClick Panel_TagPage/Group_TagPrize/Prize1/Prize_Get_1";
+            run.Do(take);
+            Assert.Equal("260C01000000", run.WaitReceived(22, 5));
+            ActivitiesBTests.WaitGone(run, "[UIWaiting]");
+            Assert.Throws<Xunit.Sdk.XunitException>(() => run.Do(take));
+            run.Do("click UIActivity_DropCup.DoTagGame_OnClick Group_TagPage/Sprite_TagGame");
+            Assert.DoesNotContain("Label_ShowNumber", run.Screen);
+        }
+    }
+
+    [Fact]
+    public void FeastRoundSendsItsScoreAndClosesFromItsResult()
     {
         using (GameRun run = GameRun.InTown())
         {
@@ -419,11 +477,13 @@ public class ActivitiesATests
             run.WaitFor("mContinue/mScoreLab: " + score + "\n");
             run.WaitFor("mContinue/mTopScoreLab: 5000");
 
+            // The gift asks first; declined, the result closes the feast without it.
             run.Do("click UIActivity_Feast.GetGift_OnClick mContinue/GetGift");
             run.WaitFor("label_Content: 是否領取獎勵？領取後今日將無法再挑戰。");
-            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
-            Assert.Equal("200C", run.WaitReceived(22, 19));
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
+            run.Do("click UIActivity_Feast.CloseFromContinum_OnClick mContinue/CloseFromContinum");
             Assert.DoesNotContain("[UIActivity_Feast]", run.Screen);
+            Assert.Equal(0, run.Count("22 19"));
         }
     }
 
@@ -461,6 +521,12 @@ public class ActivitiesATests
             Assert.Equal("580014000000", run.WaitReceived(5, 90));
             run.WaitFor("Sprite_HonorShop/GiftGold/Label_HonorGoldNum: 剩餘0次");
             run.WaitFor("Sprite_HonorShop/Label_HaveHonorPrice: 70");
+
+            // The honor shop: the exchange's honor page, with the honor held.
+            run.Do("click UIActivity_HonorGift.HonorShop_OnClick Sprite_HonorShop/HonorShop");
+            run.WaitFor("[UIExchange]");
+            run.WaitFor("label_Tip: 以榮譽兌換珍稀道具。");
+            run.WaitFor("label_MyCash: 70");
         }
     }
 

@@ -255,6 +255,25 @@ on 20 2 at 0 u16 3203
             run.Do("click UIActivity_PVP.Rule_OnClick sprite_Rule");
             run.WaitFor("label_Title: 規則");
             run.Do("click UIActivity_PVP.Info_OnClick sprite_Info");
+            // The season's board (15) in the leaderboard; the rewards by rank, shown and hidden; the assistant, opened
+            // and closed; the last champion (20 38) in the honor gifts.
+            run.Do("click UIActivity_PVP.LeaderBoard_OnClick LeaderBoard");
+            Assert.Equal("0F", run.WaitReceived(19, 1));
+            run.WaitFor("Winner0/label_WinnerName: Lin");
+            run.Do("click UILeaderboard.Close_OnClick sprite_Close");
+            run.Do("click UIActivity_PVP.RewardSwtich_OnClick RewardSwitch");
+            run.WaitFor("scrollController_Reward/Item0/Label_Rank: 第1名");
+            run.WaitFor("scrollController_Reward/Item1/ItemWidget_1/label_Stack: 800");
+            run.Do("click UIActivity_PVP.RewardSwtich_OnClick RewardSwitch");
+            Assert.DoesNotContain("Label_Rank", run.Screen);
+            run.Do("click UIActivity_PVP.Assistant_OnClick Assistant");
+            run.WaitFor("[UIAssistant]");
+            run.Do("click UIActivity_PVP.CloseAssistant_OnClick panel_Assistant/CloseAssistant");
+            Assert.DoesNotContain("[UIAssistant]", run.Screen);
+            run.Do("click UIActivity_PVP.Honor_OnClick sprite_Honor");
+            run.WaitReceived(20, 38);
+            run.WaitFor("label_LastWinnerName: Lin");
+            run.Do("click UIActivity_HonorGift.Close_OnClick Close");
 
             run.Do("click UIActivity_PVP.Start_OnClick Start");
             Assert.Equal("01", run.WaitReceived(24, 11));
@@ -348,6 +367,22 @@ on 24 11
             Assert.Contains("[UIDungeonTeam]", run.Screen);
             Assert.Equal(polls, run.Count("20 2"));
 
+            // An empty seat asks for players to invite: 英雄榜's board (16), then 天下第一's (15); one is chosen.
+            run.Do("click UIDungeonTeam.Kick_OnClick MateKick2");
+            Assert.Equal("10", run.WaitReceived(19, 3));
+            string board = "gameObject_Leaderboard/panel_Leaderboard/scrollController_Leaderboard/";
+            run.WaitFor(board + "Item0/Label_Name: Lin - 本機伺服器");
+            run.WaitFor(board + "Item1/Label_Info: 排名積分：1,400");
+            run.Do("click UIActivity_PVPRoom.Leaderboard1V1_OnClick gameObject_Leaderboard/sprite_1V1");
+            Assert.Equal("0F", run.WaitReceived(19, 3));
+            run.WaitFor(board + "Item0/Label_Name: Zhang - 本機伺服器");
+            run.Do("click UIActivity_PVPRoom.Leaderboard_OnClick " + board + "Item0/Sprite_BG");
+            run.Do("click UIActivity_PVPRoom.Choose_OnClick gameObject_Leaderboard/Choose");
+            // Server 1, role 3002, on the own side.
+            Assert.Equal("0100BA0B000000", run.WaitReceived(20, 97));
+            run.WaitFor("[UIDungeonTeam]");
+            Assert.DoesNotContain("[UIActivity_PVPRoom]", run.Screen);
+
             run.Do("click UIDungeonTeam.ReadySwitch_OnClick sprite_Ready");
             // ready, formation 1.
             Assert.Equal("0101", run.WaitReceived(20, 92));
@@ -364,6 +399,9 @@ on 24 11
             run.WaitFor("[UIActivity_TreasureYang]");
             run.WaitFor("Town_1/Puzzle_1/Label_PuzzleName: 藏寶洞");
             run.WaitFor("label_LeftTimes: 剩餘次數：2");
+            run.Do("click UIActivity_TreasureYang.Tutorial_OnClick Tutorial");
+            run.WaitFor("label_Content: 依照藏寶圖進入各城的藏寶洞");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
 
             run.Do("click UIActivity_TreasureYang.Puzzle_OnClick Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("[UIDungeon]");
@@ -402,6 +440,9 @@ on 20 2 at 0 u16 3206
             Assert.Equal("3B4E", run.WaitReceived(20, 2));
             run.WaitFor("rootObj_Intro/EnterNormal/Label: 普通航線");
             run.WaitFor("rootObj_Intro/Reward0/label_Stack: 1000");
+            run.Do("click UIBattleShip.OnClick_Turtorial Tutorial");
+            run.WaitFor("label_Content: 選擇出航的武將");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
 
             run.Do("click UIBattleShip.OnClick_EnterNormal rootObj_Intro/EnterNormal");
             Assert.Equal("01", run.WaitReceived(20, 81));
@@ -410,6 +451,10 @@ on 20 2 at 0 u16 3206
             run.Do("click UIBattleShip.OnClick_AutoSelect rootObj_Select/AutoSelect");
             run.WaitFor("label_WarriorCount: 已選武將 1 / 12");
             run.WaitFor("Item0/Label_Name: [ebe6d7]石敢當[-]");
+            // What a ship skill does.
+            run.Do("click UIBattleShip.OnClick_SkillIcon rootObj_SelectSkills/Skill0");
+            run.WaitFor("label_Content: 衝鋒：船上有衝鋒的武將");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
             run.Do("click UIBattleShip.OnClick_StartJourny rootObj_Select/StartJourny");
             // the normal route, one warrior: npc 1.
@@ -448,6 +493,8 @@ on 20 83
             // Its stops (20 81's answer): the first stop's hint.
             run.Do("click UIBattleShip.OnClick_StageSpot rootObj_ShipBase/Spot1");
             run.WaitFor("hint_Label_Name: 海盜船");
+            run.Do("click UIBattleShip.OnClick_HintBG rootObj_StageHint/HintBG");
+            Assert.DoesNotContain("hint_Label_Name", run.Screen);
             run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
             run.Do("click UIBattleShip.OnClick_AutoSelect rootObj_Select/AutoSelect");
             run.Do("click UIBattleShip.OnClick_SelectWarrioir rootObj_Select/Select");
