@@ -22,7 +22,8 @@
 //         `call otherPath Type.Method`: adds a callback to an event list (a List of a class with a constructor
 //         (MonoBehaviour, string), such as NGUI's EventDelegate) naming Method of otherPath's component Type;
 //         `call otherPath Type.Method argPath [Type2.member]` hands Method the object at argPath as its argument
-//         (its parameter's obj), or the member of its component Type2, read when the call runs.
+//         (its parameter's obj), or the member of its component Type2, read when the call runs; a method of more
+//         parameters gets one such `argPath [Type2.member]` for each, in order.
 //
 // After the lines, as the engine's serializer would have left them, each component named in the file gets: a null
 // string field "" and a null array or List field an empty one (serialized fields: public and not [NonSerialized],
@@ -361,7 +362,7 @@ namespace UnityEngine
 		static void AddCall(GameObject root, object comp, string member, Type listType, string spec)
 		{
 			string[] parts = spec.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-			if (parts.Length < 2 || parts.Length > 4 || parts[1].IndexOf('.') < 0) throw new FormatException("call wants `otherPath Type.Method [argPath [Type.member]]`");
+			if (parts.Length < 2 || parts[1].IndexOf('.') < 0) throw new FormatException("call wants `otherPath Type.Method [argPath [Type.member]]...`");
 			GameObject target = Find(root, parts[0]);
 			string tn = parts[1].Substring(0, parts[1].LastIndexOf('.'));
 			string method = parts[1].Substring(parts[1].LastIndexOf('.') + 1);
@@ -383,24 +384,27 @@ namespace UnityEngine
 				SetMember(comp, member, l);
 			}
 			object call = ctor.Invoke(new object[] { c, method });
-			if (parts.Length > 2)
+			// The method's arguments, one for each parameter: the object at argPath (its component Type, whose member is
+			// read when the call runs).
+			IList args = (IList)GetMember(call, "parameters");
+			int n = 0;
+			for (int i = 2; i < parts.Length; i++, n++)
 			{
-				// The method's argument: the object at argPath (its component Type, whose member is read when the call runs).
-				GameObject arg = Find(root, parts[2]);
+				GameObject arg = Find(root, parts[i]);
 				Object argObj = arg;
 				string field = null;
-				if (parts.Length > 3)
+				if (i + 1 < parts.Length && parts[i + 1] != "." && parts[i + 1].IndexOf('.') > 0 && parts[i + 1].IndexOf('/') < 0)
 				{
-					int dot = parts[3].LastIndexOf('.');
-					argObj = arg.GetComponent(parts[3].Substring(0, dot));
-					if (argObj == null) throw new FormatException("no component " + parts[3].Substring(0, dot) + " on " + arg.m_Name);
-					field = parts[3].Substring(dot + 1);
+					int dot = parts[++i].LastIndexOf('.');
+					argObj = arg.GetComponent(parts[i].Substring(0, dot));
+					if (argObj == null) throw new FormatException("no component " + parts[i].Substring(0, dot) + " on " + arg.m_Name);
+					field = parts[i].Substring(dot + 1);
 				}
-				IList ps = (IList)GetMember(call, "parameters");
-				if (ps.Count != 1) throw new FormatException(method + " takes no argument");
-				SetMember(ps[0], "obj", argObj);
-				SetMember(ps[0], "field", field);
+				if (n >= args.Count) throw new FormatException(method + " takes " + args.Count + " arguments");
+				SetMember(args[n], "obj", argObj);
+				SetMember(args[n], "field", field);
 			}
+			if (n > 0 && n != args.Count) throw new FormatException(method + " takes " + args.Count + " arguments");
 			l.Add(call);
 		}
 
