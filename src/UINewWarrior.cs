@@ -176,7 +176,6 @@ public class UINewWarrior : UIController
 		// new one.
 		showWarriors.AddRange(Warrior.Inst.warriorsCoin.Keys);
 		UIs.OpenUI<UIWarriorInfo>(showWarriors, rewardData.npcId);
-		showWarriors.Clear();
 		showWarriors = null;
 	}
 
