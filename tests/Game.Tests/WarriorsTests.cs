@@ -22,7 +22,7 @@ public class WarriorsTests
     }
 
     /// <summary>A run started to the town with account captain (30-warriors.txt): warriors 石敢當 at level 10 and 柳如煙 at
-    /// level 1; the bag holds the pass-power potion, the rebirth pill, the suit helm and the suit stone.</summary>
+    /// level 1; the bag holds five 淬體丹, the pass-power potion, the rebirth pill, the suit helm and the suit stone.</summary>
     static GameRun Captain()
     {
         return GameRun.InTown(account: "captain");
@@ -60,11 +60,37 @@ public class WarriorsTests
             run.Do("click UICountTonic.Close_OnClick sprite_Close");
             Assert.DoesNotContain("[UICountTonic]", run.Screen);
             run.WaitFor("[UIWarrior]");
+
+            // The help shows the page of the tab shown (TutorialData_C 45, the bag).
+            run.Do("click UIWarrior.QA_OnClick sprite_QA");
+            run.WaitFor("label_Title: 背包");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
+            // All equip puts the bag's knife on 石敢當, a knife fighter: bag 1 slot 0, 61003, warrior 1 (npc 1), EGear 6.
+            run.Do("click UIWarrior.Warrior_OnClick panel_Warrior/scrollController_Warrior/Item0");
+            run.Do("click UIWarrior.AllEquip_OnClick sprite_AllEquip");
+            Assert.Equal("01004BEE010001000601", run.WaitReceived(5, 55));
+            run.WaitFor("gearItems5/label_Name: 青鋼刀");
+            // Sell mode: one 淬體丹 chosen, then sold (one entry: bag 1, slot 1, 31042, 1).
+            run.Do("click UIWarrior.BagSell_OnClick sprite_Sell");
+            run.Do("click UIWarrior.BagItem_OnClick " + Item(run, "panel_Bag/scrollController_Bag/Page0/", "label_Name", "淬體丹"));
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            run.Do("click UIWarrior.BagSell_OnClick sprite_Sell");
+            Assert.Equal("01010142790100", run.WaitReceived(5, 60));
+            run.WaitFor("label_Money: 1010");
+
+            // The empty fashion slot leads to the store's fashion clothes (MallPageData_C 22).
+            run.Do("click UIWarrior.CashClothes_OnClick position_CashClothes");
+            run.WaitFor("label_Content: 是否前往商城選購時裝？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitFor("Page0/Item/item/label_Name: 青衫");
+            run.Do("click UIStore.Close_OnClick sprite_Close");
+            run.Do("click UIWarrior.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIWarrior]", run.Screen);
         }
     }
 
     [Fact]
-    public void WarriorIsHiredRaisedAStarAndFlies()
+    public void WarriorIsHiredAndRaisedAStar()
     {
         using (GameRun run = GameRun.InTown())
         {
@@ -78,6 +104,15 @@ public class WarriorsTests
             Assert.Equal("0200", run.WaitReceived(8, 1));
             run.WaitFor("[UINewWarrior]");
             run.WaitFor("label_Name: 柳如煙");
+            // Her details, among the warriors with coins (npc 1, 2, 3): the next is 燕北飛, and how to get him.
+            run.Do("click UINewWarrior.Submit_OnClick sprite_Submit");
+            run.WaitFor("label_WarrionrName: 柳如煙");
+            run.Do("click UIWarriorInfo.Next_OnClick sprite_Next");
+            run.WaitFor("label_WarrionrName: 燕北飛");
+            run.Do("click UIWarriorInfo.HowToGet_OnClick HowToGetButton");
+            run.WaitFor("sourceItemController/Item0/Button_GoToGet/Label: 尋訪名將");
+            run.Do("click UIWarriorInfo.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIWarriorInfo]", run.Screen);
             run.Do("click UINewWarrior.Exit_OnClick sprite_Exit");
 
             string shi = Item(run, list, "Label_Name", "[ebe6d7]石敢當[-]");
@@ -90,10 +125,28 @@ public class WarriorsTests
             run.WaitFor("label_PreAtk: 120");
             run.WaitFor("label_AfterAtk: 150");
             run.WaitFor("label_SkillName: 蠻牛衝撞");
+            // The skill that the star opens, on the skills' warrior tab.
+            run.Do("click UIWarriorStarUp.GoSkillLvUp_Onclick GoSkillButton");
+            run.WaitFor("Label_PressSkill: 蠻牛衝撞");
+            run.Do("click UISkill.Close_OnClick sprite_Close");
             run.Do("click UIWarriorStarUp.CloseUI_OnClick sprite_Close");
             run.WaitFor(Item(run, list, "Label_Name", "[ebe6d7]石敢當[-]") + "/Label_Coin:  40");
+        }
+    }
+
+    [Fact]
+    public void CaptainsFreeDrawIsDueAndAFiveStarWarriorFlies()
+    {
+        using (GameRun run = Captain())
+        {
+            // The town reads the black market's free counts (kind 21): the free draw is due, the store's red dot.
+            Match store = Regex.Match(run.WaitFor("Label_Name: 商城"), @"(Grid/Item\d+)/Label_Name: 商城");
+            run.WaitFor(store.Groups[1].Value + "/Sprite_Dot/Label_Dot: ●");
 
             // npc 3 has five stars: hired, it may fly (50 coins and one 淬體丹 a level, FormulaData_C 20078, 20079).
+            const string list = "scrollView_Warrior/scrollController_Warrior/";
+            run.Menu("武將");
+            run.WaitFor("[UIDeploy]");
             run.Do("click UIDeploy.Hire_OnClick " + Item(run, list, "Label_Name", "[dcb42d]燕北飛[-]") + "/Sprite_Hire");
             run.WaitFor("[UINewWarrior]");
             run.Do("click UINewWarrior.Exit_OnClick sprite_Exit");
@@ -150,6 +203,9 @@ public class WarriorsTests
             run.WaitFor("warrior_nameLabel: 柳如煙");
             run.WaitFor("levelLabel: Lv.8");
             run.WaitFor("skillLabels[0]: Lv.1");
+            // The result's arrows (their handlers do nothing).
+            run.Do("click UIPassPowerMed.RightButton_OnClick group_Result/sprite_Right");
+            run.Do("click UIPassPowerMed.LeftButton_OnClick group_Result/sprite_Left");
             run.Do("click UIPassPowerMed.Cancel_OnClick sprite_Cancel");
             Assert.DoesNotContain("label_Name: 普通傳功丹", run.Screen);
 
@@ -167,8 +223,11 @@ public class WarriorsTests
             run.Do("click UISelectReincarnationCareer.OKButton_OnClick sprite_OKbutton");
             run.WaitFor("label_Content: 確定轉生為道家嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
-            // open 1, one pill 31091 of bag 1 slot 11, ECareer Taoism 2.
+            // open 1, one pill 31091 of bag 1 slot 11, ECareer Taoism 2; the role is of 道家 then.
             Assert.Equal("0101007379010B02", run.WaitReceived(6, 31));
+            run.Do("click UISelectReincarnationCareer.NOButton_OnClick sprite_NObutton");
+            run.Do("click UIWarrior.PlayerCareer_OnClcik sprite_PlayerCareer");
+            run.WaitFor("label_Career: 職業  道家");
         }
     }
 
@@ -181,6 +240,9 @@ public class WarriorsTests
             run.WaitFor("[UIWarriorStory]");
             Assert.Equal("1B00", run.WaitReceived(20, 70));
             run.WaitFor("warriorController/Item0/Label_Compelete: 1 / 4");
+            run.Do("click UIWarriorStory.NewHand_OnClick sprite_NewHand");
+            run.WaitFor("label_Title: 名將傳");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
 
             run.Do("click UIWarriorStory.OpenWarriorBook_OnClick tag_warrior/panel_Warrior/warriorController/Item0/Sprite_Button");
             run.WaitFor("label_BookTitle: 石敢當傳·卷一（未完成）");
@@ -217,6 +279,8 @@ public class WarriorsTests
             run.WaitFor("collectController/Item2/Label_CollectTarget: 收藏名將傳1本");
             run.WaitFor("label_CollectedBookCount: 已收藏1本");
             run.WaitFor("label_CollectedReward: 生命100\n    攻擊10");
+            run.Do("click UIWarriorStory.CloseUI_OnClcik sprite_Close");
+            Assert.DoesNotContain("[UIWarriorStory]", run.Screen);
         }
     }
 
@@ -249,8 +313,11 @@ public class WarriorsTests
             run.WaitFor("label_Cash: 0");
 
             // The new warrior (star 2) previewed one star up: NpcGrowData_C grow 1, stars 2 and 3 (attack 150, 180); star 3
-            // opens its first passive skill.
+            // opens its first passive skill. The search's screen offers another draw, or leaves.
             run.Do("click UINewWarrior.Exit_OnClick sprite_Exit");
+            run.WaitFor("againBtn/label_Caption: 再尋訪一次");
+            run.Do("click UISearchWarrior.Exit_OnClick exitBtn");
+            Assert.DoesNotContain("[UISearchWarrior]", run.Screen);
             run.Do("click UIWarriorInfo.StarUp_OnClick StartUpButton");
             run.WaitFor("[UIWarriorStarUp]");
             run.WaitFor("label_PreAtk: 150");
@@ -289,6 +356,10 @@ public class WarriorsTests
             // warrior 1, slot 1 (its attack), no items.
             Assert.Equal("01000100", run.WaitReceived(8, 5));
             run.WaitFor("skillController/Item0/Sprite_Skill/label_SkillLv: Lv: 1");
+            // The warriors' extra skills: the bag (8 13, empty) of the second kind.
+            run.Do("click UISkill.Tab_OnClick tabButton3");
+            run.Do("click UISkill.WarriorExtraSkillTab_OnClick tab3/warriorExtraSkillTabButton1");
+            run.WaitFor("Label_ExtraSkillRightHint: 目前沒有可裝備的技能");
 
             run.Do("click UISkill.Close_OnClick sprite_Close");
             run.Do("click UIMain.HotKeySetting_OnClick sprite_HotKeySetting");
@@ -296,6 +367,8 @@ public class WarriorsTests
             for (int i = 0; i < 4; i++)
                 run.Do("click UIHotkeySetting.Function_OnClick panel_Function/scrollController/Item" + i + "/Sprite_BG");
             run.WaitFor("label_Message: 最多只能設定三個快捷鍵");
+            run.Do("click UIHotkeySetting.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIHotkeySetting]", run.Screen);
         }
     }
 
@@ -323,6 +396,8 @@ public class WarriorsTests
             run.Do("click UIItemHint.Equip_OnClick " + Func(run, "裝備"));
             Assert.Equal("993A0B", run.WaitReceived(5, 57));
             run.WaitFor("label_ShowCashClothes: 目前時裝：錦衣");
+            run.Do("click UIWardrobe.Reward_OnClick tag_ReWard");
+            run.WaitFor("scrollController_Reward/Row0/Item/Label_Title: 收集1件時裝");
             run.Do("click UIWardrobe.Close_OnClick sprite_Close");
 
             // The helm of dress group 1: its suit panel shows the suits it may become, then it becomes the second with
@@ -341,6 +416,13 @@ public class WarriorsTests
             run.WaitFor("[UIItemHint]");
             run.Do("click UIItemHint.MakeSuit_OnClick " + Func(run, "打造套裝"));
             run.WaitFor("panel_MakeSuit/label_EffectItemNum_Assign: 1/1");
+            run.Do("click UIItemHint.AssignMakeSuit_OnClick panel_MakeSuit/sprite_AssignMakeSuit");
+            run.WaitFor("[UISuit]");
+            run.Do("click UISuit.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UISuit]", run.Screen);
+            run.Do("click UIWarrior.BagItem_OnClick " + helm);
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.MakeSuit_OnClick " + Func(run, "打造套裝"));
             run.Do("click UIItemHint.AssignMakeSuit_OnClick panel_MakeSuit/sprite_AssignMakeSuit");
             run.WaitFor("[UISuit]");
             run.Do("click UISuit.MakeSuit_OnClick suitIndexs1");
