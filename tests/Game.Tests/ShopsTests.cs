@@ -82,6 +82,19 @@ public class ShopsTests
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("030001000132000000" + "00", run.WaitReceived(5, 80));
             run.WaitFor("label_MyCash: 50");
+
+            // The warrior search's top warrior: its price asked (5 98, EUISell 44), 2000 cash confirmed, too much; closed.
+            run.Do("click UIStore.Tag_OnClick panel_Tags/scrollController_Tags/Tag2");
+            run.WaitFor("object_Warrior/label_TopWarriorPrice: 2000");
+            run.Do("click UIStore.TopWarrior_OnClick object_Warrior/sprite_TopWarrior");
+            run.WaitReceived("5 98 012C");
+            run.WaitFor("label_Content: 花費2000元寶尋訪一次頂級名將？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitFor("label_Content: 元寶不足");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("5 90 "));
+            run.Do("click UIStore.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIStore]", run.Screen);
         }
     }
 
