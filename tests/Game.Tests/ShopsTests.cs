@@ -13,8 +13,8 @@ public class ShopsTests
     // The reply files changed for a role that has been playing a while: its town entry (50-login.txt) brings
     // the role's login days (kind 5: logged in 2 days, day 1's reward taken) and its achievements (kind 11:
     // progress PlayerLv 1, which reaches the limited reward 601). A paying role's login turns open beta on
-    // (appFunctionSwitch flag 3: the payment pages) and its role is VIP 2 with 10000 money (what the market asks of
-    // a trader); a role past the tutorial has common flag 28 (the scratch card comes only then).
+    // (appFunctionSwitch flag 3: the payment pages); a role past the tutorial has common flag 28 (the scratch card
+    // comes only then).
     internal static Func<string, string, string> Role(bool paying = false, bool pastTutorial = false)
     {
         return (file, text) =>
@@ -22,11 +22,7 @@ public class ShopsTests
             if (file == "50-login.txt")
             {
                 if (paying)
-                {
                     text = text.Replace("str \"hero\" str \"secret1\" u8 0 date now", "str \"hero\" str \"secret1\" u8 4 date now");
-                    text = new Regex(@"u32 1000(\s+# money)").Replace(text, "u32 10000$1", 1);
-                    text = new Regex(@"u8 0(\s+# vip)").Replace(text, "u8 2$1", 1);
-                }
                 text = new Regex(@"\n\s*send 2 3 u8 (5|11) [^\n]*").Replace(text, string.Empty);
                 text = text.Replace("    send 2 3 u8 0\n",
                     "    send 2 3 u8 5 u32 0 u8 0 u8 2 u8 1 u8 0 u8 0 u8*4 0\n" +
@@ -234,7 +230,8 @@ public class ShopsTests
     [Fact]
     public void TheMarketBuysAndListsGoods()
     {
-        using (GameRun run = GameRun.InTown(change: Role(paying: true)))
+        // trader: VIP 2 and 10000 money, what the market asks of a buyer and a seller.
+        using (GameRun run = GameRun.InTown(account: "trader"))
         {
             run.Do(GameRun.Menu(EUIFunction.Market));
             run.WaitFor("[UIMarket]");
@@ -278,6 +275,8 @@ public class ShopsTests
             run.Do("click UIMarket.AddGoods_OnClick panel_SellInfo/sprite_AddGoods");
             Assert.Equal("4279" + "01" + "0100" + "040201" + "C8000000" + "0100", run.WaitReceived(16, 5));
             run.WaitFor("label_Message: 上架成功");
+            // Its fee, 500, is taken from the money (UIMain's).
+            run.WaitFor("label_Money: 9,200");
 
             run.Do("click UIMarket.SellingTag_OnClick sprite_Selling");
             run.WaitFor("MyGoods0/label_Caption: 淬體丹");
@@ -291,6 +290,21 @@ public class ShopsTests
             run.WaitFor("label_Message: 下架成功");
             run.WaitFor("label_SellingCount: 0/20");
             Assert.DoesNotContain("MyGoods0/label_Caption", run.Screen);
+
+            // The bag's items sorted by name (布陣令 before 淬體丹), one's hint; the market closed.
+            string bag = "panel_Sell/scrollController_Bag/BagItem";
+            run.Do("click UIMarket.SellTag_OnClick sprite_Sell");
+            run.Do("click UIMarket.SellSubTag_OnClick panel_SellTag/scrollController_SellSubTag/Line1/Item");
+            run.WaitFor(bag + "0/item/label_Name: 淬體丹");
+            run.Do("click UIMarket.SellSortName_OnClick panel_Sell/sprite_SortName");
+            run.WaitFor(bag + "0/item/label_Name: 布陣令");
+            run.WaitFor(bag + "1/item/label_Name: 淬體丹");
+            run.Do("click UIMarket.Hint_OnClick " + bag + "1/item");
+            run.WaitFor("[UIItemHint]");
+            run.WaitFor("淬鍊武將體魄的丹藥");
+            run.Do("click UIMarket.Close_OnClick sprite_Close");
+            Assert.Equal("-", run.WaitReceived(16, 8));
+            Assert.DoesNotContain("[UIMarket]", run.Screen);
         }
     }
 
