@@ -119,6 +119,10 @@ public class ShopsTests
             run.WaitFor("label_Content: 已領取");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
 
+            // The arrows: to VIP 2's page, where the left arrow shows (hidden on the first page), and back.
+            run.Do("click UIVIP.Right_OnClick sprite_R");
+            run.Do("click UIVIP.Left_OnClick sprite_L");
+
             // The market asks for VIP 2.
             run.Do("click UIVIP.Close_OnClick sprite_Close");
             run.Do(GameRun.Menu(EUIFunction.Market));
@@ -151,6 +155,29 @@ public class ShopsTests
             run.WaitFor("label_NowCashCount: 100");
             run.WaitFor("label_Cash: 100");
             Assert.All(run.Received.Skip(before.Count), r => Assert.Contains(kind(r), before));
+
+            // The monthly card and the growth fund order their own packages (MCGold_C prePaidKind 1 and 3).
+            run.Do("click UIVIP.Tag_OnClick tag_Monthly");
+            run.WaitFor("Monthly_Left/label_Caption: NT$ 170");
+            run.Do("click UIVIP.Tag_OnClick panel_Monthly/Monthly_Left");
+            run.Do("wait 30");
+            Assert.Contains("[CashFlow] buy with MyCard: 300元寶 for 170", run.Log);
+            run.Do("click UIVIP.Tag_OnClick tag_Pinnacle");
+            run.Do("click UIVIP.Tag_OnClick panel_Pinnacle/pinnacle_Left");
+            run.Do("wait 30");
+            Assert.Contains("[CashFlow] buy with MyCard: 990元寶 for 990", run.Log);
+
+            // The save-point activity (VNewsPageData_C 1), its tab chosen, leads to the packages.
+            run.Do("click UIVIP.Tag_OnClick tag_SavePointActivity");
+            string tab = "panel_SavePointActivity/panel_Tab/tabActivityController/Item0";
+            run.WaitFor(tab + "/Label_ActivityName: 儲值活動");
+            run.Do("click UIVIP.PaperTab_OnClick " + tab + "/Sprite_BG");
+            run.WaitFor("label_Title: 儲值送好禮");
+            run.WaitFor("button_Go/lable_btnText: 前往");
+            run.Do("click UIVIP.ButtonGo_OnClick panel_SavePointActivity/button_Go");
+            run.WaitFor(package + "/payNum: NT$ 150");
+            run.Do("click UIVIP.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIVIP]", run.Screen);
         }
     }
 
