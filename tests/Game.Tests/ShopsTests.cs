@@ -212,6 +212,8 @@ public class ShopsTests
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("0C00010005030000000101014279" + "0300", run.WaitReceived(5, 80));
             run.WaitFor("label_MyCash: 2");
+            run.Do("click UIExchange.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIExchange]", run.Screen);
         }
     }
 
@@ -251,6 +253,13 @@ public class ShopsTests
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("05", run.WaitReceived(20, 55));
             run.WaitFor("changeController4/lotteryText: 已兌換1/1");
+
+            // The item that exchange 4 takes: its hint; the event closed.
+            run.Do("click UIChange.ItemHint_OnClick selectItem");
+            run.WaitFor("[UIItemHint]");
+            run.WaitFor("淬鍊武將體魄的丹藥");
+            run.Do("click UIChange.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIChange]", run.Screen);
         }
     }
 
