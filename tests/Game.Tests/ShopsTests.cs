@@ -424,6 +424,44 @@ public class ShopsRewardsTests
             run.WaitFor("[UIGetItemBox]");
             run.WaitFor("itemWidget/label_Name: 青鋼刀");
             run.WaitFor("label_Cash: 50");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+
+            // Ten spins (82) cost 500: asked, confirmed, more than the role's cash; nothing bought.
+            run.Do("click UILittleMary.StartTen_OnClick sprite_StartTen");
+            Assert.Equal("0152", run.WaitReceived(5, 98));
+            run.WaitFor("label_Content: 是否花費500元寶轉十次？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitFor("label_Content: 元寶不足");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(2, run.Count("5 90"));
+
+            // A play effect from its dialog (22 33, effect 1 for 10 cash), which then bars ten spins; the dialog closes.
+            run.Do("click UILittleMary.EffectOpen_OnClick sprite_Effect");
+            run.WaitFor("mEffectDig/effectPriceLab0: 花費：10");
+            run.Do("click UILittleMary.StartEffect_OnClick mEffectDig/effect1");
+            run.WaitFor("label_Content: 是否花費10元寶開啟雙倍獎勵？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("01", run.WaitReceived(22, 33));
+            run.WaitFor("label_Message: 已開啟雙倍獎勵");
+            run.WaitFor("label_Cash: 40");
+            Assert.DoesNotContain("mEffectDig/effectPriceLab0", run.Screen);
+            run.Do("click UILittleMary.StartTen_OnClick sprite_StartTen");
+            run.WaitFor("label_Message: 使用玩法效果時不能轉十次");
+            run.Do("click UILittleMary.EffectOpen_OnClick sprite_Effect");
+            run.Do("click UILittleMary.EffectClose_OnClick mEffectDig/sprite_Close");
+            Assert.DoesNotContain("mEffectDig/effectPriceLab0", run.Screen);
+
+            // The prizes that the wheel may give, the help page; the wheel closed.
+            run.Do("click UILittleMary.ViewReward_OnClick sprite_ViewReward");
+            run.WaitFor("label_Title: 查看");
+            run.WaitFor("itemWidget(Clone)/label_Stack: 3000");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            run.Do("click UILittleMary.Help_OnClick sprite_Help");
+            run.WaitFor("[UITutorial]");
+            run.WaitFor("小瑪莉每次轉動都能獲得獎勵");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
+            run.Do("click UILittleMary.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UILittleMary]", run.Screen);
         }
     }
 
