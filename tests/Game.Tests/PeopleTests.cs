@@ -38,7 +38,8 @@ public class PeopleTests
             run.Menu("社交");
             run.WaitFor("[UISocial]");
             run.WaitFor(FriendRow + "0/Label_Name: BaiLu");
-            run.WaitFor("friend/label_FriendLimit: 好友數量 2/20");
+            // 30 friends at VIP 1 (VipData_C), which the VIP info (2 40) gives once the town entry's price query is answered.
+            run.WaitFor("friend/label_FriendLimit: 好友數量 2/30");
 
             run.Do("click UISocial.InviteYes_OnClick " + FriendRow + "0/Sprite_Yes");
             Assert.Equal(Hex((byte)1, (uint)2004), run.WaitReceived(15, 3));
@@ -49,7 +50,7 @@ public class PeopleTests
             // first: LinYi, BaiLu, then MeiLing with the day she left.
             run.Do("click UISocial.Close_OnClick sprite_Close");
             run.Menu("社交");
-            run.WaitFor("friend/label_FriendLimit: 好友數量 3/20");
+            run.WaitFor("friend/label_FriendLimit: 好友數量 3/30");
             run.WaitCount("15 5", 2);
             run.WaitFor(FriendRow + "0/Label_Name: LinYi");
             run.WaitFor(FriendRow + "0/Label_Level: 等級 12");
@@ -105,7 +106,7 @@ public class PeopleTests
             run.Do("click UIPlayerHint.Invite_OnClick label_Invite");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal(Hex((byte)1, (uint)2001), run.WaitReceived(15, 4));
-            run.WaitFor("friend/label_FriendLimit: 好友數量 1/20");
+            run.WaitFor("friend/label_FriendLimit: 好友數量 1/30");
             run.WaitFor(FriendRow + "0/Label_Name: MeiLing");
         }
     }

@@ -349,16 +349,10 @@ public class ShopsTests
 // Job 24, the rewards: the daily login, the limited rewards, the god of wealth, the little Mary wheel.
 public class ShopsRewardsTests
 {
-    // The money tree's query (5 98: u8 3, EUISell 4 FreeMoneyTree, 17 MoneyTree, 51 BuyLoginDay), at the town entry's
-    // login days and on its tab, answered for this run only (an answer asks the VIP level again, 2 40): no free shake, a
-    // shake for 20 cash, the login day not sold.
-    const string MoneyTree = "on 5 98 at 0 u8 3 at 1 u8 4\n" +
-        "    send 5 98 u8 3 u8 1 u16 4 u8 1 i32 0 i32 0 u8 0 u8 1 u16 17 u8 1 i32 20 i32 0 u8 0 u8 0\n";
-
     [Fact]
     public void TheDailyLoginRewardIsClaimedOnce()
     {
-        using (GameRun run = GameRun.InTown(change: ShopsTests.Role(), entries: MoneyTree))
+        using (GameRun run = GameRun.InTown(change: ShopsTests.Role()))
         {
             run.Do(GameRun.Menu(EUIFunction.LoginAward));
             run.WaitFor("[UILoginAward]");
@@ -379,12 +373,38 @@ public class ShopsRewardsTests
             run.WaitFor(award + "1/Sprite_MonthGet/Label_Got: 已領取");
             Assert.DoesNotContain("Sprite_Light/Label_Light", run.Screen);
 
-            // Its money tree, from the ways to grow stronger (ImproveData_C 4): a shake's price.
+            // The month's rewards: day 1, missed, bought back for 10 cash (its price asked, 5 98; 5 90: u8 51, u8 kind,
+            // u32 10), then claimed (2 30: u16 id 1000 + month x 10 + 1, u8 2 month, u8 day 1).
+            run.Do("click UILoginAward.Tab_OnClick tabButtonGrid/tabButton2");
+            run.WaitFor("tabButton2/tabLabel: 每月登入獎勵");
+            run.WaitFor(award + "0/ItemWidget_Reward/Label_Name: 第1天");
+            run.WaitFor(award + "0/Button_ReActive/Price: 10");
+            run.Do("click UILoginAward.Award_OnClick " + award + "0/Button_ReActive");
+            Assert.Equal("33010A000000", run.WaitReceived(5, 90));
+            ushort day1 = (ushort)(1000 + month * 10 + 1);
+            Assert.Equal((day1 & 0xFF).ToString("X2") + (day1 >> 8).ToString("X2") + "0201", run.WaitReceived(2, 30));
+            run.WaitFor("label_Message: 領取成功");
+            run.WaitFor("label_Cash: 90");
+
+            // Its money tree, from the ways to grow stronger (ImproveData_C 4): three free shakes and one for 20 cash.
             run.Do("click UILoginAward.Close_OnClick sprite_Close");
             run.Do("click UIMain.GearScore_OnClick label_Score");
             run.WaitFor("panel_List/scrollController/Item2/Label_Name: 搖錢樹");
             run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item2/Sprite_BG");
             run.WaitFor("tab4/label_GoldNum: 花費20元寶，獲得金幣：");
+            run.WaitFor("tab4/label_freeNum: 3 / 3");
+            // The free coin dragged down shakes it (5 90: u8 4, u8 kind, u32 0): 500 money, a free shake used.
+            run.Do("drag UILoginAward.tab4/Texture_Free 0 -150");
+            Assert.Equal("040100000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_Message: 獲得金幣：500");
+            run.WaitFor("tab4/label_freeNum: 2 / 3");
+            // The cash coin: 20 cash for 1000 money; the next shake costs 40.
+            run.Do("drag UILoginAward.tab4/Texture_Money 0 -150");
+            Assert.Equal("110114000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_Message: 花費20元寶，獲得金幣：1000");
+            run.WaitFor("label_Cash: 70");
+            run.WaitFor("label_Money: 2,500");
+            run.WaitFor("tab4/label_GoldNum: 花費40元寶，獲得金幣：");
         }
     }
 
