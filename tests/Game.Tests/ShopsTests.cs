@@ -505,6 +505,8 @@ public class ShopsRewardsTests
             run.WaitFor("label_Message: 獲得250金幣");
             run.WaitFor("label_Cash: 80");
             run.WaitFor("tabPage0/label_Play: 拉下金幣：50元寶");
+            run.Do("click UIMoneyCome.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIMoneyCome]", run.Screen);
         }
     }
 
@@ -526,6 +528,8 @@ public class ShopsRewardsTests
             run.WaitFor("[UIGetItemBox]");
             run.WaitFor(row + "/label_Complete: 已領取");
             Assert.DoesNotContain(row + "/btn/label_Caption", run.Screen);
+            run.Do("click UILimitReward.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UILimitReward]", run.Screen);
         }
     }
 }
@@ -548,6 +552,10 @@ public class ShopsScratchTests
             run.WaitFor("scratchRootObj/label_ResultMoney: 淬體丹 5");
             run.WaitFor("scratchRootObj/label_ResultInfo: 恭喜獲得");
             Assert.Equal("-", run.WaitReceived(22, 8));
+            // The card kept its size (UISpriteSwinger's textureSize) while it swung.
+            Assert.DoesNotContain("Widget Size not Match", run.Log);
+            run.Do("click UIScratch.OnExitButtonClick exitButton");
+            Assert.DoesNotContain("[UIScratch]", run.Screen);
         }
     }
 }
