@@ -13,8 +13,8 @@ public class ShopsTests
     // The reply files changed for a role that has been playing a while: its town entry (50-login.txt) brings
     // the role's login days (kind 5: logged in 2 days, day 1's reward taken) and its achievements (kind 11:
     // progress PlayerLv 1, which reaches the limited reward 601). A paying role's login turns open beta on
-    // (appFunctionSwitch flag 3: the payment pages) and its role is VIP 2 with 10000 money (what the market asks of
-    // a trader); a role past the tutorial has common flag 28 (the scratch card comes only then).
+    // (appFunctionSwitch flag 3: the payment pages); a role past the tutorial has common flag 28 (the scratch card
+    // comes only then).
     internal static Func<string, string, string> Role(bool paying = false, bool pastTutorial = false)
     {
         return (file, text) =>
@@ -22,11 +22,7 @@ public class ShopsTests
             if (file == "50-login.txt")
             {
                 if (paying)
-                {
                     text = text.Replace("str \"hero\" str \"secret1\" u8 0 date now", "str \"hero\" str \"secret1\" u8 4 date now");
-                    text = new Regex(@"u32 1000(\s+# money)").Replace(text, "u32 10000$1", 1);
-                    text = new Regex(@"u8 0(\s+# vip)").Replace(text, "u8 2$1", 1);
-                }
                 text = new Regex(@"\n\s*send 2 3 u8 (5|11) [^\n]*").Replace(text, string.Empty);
                 text = text.Replace("    send 2 3 u8 0\n",
                     "    send 2 3 u8 5 u32 0 u8 0 u8 2 u8 1 u8 0 u8 0 u8*4 0\n" +
@@ -82,6 +78,19 @@ public class ShopsTests
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("030001000132000000" + "00", run.WaitReceived(5, 80));
             run.WaitFor("label_MyCash: 50");
+
+            // The warrior search's top warrior: its price asked (5 98, EUISell 44), 2000 cash confirmed, too much; closed.
+            run.Do("click UIStore.Tag_OnClick panel_Tags/scrollController_Tags/Tag2");
+            run.WaitFor("object_Warrior/label_TopWarriorPrice: 2000");
+            run.Do("click UIStore.TopWarrior_OnClick object_Warrior/sprite_TopWarrior");
+            run.WaitReceived("5 98 012C");
+            run.WaitFor("label_Content: 花費2000元寶尋訪一次頂級名將？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitFor("label_Content: 元寶不足");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("5 90 "));
+            run.Do("click UIStore.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIStore]", run.Screen);
         }
     }
 
@@ -109,6 +118,10 @@ public class ShopsTests
             run.WaitFor("sprite_BG/label_Title: 操作失敗");
             run.WaitFor("label_Content: 已領取");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+
+            // The arrows: to VIP 2's page, where the left arrow shows (hidden on the first page), and back.
+            run.Do("click UIVIP.Right_OnClick sprite_R");
+            run.Do("click UIVIP.Left_OnClick sprite_L");
 
             // The market asks for VIP 2.
             run.Do("click UIVIP.Close_OnClick sprite_Close");
@@ -142,6 +155,29 @@ public class ShopsTests
             run.WaitFor("label_NowCashCount: 100");
             run.WaitFor("label_Cash: 100");
             Assert.All(run.Received.Skip(before.Count), r => Assert.Contains(kind(r), before));
+
+            // The monthly card and the growth fund order their own packages (MCGold_C prePaidKind 1 and 3).
+            run.Do("click UIVIP.Tag_OnClick tag_Monthly");
+            run.WaitFor("Monthly_Left/label_Caption: NT$ 170");
+            run.Do("click UIVIP.Tag_OnClick panel_Monthly/Monthly_Left");
+            run.Do("wait 30");
+            Assert.Contains("[CashFlow] buy with MyCard: 300元寶 for 170", run.Log);
+            run.Do("click UIVIP.Tag_OnClick tag_Pinnacle");
+            run.Do("click UIVIP.Tag_OnClick panel_Pinnacle/pinnacle_Left");
+            run.Do("wait 30");
+            Assert.Contains("[CashFlow] buy with MyCard: 990元寶 for 990", run.Log);
+
+            // The save-point activity (VNewsPageData_C 1), its tab chosen, leads to the packages.
+            run.Do("click UIVIP.Tag_OnClick tag_SavePointActivity");
+            string tab = "panel_SavePointActivity/panel_Tab/tabActivityController/Item0";
+            run.WaitFor(tab + "/Label_ActivityName: 儲值活動");
+            run.Do("click UIVIP.PaperTab_OnClick " + tab + "/Sprite_BG");
+            run.WaitFor("label_Title: 儲值送好禮");
+            run.WaitFor("button_Go/lable_btnText: 前往");
+            run.Do("click UIVIP.ButtonGo_OnClick panel_SavePointActivity/button_Go");
+            run.WaitFor(package + "/payNum: NT$ 150");
+            run.Do("click UIVIP.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIVIP]", run.Screen);
         }
     }
 
@@ -176,6 +212,8 @@ public class ShopsTests
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
             Assert.Equal("0C00010005030000000101014279" + "0300", run.WaitReceived(5, 80));
             run.WaitFor("label_MyCash: 2");
+            run.Do("click UIExchange.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIExchange]", run.Screen);
         }
     }
 
@@ -215,13 +253,21 @@ public class ShopsTests
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("05", run.WaitReceived(20, 55));
             run.WaitFor("changeController4/lotteryText: 已兌換1/1");
+
+            // The item that exchange 4 takes: its hint; the event closed.
+            run.Do("click UIChange.ItemHint_OnClick selectItem");
+            run.WaitFor("[UIItemHint]");
+            run.WaitFor("淬鍊武將體魄的丹藥");
+            run.Do("click UIChange.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIChange]", run.Screen);
         }
     }
 
     [Fact]
     public void TheMarketBuysAndListsGoods()
     {
-        using (GameRun run = GameRun.InTown(change: Role(paying: true)))
+        // trader: VIP 2 and 10000 money, what the market asks of a buyer and a seller.
+        using (GameRun run = GameRun.InTown(account: "trader"))
         {
             run.Do(GameRun.Menu(EUIFunction.Market));
             run.WaitFor("[UIMarket]");
@@ -265,6 +311,8 @@ public class ShopsTests
             run.Do("click UIMarket.AddGoods_OnClick panel_SellInfo/sprite_AddGoods");
             Assert.Equal("4279" + "01" + "0100" + "040201" + "C8000000" + "0100", run.WaitReceived(16, 5));
             run.WaitFor("label_Message: 上架成功");
+            // Its fee, 500, is taken from the money (UIMain's).
+            run.WaitFor("label_Money: 9,200");
 
             run.Do("click UIMarket.SellingTag_OnClick sprite_Selling");
             run.WaitFor("MyGoods0/label_Caption: 淬體丹");
@@ -278,6 +326,21 @@ public class ShopsTests
             run.WaitFor("label_Message: 下架成功");
             run.WaitFor("label_SellingCount: 0/20");
             Assert.DoesNotContain("MyGoods0/label_Caption", run.Screen);
+
+            // The bag's items sorted by name (布陣令 before 淬體丹), one's hint; the market closed.
+            string bag = "panel_Sell/scrollController_Bag/BagItem";
+            run.Do("click UIMarket.SellTag_OnClick sprite_Sell");
+            run.Do("click UIMarket.SellSubTag_OnClick panel_SellTag/scrollController_SellSubTag/Line1/Item");
+            run.WaitFor(bag + "0/item/label_Name: 淬體丹");
+            run.Do("click UIMarket.SellSortName_OnClick panel_Sell/sprite_SortName");
+            run.WaitFor(bag + "0/item/label_Name: 布陣令");
+            run.WaitFor(bag + "1/item/label_Name: 淬體丹");
+            run.Do("click UIMarket.Hint_OnClick " + bag + "1/item");
+            run.WaitFor("[UIItemHint]");
+            run.WaitFor("淬鍊武將體魄的丹藥");
+            run.Do("click UIMarket.Close_OnClick sprite_Close");
+            Assert.Equal("-", run.WaitReceived(16, 8));
+            Assert.DoesNotContain("[UIMarket]", run.Screen);
         }
     }
 
@@ -286,16 +349,10 @@ public class ShopsTests
 // Job 24, the rewards: the daily login, the limited rewards, the god of wealth, the little Mary wheel.
 public class ShopsRewardsTests
 {
-    // The money tree's query (5 98: u8 3, EUISell 4 FreeMoneyTree, 17 MoneyTree, 51 BuyLoginDay), at the town entry's
-    // login days and on its tab, answered for this run only (an answer asks the VIP level again, 2 40): no free shake, a
-    // shake for 20 cash, the login day not sold.
-    const string MoneyTree = "on 5 98 at 0 u8 3 at 1 u8 4\n" +
-        "    send 5 98 u8 3 u8 1 u16 4 u8 1 i32 0 i32 0 u8 0 u8 1 u16 17 u8 1 i32 20 i32 0 u8 0 u8 0\n";
-
     [Fact]
     public void TheDailyLoginRewardIsClaimedOnce()
     {
-        using (GameRun run = GameRun.InTown(change: ShopsTests.Role(), entries: MoneyTree))
+        using (GameRun run = GameRun.InTown(change: ShopsTests.Role()))
         {
             run.Do(GameRun.Menu(EUIFunction.LoginAward));
             run.WaitFor("[UILoginAward]");
@@ -316,12 +373,38 @@ public class ShopsRewardsTests
             run.WaitFor(award + "1/Sprite_MonthGet/Label_Got: 已領取");
             Assert.DoesNotContain("Sprite_Light/Label_Light", run.Screen);
 
-            // Its money tree, from the ways to grow stronger (ImproveData_C 4): a shake's price.
+            // The month's rewards: day 1, missed, bought back for 10 cash (its price asked, 5 98; 5 90: u8 51, u8 kind,
+            // u32 10), then claimed (2 30: u16 id 1000 + month x 10 + 1, u8 2 month, u8 day 1).
+            run.Do("click UILoginAward.Tab_OnClick tabButtonGrid/tabButton2");
+            run.WaitFor("tabButton2/tabLabel: 每月登入獎勵");
+            run.WaitFor(award + "0/ItemWidget_Reward/Label_Name: 第1天");
+            run.WaitFor(award + "0/Button_ReActive/Price: 10");
+            run.Do("click UILoginAward.Award_OnClick " + award + "0/Button_ReActive");
+            Assert.Equal("33010A000000", run.WaitReceived(5, 90));
+            ushort day1 = (ushort)(1000 + month * 10 + 1);
+            Assert.Equal((day1 & 0xFF).ToString("X2") + (day1 >> 8).ToString("X2") + "0201", run.WaitReceived(2, 30));
+            run.WaitFor("label_Message: 領取成功");
+            run.WaitFor("label_Cash: 90");
+
+            // Its money tree, from the ways to grow stronger (ImproveData_C 4): three free shakes and one for 20 cash.
             run.Do("click UILoginAward.Close_OnClick sprite_Close");
             run.Do("click UIMain.GearScore_OnClick label_Score");
             run.WaitFor("panel_List/scrollController/Item2/Label_Name: 搖錢樹");
             run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item2/Sprite_BG");
             run.WaitFor("tab4/label_GoldNum: 花費20元寶，獲得金幣：");
+            run.WaitFor("tab4/label_freeNum: 3 / 3");
+            // The free coin dragged down shakes it (5 90: u8 4, u8 kind, u32 0): 500 money, a free shake used.
+            run.Do("drag UILoginAward.tab4/Texture_Free 0 -150");
+            Assert.Equal("040100000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_Message: 獲得金幣：500");
+            run.WaitFor("tab4/label_freeNum: 2 / 3");
+            // The cash coin: 20 cash for 1000 money; the next shake costs 40.
+            run.Do("drag UILoginAward.tab4/Texture_Money 0 -150");
+            Assert.Equal("110114000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_Message: 花費20元寶，獲得金幣：1000");
+            run.WaitFor("label_Cash: 70");
+            run.WaitFor("label_Money: 2,500");
+            run.WaitFor("tab4/label_GoldNum: 花費40元寶，獲得金幣：");
         }
     }
 
@@ -361,6 +444,44 @@ public class ShopsRewardsTests
             run.WaitFor("[UIGetItemBox]");
             run.WaitFor("itemWidget/label_Name: 青鋼刀");
             run.WaitFor("label_Cash: 50");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+
+            // Ten spins (82) cost 500: asked, confirmed, more than the role's cash; nothing bought.
+            run.Do("click UILittleMary.StartTen_OnClick sprite_StartTen");
+            Assert.Equal("0152", run.WaitReceived(5, 98));
+            run.WaitFor("label_Content: 是否花費500元寶轉十次？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitFor("label_Content: 元寶不足");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(2, run.Count("5 90"));
+
+            // A play effect from its dialog (22 33, effect 1 for 10 cash), which then bars ten spins; the dialog closes.
+            run.Do("click UILittleMary.EffectOpen_OnClick sprite_Effect");
+            run.WaitFor("mEffectDig/effectPriceLab0: 花費：10");
+            run.Do("click UILittleMary.StartEffect_OnClick mEffectDig/effect1");
+            run.WaitFor("label_Content: 是否花費10元寶開啟雙倍獎勵？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("01", run.WaitReceived(22, 33));
+            run.WaitFor("label_Message: 已開啟雙倍獎勵");
+            run.WaitFor("label_Cash: 40");
+            Assert.DoesNotContain("mEffectDig/effectPriceLab0", run.Screen);
+            run.Do("click UILittleMary.StartTen_OnClick sprite_StartTen");
+            run.WaitFor("label_Message: 使用玩法效果時不能轉十次");
+            run.Do("click UILittleMary.EffectOpen_OnClick sprite_Effect");
+            run.Do("click UILittleMary.EffectClose_OnClick mEffectDig/sprite_Close");
+            Assert.DoesNotContain("mEffectDig/effectPriceLab0", run.Screen);
+
+            // The prizes that the wheel may give, the help page; the wheel closed.
+            run.Do("click UILittleMary.ViewReward_OnClick sprite_ViewReward");
+            run.WaitFor("label_Title: 查看");
+            run.WaitFor("itemWidget(Clone)/label_Stack: 3000");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            run.Do("click UILittleMary.Help_OnClick sprite_Help");
+            run.WaitFor("[UITutorial]");
+            run.WaitFor("小瑪莉每次轉動都能獲得獎勵");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
+            run.Do("click UILittleMary.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UILittleMary]", run.Screen);
         }
     }
 
@@ -384,6 +505,8 @@ public class ShopsRewardsTests
             run.WaitFor("label_Message: 獲得250金幣");
             run.WaitFor("label_Cash: 80");
             run.WaitFor("tabPage0/label_Play: 拉下金幣：50元寶");
+            run.Do("click UIMoneyCome.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UIMoneyCome]", run.Screen);
         }
     }
 
@@ -406,6 +529,8 @@ public class ShopsRewardsTests
             run.WaitFor(row + "/label_Complete: 已領取");
             Assert.DoesNotContain(row + "/btn/label_Caption", run.Screen);
             run.WaitFor("label_Money: 1,500");
+            run.Do("click UILimitReward.Close_OnClick sprite_Close");
+            Assert.DoesNotContain("[UILimitReward]", run.Screen);
         }
     }
 }
@@ -428,6 +553,10 @@ public class ShopsScratchTests
             run.WaitFor("scratchRootObj/label_ResultMoney: 淬體丹 5");
             run.WaitFor("scratchRootObj/label_ResultInfo: 恭喜獲得");
             Assert.Equal("-", run.WaitReceived(22, 8));
+            // The card kept its size (UISpriteSwinger's textureSize) while it swung.
+            Assert.DoesNotContain("Widget Size not Match", run.Log);
+            run.Do("click UIScratch.OnExitButtonClick exitButton");
+            Assert.DoesNotContain("[UIScratch]", run.Screen);
         }
     }
 }
