@@ -274,11 +274,34 @@ public class PeopleTests
             run.WaitFor("label_DonateMax: 今日捐獻次數：1/2");
             run.WaitFor("label_Message: 捐獻成功");
             run.WaitFor("label_Money: 500");
+            // Gold is donated for cash (kind 11); done, its count is asked again (5 98 u8 1 u8 11).
+            run.Do("click UIGuild.DonateGold_OnClick GoldPlusWindow/sprite_DonateGold");
+            Assert.Equal(Hex((byte)11, (byte)1, (uint)20), run.WaitReceived(5, 90));
+            run.WaitReceived("5 98 010B");
+            run.WaitFor("label_Cash: 80");
             run.Do("click UIGuild.Mask_OnClick GoldPlusWindow/sprite_Close");
+
+            // The message board (21 34), newest first; a message sent (21 33) goes on top.
+            run.Do("click UIGuild.MessageBoard_OnClick TabGroup/tab0/sprite_MessageBoard");
+            run.WaitFor("messageItemController/Item0/Label_Content: 明晚八點攻城");
+            run.Do("type UIGuild.MessageBoardWindow/messageBoardInput 收到");
+            run.Do("click UIGuild.MessageBoardSend_OnClick MessageBoardWindow/sprite_Send");
+            Assert.Equal(Hex("收到"), run.WaitReceived(21, 33));
+            run.WaitFor("messageItemController/Item0/Label_Name: Hero(成員)");
+            run.Do("click UIGuild.Mask_OnClick MessageBoardWindow/sprite_Close");
+            Assert.DoesNotContain("messageItemController/", run.Screen);
 
             run.Do("click UIGuild.GuildLook_OnClick TabGroup/tab0/sprite_GuildLook");
             run.WaitFor("GuildApply/scrollView_Guild/Grid/Item0/Label_GuildName: 白虎堂");
             run.WaitFor("Item1/Label_GuildMemberNum: 3 / 20");
+            // A guild searched by name (21 10).
+            run.Do("click UIGuild.OpenQueryGuildWindow_OnClick GuildApply/sprite_QueryGuild");
+            run.Do("type UIGuild.queryGuildWindow/input_QueryGuildValue 白虎堂");
+            run.Do("click UIGuild.QueryGuild_OnClick queryGuildWindow/sprite_Query");
+            Assert.Equal(Hex("白虎堂"), run.WaitReceived(21, 10));
+            run.WaitFor("queryGuildWindow/label_QueryGuildBoss: WuSong");
+            run.Do("click UIGuild.CloseQueryGuildWindow_Onclick queryGuildWindow/sprite_Close");
+            Assert.DoesNotContain("queryGuildWindow/", run.Screen);
             run.Do("click UIGuild.Close_OnClick sprite_Close");
             run.WaitFor("TabGroup/tab0/label_GuildName: 青龍幫");
 
@@ -293,6 +316,9 @@ public class PeopleTests
             run.WaitFor("Page0/Item0/Label_GuildName: 白虎堂");
             run.WaitFor("Page0/Item1/Label_GuildName: 朱雀門");
             Assert.DoesNotContain("Page0/Item2/", run.Screen);
+            run.Do("click UIGuildActivity_RobTransport.NewHandBook_OnClick sprite_NewHandBook");
+            run.WaitFor("label_Title: 劫鏢");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
 
             // A robbed car is refused; the other shows its guard, and robbing it names car, guild and guard.
             run.Do("click UIGuildActivity_RobTransport.HourseCar_OnClick scrollView_Car/Grid/Page0/Item1/Sprite_HourseCar");
@@ -336,6 +362,79 @@ public class PeopleTests
             run.WaitFor("Grid/Item0/Label_GuildJob: 族長");
             run.WaitFor("label_BtnQuitGuild: 解散家族");
             run.WaitFor("label_Money: 10,000");
+
+            // Its boss edits the short description (21 7, in the notice window); a level-up that the guild's
+            // development does not reach is refused; the applications' tab takes ZhuQue in (21 3).
+            run.Do("click UIGuild.AnnceEdit_OnClick TabGroup/tab0/sprite_AnnceEdit");
+            run.WaitFor("AnncementWindow/label_WindowShortInfo: 鷹擊長空");
+            run.Do("click UIGuild.ShortDescribe_OnClick AnncementWindow/ShortInfoBtn");
+            run.Do("type UIInputBox.sprite_BG/input_Value 同舟共濟");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            Assert.Equal(Hex("同舟共濟"), run.WaitReceived(21, 7));
+            run.WaitFor("AnncementWindow/label_WindowShortInfo: 同舟共濟");
+            run.Do("click UIGuild.Mask_OnClick AnncementWindow/sprite_Close");
+            run.Do("click UIGuild.LvPluse_OnClick TabGroup/tab0/sprite_LvPluse");
+            run.Do("click UIGuild.GuildLvUp_OnClick LvPlusWindow/Button_LvPlus");
+            run.WaitFor("label_Message: 家族發展度不足");
+            run.Do("click UIGuild.Mask_OnClick LvPlusWindow/sprite_Close");
+            Assert.DoesNotContain("LvPlusWindow/", run.Screen);
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab3");
+            run.WaitFor("applyItemController/Item0/Label_Name: ZhuQue");
+            run.Do("click UIGuild.ButtonYes_OnClick TabGroup/tab3/scrollView_Apply/applyItemController/Item0/Button_Yes");
+            Assert.Equal(Hex((byte)1, (uint)2006), run.WaitReceived(21, 3));
+            run.WaitFor("label_Message: 已送出申請");
+            Assert.DoesNotContain("applyItemController/Item0/Label_Name", run.Screen);
+        }
+    }
+
+    // The activity tab's money car is sent for its price (5 90, kind 52, the car's index) and the cars refreshed for
+    // cash; the fire is lit for money and worshipped (21 61); the ground's war opens the guild war. The skill tab
+    // learns the guild skill 7001 (6 1). The help pages are the guild's.
+    [Fact]
+    public void GuildActivitiesAndSkillsAreTaken()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Menu("家族");
+            run.WaitFor("TabGroup/tab0/label_GuildName: 青龍幫");
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+            run.WaitFor("label_DonateCount: 今日運鏢次數：0/3");
+            run.Do("click UIGuild.Money_OnClick TabGroup/tab1/activityMoney/moneyButton0");
+            run.WaitFor("label_Content: 花費300金幣運一趟鏢：個人貢獻+50，家族資金+500");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)52, (byte)1, (uint)300, (uint)1, (uint)0), run.WaitReceived(5, 90));
+            run.WaitFor("label_DonateCount: 今日運鏢次數：1/3");
+            run.WaitFor("label_Message: 運鏢成功，家族資金增加了");
+            run.Do("click UIGuild.Refresh_OnClick TabGroup/tab1/activityMoney/sprite_Refresh");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)48, (byte)1, (uint)10), run.WaitReceived(5, 90));
+            run.WaitFor("label_Cash: 90");
+            run.Do("click UIGuild.New_OnClick sprite_New");
+            run.WaitFor("label_Title: 家族運鏢");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
+
+            run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab2");
+            run.WaitFor("label_FireUseButton: 點火（0/1）");
+            run.Do("click UIGuild.FireUse_OnClick TabGroup/tab1/activityFire/fireUseButton");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)49, (byte)1, (uint)200), run.WaitReceived(5, 90));
+            run.WaitFor("label_UseName: 點火者：Hero");
+            run.Do("click UIGuild.FireWorship_OnClick TabGroup/tab1/activityFire/fireWorshipButton");
+            run.WaitReceived(21, 61);
+            run.WaitFor("label_WorshipHint: 今天已經祭拜過了");
+
+            const string Skill = "TabGroup/tab2/scrollView_Skill/skillItemController/Item0/";
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab2");
+            run.WaitFor("TabGroup/tab2/Label_SkillName: 同心協力");
+            run.Do("click UIGuild.Skill_OnClick " + Skill + "Button_BG");
+            run.Do("click UIGuild.LearnSkill_OnClick " + Skill + "Button_LvUp");
+            Assert.Equal(Hex((ushort)7001, 0), run.WaitReceived(6, 1));
+            run.WaitFor("label_Message: 同心協力 升級成功");
+            run.WaitFor("TabGroup/tab2/Label_SkillLv: Lv : 1");
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+            run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab3");
+            run.Do("click UIGuild.GuildWar_OnClick TabGroup/tab1/activityGround/sprite_GuildWar");
+            run.WaitFor("[UIActivity_ArathiBasin]");
         }
     }
 
