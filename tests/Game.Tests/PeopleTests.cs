@@ -79,6 +79,11 @@ public class PeopleTests
             run.Do("click UICheckOtherPlayer.OnClick scrollView_Npc/scroll_npc/Cell0/Item");
             Assert.Equal(Hex((ushort)1, (byte)1, (uint)2001), run.WaitReceived(15, 1));
             run.WaitFor("label_Power: 戰力900");
+
+            // The friends sorted by name (SortName_OnClick): BaiLu, LinYi, MeiLing.
+            run.Do("click UISocial.SortName_OnClick friend/sprite_SortName");
+            run.WaitFor(FriendRow + "0/Label_Name: BaiLu");
+            run.WaitFor(FriendRow + "1/Label_Name: LinYi");
         }
     }
 
@@ -111,8 +116,8 @@ public class PeopleTests
     }
 
     // On a published server in open beta Social shows its gifts: what a friend's code brings (lucky bag 12007), the
-    // boxes for friends who used one's own code, and that code. A code must be six letters or digits; a good one is
-    // sent (12 3) and its rewards shown.
+    // boxes for friends who used one's own code, and that code. A code must be six letters or digits; one that is
+    // nobody's is sent (12 3) and refused; a good one is sent and its rewards shown.
     [Fact]
     public void AFriendsGiftCodeBringsHisGift()
     {
@@ -130,6 +135,12 @@ public class PeopleTests
             run.Do("type UISocial.gift/input_GiftCode LIN8");
             run.Do("click UISocial.SendGiftCode_OnClick gift/sprite_SendGiftCode");
             run.WaitFor("label_Message: 無效的序號");
+            run.Do("type UISocial.gift/input_GiftCode NOBODY");
+            run.Do("click UISocial.SendGiftCode_OnClick gift/sprite_SendGiftCode");
+            Assert.Equal(Hex((byte)0, "NOBODY"), run.WaitReceived(12, 3));
+            run.Do("wait 20");
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+            Assert.DoesNotContain("[UIGetItemBox]", run.Screen);
             run.Do("type UISocial.gift/input_GiftCode LINYI8");
             run.Do("click UISocial.SendGiftCode_OnClick gift/sprite_SendGiftCode");
             Assert.Equal(Hex((byte)0, "LINYI8"), run.WaitReceived(12, 3));
