@@ -258,6 +258,43 @@ public class PeopleTests
         }
     }
 
+    // World chat (level 10: smith) is confirmed and costs 100 money: the line (9 1, channel 1) comes back.
+    [Fact]
+    public void WorldChatTakesItsPriceAndShowsTheLine()
+    {
+        using (GameRun run = InTownAs("smith"))
+        {
+            run.Do("click UIMain.Chat_OnClick sprite_Chat");
+            run.WaitFor("[UIChat]");
+            run.Do("click UIChat.World_OnClick Tabs/sprite_World");
+            run.Do("type UIChat.sprite_InputBG/input_Message 大家好");
+            run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
+            run.WaitFor("[UICheckBox]");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)1, "大家好", false), run.WaitReceived(9, 1));
+            run.WaitFor("Item0/Label_Message: 大家好");
+            run.WaitFor("label_Money: 900");
+        }
+    }
+
+    // WuSong, no friend, stands in the town (50-login.txt's 4 12): a tap on him, at the point beside his name, opens
+    // the player hint, whose Info asks for him (15 1) and shows him.
+    [Fact]
+    public void APlayerInTheTownIsTappedAndLookedAt()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.WaitFor("(Player)_HUD/label_Name: WuSong @ ");
+            string at = Regex.Match(run.Screen, @"WuSong @ (\d+ \d+)").Groups[1].Value;
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick " + at);
+            run.WaitFor("[UIPlayerHint]");
+            run.WaitFor("label_Invite: 加為好友");
+            run.Do("click UIPlayerHint.Info_OnClick label_Info");
+            Assert.Equal(Hex((ushort)1, (byte)0, (uint)2005), run.WaitReceived(15, 1));
+            run.WaitFor("label_OtherPlayerLv: Lv.30");
+        }
+    }
+
     [Fact]
     public void GuildShowsItsMembersTheServersGuildsAndTheHorseCars()
     {
@@ -537,7 +574,12 @@ public class PeopleTests
             run.WaitFor("label_Description: 江湖中等級最高的高手");
             run.WaitFor("label_CurrentRank: 我的排名： ---");
             run.WaitFor("Winner0/label_WinnerInfo: 等級：30");
-            Assert.DoesNotContain("Winner1/", run.Screen);
+            run.WaitFor("Winner2/label_WinnerName: LinYi\n    本機伺服器");
+            // Its others (19 2, board 2).
+            run.Do("click UILeaderboard.Loser_OnClick sprite_WinnerBG/sprite_Loser");
+            Assert.Equal(Hex((byte)2, (byte)0), run.WaitReceived(19, 2));
+            run.WaitFor("scrollView_Loser/Grid/Item0/Label_Info: 等級：8");
+            Assert.DoesNotContain("scrollView_Loser/Grid/Item1/", run.Screen);
 
             // A group without an open board asks nothing.
             run.Do("click UILeaderboard.GroupTag3_OnClick Groups/sprite_GroupTag3");
@@ -583,6 +625,17 @@ public class PeopleTests
             run.WaitFor("label_Message: 新的客人上門了");
             run.WaitFor("Grid/Item0/Label_Function: 打賞");
             run.WaitFor("tab0/label_CustomGetNum: 今日招攬：1 / 3");
+            run.Do("wait 40");  // the wine guest's leaving (a tween of a second) takes no taps
+            // The money guest is tipped (18 14, guest 3): 300 money, and he leaves.
+            run.Do("click UIInn.Costom_Onclick tab0/scrollView_Custom/Grid/Item0/Button_BG");
+            Assert.Equal(Hex((byte)3), run.WaitReceived(18, 14));
+            run.WaitFor("label_Message: 金幣300");
+            // The friends' visits (18 25), in their window, closed again.
+            run.Do("click UIInn.FriendComeWindowOpen_OnClick tab0/OpenInMyInn/sprite_FriendCome");
+            run.WaitReceived(18, 25);
+            run.WaitFor("Item0/Label_Come: 3月4日　LinYi來客棧幫忙，發展度+20，金幣+100");
+            run.Do("click UIInn.FriendComeWindowClose_OnClick tab0/FriendComeWindow/sprite_Close");
+            Assert.DoesNotContain("Label_Come", run.Screen);
 
             // The book: the beauty he has met (star 2, feel 300 of the 600 to star 3), and her page.
             run.Do("click UIInn.Tab_OnClick Tabs/Tab1");
