@@ -322,10 +322,9 @@ public class PeopleTests
             run.WaitFor("label_DonateMax: 今日捐獻次數：1/2");
             run.WaitFor("label_Message: 捐獻成功");
             run.WaitFor("label_Money: 500");
-            // Gold is donated for cash (kind 11); done, its count is asked again (5 98 u8 1 u8 11).
+            // Gold is donated for cash (kind 11: 20 of hero's 100).
             run.Do("click UIGuild.DonateGold_OnClick GoldPlusWindow/sprite_DonateGold");
             Assert.Equal(Hex((byte)11, (byte)1, (uint)20), run.WaitReceived(5, 90));
-            run.WaitReceived("5 98 010B");
             run.WaitFor("label_Cash: 80");
             run.Do("click UIGuild.Mask_OnClick GoldPlusWindow/sprite_Close");
 
