@@ -80,6 +80,11 @@ public class PeopleTests
             run.Do("click UICheckOtherPlayer.OnClick scrollView_Npc/scroll_npc/Cell0/Item");
             Assert.Equal(Hex((ushort)1, (byte)1, (uint)2001), run.WaitReceived(15, 1));
             run.WaitFor("label_Power: 戰力900");
+
+            // The friends sorted by name (SortName_OnClick): BaiLu, LinYi, MeiLing.
+            run.Do("click UISocial.SortName_OnClick friend/sprite_SortName");
+            run.WaitFor(FriendRow + "0/Label_Name: BaiLu");
+            run.WaitFor(FriendRow + "1/Label_Name: LinYi");
         }
     }
 
@@ -112,8 +117,8 @@ public class PeopleTests
     }
 
     // On a published server in open beta Social shows its gifts: what a friend's code brings (lucky bag 12007), the
-    // boxes for friends who used one's own code, and that code. A code must be six letters or digits; a good one is
-    // sent (12 3) and its rewards shown.
+    // boxes for friends who used one's own code, and that code. A code must be six letters or digits; one that is
+    // nobody's is sent (12 3) and refused; a good one is sent and its rewards shown.
     [Fact]
     public void AFriendsGiftCodeBringsHisGift()
     {
@@ -131,6 +136,12 @@ public class PeopleTests
             run.Do("type UISocial.gift/input_GiftCode LIN8");
             run.Do("click UISocial.SendGiftCode_OnClick gift/sprite_SendGiftCode");
             run.WaitFor("label_Message: 無效的序號");
+            run.Do("type UISocial.gift/input_GiftCode NOBODY");
+            run.Do("click UISocial.SendGiftCode_OnClick gift/sprite_SendGiftCode");
+            Assert.Equal(Hex((byte)0, "NOBODY"), run.WaitReceived(12, 3));
+            run.Do("wait 20");
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+            Assert.DoesNotContain("[UIGetItemBox]", run.Screen);
             run.Do("type UISocial.gift/input_GiftCode LINYI8");
             run.Do("click UISocial.SendGiftCode_OnClick gift/sprite_SendGiftCode");
             Assert.Equal(Hex((byte)0, "LINYI8"), run.WaitReceived(12, 3));
@@ -248,6 +259,43 @@ public class PeopleTests
         }
     }
 
+    // World chat (level 10: smith) is confirmed and costs 100 money: the line (9 1, channel 1) comes back.
+    [Fact]
+    public void WorldChatTakesItsPriceAndShowsTheLine()
+    {
+        using (GameRun run = InTownAs("smith"))
+        {
+            run.Do("click UIMain.Chat_OnClick sprite_Chat");
+            run.WaitFor("[UIChat]");
+            run.Do("click UIChat.World_OnClick Tabs/sprite_World");
+            run.Do("type UIChat.sprite_InputBG/input_Message 大家好");
+            run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
+            run.WaitFor("[UICheckBox]");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)1, "大家好", false), run.WaitReceived(9, 1));
+            run.WaitFor("Item0/Label_Message: 大家好");
+            run.WaitFor("label_Money: 900");
+        }
+    }
+
+    // WuSong, no friend, stands in the town (50-login.txt's 4 12): a tap on him, at the point beside his name, opens
+    // the player hint, whose Info asks for him (15 1) and shows him.
+    [Fact]
+    public void APlayerInTheTownIsTappedAndLookedAt()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.WaitFor("(Player)_HUD/label_Name: WuSong @ ");
+            string at = Regex.Match(run.Screen, @"WuSong @ (\d+ \d+)").Groups[1].Value;
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick " + at);
+            run.WaitFor("[UIPlayerHint]");
+            run.WaitFor("label_Invite: 加為好友");
+            run.Do("click UIPlayerHint.Info_OnClick label_Info");
+            Assert.Equal(Hex((ushort)1, (byte)0, (uint)2005), run.WaitReceived(15, 1));
+            run.WaitFor("label_OtherPlayerLv: Lv.30");
+        }
+    }
+
     [Fact]
     public void GuildShowsItsMembersTheServersGuildsAndTheHorseCars()
     {
@@ -275,11 +323,33 @@ public class PeopleTests
             run.WaitFor("label_DonateMax: 今日捐獻次數：1/2");
             run.WaitFor("label_Message: 捐獻成功");
             run.WaitFor("label_Money: 500");
+            // Gold is donated for cash (kind 11: 20 of hero's 100).
+            run.Do("click UIGuild.DonateGold_OnClick GoldPlusWindow/sprite_DonateGold");
+            Assert.Equal(Hex((byte)11, (byte)1, (uint)20), run.WaitReceived(5, 90));
+            run.WaitFor("label_Cash: 80");
             run.Do("click UIGuild.Mask_OnClick GoldPlusWindow/sprite_Close");
+
+            // The message board (21 34), newest first; a message sent (21 33) goes on top.
+            run.Do("click UIGuild.MessageBoard_OnClick TabGroup/tab0/sprite_MessageBoard");
+            run.WaitFor("messageItemController/Item0/Label_Content: 明晚八點攻城");
+            run.Do("type UIGuild.MessageBoardWindow/messageBoardInput 收到");
+            run.Do("click UIGuild.MessageBoardSend_OnClick MessageBoardWindow/sprite_Send");
+            Assert.Equal(Hex("收到"), run.WaitReceived(21, 33));
+            run.WaitFor("messageItemController/Item0/Label_Name: Hero(成員)");
+            run.Do("click UIGuild.Mask_OnClick MessageBoardWindow/sprite_Close");
+            Assert.DoesNotContain("messageItemController/", run.Screen);
 
             run.Do("click UIGuild.GuildLook_OnClick TabGroup/tab0/sprite_GuildLook");
             run.WaitFor("GuildApply/scrollView_Guild/Grid/Item0/Label_GuildName: 白虎堂");
             run.WaitFor("Item1/Label_GuildMemberNum: 3 / 20");
+            // A guild searched by name (21 10).
+            run.Do("click UIGuild.OpenQueryGuildWindow_OnClick GuildApply/sprite_QueryGuild");
+            run.Do("type UIGuild.queryGuildWindow/input_QueryGuildValue 白虎堂");
+            run.Do("click UIGuild.QueryGuild_OnClick queryGuildWindow/sprite_Query");
+            Assert.Equal(Hex("白虎堂"), run.WaitReceived(21, 10));
+            run.WaitFor("queryGuildWindow/label_QueryGuildBoss: WuSong");
+            run.Do("click UIGuild.CloseQueryGuildWindow_Onclick queryGuildWindow/sprite_Close");
+            Assert.DoesNotContain("queryGuildWindow/", run.Screen);
             run.Do("click UIGuild.Close_OnClick sprite_Close");
             run.WaitFor("TabGroup/tab0/label_GuildName: 青龍幫");
 
@@ -294,6 +364,9 @@ public class PeopleTests
             run.WaitFor("Page0/Item0/Label_GuildName: 白虎堂");
             run.WaitFor("Page0/Item1/Label_GuildName: 朱雀門");
             Assert.DoesNotContain("Page0/Item2/", run.Screen);
+            run.Do("click UIGuildActivity_RobTransport.NewHandBook_OnClick sprite_NewHandBook");
+            run.WaitFor("label_Title: 劫鏢");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
 
             // A robbed car is refused; the other shows its guard, and robbing it names car, guild and guard.
             run.Do("click UIGuildActivity_RobTransport.HourseCar_OnClick scrollView_Car/Grid/Page0/Item1/Sprite_HourseCar");
@@ -337,6 +410,79 @@ public class PeopleTests
             run.WaitFor("Grid/Item0/Label_GuildJob: 族長");
             run.WaitFor("label_BtnQuitGuild: 解散家族");
             run.WaitFor("label_Money: 10,000");
+
+            // Its boss edits the short description (21 7, in the notice window); a level-up that the guild's
+            // development does not reach is refused; the applications' tab takes ZhuQue in (21 3).
+            run.Do("click UIGuild.AnnceEdit_OnClick TabGroup/tab0/sprite_AnnceEdit");
+            run.WaitFor("AnncementWindow/label_WindowShortInfo: 鷹擊長空");
+            run.Do("click UIGuild.ShortDescribe_OnClick AnncementWindow/ShortInfoBtn");
+            run.Do("type UIInputBox.sprite_BG/input_Value 同舟共濟");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            Assert.Equal(Hex("同舟共濟"), run.WaitReceived(21, 7));
+            run.WaitFor("AnncementWindow/label_WindowShortInfo: 同舟共濟");
+            run.Do("click UIGuild.Mask_OnClick AnncementWindow/sprite_Close");
+            run.Do("click UIGuild.LvPluse_OnClick TabGroup/tab0/sprite_LvPluse");
+            run.Do("click UIGuild.GuildLvUp_OnClick LvPlusWindow/Button_LvPlus");
+            run.WaitFor("label_Message: 家族發展度不足");
+            run.Do("click UIGuild.Mask_OnClick LvPlusWindow/sprite_Close");
+            Assert.DoesNotContain("LvPlusWindow/", run.Screen);
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab3");
+            run.WaitFor("applyItemController/Item0/Label_Name: ZhuQue");
+            run.Do("click UIGuild.ButtonYes_OnClick TabGroup/tab3/scrollView_Apply/applyItemController/Item0/Button_Yes");
+            Assert.Equal(Hex((byte)1, (uint)2006), run.WaitReceived(21, 3));
+            run.WaitFor("label_Message: 已送出申請");
+            Assert.DoesNotContain("applyItemController/Item0/Label_Name", run.Screen);
+        }
+    }
+
+    // The activity tab's money car is sent for its price (5 90, kind 52, the car's index) and the cars refreshed for
+    // cash; the fire is lit for money and worshipped (21 61); the ground's war opens the guild war. The skill tab
+    // learns the guild skill 7001 (6 1). The help pages are the guild's.
+    [Fact]
+    public void GuildActivitiesAndSkillsAreTaken()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Menu("家族");
+            run.WaitFor("TabGroup/tab0/label_GuildName: 青龍幫");
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+            run.WaitFor("label_DonateCount: 今日運鏢次數：0/3");
+            run.Do("click UIGuild.Money_OnClick TabGroup/tab1/activityMoney/moneyButton0");
+            run.WaitFor("label_Content: 花費300金幣運一趟鏢：個人貢獻+50，家族資金+500");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)52, (byte)1, (uint)300, (uint)1, (uint)0), run.WaitReceived(5, 90));
+            run.WaitFor("label_DonateCount: 今日運鏢次數：1/3");
+            run.WaitFor("label_Message: 運鏢成功，家族資金增加了");
+            run.Do("click UIGuild.Refresh_OnClick TabGroup/tab1/activityMoney/sprite_Refresh");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)48, (byte)1, (uint)10), run.WaitReceived(5, 90));
+            run.WaitFor("label_Cash: 90");
+            run.Do("click UIGuild.New_OnClick sprite_New");
+            run.WaitFor("label_Title: 家族運鏢");
+            run.Do("click UITutorial.Close_OnClick Sprite_Close");
+
+            run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab2");
+            run.WaitFor("label_FireUseButton: 點火（0/1）");
+            run.Do("click UIGuild.FireUse_OnClick TabGroup/tab1/activityFire/fireUseButton");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)49, (byte)1, (uint)200), run.WaitReceived(5, 90));
+            run.WaitFor("label_UseName: 點火者：Hero");
+            run.Do("click UIGuild.FireWorship_OnClick TabGroup/tab1/activityFire/fireWorshipButton");
+            run.WaitReceived(21, 61);
+            run.WaitFor("label_WorshipHint: 今天已經祭拜過了");
+
+            const string Skill = "TabGroup/tab2/scrollView_Skill/skillItemController/Item0/";
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab2");
+            run.WaitFor("TabGroup/tab2/Label_SkillName: 同心協力");
+            run.Do("click UIGuild.Skill_OnClick " + Skill + "Button_BG");
+            run.Do("click UIGuild.LearnSkill_OnClick " + Skill + "Button_LvUp");
+            Assert.Equal(Hex((ushort)7001, 0), run.WaitReceived(6, 1));
+            run.WaitFor("label_Message: 同心協力 升級成功");
+            run.WaitFor("TabGroup/tab2/Label_SkillLv: Lv : 1");
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+            run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab3");
+            run.Do("click UIGuild.GuildWar_OnClick TabGroup/tab1/activityGround/sprite_GuildWar");
+            run.WaitFor("[UIActivity_ArathiBasin]");
         }
     }
 
@@ -428,7 +574,12 @@ public class PeopleTests
             run.WaitFor("label_Description: 江湖中等級最高的高手");
             run.WaitFor("label_CurrentRank: 我的排名： ---");
             run.WaitFor("Winner0/label_WinnerInfo: 等級：30");
-            Assert.DoesNotContain("Winner1/", run.Screen);
+            run.WaitFor("Winner2/label_WinnerName: LinYi\n    本機伺服器");
+            // Its others (19 2, board 2).
+            run.Do("click UILeaderboard.Loser_OnClick sprite_WinnerBG/sprite_Loser");
+            Assert.Equal(Hex((byte)2, (byte)0), run.WaitReceived(19, 2));
+            run.WaitFor("scrollView_Loser/Grid/Item0/Label_Info: 等級：8");
+            Assert.DoesNotContain("scrollView_Loser/Grid/Item1/", run.Screen);
 
             // A group without an open board asks nothing.
             run.Do("click UILeaderboard.GroupTag3_OnClick Groups/sprite_GroupTag3");
@@ -474,6 +625,17 @@ public class PeopleTests
             run.WaitFor("label_Message: 新的客人上門了");
             run.WaitFor("Grid/Item0/Label_Function: 打賞");
             run.WaitFor("tab0/label_CustomGetNum: 今日招攬：1 / 3");
+            run.Do("wait 40");  // the wine guest's leaving (a tween of a second) takes no taps
+            // The money guest is tipped (18 14, guest 3): 300 money, and he leaves.
+            run.Do("click UIInn.Costom_Onclick tab0/scrollView_Custom/Grid/Item0/Button_BG");
+            Assert.Equal(Hex((byte)3), run.WaitReceived(18, 14));
+            run.WaitFor("label_Message: 金幣300");
+            // The friends' visits (18 25), in their window, closed again.
+            run.Do("click UIInn.FriendComeWindowOpen_OnClick tab0/OpenInMyInn/sprite_FriendCome");
+            run.WaitReceived(18, 25);
+            run.WaitFor("Item0/Label_Come: 3月4日　LinYi來客棧幫忙，發展度+20，金幣+100");
+            run.Do("click UIInn.FriendComeWindowClose_OnClick tab0/FriendComeWindow/sprite_Close");
+            Assert.DoesNotContain("Label_Come", run.Screen);
 
             // The book: the beauty he has met (star 2, feel 300 of the 600 to star 3), and her page.
             run.Do("click UIInn.Tab_OnClick Tabs/Tab1");
