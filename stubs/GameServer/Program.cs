@@ -114,8 +114,11 @@ namespace GameServer
         public List<Condition> conditions = new List<Condition>();
         public List<Reply> replies = new List<Reply>();
         public int line;
+        /// <summary>A command that the connection must have received before ("after MAIN SUB [at ...]"), or null.</summary>
+        public Entry after;
 
-        public bool Matches(byte main, byte sub, byte[] body)
+        /// <summary>Whether the entry answers this command, on a connection that received the earlier commands before.</summary>
+        public bool Matches(byte main, byte sub, byte[] body, List<(byte main, byte sub, byte[] body)> earlier)
         {
             if (connect || block != null || this.main != main || this.sub != sub)
                 return false;
@@ -124,7 +127,7 @@ namespace GameServer
                 if (!condition.Holds(body))
                     return false;
             }
-            return true;
+            return after == null || earlier.Exists(r => after.Matches(r.main, r.sub, r.body, earlier));
         }
     }
 
@@ -176,15 +179,22 @@ namespace GameServer
                             file.entries.Add(entry);
                             reply = null;
                             i = 3;
+                            Entry conditioned = entry;
                             while (i < tokens.Count)
                             {
+                                if (tokens[i] == "after" && entry.after == null)
+                                {
+                                    conditioned = entry.after = new Entry { main = ParseByte(tokens[i + 1]), sub = ParseByte(tokens[i + 2]) };
+                                    i += 3;
+                                    continue;
+                                }
                                 if (tokens[i] != "at")
                                     throw new FormatException("expected 'at', found '" + tokens[i] + "'");
                                 Condition condition = new Condition { offset = int.Parse(tokens[i + 1], CultureInfo.InvariantCulture) };
                                 MemoryStream value = new MemoryStream();
                                 i = WriteValue(tokens, i + 2, value);
                                 condition.value = value.ToArray();
-                                entry.conditions.Add(condition);
+                                conditioned.conditions.Add(condition);
                             }
                             break;
                         case "block":
@@ -381,10 +391,11 @@ namespace GameServer
             return entries.Find(e => e.connect);
         }
 
-        /// <summary>The first entry, in file order, that answers this command; null when none does.</summary>
-        public Entry Find(byte main, byte sub, byte[] body)
+        /// <summary>The first entry, in file order, that answers this command on a connection that received the earlier
+        /// commands before; null when none does.</summary>
+        public Entry Find(byte main, byte sub, byte[] body, List<(byte main, byte sub, byte[] body)> earlier)
         {
-            return entries.Find(e => e.Matches(main, sub, body));
+            return entries.Find(e => e.Matches(main, sub, body, earlier));
         }
     }
 
@@ -448,6 +459,7 @@ namespace GameServer
 
                     byte[] buffer = new byte[64 * 1024];
                     int count = 0;
+                    List<(byte main, byte sub, byte[] body)> earlier = new List<(byte main, byte sub, byte[] body)>();
                     while (true)
                     {
                         if (count == buffer.Length)
@@ -473,7 +485,8 @@ namespace GameServer
                             }
                             offset += used;
                             Console.WriteLine("recv " + main + " " + sub + " " + (body.Length == 0 ? "-" : Convert.ToHexString(body)));
-                            Entry entry = replies.Find(main, sub, body);
+                            Entry entry = replies.Find(main, sub, body, earlier);
+                            earlier.Add((main, sub, body));
                             if (entry != null)
                                 Send(stream, entry, id);
                         }

@@ -67,7 +67,7 @@ public class ActivitiesBTests
         }
     }
 
-    // With no plays left the start asks the price of one more (5 98, EUISell 3 Blows); at VIP 0, which may buy one a
+    // With no plays left the start asks the price of one more (5 98, EUISell 3 Blows); at VIP 1, which may buy two a
     // day (VipData_C), none bought yet: it is bought after its confirmation, and the play is there.
     [Fact]
     public void WarriorChallengeWithNoPlaysLeftBuysOneWithinTheVipLimit()

@@ -133,7 +133,7 @@ public class BattleTests
             run.WaitReceived("5 98 0101");
             run.WaitFor("label_Content: 是否花費50元寶購買體力？");
             run.WaitFor("sprite_BG/label_Title: 購買體力");
-            run.WaitFor("今日已購買次數：0/1");
+            run.WaitFor("今日已購買次數：0/2");
             Assert.Equal(0, run.Count("10 1"));
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitReceived("5 90 010132000000");

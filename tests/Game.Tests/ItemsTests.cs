@@ -529,7 +529,7 @@ public class ItemsTests
             run.WaitFor("label_Action: 強化成功");
             run.WaitFor("label_RequireMoneyNumber: 990/20");
 
-            // Ten times (the role is VIP 1 once UIWarrior has asked, 2 40; VipData_C flag 11): mode 2; the server
+            // Ten times (the role is VIP 1; VipData_C flag 11): mode 2; the server
             // managed three levels for 10, 20 and 30, which UIEnhanceResult lists.
             run.Do("click UIWarrior.EnhanceTen_OnClick panel_Enhance/sprite_EnhanceTen");
             Assert.Equal("02000000000600", run.WaitReceived(6, 21));

@@ -15,10 +15,10 @@ public class PeopleTests
     const string Beauty = "tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Panel_Info/";
     const string GuildRow = "GuildApply/scrollView_Guild/Grid/Item";
 
-    /// <summary>A run started to the town with that account (password secret1); entries answer before the reply files.</summary>
-    static GameRun InTownAs(string account, string entries = null)
+    /// <summary>A run started to the town with that account (password secret1).</summary>
+    static GameRun InTownAs(string account)
     {
-        return GameRun.InTown(entries: entries, account: account);
+        return GameRun.InTown(account: account);
     }
 
     static string Hex(params object[] values)
@@ -38,7 +38,7 @@ public class PeopleTests
             run.Menu("社交");
             run.WaitFor("[UISocial]");
             run.WaitFor(FriendRow + "0/Label_Name: BaiLu");
-            // 30 friends at VIP 1 (VipData_C), which the VIP info (2 40) gives once the town entry's price query is answered.
+            // 30 friends at the role's VIP 1 (VipData_C).
             run.WaitFor("friend/label_FriendLimit: 好友數量 2/30");
 
             run.Do("click UISocial.InviteYes_OnClick " + FriendRow + "0/Sprite_Yes");
@@ -379,13 +379,13 @@ public class PeopleTests
         }
     }
 
-    // Founder has no guild (this run's server says so: 21 0 answered u8 2) and 20000 money. The guild screen lists
+    // Founder has no guild (the server answers his 21 0 with u8 2) and 20000 money. The guild screen lists
     // the server's guilds; he applies to one (21 2), which bars founding, and takes it back (21 15); then he founds
     // his own (21 1: its name and short description), which opens with him its boss.
     [Fact]
     public void AGuildIsAppliedToAndFounded()
     {
-        using (GameRun run = InTownAs("founder", "on 21 0\n    send 21 0 u8 2\n"))
+        using (GameRun run = InTownAs("founder"))
         {
             run.Menu("家族");
             run.WaitFor(GuildRow + "0/Label_GuildName: 白虎堂");
