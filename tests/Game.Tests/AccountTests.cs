@@ -490,19 +490,24 @@ public class AccountNpcTalkTests
         }
     }
 
-    // A tap on an NPC, at the point that the screen shows beside his name, walks the role to him: the appraiser (at x
-    // -12) is on the screen, out of reach, once two taps on the ground have taken the role some 7 units left.
+    // Two taps on the ground take the role some 7 units left: the appraiser (at x -12) is on the screen, out of reach.
+    static void WalkTowardTheAppraiser(GameRun run)
+    {
+        run.WaitFor("_HUD/label_Name: Hero");
+        run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 100 240");
+        run.Do("wait 60");
+        run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 400 240");
+        run.Do("wait 60");
+        run.WaitFor("_HUD/label_Name: 鑑定師 @ ");
+    }
+
+    // A tap on an NPC, at the point that the screen shows beside his name, walks the role to him.
     [Fact]
     public void ATapOnAnNpcWalksTheRoleToHim()
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.WaitFor("_HUD/label_Name: Hero");
-            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 100 240");
-            run.Do("wait 60");
-            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 400 240");
-            run.Do("wait 60");
-            run.WaitFor("_HUD/label_Name: 鑑定師 @ ");
+            WalkTowardTheAppraiser(run);
             string at = Regex.Match(run.Screen, @"鑑定師 @ (\d+ \d+)").Groups[1].Value;
             Assert.DoesNotContain("[UIAppraiser]", run.Screen);
             run.Do("click UIJoystick.Joystick_OnClick widget_Joystick " + at);
@@ -517,12 +522,7 @@ public class AccountNpcTalkTests
     {
         using (GameRun run = GameRun.InTown())
         {
-            run.WaitFor("_HUD/label_Name: Hero");
-            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 100 240");
-            run.Do("wait 60");
-            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 400 240");
-            run.Do("wait 60");
-            run.WaitFor("_HUD/label_Name: 鑑定師 @ ");
+            WalkTowardTheAppraiser(run);
             Match at = Regex.Match(run.Screen, @"鑑定師 @ (\d+) (\d+)");
             run.Do("click UIJoystick.Joystick_OnClick widget_Joystick " + (int.Parse(at.Groups[1].Value) + 60) + " " + at.Groups[2].Value);
             run.Do("wait 60");
