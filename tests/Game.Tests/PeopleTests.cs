@@ -13,6 +13,7 @@ public class PeopleTests
 {
     const string FriendRow = "friend/scrollView_Friend/Grid/Item";
     const string Beauty = "tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Panel_Info/";
+    const string BeautyPoint = "tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Point";
     const string GuildRow = "GuildApply/scrollView_Guild/Grid/Item";
 
     /// <summary>A run started to the town with that account (password secret1).</summary>
@@ -637,14 +638,39 @@ public class PeopleTests
             run.Do("click UIInn.FriendComeWindowClose_OnClick tab0/FriendComeWindow/sprite_Close");
             Assert.DoesNotContain("Label_Come", run.Screen);
 
+            // The beauties' window: none of his has a skill of the inn's to place, so its button goes to the book.
+            run.Do("click UIInn.Beauty_OnClick tab0/OpenInMyInn/beautyButton");
+            run.WaitFor("EquipBeautyWindow/label_BeautyEquipButton: 前往圖鑑");
+            run.Do("click UIInn.BeautySlot_OnClick tab0/EquipBeautyWindow/scrollView_Slot/beautySlotController/Item0/Button_Slot1/Sprite_BG");
+            run.Do("click UIInn.EquipBeauty_OnClick tab0/EquipBeautyWindow/label_BeautyEquipButton");
             // The book: the beauty he has met (star 2, feel 300 of the 600 to star 3), and her page.
-            run.Do("click UIInn.Tab_OnClick Tabs/Tab1");
             run.WaitFor(Beauty + "Label_Name: 蘇小小");
             run.WaitFor(Beauty + "Label_Feel: 300 / 600");
             Assert.DoesNotContain(Beauty + "Label_NoGet", run.Screen);
-            run.Do("click UIInn.IllustratedNpc_OnClick tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Point");
+            run.Do("click UIInn.IllustratedNpc_OnClick " + BeautyPoint);
             run.WaitFor("functionTab0/lable_NpcDescription: 江南名妓，琴藝無雙。");
             run.WaitFor("functionTab0/label_NextStar: 3 / 20");
+            // A talk, free today (5 90: FreeBeautyTalk, kind, price 0, her id): her answer and her feel +5.
+            run.Do("click UIInn.IllustratedFunction_OnClick tab1/Other/FunctionButtonGroup/FunctionTab1");
+            run.Do("click UIInn.Talk_OnClick tab1/Other/functionTab1/scrollView_Talk/talkController/Item0/Button");
+            Assert.Equal(Hex((byte)5, (byte)1, 0u, 2902u, 0u), run.WaitReceived(5, 90));
+            run.WaitFor("label_Title: 蘇小小的回應");
+            run.WaitFor("label_Message: 蘇小小的好感+5");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            // The first gift, for 1000 money (confirmed), brings 3 kisses; a kiss given brings her charm.
+            run.Do("click UIInn.IllustratedFunction_OnClick tab1/Other/FunctionButtonGroup/FunctionTab2");
+            run.Do("click UIInn.SendGift_OnClcik tab1/Other/functionTab2/scrollView_Gift/giftController/Item0/Sprite_GiftBG");
+            run.WaitFor("label_Content: 是否花費1000金幣購買胭脂水粉送給蘇小小？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)50, (byte)1, 1000u, 2902u, 0u), run.WaitReceived(5, 90));
+            run.WaitFor("functionTab2/label_KissNum: 擁有香吻：8");
+            run.Do("click UIInn.KissUse_OnClick tab1/Other/functionTab2/sprite_KissUse");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal(Hex((ushort)2902, (ushort)1), run.WaitReceived(18, 3));
+            run.WaitFor("label_Message: 蘇小小的親密+10");
+            run.WaitFor("functionTab2/label_KissNum: 擁有香吻：4");
+            run.Do("click UIInn.Illustrated_OnClick tab1/Other/sprite_Illustrated");
+            Assert.DoesNotContain("functionTab2/", run.WaitFor(Beauty + "Label_Name: 蘇小小"));
             // The town's red dots read the black market's counts of his login (kind 21).
             Assert.DoesNotContain("KeyNotFoundException", run.Log);
         }
