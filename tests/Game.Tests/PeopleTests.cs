@@ -690,6 +690,12 @@ public class PeopleTests
             Assert.DoesNotContain("Tabs/Tab0/", run.Screen);
             Assert.DoesNotContain("tab0/", run.Screen);
             run.WaitFor(Beauty + "Label_NoGet: 未獲得");
+            // Her page tells where she is met (UIWarriorInfo on its sources).
+            run.Do("click UIInn.IllustratedNpc_OnClick " + BeautyPoint);
+            run.WaitFor("functionTab0/label_NpcGetMethod: 尚未結識蘇小小");
+            run.Do("click UIInn.WarriorSource_OnClick tab1/Other/functionTab0/label_NpcGetMethod");
+            run.WaitFor("[UIWarriorInfo]");
+            run.WaitFor("label_BigWarrionrName: 蘇小小");
         }
     }
 
