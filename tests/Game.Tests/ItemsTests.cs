@@ -61,14 +61,16 @@ public class ItemsTests
             run.WaitFor("gearItems5/label_Name: 青鋼刀");
             run.WaitFor("label_FightPoint: 戰力630");
 
-            // Selling one of the five 31042 (price 10) through UICountBox: 5 60 (1 entry: bag 1, slot 1, item, 1).
+            // Selling two of the five 31042 (price 10) through UICountBox: 5 60 (1 entry: bag 1, slot 1, item, 2).
             run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "淬體丹"));
             run.Do("click UIItemHint.Sell_OnClick " + WarriorsTests.Func(run, "出售"));
             run.WaitFor("sprite_BG/label_Content: 可獲得金幣：10");
+            run.Do("click UICountBox.Add_OnPress sprite_BG/sprite_AddBtn");
+            run.WaitFor("sprite_BG/label_Content: 可獲得金幣：20");
             run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
-            Assert.Equal("01010142790100", run.WaitReceived(5, 60));
-            run.WaitFor("label_Money: 1,010");
-            run.WaitFor(Cell(run, "淬體丹") + "/label_Stack: 4");
+            Assert.Equal("01010142790200", run.WaitReceived(5, 60));
+            run.WaitFor("label_Money: 1,020");
+            run.WaitFor(Cell(run, "淬體丹") + "/label_Stack: 3");
 
             // The worn knife's hint offers to take it off (5 56: warrior 0, npc 0, EGear 6, item 61003); it comes
             // back to the bag.
@@ -375,26 +377,39 @@ public class ItemsTests
             run.WaitFor("[UIComposite]");
             Assert.Equal("-", run.WaitReceived(6, 52));
 
-            // The composite tag fuses the bag's materials: 2 of 31042 and 100 money make a lucky bag (6 60:
-            // composite 1, once, 1 material: 31042 of bag 1 slot 1, 2).
+            // The composite tag fuses the bag's materials: 2 of 31042 and 100 money make a lucky bag. All at once, asked
+            // first: twice, as the five allow (6 60: composite 1, twice, 1 material: 31042 of bag 1 slot 1, 4); then
+            // the one left is too few for once.
             run.Do("click UIComposite.Tag_OnClick panel_Tag/mTagScroll/Tag2/Sprite_BG");
             run.WaitFor("mTitleLab: 合成融合");
             run.WaitFor("clipData0/stack: 5/2");
             run.WaitFor("mDemandLab: 1000/100");
-            run.Do("click UIComposite.DoComposite mCompositeP/sprite_Composite");
-            Assert.Equal("0100010142790101000200", run.WaitReceived(6, 60));
+            run.Do("click UIComposite.DoAllComposite mComAllObj/sprite_ComAll");
+            run.WaitFor("label_Content: 確定要合成2個如意福袋嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("0100020142790101000400", run.WaitReceived(6, 60));
             run.WaitFor("合成成功");
-            run.WaitFor("clipData0/stack: 3/2");
-            run.WaitFor("mDemandLab: 900/100");
+            run.WaitFor("mDemandLab: 800/100");
+            run.Do("click UIComposite.DoComposite mCompositeP/sprite_Composite");
+            run.WaitFor("label_Message: 材料不足");
 
-            // The items tag makes 體力丹 of pieces: the missing one (64001) is won by challenging npc 1
-            // (6 53 for the material, then 6 51: challenger 1, role 1, once, formation 0); UICompositeFightEnd
-            // shows the win.
+            // The items tag makes 體力丹 of pieces. With no peace (0 seconds left) its buy button shows: peace is bought
+            // (5 98 for EUISell 75, then 5 90) and the time left shown.
             run.Do("click UIComposite.Tag_OnClick panel_Tag/mTagScroll/Tag1/Sprite_BG");
             run.WaitFor("panel_Item/mItemScroll/Item0/Label_Name: 體力丹");
             run.WaitFor("clipData1/stack: 0");
+            run.WaitFor("mFightObj/mTimeLab: 目前沒有免戰保護");
+            run.Do("click UIComposite.AddPraceTime mFightObj/mAddFightTimeBtn");
+            Assert.Equal("014B", run.WaitReceived(5, 98));
+            run.WaitFor("label_Content: 是否花費元寶購買免戰保護？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("4B0114000000", run.WaitReceived(5, 90));
+            run.WaitFor("mFightObj/mTimeLab: 免戰剩餘 ");
             run.Do("click UIComposite.DoComposite mCompositeP/sprite_Composite");
             run.WaitFor("label_Message: 碎片不足，無法合成");
+
+            // The missing piece (64001) is won by challenging npc 1 (6 53 for the material, then 6 51: challenger 1,
+            // role 1, once, formation 0); UICompositeFightEnd shows the win.
             run.Do("click UIComposite.Clip_OnClick clipData1/go");
             Assert.Equal("01FA", run.WaitReceived(6, 53));
             run.WaitFor("Role0/Label_Name: 石敢當");
@@ -406,7 +421,24 @@ public class ItemsTests
             run.Do("click UIComposite.Clip_OnClick clipData1/go");
             run.WaitFor("Role0/Label_Name: 石敢當");
             run.Do("click UIComposite.ChallengeRole_OnClick mFight/panel_Challenge/scrollController_Challenge/Role0/Sprite_BG");
-            run.Do("click UIComposite.SendFight mFight/sprite_Fight");
+            // hero has no challenges left: the fight buys one first (5 98 for EUISell 74, then 5 90).
+            run.WaitFor("mFightLab2: 剩餘挑戰次數：0");
+            run.Do("click UIComposite.GoFight mFight/sprite_Fight");
+            Assert.Equal("014A", run.WaitReceived(5, 98));
+            run.WaitFor("label_Content: 是否花費10元寶購買一次挑戰次數？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("4A010A000000", run.WaitReceived(5, 90));
+            run.WaitFor("購買成功，挑戰次數增加了");
+            run.WaitFor("mFightLab2: 剩餘挑戰次數：1");
+            // Ten at once needs VIP 13 (hero is VIP 1): asked to go and pay, declined, nothing sent.
+            run.Do("click UIComposite.GoFightTen mFight/sprite_FightTen");
+            run.WaitFor("label_Content: 需要VIP13才能使用，是否前往儲值？");
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
+            Assert.DoesNotContain(run.Received, r => r.StartsWith("6 51 "));
+            // Once: 石敢當 is not one of the server's NPCs, so fighting him ends the peace, when confirmed.
+            run.Do("click UIComposite.GoFight mFight/sprite_Fight");
+            run.WaitFor("label_Content: 挑戰其他玩家會中斷你的免戰保護，確定要挑戰嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("01010000000101", run.WaitReceived(6, 51));
             run.WaitFor("[UICompositeFightEnd]");
             run.WaitFor("label_Result: 第1場挑戰勝利");
@@ -432,6 +464,12 @@ public class ItemsTests
             run.Do("click UIComposite.Help_OnClick sprite_Help");
             run.WaitFor("label_Content: 挑戰其他玩家或武將奪取碎片");
             run.Do("click UITutorial.Close_OnClick Sprite_Close");
+
+            // With both pieces held, 體力丹 is made (6 55: composite 2); its pieces are spent and it leaves the list.
+            run.Do("click UIComposite.DoComposite mCompositeP/sprite_Composite");
+            Assert.Equal("0200", run.WaitReceived(6, 55));
+            run.WaitFor("label_Message: 合成成功");
+            Assert.DoesNotContain("mItemScroll/Item0/Label_Name", run.Screen);
             run.Do("click UIComposite.CloseUI sprite_Close");
             Assert.DoesNotContain("[UIComposite]", run.Screen);
         }
