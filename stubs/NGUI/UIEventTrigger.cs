@@ -1,6 +1,7 @@
-// Stands in for NGUI: UIEventTrigger, which runs its EventDelegate lists when its object is clicked, pressed or
-// released. While they run, UIEventTrigger.current is the trigger; triggerInfo is the value that the screens
-// put on a trigger to know which item was tapped. The host fires a tap with OnClick (or OnPress).
+// Stands in for NGUI: UIEventTrigger, which runs its EventDelegate lists when its object is clicked, pressed,
+// released or has something dropped on it. While they run, UIEventTrigger.current is the trigger; triggerInfo is the
+// value that the screens put on a trigger to know which item was tapped. The host fires a tap with OnClick (or
+// OnPress), a finger's press and release with OnPress, and its drop with OnDrop.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,6 +15,7 @@ public class UIEventTrigger : MonoBehaviour
 	public List<EventDelegate> onPress = new List<EventDelegate>();
 	public List<EventDelegate> onRelease = new List<EventDelegate>();
 	public List<EventDelegate> onClick = new List<EventDelegate>();
+	public List<EventDelegate> onDrop = new List<EventDelegate>();
 
 	void Run(List<EventDelegate> list)
 	{
@@ -39,5 +41,11 @@ public class UIEventTrigger : MonoBehaviour
 	public void OnClick()
 	{
 		Run(onClick);
+	}
+
+	/// <summary>The object that was dragged here was let go over this one.</summary>
+	public void OnDrop(GameObject go)
+	{
+		Run(onDrop);
 	}
 }

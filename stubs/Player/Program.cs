@@ -13,7 +13,7 @@
 //   drag UIName.path dx dy      a finger drag of the draggable object (UIDragObject) at path under that UI: it
 //                               moves by dx, dy when its UIDragObject is enabled; on an object with none, a finger on
 //                               the screen (Input's touch) that begins on it, moves by dx, dy pixels over a few frames
-//                               and is lifted (see Drag)
+//                               and is lifted, with NGUI's press, release and drop (see Drag)
 //   location LAT LON            the phone's location is on, at these degrees (Input.location); `location off`
 //                               turns it off (a fix being taken then fails)
 //   wait N                      lets N frames pass
@@ -36,8 +36,10 @@ public static class Program
 	const int FingerMoveFrames = 10;
 
 	static Transform uiRoot;
-	// The finger's touch on each coming frame (Drag).
+	// The finger's touch on each coming frame (Drag), the object that it went down on and whether it moves.
 	static readonly System.Collections.Generic.Queue<Touch> finger = new System.Collections.Generic.Queue<Touch>();
+	static GameObject pressed;
+	static bool fingerMoves;
 
 	public static int Main(string[] args)
 	{
@@ -129,10 +131,14 @@ public static class Program
 		root.AddComponent<UIRoot>();
 		GameObject uiCamera = new GameObject("Camera");
 		uiCamera.transform.parent = root.transform;
-		// The UI is laid out in pixels of its root's size, the centre at the root: the camera shows that rectangle.
+		// The UI is laid out in pixels of its root's size, the centre at the root: the camera shows that rectangle, from
+		// 10 before the root to 10 past it, and the UI layer only (as NGUI makes its UI camera).
 		Camera camera2D = uiCamera.AddComponent<Camera>();
 		camera2D.orthographic = true;
 		camera2D.orthographicSize = root.GetComponent<UIRoot>().manualHeight * 0.5f;
+		camera2D.nearClipPlane = -10f;
+		camera2D.farClipPlane = 10f;
+		camera2D.cullingMask = 1 << LayerMask.NameToLayer("UI");
 		uiCamera.AddComponent<UICamera>();
 		root.AddComponent<UIs>();
 		uiRoot = root.transform;
@@ -209,11 +215,17 @@ public static class Program
 		}
 		catch (Exception e)
 		{
-			Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
-			Console.WriteLine("! " + inner.GetType().Name + ": " + inner.Message);
+			Report(e);
 		}
 		Console.Out.Flush();
 		return true;
+	}
+
+	/// <summary>What a command (or what it ran) threw, on a line starting with "!".</summary>
+	static void Report(Exception e)
+	{
+		Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+		Console.WriteLine("! " + inner.GetType().Name + ": " + inner.Message);
 	}
 
 	static void ShowScreen()
@@ -382,7 +394,8 @@ public static class Program
 	/// A drag of the object at path under the UI. One with a UIDragObject moves by dx, dy (when it is enabled). On
 	/// any other (refused when missing or hidden), a finger on the screen: Input reports a touch that begins at the
 	/// object's own screen point with the object under it (UICamera.hoveredObject), moves by dx, dy pixels over
-	/// FingerMoveFrames frames and ends on the next; the next command waits for it.
+	/// FingerMoveFrames frames and ends on the next; the next command waits for it. The object gets NGUI's press and
+	/// release as the finger goes down and is lifted (see MoveFinger).
 	/// </summary>
 	static void Drag(string rest, ref int framesToWait)
 	{
@@ -413,17 +426,39 @@ public static class Program
 		for (int i = 1; i <= FingerMoveFrames; i++)
 			finger.Enqueue(new Touch { position = start + move * ((float)i / FingerMoveFrames), phase = TouchPhase.Moved });
 		finger.Enqueue(new Touch { position = start + move, phase = TouchPhase.Ended });
-		UICamera.hoveredObject = target.gameObject;
+		UICamera.hoveredObject = pressed = target.gameObject;
+		fingerMoves = move != Vector2.zero;
 		framesToWait = finger.Count + FramesAfterCommand;
 	}
 
 	/// <summary>
 	/// Before each frame: the finger's touch of that frame; once it is lifted, no touch and nothing under the pointer.
+	/// As NGUI's UICamera does, the object that the finger went down on gets OnPress(true) then, and OnPress(false)
+	/// as it is lifted; a finger that moved is dropped on the object under it (UICamera.Raycast), which gets
+	/// OnDrop(the pressed object).
 	/// </summary>
 	static void MoveFinger()
 	{
 		if (finger.Count > 0)
-			EngineHost.SetTouches(finger.Dequeue());
+		{
+			Touch touch = finger.Dequeue();
+			EngineHost.SetTouches(touch);
+			try
+			{
+				if (touch.phase == TouchPhase.Began && pressed != null)
+					Send(pressed.transform, "OnPress", true);
+				else if (touch.phase == TouchPhase.Ended && pressed != null)
+				{
+					Send(pressed.transform, "OnPress", false);
+					if (fingerMoves && UICamera.Raycast(touch.position))
+						Send(UICamera.hoveredObject.transform, "OnDrop", pressed);
+				}
+			}
+			catch (Exception e)
+			{
+				Report(e);
+			}
+		}
 		else if (Input.touchCount > 0)
 		{
 			EngineHost.SetTouches();
