@@ -336,16 +336,25 @@ public class WarriorsTests
             run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillName: 旋風斬");
             run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 0");
 
+            // Its level-up button held down (a finger that stays on it): raised at once, then tried again every 0.3 s
+            // (refused: the server stand-in can't know the level) until it is let go.
             run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item1/Button_BG");
-            run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
+            run.Do("drag UISkill.panel_Skill/panel_SkillGrid/skillController/Item1/Button_LvUp 0 0");
             Assert.Equal("020000", run.WaitReceived(6, 1));
             run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 1");
+            run.Do("wait 30");
+            int raised = run.Count("6 1");
+            Assert.InRange(raised, 1, 2);
+            // Its icon (item 1 at -100 0) dragged onto the weapon tab's first hot key (at -150 -250): the knife's (1) keys.
+            run.Do("drag UISkill.panel_Skill/panel_SkillGrid/skillController/Item1/Sprite_Skill -50 -250");
+            Assert.Equal("010200000000000000", run.WaitReceived(6, 2));
+            run.WaitFor("Label_RoleSkill[0]: 旋風斬");
 
             // 破軍式 is learnt from level 5: refused at level 1, nothing sent.
             run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item2/Button_BG");
             run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
             run.WaitFor("label_Message: 等級不足，無法升級");
-            Assert.Single(run.Received, r => r.StartsWith("6 1 "));
+            Assert.Equal(raised, run.Count("6 1"));
 
             // The warriors' tab: 石敢當's seven skills (attack, backup, normal, three passives, the fly skill).
             run.Do("click UISkill.Tab_OnClick tabButton2");
