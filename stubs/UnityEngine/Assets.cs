@@ -49,7 +49,12 @@ namespace UnityEngine
 	{
 		Color32[] m_Pixels;
 
-		public Texture2D(int width, int height) { Resize(width, height); }
+		// A new texture starts as the engine fills it: light grey, partly transparent.
+		public Texture2D(int width, int height)
+		{
+			Resize(width, height);
+			for (int i = 0; i < m_Pixels.Length; i++) m_Pixels[i] = new Color32(205, 205, 205, 205);
+		}
 
 		public void SetPixel(int x, int y, Color color)
 		{

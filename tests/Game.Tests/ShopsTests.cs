@@ -549,7 +549,9 @@ public class ShopsScratchTests
             run.Do("click UIScratch.OnClickSwingingCard swingCardRootObj/swinger");
             run.WaitReceived(22, 6);
             run.WaitFor("scratchRootObj/label_ResultMoney: ？？？");
-            run.Do("click UIScratch.SkipToEnd scratchRootObj/autoScratchButton");
+            // The finger scratches the card clear (past 95% of its key boxes), which shows the prize.
+            foreach (string stroke in new[] { "-103 -67", "0 -67", "103 -67", "-103 0", "103 0", "-103 67", "0 67", "103 67" })
+                run.Do("drag UIScratch.scratchRootObj/scrachter " + stroke);
             run.WaitFor("scratchRootObj/label_ResultMoney: 淬體丹 5");
             run.WaitFor("scratchRootObj/label_ResultInfo: 恭喜獲得");
             Assert.Equal("-", run.WaitReceived(22, 8));
