@@ -272,6 +272,11 @@ public class ActivitiesATests
             run.WaitFor("label_Result: 三人競技");
             run.WaitFor("label_Content1: 三人競技落敗");
             run.WaitFor("label_Content2: 本隊積分3321");
+            // Back in the town, the list starts it again: in no team, the fighters gone with their panel.
+            run.Do("click UIActivityEnd.Close_OnClick Close");
+            run.WaitReceived(10, 9);
+            run.WaitFor("label_State: 尚未組隊");
+            Assert.DoesNotContain("Guan", run.Screen);
         }
     }
 
@@ -408,13 +413,25 @@ public class ActivitiesATests
             run.WaitFor("Label_RankNo: 最高連莊：3");
             run.WaitFor("Label_ContinuousCount: 1");
 
-            // While a yes is shown (a second), a throw is not taken.
+            // The streak kind shows no tags.
+            Assert.DoesNotContain("Group_TagPage", run.Screen);
+
+            // While a yes is shown (a second, in which the count's tween ends), a throw is not taken.
             run.Do("click UIActivity_DropCup.DoDropCup Cups");
             Assert.Equal(0, run.Count("22 3"));
             run.Do("wait 90");
-            // The donation box shows its panel while the streak is on; closed, the cups go on.
+            // The donation box shows its panel while the streak is on: a donation of money (10 MeritMoneyDonate,
+            // kind 2, 100), then of gold (9, 10 cash), each raising the yes's chance; closed, the cups go on.
             run.Do("click UIActivity_DropCup.UseDonationBox Box");
             run.WaitFor("Panel_BoxInfo/Label_BoxInfoRemainNum: 剩餘捐獻次數：3");
+            run.Do("click UIActivity_DropCup.DoDonationSilver Panel_BoxInfo/DonationSilver");
+            Assert.Equal("0A0264000000", run.WaitReceived(5, 90));
+            run.WaitFor("Label_BoxInfoAddMessage: 已捐獻一次，聖筊機率提升10%");
+            run.WaitFor("Label_BoxInfoRemainNum: 剩餘捐獻次數：2");
+            run.Do("click UIActivity_DropCup.DoDonationGlod Panel_BoxInfo/DonationGold");
+            Assert.Equal("09010A000000", run.WaitReceived(5, 90));
+            run.WaitFor("Label_BoxInfoAddMessage: 已捐獻兩次，聖筊機率提升20%");
+            run.WaitFor("Label_BoxMessage: 聖筊機率提升20%");
             run.Do("click UIActivity_DropCup.CloseBoxInfo_OnClick Panel_BoxInfo/CloseBoxInfo");
             Assert.DoesNotContain("Panel_BoxInfo/", run.Screen);
             // A no ends the streak: the prize is asked for and shown.
@@ -429,6 +446,13 @@ public class ActivitiesATests
             // The day's one play is used: the list shows no dot on it any more; a throw sends nothing.
             run.Do("click UIActivity_DropCup.DoDropCup Cups");
             run.WaitCount("22 3", 1);
+            // The box offers another game, bought (67 BuyDropCupTimes, 20 cash, the activity): a new streak.
+            run.Do("click UIActivity_DropCup.UseDonationBox Box");
+            run.WaitFor("label_Content: 是否再玩一次？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("430114000000210C000000000000", run.WaitReceived(5, 90));
+            run.WaitFor("Label_ContinuousCount: 0");
+            run.WaitFor("Label_BoxMessage: 搖一搖手機或點擊擲筊");
             run.Do("click UIActivity_DropCup.Close_OnClick Close");
             run.Do("click UIActivity.Activity_OnClick " + Item(run, List, "求籤") + "/Sprite_BG");
             Assert.DoesNotContain(Item(run, List, "擲筊問神") + "/Sprite_RedDot", run.Screen);
@@ -446,6 +470,13 @@ public class ActivitiesATests
             Assert.Equal("260C", Start(run, "趣味", "擲筊集福", 20, 2));
             run.WaitFor("Label_RankNo: 最高積分：12");
             run.WaitFor("Label_EndGameText: 剩餘3次");
+            run.WaitFor("Group_TagPage/Sprite_TagGame/Label_TagGame: 擲筊");
+            // The box raises the yes's chance to 100% for gold (70 BuyDropCup100Percent, 30 cash, the activity).
+            run.Do("click UIActivity_DropCup.UseDonationBox Box");
+            run.WaitFor("label_Content: 是否花費元寶將聖筊機率提升至100%？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("46011E000000260C000000000000", run.WaitReceived(5, 90));
+            run.WaitFor("Label_BoxMessage: 聖筊機率已提升");
             run.Do("click UIActivity_DropCup.DoTagExplain_OnClick Group_TagPage/Sprite_TagExplain");
             run.WaitFor("Label_TagMessage: 1. 每次擲筊依結果獲得積分");
             run.Do("click UIActivity_DropCup.DoTagPrize_OnClick Group_TagPage/Sprite_TagPrize");

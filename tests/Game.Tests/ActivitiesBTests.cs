@@ -345,6 +345,11 @@ on 24 11
             string room = "gameObject_Room/panel_Room/scrollController/Item0/";
             run.WaitFor(room + "Label_OwnerName: Lin");
             run.WaitFor(room + "Player1/Label_Level: Lv.5");
+            // The room number typed lists only that room: there is no room 8, room 7 is Lin's.
+            run.Do("type UIActivity_PVPRoom.gameObject_Room/input_RoomId 8");
+            Assert.DoesNotContain("Label_OwnerName", run.Screen);
+            run.Do("type UIActivity_PVPRoom.gameObject_Room/input_RoomId 7");
+            run.WaitFor(room + "Label_OwnerName: Lin");
 
             // Joining needs a room chosen; room 7 is full.
             run.Do("click UIActivity_PVPRoom.Join_OnClick Join");
