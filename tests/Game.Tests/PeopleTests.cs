@@ -7,14 +7,15 @@ using Xunit;
 // Jobs 25-30 (friends, chat, guild, leaderboard, inn, plants), run as a player runs them, and the rules they
 // rest on. The replies are stubs/GameServer/replies/25-people.txt: hero has friends LinYi and MeiLing,
 // ZhaoYun on his black list and BaiLu's invitation; he is a member of LinYi's guild 青龍幫 (from his login on);
-// "innkeeper" is a level-32 role with an inn, "founder" a role with no guild and 20000 money, "gifter" a role on
-// a published server in open beta.
+// "innkeeper" is a level-32 role with an inn and two guild missions (a member of 青龍幫 too), "founder" a role with
+// no guild and 20000 money, "gifter" a role on a published server in open beta.
 public class PeopleTests
 {
     const string FriendRow = "friend/scrollView_Friend/Grid/Item";
     const string Beauty = "tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Panel_Info/";
     const string BeautyPoint = "tab1/Illustrated/scrollView_Beauty/beautyItemController/Page0/0/Point";
     const string GuildRow = "GuildApply/scrollView_Guild/Grid/Item";
+    const string Goods = "panel_MallItem/scrollController_MallItem/Page0/Item";
 
     /// <summary>A run started to the town with that account (password secret1).</summary>
     static GameRun InTownAs(string account)
@@ -314,6 +315,12 @@ public class PeopleTests
             // A plain member may leave, and the applications' tab is the bosses'.
             run.WaitFor("label_BtnQuitGuild: 退出家族");
             Assert.DoesNotContain("Tabs/Tab3/", run.Screen);
+            // His notice button views the notice (the window's edit buttons are the bosses'): nothing to type or send.
+            run.WaitFor("sprite_Anncement/label_Anncement: 查看公告");
+            run.Do("click UIGuild.AnnceEdit_OnClick TabGroup/tab0/sprite_Anncement");
+            run.WaitFor("AnncementWindow/label_WindowAnnce: 每晚八點集合");
+            Assert.DoesNotContain("[UIInputBox]", run.Screen);
+            run.Do("click UIGuild.Mask_OnClick AnncementWindow/sprite_Close");
 
             // A donation of money: the window asks the prices and today's count (UISellData_C 11, 12), then pays 500.
             run.Do("click UIGuild.GoldPluse_OnClick TabGroup/tab0/sprite_GoldPluse");
@@ -377,12 +384,19 @@ public class PeopleTests
             run.WaitFor("protectPeopleWindow/label_GuildLv: 家族等級：2");
             run.Do("click UIGuildActivity_RobTransport.RobHourseCar_OnClick protectPeopleWindow/sprite_Rob");
             Assert.Equal(Hex((ushort)2701, (byte)0, (byte)1, (uint)3002, (uint)2005, (byte)1), run.WaitReceived(20, 1));
+            // The fight on the road (stage 2701) is won; leaving it goes back to the town and the horse cars.
+            run.WaitFor("[UIActivityEnd]");
+            run.WaitFor("label_Content1: 劫鏢成功可獲得：家族資金500、個人貢獻50");
+            run.Do("click UIActivityEnd.Close_OnClick Close");
+            run.WaitReceived(10, 9);
+            run.WaitFor("[UIGuildActivity_RobTransport]");
         }
     }
 
     // Founder has no guild (the server answers his 21 0 with u8 2) and 20000 money. The guild screen lists
     // the server's guilds; he applies to one (21 2), which bars founding, and takes it back (21 15); then he founds
-    // his own (21 1: its name and short description), which opens with him its boss.
+    // his own (21 1: its name and short description), which opens with him its boss, and is his when the screen asks
+    // again (21 0), with a member whom he makes second boss (21 11) and kicks (21 8). His bag takes what he buys.
     [Fact]
     public void AGuildIsAppliedToAndFounded()
     {
@@ -411,10 +425,29 @@ public class PeopleTests
             run.WaitFor("Grid/Item0/Label_GuildJob: 族長");
             run.WaitFor("label_BtnQuitGuild: 解散家族");
             run.WaitFor("label_Money: 10,000");
+            Assert.DoesNotContain("scrollView_Member/Grid/Item1/Label_Name", run.Screen);
+
+            // Opened again, the guild's query (21 0) brings a member, ZhuQue (member 2), whose hint offers the boss's
+            // career change (21 11) and kick (21 8, confirmed).
+            run.Do("click UIGuild.Close_OnClick sprite_Close");
+            run.Menu("家族");
+            run.WaitReceived(21, 0);
+            run.WaitFor("Grid/Item1/Label_Name: ZhuQue");
+            run.Do("click UIGuild.Menber_OnClick TabGroup/tab0/scrollView_Member/Grid/Item1/SpriteBG");
+            run.Do("click UIPlayerHint.Appointment_OnClick label_Appointment");
+            Assert.Equal(Hex((byte)2, (byte)2, (uint)2006), run.WaitReceived(21, 11));
+            run.WaitFor("Grid/Item1/Label_GuildJob: 副族長");
+            run.Do("click UIGuild.Menber_OnClick TabGroup/tab0/scrollView_Member/Grid/Item1/SpriteBG");
+            run.Do("click UIPlayerHint.Kick_OnClick label_Kick");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)2, (uint)2006), run.WaitReceived(21, 8));
+            run.WaitFor("label_Message: 已將成員踢出家族");
+            run.WaitFor("label_GuildMenber: 1 / 20");
 
             // Its boss edits the short description (21 7, in the notice window); a level-up that the guild's
             // development does not reach is refused; the applications' tab takes ZhuQue in (21 3).
-            run.Do("click UIGuild.AnnceEdit_OnClick TabGroup/tab0/sprite_AnnceEdit");
+            run.WaitFor("sprite_Anncement/label_Anncement: 編輯公告");
+            run.Do("click UIGuild.AnnceEdit_OnClick TabGroup/tab0/sprite_Anncement");
             run.WaitFor("AnncementWindow/label_WindowShortInfo: 鷹擊長空");
             run.Do("click UIGuild.ShortDescribe_OnClick AnncementWindow/ShortInfoBtn");
             run.Do("type UIInputBox.sprite_BG/input_Value 同舟共濟");
@@ -433,12 +466,20 @@ public class PeopleTests
             Assert.Equal(Hex((byte)1, (uint)2006), run.WaitReceived(21, 3));
             run.WaitFor("label_Message: 已送出申請");
             Assert.DoesNotContain("applyItemController/Item0/Label_Name", run.Screen);
+
+            // His bag (40 slots, empty) has room for what he buys: the store's goods 1 is asked for (5 80).
+            run.Do("click UIGuild.Close_OnClick sprite_Close");
+            run.Do(GameRun.Menu(EUIFunction.Store));
+            run.WaitFor(Goods + "/item/label_Name: 淬體丹");
+            run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal(Hex((ushort)1, (ushort)1, (byte)2, 100u, (byte)0), run.WaitReceived(5, 80));
         }
     }
 
     // The activity tab's money car is sent for its price (5 90, kind 52, the car's index) and the cars refreshed for
     // cash; the fire is lit for money and worshipped (21 61); the ground's war opens the guild war. The skill tab
-    // learns the guild skill 7001 (6 1). The help pages are the guild's.
+    // learns the guild skill 7001 (6 1) for 50 of his 100 guild contribution. The help pages are the guild's.
     [Fact]
     public void GuildActivitiesAndSkillsAreTaken()
     {
@@ -475,15 +516,58 @@ public class PeopleTests
             const string Skill = "TabGroup/tab2/scrollView_Skill/skillItemController/Item0/";
             run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab2");
             run.WaitFor("TabGroup/tab2/Label_SkillName: 同心協力");
+            run.WaitFor("TabGroup/tab2/Label_NeedContribute:  / 50");
             run.Do("click UIGuild.Skill_OnClick " + Skill + "Button_BG");
             run.Do("click UIGuild.LearnSkill_OnClick " + Skill + "Button_LvUp");
             Assert.Equal(Hex((ushort)7001, 0), run.WaitReceived(6, 1));
             run.WaitFor("label_Message: 同心協力 升級成功");
             run.WaitFor("TabGroup/tab2/Label_SkillLv: Lv : 1");
+            run.WaitFor("TabGroup/tab2/Label_HaveContribute: 50");
+            run.WaitFor("TabGroup/tab2/Label_NeedContribute:  / 100");
             run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
             run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab3");
             run.Do("click UIGuild.GuildWar_OnClick TabGroup/tab1/activityGround/sprite_GuildWar");
             run.WaitFor("[UIActivity_ArathiBasin]");
+        }
+    }
+
+    // A member of level 23 (innkeeper, in hero's guild with its 100 guild contribution): the guild's store opens the
+    // exchange's guild page, whose five 淬體丹 cost 50 of the contribution (5 80); the guild's missions open UIMission's
+    // guild tab on the two missions of his town entry: one is taken (11 2), done at once, and handed in to the
+    // master in the town (11 1) for its reward.
+    [Fact]
+    public void AGuildMemberOfLevel23BuysInTheGuildStoreAndTakesGuildMissions()
+    {
+        const string Mission = "sprite_TitleBG/scrollView_Mission/scrollController/Item";
+        using (GameRun run = InTownAs("innkeeper"))
+        {
+            run.Menu("家族");
+            run.WaitFor("TabGroup/tab0/label_GuildName: 青龍幫");
+            run.Do("click UIGuild.GuildStore_OnClick TabGroup/tab0/sprite_GuildStore");
+            run.WaitFor("label_Tip: 以家族貢獻兌換道具。");
+            run.WaitFor("label_MyCash: 100");
+            run.WaitFor(Goods + "/item/label_Name: 淬體丹");
+            run.Do("click UIExchange.Exchange_OnClick " + Goods + "/sprite_Buy");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal(Hex((ushort)27, (ushort)1, (byte)4, 50u, (byte)0), run.WaitReceived(5, 80));
+            run.WaitFor("label_MyCash: 50");
+            run.Do("click UIExchange.Close_OnClick sprite_Close");
+
+            run.Do("click UIGuild.GuildMission_OnClick TabGroup/tab0/sprite_GuildMission");
+            run.WaitFor(Mission + "0/Label_Name: 家族巡邏");
+            run.WaitFor(Mission + "1/Label_Name: 家族送信");
+            run.Do("click UIMission.MissionGo_OnClick " + Mission + "0/Sprite_Go");
+            Assert.Equal(Hex((byte)2, (byte)1, (ushort)2001), run.WaitReceived(11, 2));
+            run.WaitFor(Mission + "0/Label_Name: 家族送信");
+            run.Do("click UIMission.Close_OnClick Sprite_Close");
+            run.Do("click UIGuild.Close_OnClick sprite_Close");
+            run.WaitFor("(Npc)_HUD/label_Name: 師父 @ ");
+            string at = Regex.Match(run.Screen, @"師父 @ (\d+ \d+)").Groups[1].Value;
+            run.Do("click UIJoystick.Joystick_OnClick widget_Joystick " + at);
+            Assert.Equal(Hex((byte)2, (byte)1, (ushort)2001), run.WaitReceived(11, 1));
+            run.WaitFor("label_Message: 完成任務：家族巡邏");
+            run.WaitFor("itemWidget/label_Stack: 1000");
+            run.WaitFor("label_Money: 6,000");
         }
     }
 
@@ -638,11 +722,22 @@ public class PeopleTests
             run.Do("click UIInn.FriendComeWindowClose_OnClick tab0/FriendComeWindow/sprite_Close");
             Assert.DoesNotContain("Label_Come", run.Screen);
 
-            // The beauties' window: none of his has a skill of the inn's to place, so its button goes to the book.
+            // The beauties' window: 蘇小小's skill is the inn's (the hot springs' takings), so she is placed in slot 1
+            // (18 21: her id, the slot) and taken off again (18 22).
+            const string Slot1 = "tab0/EquipBeautyWindow/scrollView_Slot/beautySlotController/Item0/Button_Slot1/Sprite_BG";
             run.Do("click UIInn.Beauty_OnClick tab0/OpenInMyInn/beautyButton");
-            run.WaitFor("EquipBeautyWindow/label_BeautyEquipButton: 前往圖鑑");
-            run.Do("click UIInn.BeautySlot_OnClick tab0/EquipBeautyWindow/scrollView_Slot/beautySlotController/Item0/Button_Slot1/Sprite_BG");
+            run.WaitFor("EquipBeautyWindow/label_BeautyName: 蘇小小");
+            run.WaitFor("EquipBeautyWindow/label_BeautySkillEffect: 溫泉收益10.0%");
+            run.WaitFor("EquipBeautyWindow/label_BeautyEquipButton: 安排");
+            run.Do("click UIInn.BeautySlot_OnClick " + Slot1);
             run.Do("click UIInn.EquipBeauty_OnClick tab0/EquipBeautyWindow/label_BeautyEquipButton");
+            Assert.Equal(Hex((ushort)2902, (byte)1), run.WaitReceived(18, 21));
+            run.WaitFor("EquipBeautyWindow/label_BeautyEquipButton: 撤下");
+            run.Do("click UIInn.EquipBeauty_OnClick tab0/EquipBeautyWindow/label_BeautyEquipButton");
+            Assert.Equal(Hex((ushort)2902, (byte)1), run.WaitReceived(18, 22));
+            run.WaitFor("EquipBeautyWindow/label_BeautyEquipButton: 安排");
+            run.Do("click UIInn.EquipBeautyWindowClose_OnClick tab0/EquipBeautyWindow/sprite_Close");
+            run.Do("click UIInn.Tab_OnClick Tabs/Tab1");
             // The book: the beauty he has met (star 2, feel 300 of the 600 to star 3), and her page.
             run.WaitFor(Beauty + "Label_Name: 蘇小小");
             run.WaitFor(Beauty + "Label_Feel: 300 / 600");
