@@ -171,6 +171,13 @@ public class WarriorsTests
         {
             const string bag = "panel_Bag/scrollController_Bag/Page0/";
             const string warriors = "panel_Warrior/scrollController_Warrior/";
+            // 燕北飛 (npc 3, level 1) hired first.
+            run.Menu("武將");
+            run.WaitFor("[UIDeploy]");
+            run.Do("click UIDeploy.Hire_OnClick " + Item(run, "scrollView_Warrior/scrollController_Warrior/", "Label_Name", "[dcb42d]燕北飛[-]") + "/Sprite_Hire");
+            run.WaitFor("[UINewWarrior]");
+            run.Do("click UINewWarrior.Exit_OnClick sprite_Exit");
+            run.Do("click UIDeploy.Close_OnClick Close");
             run.Do("click UIMain.Career_OnClick sprite_Career");
             run.WaitFor("[UIWarrior]");
             run.Do("click UIWarrior.BagTag_OnClick sprite_BagTag");
@@ -187,6 +194,11 @@ public class WarriorsTests
             run.Do("click UIPassPowerMed.Confirm_OnClick group_Select/sprite_Confirm");
             run.WaitFor("label_Message: 傳功武將的等級過高");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("6 31 "));
+            // 燕北飛 (level 1) may: sent (npc 3 for npc 2), the server refuses it.
+            run.Do("click UIPassPowerMed.Warrior_OnClick " + Item(run, "panel_WarriorSource/scrollController_Warrior/", "Label_Name", "[dcb42d]燕北飛[-]") + "/Sprite_BG");
+            run.Do("click UIPassPowerMed.Confirm_OnClick group_Select/sprite_Confirm");
+            Assert.Equal("0101005679010A03000200", run.WaitReceived(6, 31));
+            run.WaitFor("label_Message: 目前無法對此武將使用此道具");
             run.Do("click UIPassPowerMed.Cancel_OnClick sprite_Cancel");
 
             // 柳如煙 (level 1) may take 石敢當's (level 10: up to 8).
