@@ -408,6 +408,15 @@ public class WarriorsTests
             run.Do("click UIItemHint.Equip_OnClick " + Func(run, "裝備"));
             Assert.Equal("993A0B", run.WaitReceived(5, 57));
             run.WaitFor("label_ShowCashClothes: 目前時裝：錦衣");
+            // Taken off (EGear 11), then 青衫 tried on again: its model (the MODEL bundle's body BODY_21002_slot) is made.
+            run.Do("click UIWardrobe.Item_OnClick " + Item(run, "panel_Bag/scrollController_ShowBag/Page0/", "label_Name", "錦衣"));
+            run.Do("click UIItemHint.OffEquip_OnClick " + Func(run, "卸下"));
+            Assert.Equal("0B", run.WaitReceived(5, 58));
+            run.WaitFor("label_ShowCashClothes: 目前時裝：無");
+            run.Do("click UIWardrobe.Item_OnClick " + Item(run, "panel_Bag/scrollController_ShowBag/Page0/", "label_Name", "青衫"));
+            run.Do("click UIItemHint.TryOn_OnClick " + Func(run, "試穿"));
+            run.WaitFor("item_CashClothes/label_Name: 青衫");
+            Assert.DoesNotContain("CombineManager", run.Log);
             run.Do("click UIWardrobe.Reward_OnClick tag_ReWard");
             run.WaitFor("scrollController_Reward/Row0/Item/Label_Title: 收集1件時裝");
             run.Do("click UIWardrobe.Close_OnClick sprite_Close");
