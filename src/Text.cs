@@ -10,7 +10,6 @@ public static class Text
 	/// </summary>
 	public static class Key
 	{
-		public const uint Mission_NoSpace = 164;
 		public const uint Common_Sure = 801;
 		public const uint Common_Cancel = 802;
 		public const uint Activity_Achieve = 39701;
@@ -39,6 +38,7 @@ public static class Text
 		public const uint Mission_NoMissionDone = 39724;
 		public const uint Mission_Rewawd = 39725;
 		public const uint Mission_VIPHint = 39726;
+		public const uint Mission_NoSpace = 39727;
 		public const uint Role_VipError = 50628;
 		public const uint Common_Charge = 52204;
 		public const uint Consume_VIPEnable = 52207;
