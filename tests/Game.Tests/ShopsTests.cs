@@ -246,6 +246,11 @@ public class ShopsTests
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("04" + "02" + "0108" + "4279" + "0100" + "0101" + "4279" + "0100", run.WaitReceived(20, 55));
             run.WaitFor("changeController3/lotteryText: 已兌換1/2");
+            // Its counts asked for again (the plus): answered as they stand.
+            run.Do("click UIChange.AddBtn sprite_Add");
+            Assert.Equal("-", run.WaitReceived(20, 57));
+            ActivitiesBTests.WaitGone(run, "[UIWaiting]");
+            run.WaitFor("changeController3/lotteryText: 已兌換1/2");
 
             // The warrior coins' exchange (10 of 石敢當's 60), confirmed.
             run.Do("click UIChange.Lottery changeController4");
