@@ -398,6 +398,7 @@ public class ShopsRewardsTests
             run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item2/Sprite_BG");
             run.WaitFor("tab4/label_GoldNum: 花費20元寶，獲得金幣：");
             run.WaitFor("tab4/label_freeNum: 3 / 3");
+            run.WaitFor("tabButton4/tabLabel: 搖錢樹");
             // The free coin dragged down shakes it (5 90: u8 4, u8 kind, u32 0): 500 money, a free shake used.
             run.Do("drag UILoginAward.tab4/Texture_Free 0 -150");
             Assert.Equal("040100000000", run.WaitReceived(5, 90));
