@@ -246,6 +246,11 @@ public class ShopsTests
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("04" + "02" + "0108" + "4279" + "0100" + "0101" + "4279" + "0100", run.WaitReceived(20, 55));
             run.WaitFor("changeController3/lotteryText: 已兌換1/2");
+            // Its counts asked for again (the plus): answered as they stand.
+            run.Do("click UIChange.AddBtn sprite_Add");
+            Assert.Equal("-", run.WaitReceived(20, 57));
+            ActivitiesBTests.WaitGone(run, "[UIWaiting]");
+            run.WaitFor("changeController3/lotteryText: 已兌換1/2");
 
             // The warrior coins' exchange (10 of 石敢當's 60), confirmed.
             run.Do("click UIChange.Lottery changeController4");
@@ -393,6 +398,7 @@ public class ShopsRewardsTests
             run.Do("click UIImprove.Function_OnClick panel_List/scrollController/Item2/Sprite_BG");
             run.WaitFor("tab4/label_GoldNum: 花費20元寶，獲得金幣：");
             run.WaitFor("tab4/label_freeNum: 3 / 3");
+            run.WaitFor("tabButton4/tabLabel: 搖錢樹");
             // The free coin dragged down shakes it (5 90: u8 4, u8 kind, u32 0): 500 money, a free shake used.
             run.Do("drag UILoginAward.tab4/Texture_Free 0 -150");
             Assert.Equal("040100000000", run.WaitReceived(5, 90));
