@@ -5,7 +5,7 @@ using Xunit;
 
 // Jobs 6-8 (the stage battle with its formation, the dungeon, the cut-scenes), run as a player runs them,
 // and the rules they rest on. The replies are stubs/GameServer/replies/20-battle.txt; hero enters the town
-// with one star on stage 1001 (town 1, puzzle 1), warrior npc 1 out of his formation, skill 14 on hot key 1.
+// with one star on stage 1001 (town 1, puzzle 1), warrior npc 1 out of his formation, skill 16 on hot key 1.
 public class BattleTests
 {
     [Fact]
@@ -45,12 +45,12 @@ public class BattleTests
             run.Do("click UIBattle.EffectEnable_OnClick EffectEnable");
             run.WaitFor("label_Message: 特效設定已變更");
 
-            // Skill 14 on hot key 1 at the bandit; a second tap within its 3 s cooldown sends nothing.
+            // Skill 16 on hot key 1 at the bandit; a second tap within its 3 s cooldown sends nothing.
             run.Do("click UIBattle.Skill_OnClick Skill1");
-            Assert.StartsWith("E90300000E0051C30000", run.WaitReceived(7, 1));
+            Assert.StartsWith("E9030000100051C30000", run.WaitReceived(7, 1));
             run.WaitFor("label_PlayerHP: 85/100");
             run.Do("click UIBattle.Skill_OnClick Skill1");
-            Assert.Single(run.Received, r => r.StartsWith("7 1 E90300000E00"));
+            Assert.Single(run.Received, r => r.StartsWith("7 1 E90300001000"));
 
             // The attack (skill 13) kills him; the beaten bandit begs in the stage's sequence 1.
             run.Do("click UIBattle.Attack_OnClick Attack");

@@ -367,6 +367,11 @@ public class WarriorsTests
             run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
             run.WaitFor("label_Message: 等級不足，無法升級");
             Assert.Equal(raised, run.Count("6 1"));
+            // The fist's list: 旋風掌 in 旋風斬's slot, raised with it; 破軍拳 not.
+            run.Do("click UISkill.TabItemBtn_OnClick panel_Tab/weaponController/Item2/Button_BG");
+            run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillName: 旋風掌");
+            Assert.Contains("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 1", run.Screen);
+            Assert.Contains("skillController/Item2/Sprite_Skill/label_SkillLv: Lv: 0", run.Screen);
 
             // The warriors' tab: 石敢當's seven skills (attack, backup, normal, three passives, the fly skill).
             run.Do("click UISkill.Tab_OnClick tabButton2");
