@@ -335,6 +335,7 @@ public class PeopleTests
             run.Do("click UIGuild.DonateGold_OnClick GoldPlusWindow/sprite_DonateGold");
             Assert.Equal(Hex((byte)11, (byte)1, (uint)20), run.WaitReceived(5, 90));
             run.WaitFor("label_Cash: 80");
+            run.WaitFor("label_DonateMax: 今日捐獻次數：2/2");
             run.Do("click UIGuild.Mask_OnClick GoldPlusWindow/sprite_Close");
 
             // The message board (21 34), newest first; a message sent (21 33) goes on top.

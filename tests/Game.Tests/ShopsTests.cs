@@ -251,6 +251,11 @@ public class ShopsTests
             Assert.Equal("-", run.WaitReceived(20, 57));
             ActivitiesBTests.WaitGone(run, "[UIWaiting]");
             run.WaitFor("changeController3/lotteryText: 已兌換1/2");
+            // Again: both pills from one stack (bag 1, slot 1, 31042, 2, of the 4 left).
+            run.Do("click UIChange.Lottery changeController3");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("04" + "01" + "0101" + "4279" + "0200", run.WaitReceived(20, 55));
+            run.WaitFor("changeController3/lotteryText: 已兌換2/2");
 
             // The warrior coins' exchange (10 of 石敢當's 60), confirmed.
             run.Do("click UIChange.Lottery changeController4");
