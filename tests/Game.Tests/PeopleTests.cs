@@ -479,7 +479,8 @@ public class PeopleTests
 
     // The activity tab's money car is sent for its price (5 90, kind 52, the car's index) and the cars refreshed for
     // cash; the fire is lit for money and worshipped (21 61); the ground's war opens the guild war. The skill tab
-    // learns the guild skill 7001 (6 1) for 50 of his 100 guild contribution. The help pages are the guild's.
+    // learns the guild skill 7001 (6 1) for 50 of his 100 guild contribution; its level 2 needs guild level 2
+    // (learnFormula), and its labels stay in the tab. The help pages are the guild's.
     [Fact]
     public void GuildActivitiesAndSkillsAreTaken()
     {
@@ -524,7 +525,11 @@ public class PeopleTests
             run.WaitFor("TabGroup/tab2/Label_SkillLv: Lv : 1");
             run.WaitFor("TabGroup/tab2/Label_HaveContribute: 50");
             run.WaitFor("TabGroup/tab2/Label_NeedContribute:  / 100");
+            run.WaitFor("TabGroup/tab2/Label_NeedLv: 2");
             run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+            run.WaitFor("TabGroup/tab1/label_ActivityName: 家族篝火");
+            foreach (string label in new[] { "Label_SkillTitleName", "Label_LvUpTitle", "Label_NeedLv", "Label_NeedTitle" })
+                Assert.DoesNotContain(label, run.Screen);
             run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab3");
             run.Do("click UIGuild.GuildWar_OnClick TabGroup/tab1/activityGround/sprite_GuildWar");
             run.WaitFor("[UIActivity_ArathiBasin]");

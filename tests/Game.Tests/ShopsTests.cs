@@ -535,6 +535,10 @@ public class ShopsRewardsTests
             run.WaitFor(row + "/label_Complete: 已領取");
             Assert.DoesNotContain(row + "/btn/label_Caption", run.Screen);
             run.WaitFor("label_Money: 1,500");
+            run.Do("click UILimitReward.SubTab_OnClick tab_Power");
+            run.WaitFor(row + "/label_Title: 戰力0/100000");
+            run.Do("click UILimitReward.SubTab_OnClick tab_Lv");
+            run.WaitFor(row + "/label_Title: 等級1/1");
             run.Do("click UILimitReward.Close_OnClick sprite_Close");
             Assert.DoesNotContain("[UILimitReward]", run.Screen);
         }
