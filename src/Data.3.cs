@@ -2435,11 +2435,11 @@ public struct ValuePageData
 }
 
 /// <summary>
-/// Bits of VipData.flag checked as VIP rights.
+/// The VIP level (a VipData_C Id) that a VIP right needs, as Item.CheckVipRights compares it.
 /// </summary>
 public enum VipKind
 {
-    CompositBatch = 13,
+    CompositBatch = 2,
 }
 
 /// <summary>

@@ -430,9 +430,9 @@ public class ItemsTests
             Assert.Equal("4A010A000000", run.WaitReceived(5, 90));
             run.WaitFor("購買成功，挑戰次數增加了");
             run.WaitFor("mFightLab2: 剩餘挑戰次數：1");
-            // Ten at once needs VIP 13 (hero is VIP 1): asked to go and pay, declined, nothing sent.
+            // Ten at once needs VIP 2 (hero is VIP 1): asked to go and pay, declined, nothing sent.
             run.Do("click UIComposite.GoFightTen mFight/sprite_FightTen");
-            run.WaitFor("label_Content: 需要VIP13才能使用，是否前往儲值？");
+            run.WaitFor("label_Content: 需要VIP2才能使用，是否前往儲值？");
             run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("6 51 "));
             // Once: 石敢當 is not one of the server's NPCs, so fighting him ends the peace, when confirmed.
@@ -472,6 +472,29 @@ public class ItemsTests
             Assert.DoesNotContain("mItemScroll/Item0/Label_Name", run.Screen);
             run.Do("click UIComposite.CloseUI sprite_Close");
             Assert.DoesNotContain("[UIComposite]", run.Screen);
+        }
+
+        // trader (VIP 2, five challenges) fights ten at once, only against one of the server's NPCs: 蒙面刀客 (6 51:
+        // challenger 2, role 2, ten times, formation 1), who loses the piece in the third; the result closes alone.
+        using (GameRun run = GameRun.InTown(account: "trader"))
+        {
+            run.Do(GameRun.Menu(EUIFunction.Composite));
+            run.WaitFor("[UIComposite]");
+            run.Do("click UIComposite.Tag_OnClick panel_Tag/mTagScroll/Tag1/Sprite_BG");
+            run.WaitFor("clipData1/stack: 0");
+            run.Do("click UIComposite.Clip_OnClick clipData1/go");
+            run.WaitFor("Role1/Label_Name: 蒙面刀客");
+            run.Do("click UIComposite.ChallengeRole_OnClick mFight/panel_Challenge/scrollController_Challenge/Role0/Sprite_BG");
+            run.Do("click UIComposite.GoFightTen mFight/sprite_FightTen");
+            run.WaitFor("label_Message: 十連戰只能挑戰NPC");
+            run.Do("click UIComposite.ChallengeRole_OnClick mFight/panel_Challenge/scrollController_Challenge/Role1/Sprite_BG");
+            run.Do("click UIComposite.GoFightTen mFight/sprite_FightTen");
+            Assert.Equal("02020000000201", run.WaitReceived(6, 51));
+            run.WaitFor("label_Result: 第3場挑戰勝利");
+            run.Do("click UICompositeFightEnd.Close_OnClick sprite_BG");
+            run.Do("click UIComposite.CloseFight_OnClick mFight/sprite_CloseFight");
+            run.WaitFor("clipData1/stack: 1");
+            Assert.DoesNotContain("[UICompositeFightEnd]", run.Screen);
         }
     }
 
