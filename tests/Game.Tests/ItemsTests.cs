@@ -409,7 +409,7 @@ public class ItemsTests
             run.WaitFor("label_Message: 碎片不足，無法合成");
 
             // The missing piece (64001) is won by challenging npc 1 (6 53 for the material, then 6 51: challenger 1,
-            // role 1, once, formation 0); UICompositeFightEnd shows the win.
+            // role 1, once, formation 1); UICompositeFightEnd shows the win.
             run.Do("click UIComposite.Clip_OnClick clipData1/go");
             Assert.Equal("01FA", run.WaitReceived(6, 53));
             run.WaitFor("Role0/Label_Name: 石敢當");
