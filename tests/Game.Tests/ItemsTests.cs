@@ -475,7 +475,7 @@ public class ItemsTests
         }
 
         // trader (VIP 2, five challenges) fights ten at once, only against one of the server's NPCs: 蒙面刀客 (6 51:
-        // challenger 2, role 2, ten times, formation 1), who loses the piece in the third; the result closes alone.
+        // challenger 2, role 2, ten times, formation 1), who loses the piece in the third; the result only closes itself.
         using (GameRun run = GameRun.InTown(account: "trader"))
         {
             run.Do(GameRun.Menu(EUIFunction.Composite));
