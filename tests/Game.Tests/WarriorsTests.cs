@@ -373,6 +373,16 @@ public class WarriorsTests
             Assert.Contains("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 1", run.Screen);
             Assert.Contains("skillController/Item2/Sprite_Skill/label_SkillLv: Lv: 0", run.Screen);
 
+            // The sword's list (劍) and the stick's (棍): the weapon's attack first, then its two skills.
+            run.Do("click UISkill.TabItemBtn_OnClick panel_Tab/weaponController/Item1/Button_BG");
+            run.WaitFor("skillController/Item0/Sprite_Skill/label_SkillName: 劍法");
+            run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillName: 迴風劍");
+            Assert.Contains("skillController/Item2/Sprite_Skill/label_SkillName: 破軍劍", run.Screen);
+            run.Do("click UISkill.TabItemBtn_OnClick panel_Tab/weaponController/Item3/Button_BG");
+            run.WaitFor("skillController/Item0/Sprite_Skill/label_SkillName: 棍法");
+            run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillName: 旋風棍");
+            Assert.Contains("skillController/Item2/Sprite_Skill/label_SkillName: 破軍棍", run.Screen);
+
             // The warriors' tab: 石敢當's seven skills (attack, backup, normal, three passives, the fly skill).
             run.Do("click UISkill.Tab_OnClick tabButton2");
             run.WaitFor("panel_Tab/weaponController/Item0/Label_Weapon: 石敢當");
