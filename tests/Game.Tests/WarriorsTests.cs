@@ -372,6 +372,9 @@ public class WarriorsTests
             run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillName: 旋風掌");
             Assert.Contains("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 1", run.Screen);
             Assert.Contains("skillController/Item2/Sprite_Skill/label_SkillLv: Lv: 0", run.Screen);
+            // 旋風掌 tapped: its effect reads the fist's own description, not the knife's.
+            run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item1/Button_BG");
+            run.WaitFor("Label_Effect: 旋身出掌，傷及周圍的敵人。");
 
             // The warriors' tab: 石敢當's seven skills (attack, backup, normal, three passives, the fly skill).
             run.Do("click UISkill.Tab_OnClick tabButton2");
