@@ -349,14 +349,17 @@ public class WarriorsTests
             run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 0");
 
             // Its level-up button held down (a finger that stays on it): raised at once, then tried again every 0.3 s
-            // (refused: the server stand-in can't know the level) until it is let go.
+            // until it is let go, refused before it is sent: its level 2 needs role level 2 (FormulaData_C 20080), hero is
+            // level 1.
             run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item1/Button_BG");
             run.Do("drag UISkill.panel_Skill/panel_SkillGrid/skillController/Item1/Button_LvUp 0 0");
             Assert.Equal("020000", run.WaitReceived(6, 1));
             run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillLv: Lv: 1");
+            run.WaitFor("Label_LvUpLvNeed: /2");
+            Assert.Contains("Label_LvUpLv: 角色等級 [E65555FF]1[-]", run.Screen);
             run.Do("wait 30");
             int raised = run.Count("6 1");
-            Assert.InRange(raised, 1, 2);
+            Assert.Equal(1, raised);
             // Its icon (item 1 at -100 0) dragged onto the weapon tab's first hot key (at -150 -250): the knife's (1) keys.
             run.Do("drag UISkill.panel_Skill/panel_SkillGrid/skillController/Item1/Sprite_Skill -50 -250");
             Assert.Equal("010200000000000000", run.WaitReceived(6, 2));
