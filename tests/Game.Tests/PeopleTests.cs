@@ -481,7 +481,8 @@ public class PeopleTests
     // The activity tab's money car is sent for its price (5 90, kind 52, the car's index) and the cars refreshed for
     // cash; the fire is lit for money and worshipped (21 61); the ground's war opens the guild war. The skill tab
     // learns the guild skill 7001 (6 1) for 50 of his 100 guild contribution; its level 2 needs guild level 2
-    // (learnFormula), and its labels stay in the tab. The help pages are the guild's.
+    // (learnFormula); its effect labels show the life of this level and the next, and its labels stay in the tab.
+    // The help pages are the guild's.
     [Fact]
     public void GuildActivitiesAndSkillsAreTaken()
     {
@@ -519,6 +520,8 @@ public class PeopleTests
             run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab2");
             run.WaitFor("TabGroup/tab2/Label_SkillName: 同心協力");
             run.WaitFor("TabGroup/tab2/Label_NeedContribute:  / 50");
+            run.WaitFor("TabGroup/tab2/Label_SkillEffect: 家族同心，提升生命0點");
+            run.WaitFor("TabGroup/tab2/Label_SkillNextEffect: 家族同心，提升生命100點");
             run.Do("click UIGuild.Skill_OnClick " + Skill + "Button_BG");
             run.Do("click UIGuild.LearnSkill_OnClick " + Skill + "Button_LvUp");
             Assert.Equal(Hex((ushort)7001, 0), run.WaitReceived(6, 1));
@@ -527,6 +530,8 @@ public class PeopleTests
             run.WaitFor("TabGroup/tab2/Label_HaveContribute: 50");
             run.WaitFor("TabGroup/tab2/Label_NeedContribute:  / 100");
             run.WaitFor("TabGroup/tab2/Label_NeedLv: 2");
+            run.WaitFor("TabGroup/tab2/Label_SkillEffect: 家族同心，提升生命100點");
+            run.WaitFor("TabGroup/tab2/Label_SkillNextEffect: 家族同心，提升生命200點");
             run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
             run.WaitFor("TabGroup/tab1/label_ActivityName: 家族篝火");
             foreach (string label in new[] { "Label_SkillTitleName", "Label_LvUpTitle", "Label_NeedLv", "Label_NeedTitle" })
