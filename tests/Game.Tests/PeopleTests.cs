@@ -197,8 +197,9 @@ public class PeopleTests
         }
     }
 
+    // A team line with an emoji and one with an item, whose name comes back as a link to its hint; a guild line.
     [Fact]
-    public void ChatSendsALineWithAnEmojiAndShowsTheChannel()
+    public void ChatSendsAnEmojiAndAnItemAndShowsTheChannel()
     {
         using (GameRun run = GameRun.InTown())
         {
@@ -222,6 +223,21 @@ public class PeopleTests
             Assert.DoesNotContain("ZhaoYun", run.Screen);
             run.WaitFor("label_Chat: LinYi：Hi **");
             run.WaitFor("input_Message = \"\"");
+
+            // The bag's knife, chosen (its hint opens) and put in the line (9 1 with the item).
+            run.Do("click UIChat.Item_OnClick sprite_InputBG/sprite_Item");
+            run.WaitFor("panel_Item/Grid/Item0/ItemWidget/label_Name: 青鋼刀");
+            run.Do("click UIChat.ChooseItem_OnClick panel_Item/Grid/Item0/ItemWidget");
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            run.Do("click UIChat.Choose_OnClick panel_Item/sprite_Use");
+            run.WaitFor("input_Message = \"青鋼刀\"");
+            run.Do("click UIChat.Send_OnClick sprite_InputBG/sprite_Send");
+            Assert.StartsWith(Hex((byte)3, "青鋼刀", true, (ushort)61003), run.WaitReceived(9, 1));
+            run.WaitFor("Item0/Label_Message: [url=Item]青鋼刀[/url]");
+            run.Do("click UIChat.Message_OnClick scrollView_Message/Grid/Item0/Label_Message");
+            run.WaitFor("以青鋼打造的長刀");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
 
             // The guild channel knows hero's guild from his login, the guild screen unopened: the line goes out
             // (channel 4) and the boss's answer bears his rank.
