@@ -77,6 +77,11 @@ public class PeopleTests
             run.WaitFor("label_OtherPlayerLv: Lv.12");
             run.WaitFor("label_Power: 戰力3400");
             run.WaitFor("Cell0/Item/label_Lv: Lv.10");
+            // The knife that he wears opens its hint.
+            run.Do("click UICheckOtherPlayer.ItemHint_OnClick controller_COP/Item5");
+            run.WaitFor("[UIItemHint]");
+            run.WaitFor("以青鋼打造的長刀");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
 
             // His warrior's tab (its NpcTabController takes the tap): the warrior's power (15 1 with his index).
             run.Do("click UICheckOtherPlayer.OnClick scrollView_Npc/scroll_npc/Cell0/Item");
