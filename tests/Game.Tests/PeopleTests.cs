@@ -95,15 +95,22 @@ public class PeopleTests
         }
     }
 
-    // A recent player goes from his row (15 21: the server drops him, 15 23, and answers the 15 21 that the
-    // client waits for) and a friend from his card (UIPlayerHint's 刪除好友, confirmed: 15 4).
+    // BaiLu's invitation is refused (拒絕: 15 4, the server drops it, 15 22), a recent player goes from his row (15 21:
+    // the server drops him, 15 23, and answers the 15 21 that the client waits for) and a friend from his card
+    // (UIPlayerHint's 刪除好友, confirmed: 15 4).
     [Fact]
-    public void RecentPlayersAndFriendsAreRemoved()
+    public void AnInvitationIsRefusedAndRecentPlayersAndFriendsAreRemoved()
     {
         using (GameRun run = GameRun.InTown())
         {
             run.Menu("社交");
             run.WaitFor("[UISocial]");
+            run.WaitFor(FriendRow + "0/Label_Name: BaiLu");
+            run.Do("click UISocial.InviteNo_OnClick " + FriendRow + "0/Sprite_No");
+            Assert.Equal(Hex((byte)1, (uint)2004), run.WaitReceived(15, 4));
+            run.Do("wait 20");
+            Assert.DoesNotContain(FriendRow + "0/Label_Name", run.Screen);
+
             run.Do("click UISocial.FunctionTag2_OnClick FunctionTag2/sprite_FunctionTag2");
             run.WaitFor(FriendRow + "0/Label_Name: ZhaoYun");
             run.Do("click UISocial.Delete_OnClick " + FriendRow + "0/Sprite_Delete");
