@@ -1509,7 +1509,7 @@ public static class Protocol
     {
         SendMail = 7,
         SendItemMail = 8,
-        DeletePackageMail = 5,
+        DeletePackageMail = 6,
         DeleteServerMail = 9,
         RecieveServerMail = 13,
     }

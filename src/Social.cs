@@ -112,12 +112,13 @@ public class Social : Singleton<Social>
             }
         }
 
+        // Callers that make several changes in a row pass false so the screen and the red dot are
+        // only updated once; so does the local copy that SetMailContent saves of the mail being
+        // read, whose screen update would clear that mail and read the newest in its place.
         UISocial ui_Social = UIs.GetUI<UISocial>();
-        if (ui_Social != null && ui_Social.isVisible)
+        if (updateRedDot && ui_Social != null && ui_Social.isVisible)
             ui_Social.UpdateUI();
 
-        // Callers that make several changes in a row pass false so the red dot is only recomputed
-        // once.
         if (updateRedDot)
             Role.Inst.UpdateRedDot(EUIFunction.Social);
     }

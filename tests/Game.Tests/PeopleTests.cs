@@ -164,6 +164,58 @@ public class PeopleTests
         }
     }
 
+    // "mailer" has mail (25-people.txt): UIMain's mail icon opens the inbox on the newest, MeiLing's, answered from the
+    // write tab (12 7); the system's gift is read (12 2) and its attachment taken (12 13); the server's notice is read
+    // (12 12) and taken with 領取全部 (12 13, slot 0); 全部刪除, confirmed, deletes the rest (12 6).
+    [Fact]
+    public void MailIsReadAnsweredTakenAndDeleted()
+    {
+        using (GameRun run = InTownAs("mailer"))
+        {
+            const string Row = "mail/scrollView_Mail/Grid/Item";
+            run.Do("click UIMain.Mail_OnClick sprite_Mail");
+            run.WaitFor("[UISocial]");
+            run.WaitFor("label_RecieveContent: 明晚一起打副本嗎？");
+            run.WaitFor("label_RecieveName: 寄件人   MeiLing");
+            run.WaitFor(Row + "1/Label_ContentInfo: 開服禮包");
+            run.WaitFor("mail/label_MailCount: 系統信件：1");
+
+            run.Do("click UISocial.Reply_OnClick mail/sprite_RecieveContentBG/sprite_Reply");
+            run.WaitFor("input_SendName = \"MeiLing\"");
+            run.Do("type UISocial.mail/sprite_SendContentBG/input_SendContent 好啊");
+            run.Do("click UISocial.Send_OnClick mail/sprite_SendContentBG/sprite_Send");
+            Assert.Equal(Hex("MeiLing", "好啊"), run.WaitReceived(12, 7));
+            run.Do("wait 20");
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+
+            run.Do("click UISocial.FunctionTag1_OnClick FunctionTag1/sprite_FunctionTag1");
+            run.Do("click UISocial.Mail_OnClick " + Row + "1/Sprite_BG");
+            run.WaitFor("label_RecieveContent: 恭喜開服，附上淬體丹五顆。");
+            run.WaitFor("itemWidget_RecieveItem/label_Name: 淬體丹");
+            run.WaitFor("label_TakeOne: 領取");
+            run.Do("click UISocial.TakeOne_OnClick mail/sprite_RecieveContentBG/sprite_TakeOne");
+            Assert.Equal(Hex((byte)1, (uint)501), run.WaitReceived(12, 13));
+            run.WaitFor("[UIGetItemBox]");
+            run.WaitFor(Row + "1/Label_ContentInfo: 維護補償");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+
+            run.Do("click UISocial.Mail_OnClick " + Row + "1/Sprite_BG");
+            run.WaitFor("label_RecieveContent: 維護延長，補償全服玩家。");
+            run.Do("click UISocial.TakeAll_OnClick mail/sprite_TakeAll");
+            Assert.Equal(Hex((byte)0), run.WaitReceived(12, 13));
+            run.WaitFor("label_Message: 信件已全部處理完畢");
+            run.WaitFor("mail/label_MailCount: 系統信件：0");
+
+            run.Do("click UISocial.DeleteAll_OnClick mail/sprite_DeleteAll");
+            run.WaitFor("label_Content: 還有包裹尚未領取，確定要全部刪除嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitReceived(12, 6);
+            run.Do("wait 20");
+            Assert.DoesNotContain(Row + "0/", run.Screen);
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+        }
+    }
+
     // The stage start's assistant picks a friend to help (UIChooseFriend); the start names him.
     [Fact]
     public void AFriendIsChosenToHelpInTheNextStage()
