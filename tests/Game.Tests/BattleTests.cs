@@ -45,10 +45,11 @@ public class BattleTests
             run.Do("click UIBattle.EffectEnable_OnClick EffectEnable");
             run.WaitFor("label_Message: 特效設定已變更");
 
-            // Skill 16 on hot key 1 at the bandit; a second tap within its 3 s cooldown sends nothing.
+            // Skill 16 on hot key 1 at the bandit; a second tap within its 3 s cooldown sends nothing. His blow (15) bleeds
+            // the role (StatusData_C 1): its tick takes 3 more.
             run.Do("click UIBattle.Skill_OnClick Skill1");
             Assert.StartsWith("E9030000100051C30000", run.WaitReceived(7, 1));
-            run.WaitFor("label_PlayerHP: 85/100");
+            run.WaitFor("label_PlayerHP: 82/100");
             run.Do("click UIBattle.Skill_OnClick Skill1");
             Assert.Single(run.Received, r => r.StartsWith("7 1 E90300001000"));
 
