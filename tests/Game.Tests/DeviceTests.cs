@@ -321,6 +321,30 @@ public class DeviceTests
         }
     }
 
+    // Job 36, the snack (EatCookieData_C: 12-14 and 18-20 o'clock, server time): smith (level 20; the snack opens at
+    // 10) enters at the server's 12:30. The right column's 點心 asks (UIImageBox) and eats (22 11, the energy + 20);
+    // the snack's starts to come are reminded of: today's 18:00, then both on the next four days.
+    [Fact]
+    public void AtSnackTimeTheRoleEatsAndTheSnackTimesAreReminded()
+    {
+        using (GameRun run = GameRun.InTown(account: "smith", change: (file, text) => text.Replace(
+            "str \"smith\" str \"secret1\" u8 0 date now", "str \"smith\" str \"secret1\" u8 0 date 2024-01-01T12:30:00")))
+        {
+            run.WaitFor("Right/Grid/Item0/Label_Name: 點心");
+            run.Do("click UIMain.Function_OnClick Right/Grid/Item0/Sprite_BG");
+            run.WaitFor("label_Content: 吃點心可以恢復20點體力，要吃嗎？");
+            run.Do("click UIImageBox.ImageButton_OnClick ImageButton");
+            Assert.Equal("-", run.WaitReceived(22, 11));
+            run.WaitFor("label_Content: 吃飽喝足，體力恢復了！");
+            run.WaitFor("label_Energy: 120/100");
+
+            List<long> delays = Regex.Matches(run.Log, @" in (\d+) s: 遊戲通知 / 美食活動即將開始").Select(m => long.Parse(m.Groups[1].Value)).ToList();
+            Assert.Equal(9, delays.Count);
+            Assert.InRange(delays[0], 19798L, 19800L);
+            Assert.Equal(new long[] { 18, 6, 18, 6, 18, 6, 18, 6 }, delays.Zip(delays.Skip(1), (a, b) => (b - a) / 3600));
+        }
+    }
+
     // Job 36, Facebook: a limited reward flagged for sharing asks whether to share it, and is claimed either way (17 2:
     // id 691, then whether the story was posted). Not signed in to Facebook, the share and the binding
     // (UISetting.FBBind_OnClick) try to sign in, and then post and send nothing.
