@@ -354,6 +354,26 @@ public class ShopsTests
         }
     }
 
+    // The buy tab's 其他 holds the market's pages (AuctionPageData_C): each asks for 其他's goods (16 1: main 4, sub 2,
+    // band 1) and lists those of its group (the item's tip, 200 + the group): 材料 the iron ore, not the pill.
+    [Fact]
+    public void TheMarketsPagesListTheGoodsOfTheirGroup()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(GameRun.Menu(EUIFunction.Market));
+            run.WaitFor("Tag3/label_Caption: 其他");
+            run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag3");
+            run.WaitFor("Tag4/label_Caption: 強化石");
+            run.WaitFor("Tag5/label_Caption: 材料");
+            run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag5");
+            Assert.Equal("040201", run.WaitReceived(16, 1));
+            run.WaitFor("Goods0/item/label_Name: 精鐵礦");
+            run.WaitFor("Goods0/label_Name: Smith");
+            Assert.DoesNotContain("Goods1/", run.Screen);
+        }
+    }
+
 }
 
 // Job 24, the rewards: the daily login, the limited rewards, the god of wealth, the little Mary wheel.
