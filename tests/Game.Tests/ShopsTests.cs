@@ -516,6 +516,23 @@ public class ShopsRewardsTests
         }
     }
 
+    // The wheel's prizes (lucky bag 12376) hold a partner group: the prize list shows its partners (PartnersListData_C
+    // group 2, as UILittleMary asks) in its place.
+    [Fact]
+    public void TheLittleMaryWheelsPrizesShowItsPartners()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(GameRun.Menu(EUIFunction.LittleMary));
+            run.WaitFor("[UILittleMary]");
+            run.Do("click UILittleMary.ViewReward_OnClick sprite_ViewReward");
+            run.WaitFor("label_Title: 查看");
+            run.WaitFor("label_Name: 柳如煙");
+            run.WaitFor("label_Name: 燕北飛");
+            Assert.DoesNotContain("label_Name: 石敢當", run.Screen);
+        }
+    }
+
     [Fact]
     public void TheGodOfWealthGivesMoneyForCash()
     {
