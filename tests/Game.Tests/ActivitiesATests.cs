@@ -644,6 +644,27 @@ public class ActivitiesATests
         }
     }
 
+    // The questions after the fourth are the medium ones (QuestionBankMediumData_C, 5-7), from the eighth the hard
+    // ones (QuestionBankHardData_C): here the server starts at question 5 (medium id 1) and, answered right (O), goes
+    // on to question 8 (hard id 2).
+    [Fact]
+    public void QuizAsksMediumQuestionsFromTheFifthAndHardOnesFromTheEighth()
+    {
+        const string Entries = "on 20 1 at 0 u16 10000\n send 20 1 u8 0\n send 23 8\n send 23 9\n"
+            + " send 23 4 u8 1 u32 1001 str \"Hero\" u8 1 u8 0 u8 0\n send 23 1 u8 5 u16 1 u32 10\n"
+            + "on 23 5 at 0 u8 5 at 1 u8 1\n send 23 5 u32 1001 u8 0\n send 23 3 u8 1\n send 23 1 u8 8 u16 2 u32 10\n";
+        using (GameRun run = GameRun.InTown(entries: Entries))
+        {
+            Start(run, "趣味", "是非問答", 20, 1);
+            run.WaitFor("mNo: 第5題");
+            run.WaitFor("mQuestion: 一週有七天。");
+            run.Do("click UIActivity_OOXX.O_Onclick mO");
+            run.WaitFor("mNo: 第8題");
+            run.WaitFor("mQuestion: 鯨魚是魚類。");
+            Assert.Contains("23 5 0501", run.Received);
+        }
+    }
+
     // 群英會 (level 30) at level 32 (account innkeeper): the feast opens on it, and its gift is taken.
     [Fact]
     public void HeroesFeastOpensFromLevelThirtyAndGivesItsGift()
