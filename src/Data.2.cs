@@ -965,7 +965,8 @@ public enum EHintFunc : uint
     BagEnhance = Evolution | EvolutionTransform | EvolutionChangeValue | Identify | MakeSuit | Mosaic | MosaicLvUp | MosaicTransform,
     BagGemMouth = EquipGem,
     BagGemThink = GemLevelUp,
-    Learn = EquipGem,
+    // UIWarrior's gem tab learns a level-1 gem (put it on); its soul tab uses a soul jade on the one shown.
+    Learn = EquipGem | UseItem,
     BagGemLearn = GemLevelUp,
     PlugOut = OffGem,
     // UIMosaic: a stone set in a socket (take it off, raise or change it), and a stone of the bag (set it).

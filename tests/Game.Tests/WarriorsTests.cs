@@ -89,6 +89,32 @@ public class WarriorsTests
         }
     }
 
+    // The soul tab (SPlistData_C): the six souls of the one shown, each value / limit (hero's from the town entry, all
+    // 0); its bag is the soul bag (hero's three attack soul jades), whose hint shows what a jade raises
+    // (SoulpowerData_C 1). One used on the role (6 31: one 34001 of bag 4, npc 0, warrior 0) raises its attack soul.
+    [Fact]
+    public void SoulJadeRaisesTheSoulThatTheSoulTabShows()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do("click UIMain.Career_OnClick sprite_Career");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.SoulTag_OnClick sprite_SoulTag");
+            run.WaitFor("Page0/Item/lable_Title: 生命魂");
+            run.WaitFor("Page0/Item/label_Detail: 0 / 500");
+            run.WaitFor("Page0/Item(Clone)/lable_Title: 抗暴魂");
+            run.WaitFor("Page0/Item0/label_Stack: 3");
+            run.Do("click UIWarrior.BagItem_OnClick panel_Bag/scrollController_Bag/Page0/Item0");
+            run.WaitFor("攻擊魂 10");
+            run.WaitFor("每1點攻擊魂可增加1點攻擊");
+            run.Do("click UIItemHint.UseItem_OnClick " + Func(run, "使用"));
+            Assert.Equal("010100D18404D100000000", run.WaitReceived(6, 31));
+            run.WaitFor("Page0/Item(Clone)/label_Detail: 10 / 100");
+            run.WaitFor("Page0/Item0/label_Stack: 2");
+            run.WaitFor("label_FightPointSoul: 戰力590");
+        }
+    }
+
     [Fact]
     public void WarriorIsHiredAndRaisedAStar()
     {
