@@ -354,6 +354,26 @@ public class ShopsTests
         }
     }
 
+    // The buy tab's 其他 holds the market's pages (AuctionPageData_C): each asks for 其他's goods (16 1: main 4, sub 2,
+    // band 1) and lists those of its group (the item's tip, 200 + the group): 材料 the iron ore, not the pill.
+    [Fact]
+    public void TheMarketsPagesListTheGoodsOfTheirGroup()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(GameRun.Menu(EUIFunction.Market));
+            run.WaitFor("Tag3/label_Caption: 其他");
+            run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag3");
+            run.WaitFor("Tag4/label_Caption: 強化石");
+            run.WaitFor("Tag5/label_Caption: 材料");
+            run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag5");
+            Assert.Equal("040201", run.WaitReceived(16, 1));
+            run.WaitFor("Goods0/item/label_Name: 精鐵礦");
+            run.WaitFor("Goods0/label_Name: Smith");
+            Assert.DoesNotContain("Goods1/", run.Screen);
+        }
+    }
+
 }
 
 // Job 24, the rewards: the daily login, the limited rewards, the god of wealth, the little Mary wheel.
@@ -493,6 +513,23 @@ public class ShopsRewardsTests
             run.Do("click UITutorial.Close_OnClick Sprite_Close");
             run.Do("click UILittleMary.Close_OnClick sprite_Close");
             Assert.DoesNotContain("[UILittleMary]", run.Screen);
+        }
+    }
+
+    // The wheel's prizes (lucky bag 12376) hold a partner group: the prize list shows its partners (PartnersListData_C
+    // group 2, as UILittleMary asks) in its place.
+    [Fact]
+    public void TheLittleMaryWheelsPrizesShowItsPartners()
+    {
+        using (GameRun run = GameRun.InTown())
+        {
+            run.Do(GameRun.Menu(EUIFunction.LittleMary));
+            run.WaitFor("[UILittleMary]");
+            run.Do("click UILittleMary.ViewReward_OnClick sprite_ViewReward");
+            run.WaitFor("label_Title: 查看");
+            run.WaitFor("label_Name: 柳如煙");
+            run.WaitFor("label_Name: 燕北飛");
+            Assert.DoesNotContain("label_Name: 石敢當", run.Screen);
         }
     }
 
