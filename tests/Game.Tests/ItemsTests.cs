@@ -571,6 +571,78 @@ public class ItemsTests
         }
     }
 
+    // Account artisan (10-items.txt): what improving a gear does last, on its 12-star gold boots (level 91) and its 12-star
+    // stone. The value change (洗練: ChangeNeedData_C row 1, 100 money and a 淬體丹) raises the chosen value, life 120 to 135,
+    // and again from the result to 150, the highest. A rewash of a special effect takes a charm (31014 the first line,
+    // 31120 the second, whose lock costs 50 cash when confirmed). 轉換 (row 2, 500 money and two 淬體丹) makes the boots
+    // 天龍戰靴, with a third value, and the stone the next rank.
+    [Fact]
+    public void TheTwelveStarBootsChangeAValueRewashTheirEffectsAndTransformAsTheStoneDoes()
+    {
+        using (GameRun run = GameRun.InTown(account: "artisan"))
+        {
+            OpenBag(run);
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄龍戰靴(金)"));
+            run.Do("click UIItemHint.EvolutionChangeValue_OnClick " + WarriorsTests.Func(run, "洗練"));
+            run.Do("click UIItemHint.EvolutionChangeChoose_OnClick panel_EvolutionChangeValue/btn_EvolutionChangeValue0");
+            run.WaitFor("label_EvolutionChangeValue_Num: [ebe6d7]5000[-]/100");
+            // 6 26: item 62013, npc 0, bag 1, slot 0, 100 money, no cash, value 1, no lock, 淬體丹 of bag 1 slot 1.
+            run.Do("click UIItemHint.DoEvolutionChangeValue panel_EvolutionChangeValue/sprite_Do");
+            Assert.Equal("3DF20000010000640000000000000001000142790101000100", run.WaitReceived(6, 26));
+            run.WaitFor("[UIResultItem]");
+            run.WaitFor("[5087ff]生命 135[-]");
+            run.Do("click UIResultItem.EvolutionChangeValue_OnClick btn_EvolutionChangeValueAgain");
+            Assert.Equal("3DF20000010000640000000000000001000142790101000100", run.WaitReceived(6, 26));
+            run.WaitFor("生命 150[eb8c2d] (MAX)");
+            run.WaitFor("label_Money: 4800");
+            run.Do("click UIResultItem.Close_OnClick sprite_Close");
+
+            // The first line with a 31014 of bag 1 slot 2 (6 29: no lock, line 0): Metal life 120 becomes Water defence 25;
+            // the result closes back to the identify panel.
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄龍戰靴(金)"));
+            run.Do("click UIItemHint.Identify_OnClick " + WarriorsTests.Func(run, "鑑定"));
+            run.WaitFor("panel_Identify/label_EffectItemNum: 2/1");
+            run.Do("click UIItemHint.Effect_OnClick panel_Identify/sprite_Effect");
+            Assert.Equal("0100267901023DF200000100000000", run.WaitReceived(6, 29));
+            run.WaitFor("hint/label_Name: 玄龍戰靴(水)");
+            run.Do("click UIResultItem.Close_OnClick sprite_Close");
+            run.WaitFor("panel_Identify/label_EffectItemNum: 1/1");
+            // The second line, locked (asked first), with the 31120 of slot 3 (6 29: lock, line 1): defence 15 becomes 18.
+            run.Do("click UIItemHint.EffectLock2_OnClick panel_Identify/toggle_Lock2");
+            run.WaitFor("label_Content: 鎖定五行屬性後");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.Do("click UIItemHint.Effect_OnClick panel_Identify/sprite_Effect2/sprite_BG");
+            Assert.Equal("0100907901033DF200000100000101", run.WaitReceived(6, 29));
+            run.WaitFor("[969696]防禦 18[-]");
+            run.WaitFor("label_Cash: 50");
+            run.Do("click UIResultItem.Close_OnClick sprite_Close");
+            run.Do("click UIItemHint.CloseIdentify_OnClick panel_Identify/sprite_Close");
+
+            // 轉換 shows what the boots become and cost; 6 28: item 62013, npc 0, bag 1, slot 0, 500 money, no cash, two
+            // 淬體丹 of slot 1.
+            run.Do("click UIItemHint.EvolutionTransform_OnClick " + WarriorsTests.Func(run, "轉換"));
+            run.WaitFor("label_EvolutionTransform_TitleNote: 將[dcb42d]玄龍戰靴[-]轉換為[dcb42d]天龍戰靴[-]");
+            run.WaitFor("[5087ff]攻擊 20~30[-]");
+            run.WaitFor("label_EvolutionTransform_Num: [ebe6d7]4800[-]/500");
+            run.Do("click UIItemHint.DoEvolutionTransform panel_EvolutionTransform/sprite_Do");
+            Assert.Equal("3DF20000010000F4010000000000000142790101000200", run.WaitReceived(6, 28));
+            run.WaitFor("hint/label_Name: 天龍戰靴(水)");
+            run.WaitFor("[5087ff]攻擊 20[-]");
+            run.Do("click UIResultItem.Close_OnClick sprite_Close");
+
+            // The stone's 寶石轉換 (6 36: item 64003, npc 0, bag 1, slot 4, 500 money, no cash, two 淬體丹, socket 0).
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "烈焰石"));
+            run.Do("click UIItemHint.MosaicTransform_OnClick " + WarriorsTests.Func(run, "寶石轉換"));
+            run.WaitFor("label_EvolutionTransform_TitleNote: 將[5087ff]烈焰石[-]從一階轉換為二階");
+            run.Do("click UIItemHint.DoEvolutionTransform panel_EvolutionTransform/sprite_Do");
+            Assert.Equal("03FA0000010004F401000000000000014279010100020000", run.WaitReceived(6, 36));
+            run.WaitFor("hint/label_Name: 烈焰晶");
+            run.Do("click UIResultItem.Close_OnClick sprite_Close");
+            run.WaitFor("label_Name: 烈焰晶");
+            Assert.DoesNotContain("[UIResultItem]", run.Screen);
+        }
+    }
+
     [Fact]
     public void ImprovingLeadsToEnhancingTheWeaponOnceAndTenTimes()
     {
@@ -618,6 +690,34 @@ public class ItemsTests
             run.WaitFor("label_Description: 攻擊 20");
             run.Do("click UIGemEffect.Submit_OnClick sprite_Submit");
             Assert.DoesNotContain("[UIGemEffect]", run.Screen);
+        }
+    }
+
+    // A gem of the gem bag above level 1 levels up (account artisan: four blue gems 33013 of level 3; GemData_C: three and
+    // 100 money make a 33014). 6 23: gem 33013, npc 0, the body gem bag 1, its index 13, 100 money, the three gems; the
+    // panel goes on with the new gem.
+    [Fact]
+    public void AGemOfTheGemBagLevelsUp()
+    {
+        using (GameRun run = GameRun.InTown(account: "artisan"))
+        {
+            run.Do("click UIMain.Career_OnClick sprite_Career");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.GemTag_OnClick sprite_GemTag");
+            run.WaitFor("label_Name: 三級藍寶石");
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "三級藍寶石"));
+            run.Do("click UIItemHint.GemLevelUp_OnClick " + WarriorsTests.Func(run, "升級"));
+            run.WaitFor("panel_GemLvUp/lable_Gem: 4/3");
+            run.WaitFor("panel_GemLvUp/lable_Effect1: 防禦 40");
+            run.Do("click UIItemHint.GemLvUp_OnClick panel_GemLvUp/sprite_GemLvUp");
+            Assert.Equal("F580000001000D006400000001F580010D000300", run.WaitReceived(6, 23));
+            run.WaitFor("label_Message: 寶石升級成功");
+            run.WaitFor("panel_GemLvUp/label_LevelUpCaption: 繼續升級");
+            run.WaitFor("label_Name: 四級藍寶石");
+            run.WaitFor("label_Money: 4900");
+            run.Do("click UIItemHint.CloseGemLevelUp_OnClick panel_GemLvUp/sprite_Close");
+            run.WaitFor("panel_Func/Func0: ");
+            Assert.DoesNotContain("panel_GemLvUp/", run.Screen);
         }
     }
 
