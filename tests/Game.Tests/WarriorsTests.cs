@@ -384,6 +384,15 @@ public class WarriorsTests
             run.WaitFor("skillController/Item0/Sprite_Skill/label_SkillName: 劍法");
             run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillName: 迴風劍");
             Assert.Contains("skillController/Item2/Sprite_Skill/label_SkillName: 破軍劍", run.Screen);
+            // The attack, as the fist's: a normal attack of no levels, its cooldown in tenths of a second (8: 0.8 s),
+            // not raised (nothing sent).
+            run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item0/Button_BG");
+            run.WaitFor("Label_EffectTitle: 普通攻擊");
+            Assert.Contains("Label_CD: 冷卻時間：0.8\n", run.Screen);
+            Assert.Contains("Label_LvUpLv: 技能已達最高等級", run.Screen);
+            run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
+            run.WaitFor("label_Message: 技能已達最高等級");
+            Assert.Equal(raised, run.Count("6 1"));
             run.Do("click UISkill.TabItemBtn_OnClick panel_Tab/weaponController/Item3/Button_BG");
             run.WaitFor("skillController/Item0/Sprite_Skill/label_SkillName: 棍法");
             run.WaitFor("skillController/Item1/Sprite_Skill/label_SkillName: 旋風棍");
