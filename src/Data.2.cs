@@ -598,11 +598,11 @@ public enum ECareer : byte
 }
 
 /// <summary>
-/// Requests about the player's own data (EProtocol.C_DATA).
+/// Requests about the player's own data (EProtocol.C_DATA): the rename, answered by Protocol_002_013.
 /// </summary>
 public enum ECData : byte
 {
-    RenamePlayer = 45,
+    RenamePlayer = 13,
 }
 
 public enum EChannel : byte

@@ -1085,11 +1085,11 @@ internal static class FightFormula
                 break;
             case EFightFormulaAttribute.Magic:
                 if (Role.Inst.voidStateEffect[2] != 0)
-                    upgradeValue = Data.Inst.voidStateData[Role.Inst.voidStateEffect[2] - 1].voidState[1].upgradeIndex;
+                    upgradeValue = Data.Inst.voidStateData[Role.Inst.voidStateEffect[2] - 1].voidState[2].upgradeIndex;
                 break;
             case EFightFormulaAttribute.Def:
                 if (Role.Inst.voidStateEffect[3] != 0)
-                    upgradeValue = Data.Inst.voidStateData[Role.Inst.voidStateEffect[3] - 1].voidState[1].upgradeIndex;
+                    upgradeValue = Data.Inst.voidStateData[Role.Inst.voidStateEffect[3] - 1].voidState[3].upgradeIndex;
                 break;
         }
 
@@ -1112,11 +1112,11 @@ internal static class FightFormula
                 break;
             case EFightFormulaAttribute.Magic:
                 if (warriorSaveData.voidStateEffect[2] != 0)
-                    upgradeValue = Data.Inst.voidStateData[warriorSaveData.voidStateEffect[2] - 1].voidState[1].upgradeIndex;
+                    upgradeValue = Data.Inst.voidStateData[warriorSaveData.voidStateEffect[2] - 1].voidState[2].upgradeIndex;
                 break;
             case EFightFormulaAttribute.Def:
                 if (warriorSaveData.voidStateEffect[3] != 0)
-                    upgradeValue = Data.Inst.voidStateData[warriorSaveData.voidStateEffect[3] - 1].voidState[1].upgradeIndex;
+                    upgradeValue = Data.Inst.voidStateData[warriorSaveData.voidStateEffect[3] - 1].voidState[3].upgradeIndex;
                 break;
         }
 

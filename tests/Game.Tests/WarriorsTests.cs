@@ -84,8 +84,102 @@ public class WarriorsTests
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.WaitFor("Page0/Item/item/label_Name: 青衫");
             run.Do("click UIStore.Close_OnClick sprite_Close");
+            // The empty fashion weapon slot, to the fashion weapons (MallPageData_C 21).
+            run.Do("click UIWarrior.CashWeapon_OnClick position_CashWeapon");
+            run.WaitFor("label_Content: 是否前往商城選購時裝？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitFor("Page0/Item/item/label_Name: 玉骨扇");
+            run.Do("click UIStore.Close_OnClick sprite_Close");
+            // The + beside the bag's count buys room (EUISell 32 BuyBagSpace, 20 cash): 40 to 45.
+            run.Do("click UIWarrior.BagBuyBag_OnClick panel_Bag/sprite_Add");
+            Assert.Equal("0120", run.WaitReceived(5, 98));
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("200114000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_Bag: 3/45");
             run.Do("click UIWarrior.Close_OnClick sprite_Close");
             Assert.DoesNotContain("[UIWarrior]", run.Screen);
+        }
+    }
+
+    // Account marshal (30-warriors.txt): a level-50 role that may change its name (common flag 8) and has the void state
+    // (flag 357), its knife at +40, and 石敢當 at level 65, wearing a gem. What UIWarrior offers such a role, as a player
+    // taps it.
+    [Fact]
+    public void MarshalRenamesEnhancesAllRaisesTheVoidStateAndAGemSlotsColour()
+    {
+        using (GameRun run = GameRun.InTown(account: "marshal"))
+        {
+            run.Do("click UIMain.Career_OnClick sprite_Career");
+            run.WaitFor("[UIWarrior]");
+            // The name's edit button: a name asked for, confirmed, sent (2 13: str 鐵血將軍) and taken.
+            run.Do("click UIWarrior.EditName_OnClick sprite_EditName");
+            run.WaitFor("[UIInputBox]");
+            run.Do("type UIInputBox.sprite_BG/input_Value 鐵血將軍");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            run.WaitFor("label_Content: 確定要將名稱改為「鐵血將軍」嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("040035944088075CCD8E", run.WaitReceived(2, 13));
+            run.WaitFor("label_PlayerName: 鐵血將軍");
+
+            // The void state: no warrior is at level 300, so the role's. 無極 at level 1 adds its own 30 to the defence
+            // (85 + 30), 先天 its 100 to the life.
+            run.WaitFor("label_Def: 115");
+            run.WaitFor("label_Hp: 400");
+            run.Do("click UIWarrior.VoidStateTag_OnClick sprite_VoidStateTag");
+            run.WaitFor("controller_SkillInfo/label_LvEffect: 生命加成 100");
+            Assert.Contains("controller_SkillItemInfo3/label_SkillLv: 等級 1", run.Screen);
+            // 純陽 chosen, raised once: mode 1, the role, effect 2, its two 淬體丹 of bag 1 slot 1.
+            run.Do("click UIWarrior.VoidStateEffect_OnClick panel_VoidState/controller_SkillItemInfo1");
+            run.WaitFor("controller_SkillInfo/label_LvUpEffect: 攻擊加成 20");
+            run.WaitFor("label_RequireQuantity[2]: 20 / 2");
+            run.Do("click UIWarrior.VoidStateEffectOnce_OnClick panel_VoidState/controller_SkillItemInfo1/btn_LvUp");
+            Assert.Equal("010000000002010042790101", run.WaitReceived(6, 62));
+            run.WaitFor("controller_SkillItemInfo1/label_SkillLv: 等級 1");
+            run.WaitFor("label_Atk: 185");
+            // Reset, asked first: every effect back to 0.
+            run.Do("click UIWarrior.ResetVoidStateEffect_OnClick panel_VoidState/sprite_Reset");
+            run.WaitFor("label_Content: 確定要重置虛星潛能嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("00000000", run.WaitReceived(6, 63));
+            run.WaitFor("controller_SkillItemInfo3/label_SkillLv: 等級 0");
+            run.WaitFor("label_Def: 85");
+
+            // Enhancing all (from role level 50): the knife from +40 to +50, with all the 淬體丹 (LVData_C 41-50).
+            run.Do("click UIWarrior.Tag_OnClick Sprite_EnhanceTag");
+            run.WaitFor("positions5/label_Caption: +40");
+            run.Do("click UIWarrior.EnhanceAll_OnClick panel_Enhance/sprite_EnhanceAll");
+            Assert.Equal("0300000000060142790101", run.WaitReceived(6, 21));
+            run.WaitFor("[UIEnhanceResult]");
+            run.WaitFor("Item0/label_Need: 淬體丹*10");
+            run.Do("click UIEnhanceResult.Close_OnClick sprite_Close");
+            run.WaitFor("positions5/label_Caption: +50");
+
+            // 石敢當's gems: the body gem worn shows its hint; the mouth bag holds two 碧靈石; the think slots practise
+            // (GemManasData_C: 150 exp is level 1, 一重, and 50 of level 2's 200).
+            run.Do("click UIWarrior.AttributeTag_OnClick sprite_AttributeTag");
+            run.Do("click UIWarrior.Warrior_OnClick panel_Warrior/scrollController_Warrior/Item0");
+            run.Do("click UIWarrior.GemTag_OnClick sprite_GemTag");
+            run.WaitFor("gemItems0/label_Name: 紅寶石");
+            run.Do("click UIWarrior.Gem_OnClick gemItems0/eventTrigger");
+            run.WaitFor("hint/label_Detail: [5087ff]攻擊 20[-]");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            run.Do("click UIWarrior.GemKindMouth_OnClick btn_gemKindMouth");
+            run.WaitFor("Page0/Item0/label_Name: 碧靈石");
+            run.WaitFor("gemPostions0/label_Caption: 110級開放");
+            run.Do("click UIWarrior.GemKindThink_OnClick btn_gemKindThink");
+            run.WaitFor("label_ThinkLv: 一重");
+            run.WaitFor("label_TkinkExp: 50 / 200");
+            // Its first body slot's colour (from level 65): 0 to 1 for two of the five colour stones.
+            run.Do("click UIWarrior.GemKindBody_OnClick btn_gemKindBody");
+            run.Do("click UIWarrior.ColorUpMode_OnClick btn_ColorUp");
+            run.Do("click UIWarrior.SelectGemIndex_OnClick gemPostions0");
+            run.WaitFor("sprite_Color2/label_Tip: 效果110%");
+            run.WaitFor("label_CostNum: 5/2");
+            run.Do("click UIWarrior.ColorUp_OnClick panel_ColorUp/sprite_ColorUp");
+            // npc 1, warrior 1, slot 1, one stack: 31001 of bag 1 slot 0, two.
+            Assert.Equal("01000100010119790100000200", run.WaitReceived(6, 22));
+            run.WaitFor("sprite_Color1/label_Tip: 效果110%");
+            run.WaitFor("label_CostNum: [e65555]3[-]/4");
         }
     }
 
