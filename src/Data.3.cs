@@ -2682,16 +2682,18 @@ public enum eFunctionKind : byte
 }
 
 /// <summary>
-/// Skill requests (eFunctionKind): SkillLvUp (6 1, as UIGuild sends it), SetPartHotKey and WarriorSkillLvUp as their replies.
+/// Skill requests (eFunctionKind): SkillLvUp (6 1, as UIGuild sends it), SetPartHotKey and WarriorSkillLvUp as their replies;
+/// the extra skills' as the replies that answer them (Protocol_008_014 closes the hint, 008_015 the level up, 008_017 the
+/// break down), since 8 13 is the skill bag's query and 8 16 the flight.
 /// </summary>
 public enum eFunctionOrder : byte
 {
     SetPartHotKey = 2,
     SkillLvUp = 1,
     WarriorSkillLvUp = 5,
-    EquiptWarriorExtraSkill = 13,
-    WarriorExtraSkillLvUp = 14,
-    ExtraSkillBreakDown = 16,
+    EquiptWarriorExtraSkill = 14,
+    WarriorExtraSkillLvUp = 15,
+    ExtraSkillBreakDown = 17,
 }
 
 /// <summary>

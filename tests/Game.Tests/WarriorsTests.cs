@@ -517,6 +517,51 @@ public class WarriorsTests
         }
     }
 
+    // The warriors' extra skills (UISkill's tab 3) of account marshal, whose role is past level 40 (the hot keys' level) and
+    // whose skill bag holds 裂地斬 at levels 2 and 1 and 凌波步: 石敢當's hot key's skill taken off, a skill broken down and
+    // one put on.
+    [Fact]
+    public void MarshalsWarriorTakesOffBreaksDownAndPutsOnExtraSkills()
+    {
+        using (GameRun run = GameRun.InTown(account: "marshal"))
+        {
+            const string bag = "panel_ExtraSkill/warriorExtraSkillController/";
+            const string equip = "click UISkill.WarriorExtraSkillEquipt_OnClick Panel_ExtraSkillHint/HintGroup/EquiptButton";
+            run.Menu("技能");
+            run.WaitFor("[UISkill]");
+            run.Do("click UISkill.Tab_OnClick tabButton3");
+            run.WaitFor(bag + "Item0/Sprite_Skill/label_SkillLv: Lv: 2");
+            run.WaitFor("Label_WarriorExtraSkill[0]: 裂地斬");
+            // The hot key's skill, taken off (8 14: from a hot key, warrior 1, key 1, 4635 at level 1).
+            run.Do("click UISkill.WarriorExtraSkillHotKey_OnClick tab3/warriorExtraSkillTrigger0");
+            run.WaitFor("Label_ExtraSkillEquiptButton: 卸下");
+            run.Do(equip);
+            Assert.Equal("020100011B1201", run.WaitReceived(8, 14));
+            run.WaitFor("Label_WarriorExtraSkillHint[0]: 技能欄一");
+            // 裂地斬 at level 2, broken down once asked (8 17: 4635, level 2): level 1, with two more copies.
+            run.Do("click UISkill.WarriorExtraSkill_OnClick " + bag + "Item0/Sprite_Skill");
+            run.WaitFor("Label_ExtraSkillEquiptButton: 裝備");
+            run.Do("click UISkill.ExtraSkillBreakDown_OnClick Panel_ExtraSkillHint/HintGroup/sprite_BreakDownButton");
+            run.WaitFor("label_Content: 確定要將裂地斬（2級）分解嗎？將得到裂地斬（1級）2個。");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("1B1202", run.WaitReceived(8, 17));
+            run.WaitFor("label_Message: 裂地斬分解成功，降為1級");
+            run.WaitFor(bag + "Item0/Label_SkillStack: 6");
+            // Put on from the bag (8 14: from the bag, warrior 1, key 1, 4635 at level 1).
+            run.Do("click UISkill.WarriorExtraSkill_OnClick " + bag + "Item0/Sprite_Skill");
+            run.Do(equip);
+            Assert.Equal("010100011B1201", run.WaitReceived(8, 14));
+            run.WaitFor("Label_WarriorExtraSkill[0]: 裂地斬");
+            // The secret kind's bag: 凌波步, whose hint its mask closes.
+            run.Do("click UISkill.WarriorExtraSkillTab_OnClick tab3/warriorExtraSkillTabButton1");
+            run.WaitFor(bag + "Item0/Sprite_Skill/label_SkillName: 凌波步");
+            run.Do("click UISkill.WarriorExtraSkill_OnClick " + bag + "Item0/Sprite_Skill");
+            run.WaitFor("Label_ExtraSkillEquiptButton: 裝備");
+            run.Do("click UISkill.CloseHint_OnClick Panel_ExtraSkillHint/sprite_Mask");
+            Assert.DoesNotContain("Label_ExtraSkillEquiptButton", run.Screen);
+        }
+    }
+
     [Fact]
     public void WardrobeTriesOnAFashionAndAHelmIsMadeASuit()
     {
