@@ -7,6 +7,7 @@ public class ProgressTests
 {
     const string MissionRow = "sprite_TitleBG/scrollView_Mission/scrollController/Item0/";
     const string AchievementRow = "achievementObject/sprite_AchievementBG/scrollView_Achievement/scrollController_Achievement/Item0/";
+    const string TitleSlot = "titleObject/scrollView_Title/scrollController_Title/Item0/";
 
     // Takes event mission 4001 on UIMission's Event tab and finishes it (11 2, then 11 4 after the confirmation).
     static void DoEventMission(GameRun run)
@@ -119,6 +120,64 @@ public class ProgressTests
         }
     }
 
+    // Innkeeper is past main mission 109 with ten daily missions done today and one refresh left (his town entry). The daily
+    // tab lists daily mission 1007 on stage 1001 (Normal), its rewards by FormulaData_C 20045 and 20058; taking it at ten
+    // done asks the reset's price instead (5 98), which is paid (5 90: 33, kind, 20 cash) and brings the count back to 0.
+    // A refresh (11 10) rolls the mission anew on stage 1002 (Nightmare: 20046, 20056); with none left the screen offers
+    // VIP 2 (VipData_C dailyMissionResetLimit). The mission is taken (11 2). The guild tab shows his guild's missions
+    // from his login on, guild stage mission 2007 among them (20048, 20041).
+    [Fact]
+    public void DailyMissionsAreResetRefreshedAndTaken()
+    {
+        using (GameRun run = GameRun.InTown(account: "innkeeper"))
+        {
+            run.Do(GameRun.Menu(EUIFunction.Mission));
+            run.WaitFor("[UIMission]");
+            run.Do("click UIMission.DailyTag_OnClick sprite_DailyTag");
+            run.WaitFor(MissionRow + "Label_Name: 討伐青石小徑");
+            run.WaitFor("sprite_TitleBG/label_Done: 已完成 10/10");
+            run.WaitFor("label_RefreshChance: 剩餘刷新次數：1");
+            run.WaitFor(MissionRow + "Label_Progress: 0/3");
+            run.WaitFor(MissionRow + "ItemWidget_Reward_1/label_Stack: 1000");
+            run.WaitFor(MissionRow + "ItemWidget_Reward_2/label_Stack: 500");
+
+            run.Do("click UIMission.MissionGo_OnClick " + MissionRow + "Sprite_Go");
+            Assert.Equal("0121", run.WaitReceived(5, 98));
+            run.WaitFor("label_Content: 是否花費20元寶重置今日的任務次數？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("210114000000", run.WaitReceived(5, 90));
+            run.WaitFor("sprite_TitleBG/label_Done: 已完成 0/10");
+            run.WaitFor("label_Cash: 80");
+            Assert.Equal(0, run.Count("11 2"));
+
+            run.Do("click UIMission.Refresh_OnClick sprite_TitleBG/sprite_Refresh");
+            run.WaitFor("label_Content: 確定要刷新任務嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitReceived(11, 10);
+            run.WaitFor("label_RefreshChance: 剩餘刷新次數：0");
+            run.WaitFor(MissionRow + "ItemWidget_Reward_1/label_Stack: 2000");
+            run.Do("click UIMission.Refresh_OnClick sprite_TitleBG/sprite_Refresh");
+            run.WaitFor("label_Content: 提升至VIP2可購買更多次數");
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
+            run.WaitCount("11 10", 1);
+
+            run.Do("click UIMission.MissionGo_OnClick " + MissionRow + "Sprite_Go");
+            Assert.Equal("0101EF03", run.WaitReceived(11, 2));
+            run.WaitFor(MissionRow + "Label_Go: 進行中");
+
+            run.Do("click UIMission.GuildTag_OnClick sprite_GuildTag");
+            run.WaitFor(MissionRow + "Label_Name: 家族巡邏");
+            Assert.DoesNotContain("panel_HaveGuild", run.Screen);
+            const string GuildStageRow = "sprite_TitleBG/scrollView_Mission/scrollController/Item2/";
+            run.WaitFor(GuildStageRow + "Label_Name: 家族征討：青石小徑");
+            run.WaitFor(GuildStageRow + "ItemWidget_Reward_1/label_Stack: 100");
+            run.WaitFor(GuildStageRow + "ItemWidget_Reward_2/label_Stack: 10");
+            run.Do("click UIMission.MissionGo_OnClick " + GuildStageRow + "Sprite_Go");
+            Assert.Equal("0203D707", run.WaitReceived(11, 2));
+            run.WaitFor(GuildStageRow + "Label_Go: 進行中");
+        }
+    }
+
     // The carter at town 1's portal (npc stage 3102, rank Portal), reached from the NPC guide, offers the towns that
     // smith has been to (11 26: town 2); the one chosen is the change of stage (4 1: u16 stage 2, i32 0), and the
     // carter of town 2 offers the way back.
@@ -184,12 +243,38 @@ public class ProgressTests
             run.WaitFor("label_Cash: 130");
 
             run.Do("click UIAchievement.OverviewTag_OnClick achievementObject/sprite_OverviewTag");
-            run.WaitFor("achievementObject/label_Progress_Overview: 1/2");
+            run.WaitFor("achievementObject/label_Progress_Overview: 1/5");
             run.WaitFor("sprite_OverviewBG/label_Progress_Special: 1/1");
+            run.WaitFor("sprite_OverviewBG/label_Progress_Social: 0/1");
             run.WaitFor("sprite_OverviewBG/label_AchievementProgress: 1/15");
             // Rank 1's reward (lucky bag 12012) is previewed.
             run.Do("click UIAchievement.RankReward_OnClick achievementObject/sprite_OverviewBG/sprite_AchievementRankReward");
             run.WaitFor("itemWidget/label_Stack: 5000");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            // The 副本, 挑戰 and 社交 tabs list theirs, not reached.
+            run.Do("click UIAchievement.DungeonTag_OnClick achievementObject/sprite_DungeonTag");
+            run.WaitFor(AchievementRow + "Label_Name: 副本探秘");
+            run.Do("click UIAchievement.ChallengeTag_OnClick achievementObject/sprite_ChallengeTag");
+            run.WaitFor(AchievementRow + "Label_Description: 英雄榜排名進入前10名");
+            run.Do("click UIAchievement.SocialTag_OnClick achievementObject/sprite_SocialTag");
+            run.WaitFor(AchievementRow + "Label_Progress: 0/5");
+            run.WaitFor(AchievementRow + "Label_State: 未達成");
+
+            // The title of 101, now his, is worn (17 3: its id); the server sets it on the role (4 20) and answers.
+            // Worn, it is not sent again; no title is worn in its place (17 3: 0).
+            run.Do("click UIAchievement.TitleTag_OnClick sprite_TitleTag");
+            run.WaitFor("titleObject/label_TitleCount: 已獲得稱號 1/1");
+            run.Do("click UIAchievement.Title_OnClick " + TitleSlot + "Sprite_BG(Clone)");
+            run.WaitFor("titleObject/label_TitleAchievement: 稱號來源：江湖百曉生");
+            run.Do("click UIAchievement.UseTitle_OnClick titleObject/sprite_UseTitle");
+            Assert.Equal("6500", run.WaitReceived(17, 3));
+            run.Do("wait 10");
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+            run.Do("click UIAchievement.UseTitle_OnClick titleObject/sprite_UseTitle");
+            run.Do("click UIAchievement.Title_OnClick " + TitleSlot + "Sprite_BG");
+            run.Do("click UIAchievement.UseTitle_OnClick titleObject/sprite_UseTitle");
+            Assert.Equal("0000", run.WaitReceived(17, 3));
+            run.WaitCount("17 3", 2);
         }
     }
 
