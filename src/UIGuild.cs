@@ -2424,7 +2424,7 @@ public class UIGuild : UIController
 	{
 		int num = (int)UIEventTrigger.current.triggerInfo;
 		List<GuildActivityRewardData> guildActivityReward = Singleton<Guild>.Inst.GetGuildActivityReward(EGuildActivityRewardKind.Location, EGuildActivityRewardConditionKind.GuildLocation);
-		if (num < 0 || num > guildActivityReward.Count)
+		if (num < 0 || num >= guildActivityReward.Count)
 		{
 			return;
 		}

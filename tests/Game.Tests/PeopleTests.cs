@@ -8,7 +8,7 @@ using Xunit;
 // rest on. The replies are stubs/GameServer/replies/25-people.txt: hero has friends LinYi and MeiLing,
 // ZhaoYun on his black list and BaiLu's invitation; he is a member of LinYi's guild 青龍幫 (from his login on);
 // "innkeeper" is a level-32 role with an inn and two guild missions (a member of 青龍幫 too), "founder" a role with
-// no guild and 20000 money, "gifter" a role on a published server in open beta.
+// no guild and 20000 money, "chief" the boss of 玄武門, "gifter" a role on a published server in open beta.
 public class PeopleTests
 {
     const string FriendRow = "friend/scrollView_Friend/Grid/Item";
@@ -539,6 +539,78 @@ public class PeopleTests
             run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab3");
             run.Do("click UIGuild.GuildWar_OnClick TabGroup/tab1/activityGround/sprite_GuildWar");
             run.WaitFor("[UIActivity_ArathiBasin]");
+        }
+    }
+
+    // Chief is the boss of 玄武門, whose name is to be changed (his login's guild data): the new name is sent (21 5) and
+    // the button goes. In the location with his guild's 800 funds he doubles it (21 52, confirmed) and uses a location
+    // token (6 31), which fills his own points; each of the four rewards shows its lucky bag; the ground lists the guild's
+    // activities (UIActivity's 家族 tag). The horse cars' history (21 65), a refresh (21 64) and a car's guard changed
+    // for its price (5 98, then 5 90: 77, kind, 20 cash, the car's index and guild).
+    [Fact]
+    public void AGuildBossRenamesDoublesTheLocationAndChangesAGuard()
+    {
+        using (GameRun run = InTownAs("chief"))
+        {
+            run.Menu("家族");
+            run.WaitFor("TabGroup/tab0/label_GuildName: 玄武門");
+            run.WaitFor("ChangeGuildNameBtn/Label: 更改名稱");
+            run.Do("click UIGuild.ChangeGuildName_OnClick TabGroup/tab0/ChangeGuildNameBtn");
+            run.Do("type UIInputBox.sprite_BG/input_Value 玄武堂");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            run.WaitFor("label_Content: 確定要將名稱改為「玄武堂」嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex("玄武堂"), run.WaitReceived(21, 5));
+            run.WaitFor("TabGroup/tab0/label_GuildName: 玄武堂");
+            Assert.DoesNotContain("ChangeGuildNameBtn", run.Screen);
+
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+            run.WaitFor("label_DonateCount: ");
+            run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab1");
+            run.WaitFor("label_GPS: 已在據點中");
+            run.Do("click UIGuild.GpsDouble_OnClick TabGroup/tab1/activityLocation/button_Double");
+            run.WaitFor("label_Content: 確定花費500家族資金開啟雙倍嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitReceived(21, 52);
+            run.WaitFor("label_Message: 成功開啟雙倍");
+            run.WaitFor("label_doubleCD: Hero開啟了雙倍");
+            run.Do("click UIGuild.MoneyGetLocation_OnClick TabGroup/tab1/activityLocation/button_MoneyGetLoaction");
+            run.WaitFor("label_Content: 目前擁有2個，是否使用1個？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)1, (ushort)1, (ushort)31035, (byte)1, (byte)0, 1u, 0u), run.WaitReceived(6, 31));
+            run.WaitFor("label_Self: 個人貢獻：[FF0000]1000[-]/1000");
+            foreach (string reward in new[] { "0: 2", "1: 2000", "2: 3000", "3: 5000" })
+            {
+                run.Do("click UIGuild.LocationReward_OnClick TabGroup/tab1/activityLocation/locationReward" + reward.Substring(0, 1));
+                run.WaitFor("itemWidget/label_Stack: " + reward.Substring(3) + "\n");
+                run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            }
+
+            run.Do("click UIGuild.RobTransport_OnClick TabGroup/tab1/activityLocation/button_RobTransport");
+            Assert.Equal(Hex((byte)1, (byte)77), run.WaitReceived(5, 98));
+            run.WaitFor("Page0/Item1/Label_GuildName: 朱雀門");
+            run.Do("click UIGuildActivity_RobTransport.HistoryRecord_OnClick sprite_HistoryRecord");
+            run.WaitReceived(21, 65);
+            run.WaitFor("Grid/Item1/Label_GuildName: <朱雀門>");
+            run.WaitFor("Grid/Item1/Label_ResultExplain: 鏢車被劫走了");
+            run.Do("click UIGuildActivity_RobTransport.CloseHistoryRecordWindow_OnClick historyRecordWindow/sprite_Close");
+            run.Do("click UIGuildActivity_RobTransport.UpdateHourseCar_OnClick sprite_UpdateHourseCarButton");
+            run.WaitReceived(21, 64);
+            run.WaitFor("Page0/Item1/Label_GuildName: 玄武門");
+            run.Do("click UIGuildActivity_RobTransport.HourseCar_OnClick scrollView_Car/Grid/Page0/Item1/Sprite_HourseCar");
+            run.WaitFor("protectPeopleWindow/label_protectPeopleName: ZhaoYun");
+            run.Do("click UIGuildActivity_RobTransport.UpdateProtectPeople_OnClick protectPeopleWindow/sprite_UpdateProtectPeople");
+            run.WaitFor("label_Content: 是否花費元寶更換這輛鏢車的護衛？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)77, (byte)1, 20u, 3u, 3005u), run.WaitReceived(5, 90));
+            run.WaitFor("protectPeopleWindow/label_protectPeopleName: BaiLu");
+            run.WaitFor("label_Cash: 80");
+            run.Do("click UIGuildActivity_RobTransport.Close_OnClick sprite_Close");
+
+            run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab3");
+            run.Do("click UIGuild.Ground_OnClick TabGroup/tab1/activityGround/sprite_Ground");
+            run.WaitFor("[UIActivity]");
+            run.WaitFor("Label_Name: 家族酒宴");
         }
     }
 
