@@ -854,6 +854,39 @@ public class PeopleTests
         }
     }
 
+    // Innkeeper's food guest (guest 4 of his login, kind Eat) is served the free dish (18 15: the guest, 1) and leaves; the
+    // delegation's price (5 98, EUISell 59 InnVip) is paid (5 90, confirmed) and the innkeeper serves the guests left
+    // (18 8, 18 10), whose rewards show together when the inn is synced (18 20).
+    [Fact]
+    public void InnFeedsTheFoodGuestAndDelegatesTheOthers()
+    {
+        using (GameRun run = InTownAs("innkeeper"))
+        {
+            run.Menu("客棧");
+            run.WaitFor("[UIInn]");
+            run.Do("click UIInn.Tab_OnClick Tabs/Tab0");
+            run.WaitFor("Grid/Item2/Label_Function: 吃飯");
+            run.Do("click UIInn.Costom_Onclick tab0/scrollView_Custom/Grid/Item2/Button_BG");
+            run.WaitFor("EatWindow/Sprite_Eat1/Label: 免費");
+            run.WaitFor("EatWindow/Sprite_Eat2/Label: 剩餘1");
+            run.Do("click UIInn.EatNormal_OnClick tab0/EatWindow/sprite_EatNormal");
+            Assert.Equal(Hex((byte)4, (byte)1), run.WaitReceived(18, 15));
+            run.WaitFor("label_Message: 淬體丹1");
+            run.Do("wait 100");  // the dish's tween closes the food window
+            Assert.DoesNotContain("Item2/Label_Function", run.Screen);
+
+            run.Do("click UIInn.Delegate_OnClick tab0/OpenInMyInn/sprite_Delegate");
+            run.WaitFor("label_Content: 是否花費元寶委託掌櫃，自動接待所有客人？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)59, (byte)1, 30u), run.WaitReceived(5, 90));
+            run.WaitFor("[UIGetItemBox]");
+            run.WaitFor("itemWidget/label_Stack: 3\n");
+            run.WaitFor("tab0/label_CustomNum: 客人：0 / 50");
+            run.WaitFor("label_Cash: 70");
+            Assert.DoesNotContain("Label_Function", run.Screen);
+        }
+    }
+
     // Town 1 stands on plant 1: its npc is placed as a role of the stage. The inn stays shut below level 32
     // (Inn.IsInnOpen): the book of beauties is all that opens, with the beauty he has not met.
     [Fact]
