@@ -8,7 +8,7 @@ using Xunit;
 // rest on. The replies are stubs/GameServer/replies/25-people.txt: hero has friends LinYi and MeiLing,
 // ZhaoYun on his black list and BaiLu's invitation; he is a member of LinYi's guild 青龍幫 (from his login on);
 // "innkeeper" is a level-32 role with an inn and two guild missions (a member of 青龍幫 too), "founder" a role with
-// no guild and 20000 money, "gifter" a role on a published server in open beta.
+// no guild and 20000 money, "chief" the boss of 玄武門, "gifter" a role on a published server in open beta.
 public class PeopleTests
 {
     const string FriendRow = "friend/scrollView_Friend/Grid/Item";
@@ -622,6 +622,78 @@ public class PeopleTests
         }
     }
 
+    // Chief is the boss of 玄武門, whose name is to be changed (his login's guild data): the new name is sent (21 5) and
+    // the button goes. In the location with his guild's 800 funds he doubles it (21 52, confirmed) and uses a location
+    // token (6 31), which fills his own points; each of the four rewards shows its lucky bag; the ground lists the guild's
+    // activities (UIActivity's 家族 tag). The horse cars' history (21 65), a refresh (21 64) and a car's guard changed
+    // for its price (5 98, then 5 90: 77, kind, 20 cash, the car's index and guild).
+    [Fact]
+    public void AGuildBossRenamesDoublesTheLocationAndChangesAGuard()
+    {
+        using (GameRun run = InTownAs("chief"))
+        {
+            run.Menu("家族");
+            run.WaitFor("TabGroup/tab0/label_GuildName: 玄武門");
+            run.WaitFor("ChangeGuildNameBtn/Label: 更改名稱");
+            run.Do("click UIGuild.ChangeGuildName_OnClick TabGroup/tab0/ChangeGuildNameBtn");
+            run.Do("type UIInputBox.sprite_BG/input_Value 玄武堂");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            run.WaitFor("label_Content: 確定要將名稱改為「玄武堂」嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex("玄武堂"), run.WaitReceived(21, 5));
+            run.WaitFor("TabGroup/tab0/label_GuildName: 玄武堂");
+            Assert.DoesNotContain("ChangeGuildNameBtn", run.Screen);
+
+            run.Do("click UIGuild.Tab_OnClick TabGroup/Tabs/Tab1");
+            run.WaitFor("label_DonateCount: ");
+            run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab1");
+            run.WaitFor("label_GPS: 已在據點中");
+            run.Do("click UIGuild.GpsDouble_OnClick TabGroup/tab1/activityLocation/button_Double");
+            run.WaitFor("label_Content: 確定花費500家族資金開啟雙倍嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitReceived(21, 52);
+            run.WaitFor("label_Message: 成功開啟雙倍");
+            run.WaitFor("label_doubleCD: Hero開啟了雙倍");
+            run.Do("click UIGuild.MoneyGetLocation_OnClick TabGroup/tab1/activityLocation/button_MoneyGetLoaction");
+            run.WaitFor("label_Content: 目前擁有2個，是否使用1個？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)1, (ushort)1, (ushort)31035, (byte)1, (byte)0, 1u, 0u), run.WaitReceived(6, 31));
+            run.WaitFor("label_Self: 個人貢獻：[FF0000]1000[-]/1000");
+            foreach (string reward in new[] { "0: 2", "1: 2000", "2: 3000", "3: 5000" })
+            {
+                run.Do("click UIGuild.LocationReward_OnClick TabGroup/tab1/activityLocation/locationReward" + reward.Substring(0, 1));
+                run.WaitFor("itemWidget/label_Stack: " + reward.Substring(3) + "\n");
+                run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            }
+
+            run.Do("click UIGuild.RobTransport_OnClick TabGroup/tab1/activityLocation/button_RobTransport");
+            Assert.Equal(Hex((byte)1, (byte)77), run.WaitReceived(5, 98));
+            run.WaitFor("Page0/Item1/Label_GuildName: 朱雀門");
+            run.Do("click UIGuildActivity_RobTransport.HistoryRecord_OnClick sprite_HistoryRecord");
+            run.WaitReceived(21, 65);
+            run.WaitFor("Grid/Item1/Label_GuildName: <朱雀門>");
+            run.WaitFor("Grid/Item1/Label_ResultExplain: 鏢車被劫走了");
+            run.Do("click UIGuildActivity_RobTransport.CloseHistoryRecordWindow_OnClick historyRecordWindow/sprite_Close");
+            run.Do("click UIGuildActivity_RobTransport.UpdateHourseCar_OnClick sprite_UpdateHourseCarButton");
+            run.WaitReceived(21, 64);
+            run.WaitFor("Page0/Item1/Label_GuildName: 玄武門");
+            run.Do("click UIGuildActivity_RobTransport.HourseCar_OnClick scrollView_Car/Grid/Page0/Item1/Sprite_HourseCar");
+            run.WaitFor("protectPeopleWindow/label_protectPeopleName: ZhaoYun");
+            run.Do("click UIGuildActivity_RobTransport.UpdateProtectPeople_OnClick protectPeopleWindow/sprite_UpdateProtectPeople");
+            run.WaitFor("label_Content: 是否花費元寶更換這輛鏢車的護衛？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)77, (byte)1, 20u, 3u, 3005u), run.WaitReceived(5, 90));
+            run.WaitFor("protectPeopleWindow/label_protectPeopleName: BaiLu");
+            run.WaitFor("label_Cash: 80");
+            run.Do("click UIGuildActivity_RobTransport.Close_OnClick sprite_Close");
+
+            run.Do("click UIGuild.ActivityButton_OnClick TabGroup/tab1/grid_GuildActivity/ActivityTab3");
+            run.Do("click UIGuild.Ground_OnClick TabGroup/tab1/activityGround/sprite_Ground");
+            run.WaitFor("[UIActivity]");
+            run.WaitFor("Label_Name: 家族酒宴");
+        }
+    }
+
     // A member of level 23 (innkeeper, in hero's guild with its 100 guild contribution): the guild's store opens the
     // exchange's guild page, whose five 淬體丹 cost 50 of the contribution (5 80); the guild's missions open UIMission's
     // guild tab on the two missions of his town entry: one is taken (11 2), done at once, and handed in to the
@@ -859,6 +931,39 @@ public class PeopleTests
             Assert.DoesNotContain("functionTab2/", run.WaitFor(Beauty + "Label_Name: 蘇小小"));
             // The town's red dots read the black market's counts of his login (kind 21).
             Assert.DoesNotContain("KeyNotFoundException", run.Log);
+        }
+    }
+
+    // Innkeeper's food guest (guest 4 of his login, kind Eat) is served the free dish (18 15: the guest, 1) and leaves; the
+    // delegation's price (5 98, EUISell 59 InnVip) is paid (5 90, confirmed) and the innkeeper serves the guests left
+    // (18 8, 18 10), whose rewards show together when the inn is synced (18 20).
+    [Fact]
+    public void InnFeedsTheFoodGuestAndDelegatesTheOthers()
+    {
+        using (GameRun run = InTownAs("innkeeper"))
+        {
+            run.Menu("客棧");
+            run.WaitFor("[UIInn]");
+            run.Do("click UIInn.Tab_OnClick Tabs/Tab0");
+            run.WaitFor("Grid/Item2/Label_Function: 吃飯");
+            run.Do("click UIInn.Costom_Onclick tab0/scrollView_Custom/Grid/Item2/Button_BG");
+            run.WaitFor("EatWindow/Sprite_Eat1/Label: 免費");
+            run.WaitFor("EatWindow/Sprite_Eat2/Label: 剩餘1");
+            run.Do("click UIInn.EatNormal_OnClick tab0/EatWindow/sprite_EatNormal");
+            Assert.Equal(Hex((byte)4, (byte)1), run.WaitReceived(18, 15));
+            run.WaitFor("label_Message: 淬體丹1");
+            run.Do("wait 100");  // the dish's tween closes the food window
+            Assert.DoesNotContain("Item2/Label_Function", run.Screen);
+
+            run.Do("click UIInn.Delegate_OnClick tab0/OpenInMyInn/sprite_Delegate");
+            run.WaitFor("label_Content: 是否花費元寶委託掌櫃，自動接待所有客人？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)59, (byte)1, 30u), run.WaitReceived(5, 90));
+            run.WaitFor("[UIGetItemBox]");
+            run.WaitFor("itemWidget/label_Stack: 3\n");
+            run.WaitFor("tab0/label_CustomNum: 客人：0 / 50");
+            run.WaitFor("label_Cash: 70");
+            Assert.DoesNotContain("Label_Function", run.Screen);
         }
     }
 
