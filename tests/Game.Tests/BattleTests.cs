@@ -196,6 +196,20 @@ public class BattleTests
             run.Do("click UIDungeon.Loot2_OnClick panel_Dungeon/scrollController_Dungeon/Item0/Label_Loot2");
             run.WaitFor("label_Title: 山賊營寨掉落");
             run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            // Its rewards (StageData_C dungeonRewards.0, loot 3016): a tap shows one.
+            string card = "panel_Dungeon/scrollController_Dungeon/Item0/";
+            run.WaitFor(card + "ItemWidget_Reward_2/label_Stack: 500");
+            run.Do("click UIDungeon.Reward_OnClick " + card + "ItemWidget_Reward_1/eventTrigger");
+            run.WaitFor("hint/label_Detail: 淬鍊武將體魄的丹藥，武將突破時使用。");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            // The other difficulty: the camp's Nightmare (3006) and its rewards, from level 40; then back to Normal.
+            run.Do("click UIDungeon.Difficulty_OnClick Difficulty");
+            run.WaitFor(card + "Label_Name: 山賊營寨·惡夢");
+            run.WaitFor(card + "ItemWidget_Reward_2/label_Stack: 2000");
+            run.Do("click UIDungeon.Create_OnClick Create");
+            run.WaitFor("label_Message: 需要等級40才能進入");
+            run.Do("click UIDungeon.Difficulty_OnClick Difficulty");
+            run.WaitFor(card + "Label_Name: 山賊營寨\n");
 
             run.Do("click UIDungeon.Create_OnClick Create");
             // no activity, stage 3001, 0, formation 1.
@@ -254,6 +268,12 @@ public class BattleTests
             Assert.Equal("0000", run.WaitReceived(10, 30));
             run.WaitFor("Item0/Label_LeaderName: Lin");
             run.WaitFor("Item0/Label_Number: 1/3");
+            // A tap on the row (10 30 too: u32 team 7002) shows its mates, Lin alone, with no ready button for hero.
+            run.Do("click UIDungeonTeam.Team_OnClick panel_Team/scrollController_Team/Item0/Sprite_BG");
+            Assert.Equal("5A1B0000", run.WaitReceived(10, 30));
+            run.WaitFor("label_MateName[0]: Lin");
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+            Assert.DoesNotContain("sprite_Ready/Label", run.Screen);
             run.Do("click UIDungeonTeam.TeamFunction_OnClick panel_Team/scrollController_Team/Item0/Sprite_Function");
             // no activity, stage 3001, team 7002, formation 1.
             Assert.Equal("0000B90B5A1B000001", run.WaitReceived(10, 45));
