@@ -251,7 +251,7 @@ public class WarriorsTests
             run.Menu("名將傳");
             run.WaitFor("[UIWarriorStory]");
             Assert.Equal("1B00", run.WaitReceived(20, 70));
-            run.WaitFor("warriorController/Item0/Label_Compelete: 1 / 4");
+            run.WaitFor("warriorController/Item0/Label_Compelete: 1 / 8");
             run.Do("click UIWarriorStory.NewHand_OnClick sprite_NewHand");
             run.WaitFor("label_Title: 名將傳");
             run.Do("click UITutorial.Close_OnClick Sprite_Close");
@@ -280,15 +280,33 @@ public class WarriorsTests
                 run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             }
             run.WaitFor("label_BookTitle: 石敢當傳·卷一（已完成）");
+
+            // The second book, whose first chapter the first book's end opened; with no play left, one is bought (5 90:
+            // EUISell 89, kind 1, 50 cash) for it: chapter 5 (book 1 x 4 + chapter 0 + 1).
+            run.Do("click UIWarriorStory.Book_Onclick warriorBookWindow/bookGroup/Book2/Sprite_BG");
+            run.WaitFor("label_BookTitle: 石敢當傳·卷二（未完成）");
+            run.WaitFor("label_BookReward: 收藏獎勵：攻擊30");
+            run.WaitFor("Chapter1/Label_ChapterName: 第1章 拜師");
+            run.Do("click UIWarriorStory.Chapter_OnClcik warriorBookWindow/chapterGroup/Chapter1/Sprite_ItemBG");
+            run.Do("click UIWarriorStory.GoStage_OnClick warriorBookWindow/sprite_GoStage");
+            run.WaitFor("label_Content: 是否花費50元寶購買一次挑戰次數？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            run.WaitReceived("5 90 590132000000");
+            run.WaitFor("label_LeftCount: 剩餘次數：1");
+            run.Do("click UIWarriorStory.GoStage_OnClick warriorBookWindow/sprite_GoStage");
+            run.WaitReceived("20 69 1B000001000500");
+            run.WaitFor("label_Content: 石敢當傳 第1章 拜師 已完成");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.Do("click UIWarriorStory.CloseWarriorBook_OnClick warriorBookWindow/sprite_Close");
-            run.WaitFor("warriorController/Item0/Label_Compelete: （已完成）");
+            run.WaitFor("warriorController/Item0/Label_Compelete: 5 / 8");
 
             // The collection: each book's reward, then the collection's own (CollectData_C 2: one book, attack +10), both
             // reached.
             run.Do("click UIWarriorStory.Tag_OnClick eventTrigger_Tag5");
             Assert.DoesNotContain("warriorController/Item0", run.Screen);
             run.WaitFor("collectController/Item0/Label_CollectTarget: 石敢當傳·卷一");
-            run.WaitFor("collectController/Item2/Label_CollectTarget: 收藏名將傳1本");
+            run.WaitFor("collectController/Item1/Label_CollectTarget: 石敢當傳·卷二");
+            run.WaitFor("collectController/Item3/Label_CollectTarget: 收藏名將傳1本");
             run.WaitFor("label_CollectedBookCount: 已收藏1本");
             run.WaitFor("label_CollectedReward: 生命100\n    攻擊10");
             run.Do("click UIWarriorStory.CloseUI_OnClcik sprite_Close");
