@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -142,6 +143,69 @@ public class BattleTests
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             Assert.Equal("E9030100000000000000", run.WaitReceived(10, 1));
             Assert.Equal(0, run.Count("17 10"));
+        }
+    }
+
+    // marshal (20-battle.txt): three stars on stage 1001 and VIP 1's one sweep a day; his assistant HuYan (15 9), a backup
+    // warrior (warrior 3, npc 3) and a full fury (50) for the battle screen's other buttons.
+    [Fact]
+    public void VeteranSweepsThenFightsWithBackupHelperAndTransform()
+    {
+        using (GameRun run = GameRun.InTown(account: "marshal"))
+        {
+            // The stage map's gear list leads to stage 1001 itself (its three stars would show the Nightmare first).
+            run.Menu("關卡");
+            run.WaitFor("Puzzle_1/Label_PuzzleAchieve: 3/6");
+            run.Do("click UIPuzzle.EquipInfo_OnClick sprite_EquipInfo");
+            run.Do("click UIDropEquipInfo.LinkTo_OnClick panel_SubTags/scrollController_SubTags/Item0/sprite_Btn");
+            run.WaitFor("label_EnergyRequire: -5");
+            run.WaitFor("label_VipRequire: 今日剩餘掃蕩次數：1");
+
+            // The day's one sweep: stage 1001, formation 1, once; its rewards.
+            run.Do("click UIStageStart.Pass_OnClick sprite_Pass");
+            Assert.Equal("E9030101", run.WaitReceived(10, 10));
+            run.WaitFor("itemWidget/label_Stack: 120");
+            run.WaitFor("label_Money: 5,120");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            run.WaitFor("label_VipRequire: 今日剩餘掃蕩次數：0");
+            // None left: VIP 2's three are offered instead.
+            run.Do("click UIStageStart.Pass_OnClick sprite_Pass");
+            run.WaitFor("label_Content: 提升至VIP2可購買更多次數");
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
+            run.WaitCount("10 10", 1);
+
+            // HuYan, listed after the friends, helps in the stage (10 1: his role id 2006).
+            run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
+            run.WaitFor("scrollView/Grid/Item2/Label_Name: HuYan");
+            run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item2/Sprite_Choose");
+            run.WaitFor("label_Friend: Lv.9");
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            Assert.Equal("E9030100D60700000000", run.WaitReceived(10, 1));
+            run.WaitFor("label_EnemyLeft: 剩餘敵人：1");
+
+            // The backup warrior (7 3: slot 3, the first backup) comes to help: 燕北飛's pop-up; a second tap within his
+            // cooldown (7 103) sends nothing.
+            run.Do("click UIBattle.Warrior_OnClick Warrior1");
+            Assert.Equal("03", run.WaitReceived(7, 3));
+            run.WaitFor("Sprite_SupportBG(Clone)/Label_Name: 燕北飛");
+            run.Do("click UIBattle.Warrior_OnClick Warrior1");
+            Assert.Single(run.Received, r => r.StartsWith("7 3 "));
+            // HuYan's help (7 4).
+            run.Do("click UIBattle.Friend_OnClick Friend");
+            run.WaitReceived(7, 4);
+            run.WaitFor("Sprite_SupportBG(Clone)/Label_Name: HuYan");
+
+            // The transform: its four numbers, tapped in order within the three seconds, send level 4 (7 5); the fury is
+            // spent and the button goes.
+            run.Do("click UIBattle.Transform_OnClick sprite_Transform");
+            for (int number = 1; number <= 4; number++)
+            {
+                string label = Regex.Match(run.Screen, @"panel_Transform/(label_TransformLv\d): " + number + "\n").Groups[1].Value;
+                run.Do("click UIBattle.TransformLv_OnClick panel_Transform/" + label);
+            }
+            Assert.StartsWith("04", run.WaitReceived(7, 5));
+            run.Do("wait 10");
+            Assert.Contains("is hidden", Assert.ThrowsAny<Exception>(() => run.Do("click UIBattle.Transform_OnClick sprite_Transform")).Message);
         }
     }
 
