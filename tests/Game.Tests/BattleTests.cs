@@ -209,6 +209,35 @@ public class BattleTests
         }
     }
 
+    // marshal's daily farm mission (MissionData_C 5006: three bandits in town 2's outskirt, stage 1006): its go walks the
+    // role to the outskirt's guide, whose start shows the outskirt (10 14); there the battle screen lists the mission, and
+    // a tap on it walks the role to the bandits.
+    [Fact]
+    public void FarmMissionLeadsToTheOutskirtAndItsFoes()
+    {
+        const string Row = "sprite_TitleBG/scrollView_Mission/scrollController/Item0/";
+        using (GameRun run = GameRun.InTown(account: "marshal"))
+        {
+            run.Do(GameRun.Menu(EUIFunction.Mission));
+            run.Do("click UIMission.DailyTag_OnClick sprite_DailyTag");
+            run.WaitFor(Row + "Label_Name: 清剿郊野山賊");
+            run.Do("click UIMission.MissionGo_OnClick " + Row + "Sprite_Go");
+            run.WaitFor("[UIStageStart]");
+            run.WaitFor("Outskirt/Label_Outskirt: 山賊在洛陽郊野出沒，擊退他們吧！");
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            // stage 1006, formation 1.
+            Assert.Equal("EE0301", run.WaitReceived(10, 14));
+            run.WaitFor("label_StageName: 洛陽郊野");
+            run.WaitFor("MissionInfo/Label: 擊敗山賊（0/3）");
+
+            // The role walks (4 2: i32 x in hundredths) toward the bandits, 10 units on.
+            run.Do("click UIBattle.MissionInfo_OnClick MissionInfo/Label");
+            run.Do("wait 60");
+            string last = run.Received.Last(r => r.StartsWith("4 2 "));
+            Assert.InRange(BitConverter.ToInt32(Convert.FromHexString(last.Substring(4, 8))), 500, 1000);
+        }
+    }
+
     [Fact]
     public void WarriorJoinsTheFormationAndTakesAFormationSlot()
     {
