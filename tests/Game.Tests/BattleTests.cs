@@ -146,12 +146,12 @@ public class BattleTests
         }
     }
 
-    // marshal (20-battle.txt): three stars on stage 1001 and VIP 1's one sweep a day; his assistant HuYan (15 9), a backup
+    // veteran (20-battle.txt): three stars on stage 1001 and VIP 1's one sweep a day; his assistant HuYan (15 9), a backup
     // warrior (warrior 3, npc 3) and a full fury (50) for the battle screen's other buttons.
     [Fact]
     public void VeteranSweepsThenFightsWithBackupHelperAndTransform()
     {
-        using (GameRun run = GameRun.InTown(account: "marshal"))
+        using (GameRun run = GameRun.InTown(account: "veteran"))
         {
             // The stage map's gear list leads to stage 1001 itself (its three stars would show the Nightmare first).
             run.Menu("關卡");
@@ -209,14 +209,14 @@ public class BattleTests
         }
     }
 
-    // marshal's daily farm mission (MissionData_C 5006: three bandits in town 2's outskirt, stage 1006): its go walks the
+    // veteran's daily farm mission (MissionData_C 5006: three bandits in town 2's outskirt, stage 1006): its go walks the
     // role to the outskirt's guide, whose start shows the outskirt (10 14); there the battle screen lists the mission, and
     // a tap on it walks the role to the bandits.
     [Fact]
     public void FarmMissionLeadsToTheOutskirtAndItsFoes()
     {
         const string Row = "sprite_TitleBG/scrollView_Mission/scrollController/Item0/";
-        using (GameRun run = GameRun.InTown(account: "marshal"))
+        using (GameRun run = GameRun.InTown(account: "veteran"))
         {
             run.Do(GameRun.Menu(EUIFunction.Mission));
             run.Do("click UIMission.DailyTag_OnClick sprite_DailyTag");
