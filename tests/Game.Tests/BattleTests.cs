@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -146,6 +147,98 @@ public class BattleTests
         }
     }
 
+    // veteran (20-battle.txt): three stars on stage 1001 and VIP 1's one sweep a day; his assistant HuYan (15 9), a backup
+    // warrior (warrior 3, npc 3) and a full fury (50) for the battle screen's other buttons.
+    [Fact]
+    public void VeteranSweepsThenFightsWithBackupHelperAndTransform()
+    {
+        using (GameRun run = GameRun.InTown(account: "veteran"))
+        {
+            // The stage map's gear list leads to stage 1001 itself (its three stars would show the Nightmare first).
+            run.Menu("關卡");
+            run.WaitFor("Puzzle_1/Label_PuzzleAchieve: 3/6");
+            run.Do("click UIPuzzle.EquipInfo_OnClick sprite_EquipInfo");
+            run.Do("click UIDropEquipInfo.LinkTo_OnClick panel_SubTags/scrollController_SubTags/Item0/sprite_Btn");
+            run.WaitFor("label_EnergyRequire: -5");
+            run.WaitFor("label_VipRequire: 今日剩餘掃蕩次數：1");
+
+            // The day's one sweep: stage 1001, formation 1, once; its rewards.
+            run.Do("click UIStageStart.Pass_OnClick sprite_Pass");
+            Assert.Equal("E9030101", run.WaitReceived(10, 10));
+            run.WaitFor("itemWidget/label_Stack: 120");
+            run.WaitFor("label_Money: 5,120");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            run.WaitFor("label_VipRequire: 今日剩餘掃蕩次數：0");
+            // None left: VIP 2's three are offered instead.
+            run.Do("click UIStageStart.Pass_OnClick sprite_Pass");
+            run.WaitFor("label_Content: 提升至VIP2可購買更多次數");
+            run.Do("click UICheckBox.Button_2_OnClick sprite_BG/sprite_Button_2");
+            run.WaitCount("10 10", 1);
+
+            // HuYan, listed after the friends, helps in the stage (10 1: his role id 2006).
+            run.Do("click UIAssistant.Friend_OnClick sprite_Friend");
+            run.WaitFor("scrollView/Grid/Item2/Label_Name: HuYan");
+            run.Do("click UIChooseFriend.Choose_OnClick scrollView/Grid/Item2/Sprite_Choose");
+            run.WaitFor("label_Friend: Lv.9");
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            Assert.Equal("E9030100D60700000000", run.WaitReceived(10, 1));
+            run.WaitFor("label_EnemyLeft: 剩餘敵人：1");
+
+            // The backup warrior (7 3: slot 3, the first backup) comes to help: 燕北飛's pop-up; a second tap within his
+            // cooldown (7 103) sends nothing.
+            run.Do("click UIBattle.Warrior_OnClick Warrior1");
+            Assert.Equal("03", run.WaitReceived(7, 3));
+            run.WaitFor("Sprite_SupportBG(Clone)/Label_Name: 燕北飛");
+            run.Do("click UIBattle.Warrior_OnClick Warrior1");
+            Assert.Single(run.Received, r => r.StartsWith("7 3 "));
+            // HuYan's help (7 4).
+            run.Do("click UIBattle.Friend_OnClick Friend");
+            run.WaitReceived(7, 4);
+            run.WaitFor("Sprite_SupportBG(Clone)/Label_Name: HuYan");
+
+            // The transform: its four numbers, tapped in order within the three seconds, send level 4 (7 5); the fury is
+            // spent and the button goes.
+            run.Do("click UIBattle.Transform_OnClick sprite_Transform");
+            for (int number = 1; number <= 4; number++)
+            {
+                string label = Regex.Match(run.Screen, @"panel_Transform/(label_TransformLv\d): " + number + "\n").Groups[1].Value;
+                run.Do("click UIBattle.TransformLv_OnClick panel_Transform/" + label);
+            }
+            Assert.StartsWith("04", run.WaitReceived(7, 5));
+            run.Do("wait 10");
+            Assert.Contains("is hidden", Assert.ThrowsAny<Exception>(() => run.Do("click UIBattle.Transform_OnClick sprite_Transform")).Message);
+        }
+    }
+
+    // veteran's daily farm mission (MissionData_C 5006: three bandits in town 2's outskirt, stage 1006): its go walks the
+    // role to the outskirt's guide, whose start shows the outskirt (10 14); there the battle screen lists the mission, and
+    // a tap on it walks the role to the bandits.
+    [Fact]
+    public void FarmMissionLeadsToTheOutskirtAndItsFoes()
+    {
+        const string Row = "sprite_TitleBG/scrollView_Mission/scrollController/Item0/";
+        using (GameRun run = GameRun.InTown(account: "veteran"))
+        {
+            run.Do(GameRun.Menu(EUIFunction.Mission));
+            run.Do("click UIMission.DailyTag_OnClick sprite_DailyTag");
+            run.WaitFor(Row + "Label_Name: 清剿郊野山賊");
+            run.Do("click UIMission.MissionGo_OnClick " + Row + "Sprite_Go");
+            run.WaitFor("[UIStageStart]");
+            run.WaitFor("Outskirt/Label_Outskirt: 山賊在洛陽郊野出沒，擊退他們吧！");
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            // stage 1006, formation 1.
+            Assert.Equal("EE0301", run.WaitReceived(10, 14));
+            run.WaitFor("label_StageName: 洛陽郊野");
+            run.WaitFor("MissionInfo/Label: 擊敗山賊（0/3）");
+
+            // The role walks (4 2: i32 x in hundredths) toward the bandits, 10 units on.
+            run.Do("click UIBattle.MissionInfo_OnClick MissionInfo/Label");
+            run.Do("wait 60");
+            string last = run.Received.Last(r => r.StartsWith("4 2 "));
+            Assert.InRange(BitConverter.ToInt32(Convert.FromHexString(last.Substring(4, 8))), 500, 1000);
+        }
+    }
+
     [Fact]
     public void WarriorJoinsTheFormationAndTakesAFormationSlot()
     {
@@ -197,6 +290,20 @@ public class BattleTests
             run.Do("click UIDungeon.Loot2_OnClick panel_Dungeon/scrollController_Dungeon/Item0/Label_Loot2");
             run.WaitFor("label_Title: 山賊營寨掉落");
             run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            // Its rewards (StageData_C dungeonRewards.0, loot 3016): a tap shows one.
+            string card = "panel_Dungeon/scrollController_Dungeon/Item0/";
+            run.WaitFor(card + "ItemWidget_Reward_2/label_Stack: 500");
+            run.Do("click UIDungeon.Reward_OnClick " + card + "ItemWidget_Reward_1/eventTrigger");
+            run.WaitFor("hint/label_Detail: 淬鍊武將體魄的丹藥，武將突破時使用。");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            // The other difficulty: the camp's Nightmare (3006) and its rewards, from level 40; then back to Normal.
+            run.Do("click UIDungeon.Difficulty_OnClick Difficulty");
+            run.WaitFor(card + "Label_Name: 山賊營寨·惡夢");
+            run.WaitFor(card + "ItemWidget_Reward_2/label_Stack: 2000");
+            run.Do("click UIDungeon.Create_OnClick Create");
+            run.WaitFor("label_Message: 需要等級40才能進入");
+            run.Do("click UIDungeon.Difficulty_OnClick Difficulty");
+            run.WaitFor(card + "Label_Name: 山賊營寨\n");
 
             run.Do("click UIDungeon.Create_OnClick Create");
             // no activity, stage 3001, 0, formation 1.
@@ -255,6 +362,12 @@ public class BattleTests
             Assert.Equal("0000", run.WaitReceived(10, 30));
             run.WaitFor("Item0/Label_LeaderName: Lin");
             run.WaitFor("Item0/Label_Number: 1/3");
+            // A tap on the row (10 30 too: u32 team 7002) shows its mates, Lin alone, with no ready button for hero.
+            run.Do("click UIDungeonTeam.Team_OnClick panel_Team/scrollController_Team/Item0/Sprite_BG");
+            Assert.Equal("5A1B0000", run.WaitReceived(10, 30));
+            run.WaitFor("label_MateName[0]: Lin");
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+            Assert.DoesNotContain("sprite_Ready/Label", run.Screen);
             run.Do("click UIDungeonTeam.TeamFunction_OnClick panel_Team/scrollController_Team/Item0/Sprite_Function");
             // no activity, stage 3001, team 7002, formation 1.
             Assert.Equal("0000B90B5A1B000001", run.WaitReceived(10, 45));
