@@ -114,6 +114,10 @@ public class Hint : Singleton< Hint >
     {
         string source = string.Empty;
 
+        // A currency (money, cash, experience ...) is no item: its kind is its name.
+        if ( !Singleton<Data>.Inst.itemData.ContainsKey( rewardData.itemId ))
+            return Text.DrawSubText( source, string.Format( "{0} {1}", Text.Get( 175 ), rewardData.GetName() ), Text.white, " " );
+
         source = DrawText_Kind( source, rewardData.itemId, false );
         source = DrawText_Limit( source, rewardData.itemId );
         source = DrawText_Lv( source, rewardData.itemId, 0, EHintFrom.None );

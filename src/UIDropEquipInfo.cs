@@ -62,17 +62,19 @@ public class UIDropEquipInfo : UIController {
 
         byte townId = (byte)(dataIndex + 1);
 
+        // A town is its Normal stage of puzzle 0, as the stage map and the portal take it: the one stage of a town
+        // that Mission.GetAllowStage allows.
         bool bValidState = false;
         if (Singleton<Data>.Inst.townStages.ContainsKey(townId)
         && Singleton<Data>.Inst.townStages[townId].ContainsKey(0)
-        && Singleton<Data>.Inst.townStages[townId][0].ContainsKey(EStageDifficulty.None)
-        && allowStages.Contains(Singleton<Data>.Inst.townStages[townId][0][EStageDifficulty.None])
-        && Singleton<Data>.Inst.stageData.ContainsKey(Singleton<Data>.Inst.townStages[townId][0][EStageDifficulty.None])) {
+        && Singleton<Data>.Inst.townStages[townId][0].ContainsKey(EStageDifficulty.Normal)
+        && allowStages.Contains(Singleton<Data>.Inst.townStages[townId][0][EStageDifficulty.Normal])
+        && Singleton<Data>.Inst.stageData.ContainsKey(Singleton<Data>.Inst.townStages[townId][0][EStageDifficulty.Normal])) {
             bValidState = true;
         }
 
         if (bValidState) {
-            tags[lineIndex, itemIndex].label_Caption.text = Text.Get(Singleton<Data>.Inst.stageData[Singleton<Data>.Inst.townStages[townId][0][EStageDifficulty.None]].name);
+            tags[lineIndex, itemIndex].label_Caption.text = Text.Get(Singleton<Data>.Inst.stageData[Singleton<Data>.Inst.townStages[townId][0][EStageDifficulty.Normal]].name);
             tags[lineIndex, itemIndex].index = (uint)dataIndex;
             tags[lineIndex, itemIndex].sprite_BG.color = currentTownId == townId ? Consts.Unity_Color_TagChoose : Consts.Unity_Color_TagNotChoose;
             return true;

@@ -649,7 +649,8 @@ public class UIItemHint : UIController
 		((UIWidget)hint.sprite_BG).ResizeCollider();
 		Vector3 localPosition = ((Component)hint.sprite_BG).transform.localPosition;
 		((Component)hint.sprite_BG).transform.localPosition = new Vector3(localPosition.x, 358 - (640 - ((UIWidget)hint.sprite_BG).height) / 2, 0f);
-		if (ItemUtil.IsCanEvolutionLvUp(Singleton<Data>.Inst.itemData[mainItemSaveData.itemId]) || ItemUtil.IsMosaic(Singleton<Data>.Inst.itemData[mainItemSaveData.itemId]))
+		// A currency reward has no item, and no stars.
+		if (Singleton<Data>.Inst.itemData.ContainsKey(mainItemSaveData.itemId) && (ItemUtil.IsCanEvolutionLvUp(Singleton<Data>.Inst.itemData[mainItemSaveData.itemId]) || ItemUtil.IsMosaic(Singleton<Data>.Inst.itemData[mainItemSaveData.itemId])))
 		{
 			for (int m = 0; m < hint.sprite_Stars.Length; m++)
 			{

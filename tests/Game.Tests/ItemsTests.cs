@@ -296,6 +296,35 @@ public class ItemsTests
         }
     }
 
+    // The stage map of account smith, who has reached towns 1 and 2. A currency reward's card (the stage's 金幣) opens a
+    // hint of that currency, which is no item. The drops screen has a tab for each town reached (its Normal stage of
+    // puzzle 0); town 2 has no stage that drops a helm, town 1's 青石小徑 does.
+    [Fact]
+    public void TheStageMapShowsACurrencyRewardAndTheDropsOfEachTownReached()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            run.Do(GameRun.Menu(EUIFunction.Puzzle));
+            run.WaitFor("[UIPuzzle]");
+            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
+            run.WaitFor("Item0/Quest/ItemWidget_AchieveReward/label_Name: 金幣");
+            run.Do("click UIStageStart.Reward_OnClick panel_Stage/scrollController_Stage/Item0/Quest/ItemWidget_AchieveReward/eventTrigger");
+            run.WaitFor("hint/label_Direction: 類型： 金幣");
+            Assert.DoesNotContain("KeyNotFoundException", run.Log);
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            run.Do("click UIStageStart.Close_OnClick Sprite_Close");
+
+            run.Do("click UIPuzzle.EquipInfo_OnClick sprite_EquipInfo");
+            run.WaitFor("scrollController_Tags/Item0/label_Caption: 新手村");
+            run.WaitFor("scrollController_Tags/Item1/label_Caption: 洛陽城");
+            run.WaitFor("scrollController_SubTags/Item0/item/label_Name: 鐵盔");
+            run.Do("click UIDropEquipInfo.Tag_OnClick panel_Tags/scrollController_Tags/Item1");
+            Assert.DoesNotContain("scrollController_SubTags/Item0/item/label_Name", run.Screen);
+            run.Do("click UIDropEquipInfo.Tag_OnClick panel_Tags/scrollController_Tags/Item0");
+            run.WaitFor("scrollController_SubTags/Item0/sprite_Btn/label_Caption: 青石小徑");
+        }
+    }
+
     // The furnace (account smith): the knife, then the wrist guard, smelted into gear splinters; its other buttons.
     [Fact]
     public void TheFurnaceSmeltsTheKnifeAndTheWristGuardIntoGearSplinters()
