@@ -650,6 +650,37 @@ public class ItemsTests
         }
     }
 
+    // The worn gem's hint (account smith's 紅寶石): 鑲嵌 sets it again where it is (5 65: gem 1, item 33001, npc 0, the
+    // role, slot 1); 卸下 (5 66: the role, npc 0, slot 1, gem 1) puts it in the gem bag, whose 紅寶石 is set again.
+    [Fact]
+    public void TheWornGemIsTakenOffAndSetFromTheGemBag()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            run.Do("click UIMain.Career_OnClick sprite_Career");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.GemTag_OnClick sprite_GemTag");
+            run.Do("click UIWarrior.Gem_OnClick gemItems0/eventTrigger");
+            run.Do("click UIItemHint.EquipGem_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
+            Assert.Equal("0100E9800000000001", run.WaitReceived(5, 65));
+            for (int waited = 0; waited < 300 && run.Screen.Contains("[UIWaiting]"); waited += 10)
+                run.Do("wait 10");
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+
+            run.Do("click UIWarrior.Gem_OnClick gemItems0/eventTrigger");
+            run.Do("click UIItemHint.OffGem_OnClick " + WarriorsTests.Func(run, "卸下"));
+            Assert.Equal("00000000010100", run.WaitReceived(5, 66));
+            run.WaitFor("gemPostions0/label_Caption: 頭部");
+            run.WaitFor("label_FightPoint: 戰力550");
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "紅寶石"));
+            run.Do("click UIItemHint.EquipGem_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
+            Assert.Equal("0100E9800000000001", run.WaitReceived(5, 65));
+            run.WaitFor("gemItems0/label_Name: 紅寶石");
+            run.WaitFor("label_FightPoint: 戰力630");
+            Assert.DoesNotContain(Bag + "0/label_Name", run.Screen);
+        }
+    }
+
     // UIAppraiser (job 10), opened by walking to the appraiser in the town (12-triggers.txt): it lists only the bag's
     // purple or gold gear of level 71 and up that is not identified yet (the boots; not the white knife or the blue
     // wrist guard), and counts the identify charms. Identifying sends 6 29; the server's answer gives the boots an
