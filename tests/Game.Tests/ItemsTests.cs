@@ -165,6 +165,35 @@ public class ItemsTests
         }
     }
 
+    // A set stone's star (account smith): the stone in the guard's socket 1 (level 1) shows what star 2 takes
+    // (ItemEvolutionData_C row 10: 200 and the other 赤血石); 6 35 (the guard 62001, npc 0, bag 1, slot 4, 200, one
+    // 赤血石 of bag 1 slot 5, no star stone, socket 1) makes it level 2, which UIResultItem shows beside level 1.
+    [Fact]
+    public void ASetStonesStarTakesTheOtherStone()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            OpenBag(run);
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
+            run.Do("click UIItemHint.Mosaic_OnClick " + WarriorsTests.Func(run, "鑲孔"));
+            run.WaitFor("[UIMosaic]");
+            run.Do("click UIMosaic.BagItem_OnClick " + Bag + "0");
+            run.Do("click UIItemHint.Equip_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
+            run.WaitFor("mosaic1/label_Title: 赤血石");
+            run.Do("click UIMosaic.GearItem_OnClick mosaic1/item");
+            run.Do("click UIItemHint.MosaicLvUp_OnClick " + WarriorsTests.Func(run, "寶石升星"));
+            run.WaitFor("panel_EvolutionLvUp/label_Evolution_Item: [5087ff]赤血石[-]");
+            run.WaitFor("panel_EvolutionLvUp/label_Evolution_ItemNum: [ebe6d7]1[-]/1");
+            run.WaitFor("panel_EvolutionLvUp/label_Evolution_Money: [ebe6d7]1000[-]/200");
+            run.Do("click UIItemHint.DoEvolutionLvUp panel_EvolutionLvUp/label_Evolution_Btn");
+            Assert.Equal("31F20000010004C80000000101FA01050001000001", run.WaitReceived(6, 35));
+            run.WaitFor("hint/label_Detail: [5087ff]攻擊 12[-]");
+            run.WaitFor("compareHint/label_Detail: [5087ff]攻擊 11[-]");
+            run.WaitFor("mosaic1/label_Detail: [5087ff]攻擊 12[-]");
+            run.WaitFor("label_Money: 800");
+        }
+    }
+
     // The wardrobe (account captain owns 錦衣): a piece's hint, which the wardrobe keeps reopening until it is closed,
     // closes on its mask; the owned piece is put on (5 57, 30-warriors.txt) and taken off (5 58: EGear 11). Where an
     // item comes from (job 9): the wardrobe's 前往 lists the sources of the fashion piece tried on (ItemData_C tip,
