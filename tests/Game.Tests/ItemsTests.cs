@@ -629,6 +629,31 @@ public class ItemsTests
         }
     }
 
+    // The normal suit (account captain's helm 青銅盔 and suit stone): 6 30 with suit 0, the one the server picks (the
+    // stone 31201 of bag 1 slot 13, the helm of bag 1 slot 12, npc 0), answered with suit 1 and end flag 0: UIResultItem
+    // offers to make it again, which, the stone spent, offers the dungeon where more are found.
+    [Fact]
+    public void TheNormalSuitIsMadeAndOffersToMakeItAgain()
+    {
+        using (GameRun run = GameRun.InTown(account: "captain"))
+        {
+            run.Do("click UIMain.Career_OnClick sprite_Career");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.BagTag_OnClick sprite_BagTag");
+            run.WaitFor("label_Name: 青銅盔");
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "青銅盔"));
+            run.Do("click UIItemHint.MakeSuit_OnClick " + WarriorsTests.Func(run, "打造套裝"));
+            run.WaitFor("panel_MakeSuit/label_ElementItemNum_Normal: 1/1");
+            run.Do("click UIItemHint.NormalMakeSuit_OnClick panel_MakeSuit/sprite_NormalMakeSuit");
+            Assert.Equal("0100E179010D19F6000001000C00", run.WaitReceived(6, 30));
+            run.WaitFor("[UIResultItem]");
+            run.WaitFor("---青銅套裝(0/2)---");
+            run.Do("click UIResultItem.MakeSuitAgain_OnClick btn_MakeSuitAgain");
+            run.WaitFor("label_Content: 缺少鑄裝石，可在80級的副本中取得，是否前往副本？");
+            Assert.Equal(1, run.Count("6 30"));
+        }
+    }
+
     [Fact]
     public void ImprovingLeadsToEnhancingTheWeaponOnceAndTenTimes()
     {
