@@ -425,6 +425,44 @@ public class ItemsTests
         }
     }
 
+    // The furnace's coin shop (account smith; the gear splinters' exchange page) sells a lucky bag, whose hint shows
+    // what it holds. The warriors' page lists 燕北飛's 400 coins (every town entry's; his furnaceValue is 10): one is
+    // chosen, taken back, chosen again and smelted (6 61: warriors (3), 1 entry: npc 3, 1).
+    [Fact]
+    public void TheFurnaceShopShowsALuckyBagAndAWarriorsCoinIsSmelted()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            run.Do(GameRun.Menu(EUIFunction.Furnace));
+            run.WaitFor("[UIFurnace]");
+            run.Do("click UIFurnace.FurnaceShop_OnClick sprite_FurnaceShop");
+            run.WaitFor("Page0/Item/item/label_Name: 如意福袋");
+            run.Do("click UIExchange.ItemHint_OnClick panel_MallItem/scrollController_MallItem/Page0/Item/item/eventTrigger");
+            run.Do("click UIItemHint.LuckyBagView_OnClick " + WarriorsTests.Func(run, "查看"));
+            run.WaitFor("[UIGetItemBox]");
+            run.WaitFor("itemWidget/label_Name: 體力丹");
+            run.WaitFor("itemWidget(Clone)/label_Name: 鐵盔");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            run.Do("click UIExchange.Close_OnClick sprite_Close");
+
+            run.Do("click UIFurnace.Function_OnClick panel_PageTab/scrollController_PageTab/Tab1/Sprite_TagItem");
+            string coins = "panel_Bag/scrollController_Bag/Page0/Item20";
+            run.WaitFor(coins + "/label_Stack: 400");
+            run.Do("click UIFurnace.BagNpc_OnClick " + coins);
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            run.WaitFor("label_SellMoney: 可獲得10武將碎片");
+            run.Do("click UIFurnace.SellNpc_OnClick panel_Sell/NpcWidget");
+            run.WaitFor("label_SellMoney: 可獲得0武將碎片");
+            run.Do("click UIFurnace.BagNpc_OnClick " + coins);
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            run.Do("click UIFurnace.BagSell_OnClick sprite_Sell");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("030103000100", run.WaitReceived(6, 61));
+            run.WaitFor("label_HavePrice: 10");
+            run.WaitFor(coins + "/label_Stack: 399");
+        }
+    }
+
     [Fact]
     public void TheCompositeFusesALuckyBagAndWinsAPieceInAChallenge()
     {
