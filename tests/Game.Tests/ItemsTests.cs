@@ -165,6 +165,35 @@ public class ItemsTests
         }
     }
 
+    // A set stone's star (account smith): the stone in the guard's socket 1 (level 1) shows what star 2 takes
+    // (ItemEvolutionData_C row 10: 200 and the other 赤血石); 6 35 (the guard 62001, npc 0, bag 1, slot 4, 200, one
+    // 赤血石 of bag 1 slot 5, no star stone, socket 1) makes it level 2, which UIResultItem shows beside level 1.
+    [Fact]
+    public void ASetStonesStarTakesTheOtherStone()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            OpenBag(run);
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "玄鐵護腕"));
+            run.Do("click UIItemHint.Mosaic_OnClick " + WarriorsTests.Func(run, "鑲孔"));
+            run.WaitFor("[UIMosaic]");
+            run.Do("click UIMosaic.BagItem_OnClick " + Bag + "0");
+            run.Do("click UIItemHint.Equip_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
+            run.WaitFor("mosaic1/label_Title: 赤血石");
+            run.Do("click UIMosaic.GearItem_OnClick mosaic1/item");
+            run.Do("click UIItemHint.MosaicLvUp_OnClick " + WarriorsTests.Func(run, "寶石升星"));
+            run.WaitFor("panel_EvolutionLvUp/label_Evolution_Item: [5087ff]赤血石[-]");
+            run.WaitFor("panel_EvolutionLvUp/label_Evolution_ItemNum: [ebe6d7]1[-]/1");
+            run.WaitFor("panel_EvolutionLvUp/label_Evolution_Money: [ebe6d7]1000[-]/200");
+            run.Do("click UIItemHint.DoEvolutionLvUp panel_EvolutionLvUp/label_Evolution_Btn");
+            Assert.Equal("31F20000010004C80000000101FA01050001000001", run.WaitReceived(6, 35));
+            run.WaitFor("hint/label_Detail: [5087ff]攻擊 12[-]");
+            run.WaitFor("compareHint/label_Detail: [5087ff]攻擊 11[-]");
+            run.WaitFor("mosaic1/label_Detail: [5087ff]攻擊 12[-]");
+            run.WaitFor("label_Money: 800");
+        }
+    }
+
     // The wardrobe (account captain owns 錦衣): a piece's hint, which the wardrobe keeps reopening until it is closed,
     // closes on its mask; the owned piece is put on (5 57, 30-warriors.txt) and taken off (5 58: EGear 11). Where an
     // item comes from (job 9): the wardrobe's 前往 lists the sources of the fashion piece tried on (ItemData_C tip,
@@ -296,6 +325,35 @@ public class ItemsTests
         }
     }
 
+    // The stage map of account smith, who has reached towns 1 and 2. A currency reward's card (the stage's 金幣) opens a
+    // hint of that currency, which is no item. The drops screen has a tab for each town reached (its Normal stage of
+    // puzzle 0); town 2 has no stage that drops a helm, town 1's 青石小徑 does.
+    [Fact]
+    public void TheStageMapShowsACurrencyRewardAndTheDropsOfEachTownReached()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            run.Do(GameRun.Menu(EUIFunction.Puzzle));
+            run.WaitFor("[UIPuzzle]");
+            run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
+            run.WaitFor("Item0/Quest/ItemWidget_AchieveReward/label_Name: 金幣");
+            run.Do("click UIStageStart.Reward_OnClick panel_Stage/scrollController_Stage/Item0/Quest/ItemWidget_AchieveReward/eventTrigger");
+            run.WaitFor("hint/label_Direction: 類型： 金幣");
+            Assert.DoesNotContain("KeyNotFoundException", run.Log);
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            run.Do("click UIStageStart.Close_OnClick Sprite_Close");
+
+            run.Do("click UIPuzzle.EquipInfo_OnClick sprite_EquipInfo");
+            run.WaitFor("scrollController_Tags/Item0/label_Caption: 新手村");
+            run.WaitFor("scrollController_Tags/Item1/label_Caption: 洛陽城");
+            run.WaitFor("scrollController_SubTags/Item0/item/label_Name: 鐵盔");
+            run.Do("click UIDropEquipInfo.Tag_OnClick panel_Tags/scrollController_Tags/Item1");
+            Assert.DoesNotContain("scrollController_SubTags/Item0/item/label_Name", run.Screen);
+            run.Do("click UIDropEquipInfo.Tag_OnClick panel_Tags/scrollController_Tags/Item0");
+            run.WaitFor("scrollController_SubTags/Item0/sprite_Btn/label_Caption: 青石小徑");
+        }
+    }
+
     // The furnace (account smith): the knife, then the wrist guard, smelted into gear splinters; its other buttons.
     [Fact]
     public void TheFurnaceSmeltsTheKnifeAndTheWristGuardIntoGearSplinters()
@@ -364,6 +422,44 @@ public class ItemsTests
             run.WaitFor("[UIExchange]");
             run.Do("click UIFurnace.Close_OnClick sprite_Close");
             Assert.DoesNotContain("[UIFurnace]", run.Screen);
+        }
+    }
+
+    // The furnace's coin shop (account smith; the gear splinters' exchange page) sells a lucky bag, whose hint shows
+    // what it holds. The warriors' page lists 燕北飛's 400 coins (every town entry's; his furnaceValue is 10): one is
+    // chosen, taken back, chosen again and smelted (6 61: warriors (3), 1 entry: npc 3, 1).
+    [Fact]
+    public void TheFurnaceShopShowsALuckyBagAndAWarriorsCoinIsSmelted()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            run.Do(GameRun.Menu(EUIFunction.Furnace));
+            run.WaitFor("[UIFurnace]");
+            run.Do("click UIFurnace.FurnaceShop_OnClick sprite_FurnaceShop");
+            run.WaitFor("Page0/Item/item/label_Name: 如意福袋");
+            run.Do("click UIExchange.ItemHint_OnClick panel_MallItem/scrollController_MallItem/Page0/Item/item/eventTrigger");
+            run.Do("click UIItemHint.LuckyBagView_OnClick " + WarriorsTests.Func(run, "查看"));
+            run.WaitFor("[UIGetItemBox]");
+            run.WaitFor("itemWidget/label_Name: 體力丹");
+            run.WaitFor("itemWidget(Clone)/label_Name: 鐵盔");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            run.Do("click UIExchange.Close_OnClick sprite_Close");
+
+            run.Do("click UIFurnace.Function_OnClick panel_PageTab/scrollController_PageTab/Tab1/Sprite_TagItem");
+            string coins = "panel_Bag/scrollController_Bag/Page0/Item20";
+            run.WaitFor(coins + "/label_Stack: 400");
+            run.Do("click UIFurnace.BagNpc_OnClick " + coins);
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            run.WaitFor("label_SellMoney: 可獲得10武將碎片");
+            run.Do("click UIFurnace.SellNpc_OnClick panel_Sell/NpcWidget");
+            run.WaitFor("label_SellMoney: 可獲得0武將碎片");
+            run.Do("click UIFurnace.BagNpc_OnClick " + coins);
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            run.Do("click UIFurnace.BagSell_OnClick sprite_Sell");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("030103000100", run.WaitReceived(6, 61));
+            run.WaitFor("label_HavePrice: 10");
+            run.WaitFor(coins + "/label_Stack: 399");
         }
     }
 
@@ -643,6 +739,31 @@ public class ItemsTests
         }
     }
 
+    // The normal suit (account captain's helm 青銅盔 and suit stone): 6 30 with suit 0, the one the server picks (the
+    // stone 31201 of bag 1 slot 13, the helm of bag 1 slot 12, npc 0), answered with suit 1 and end flag 0: UIResultItem
+    // offers to make it again, which, the stone spent, offers the dungeon where more are found.
+    [Fact]
+    public void TheNormalSuitIsMadeAndOffersToMakeItAgain()
+    {
+        using (GameRun run = GameRun.InTown(account: "captain"))
+        {
+            run.Do("click UIMain.Career_OnClick sprite_Career");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.BagTag_OnClick sprite_BagTag");
+            run.WaitFor("label_Name: 青銅盔");
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "青銅盔"));
+            run.Do("click UIItemHint.MakeSuit_OnClick " + WarriorsTests.Func(run, "打造套裝"));
+            run.WaitFor("panel_MakeSuit/label_ElementItemNum_Normal: 1/1");
+            run.Do("click UIItemHint.NormalMakeSuit_OnClick panel_MakeSuit/sprite_NormalMakeSuit");
+            Assert.Equal("0100E179010D19F6000001000C00", run.WaitReceived(6, 30));
+            run.WaitFor("[UIResultItem]");
+            run.WaitFor("---青銅套裝(0/2)---");
+            run.Do("click UIResultItem.MakeSuitAgain_OnClick btn_MakeSuitAgain");
+            run.WaitFor("label_Content: 缺少鑄裝石，可在80級的副本中取得，是否前往副本？");
+            Assert.Equal(1, run.Count("6 30"));
+        }
+    }
+
     [Fact]
     public void ImprovingLeadsToEnhancingTheWeaponOnceAndTenTimes()
     {
@@ -718,6 +839,37 @@ public class ItemsTests
             run.Do("click UIItemHint.CloseGemLevelUp_OnClick panel_GemLvUp/sprite_Close");
             run.WaitFor("panel_Func/Func0: ");
             Assert.DoesNotContain("panel_GemLvUp/", run.Screen);
+        }
+    }
+
+    // The worn gem's hint (account smith's 紅寶石): 鑲嵌 sets it again where it is (5 65: gem 1, item 33001, npc 0, the
+    // role, slot 1); 卸下 (5 66: the role, npc 0, slot 1, gem 1) puts it in the gem bag, whose 紅寶石 is set again.
+    [Fact]
+    public void TheWornGemIsTakenOffAndSetFromTheGemBag()
+    {
+        using (GameRun run = InTownAsSmith())
+        {
+            run.Do("click UIMain.Career_OnClick sprite_Career");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.GemTag_OnClick sprite_GemTag");
+            run.Do("click UIWarrior.Gem_OnClick gemItems0/eventTrigger");
+            run.Do("click UIItemHint.EquipGem_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
+            Assert.Equal("0100E9800000000001", run.WaitReceived(5, 65));
+            for (int waited = 0; waited < 300 && run.Screen.Contains("[UIWaiting]"); waited += 10)
+                run.Do("wait 10");
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+
+            run.Do("click UIWarrior.Gem_OnClick gemItems0/eventTrigger");
+            run.Do("click UIItemHint.OffGem_OnClick " + WarriorsTests.Func(run, "卸下"));
+            Assert.Equal("00000000010100", run.WaitReceived(5, 66));
+            run.WaitFor("gemPostions0/label_Caption: 頭部");
+            run.WaitFor("label_FightPoint: 戰力550");
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "紅寶石"));
+            run.Do("click UIItemHint.EquipGem_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
+            Assert.Equal("0100E9800000000001", run.WaitReceived(5, 65));
+            run.WaitFor("gemItems0/label_Name: 紅寶石");
+            run.WaitFor("label_FightPoint: 戰力630");
+            Assert.DoesNotContain(Bag + "0/label_Name", run.Screen);
         }
     }
 
