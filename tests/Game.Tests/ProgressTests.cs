@@ -16,6 +16,10 @@ public class ProgressTests
         run.Do("click UIMission.EventTag_OnClick sprite_EventTag");
         run.WaitFor(MissionRow + "Label_Name: 江湖傳聞");
         run.WaitFor("sprite_TitleBG/label_Done: 進行中 0/5");
+        // Its reward tapped: its hint (shops).
+        run.Do("click UIMission.Reward_OnClick " + MissionRow + "ItemWidget_Reward_1");
+        run.WaitFor("[UIItemHint]");
+        run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
         Assert.DoesNotContain("scrollView_Activity/", run.Screen);
         run.Do("click UIMission.MissionGo_OnClick " + MissionRow + "Sprite_Go");
         run.WaitFor(MissionRow + "Label_Go: 進行中");
@@ -116,6 +120,26 @@ public class ProgressTests
             DoEventMission(run);
             run.WaitFor("label_Message: 完成任務：江湖傳聞");
             run.WaitFor("label_Title: 江湖傳聞");
+        }
+    }
+
+    // shops: a random mission that the server gave (account shopper: MissionData_C 5008, kind Random). UIMain's button
+    // takes it (11 2: u8 5 Random, u8 1, u16 5008), then hands it in (11 1) for its reward, and goes.
+    [Fact]
+    public void ARandomMissionIsTakenAndHandedInFromItsButton()
+    {
+        using (GameRun run = GameRun.InTown(account: "shopper"))
+        {
+            run.Do("click UIMain.RandomMission_OnClick sprite_RandomMission");
+            Assert.Equal("0501" + "9013", run.WaitReceived(11, 2));
+            run.Do("wait 10");
+            run.Do("click UIMain.RandomMission_OnClick sprite_RandomMission");
+            Assert.Equal("0501" + "9013", run.WaitReceived(11, 1));
+            run.WaitFor("label_Title: 江湖奇遇");
+            run.WaitFor("itemWidget/label_Stack: 200");
+            run.WaitFor("label_Money: 20,200");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            Assert.Throws<Xunit.Sdk.XunitException>(() => run.Do("click UIMain.RandomMission_OnClick sprite_RandomMission"));
         }
     }
 

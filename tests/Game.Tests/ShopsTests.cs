@@ -45,6 +45,10 @@ public class ShopsTests
             run.WaitFor(Goods + "/item/label_Name: 淬體丹");
             run.WaitFor(Goods + "/label_Prece2: 100");
             run.WaitFor("label_Time: 五顆淬體丹，每人限購兩次。\n    （可購買2/2）");
+            // The goods tapped: their hint.
+            run.Do("click UIStore.ItemHint_OnClick " + Goods + "/item");
+            run.WaitFor("淬鍊武將體魄的丹藥");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
 
             // One of goods 1 for 100 money: 5 80 (u16 id, u16 count, u8 money, u32 total, no items); the answer
             // leaves 900.
@@ -61,8 +65,13 @@ public class ShopsTests
             run.WaitFor("（可購買1/2）");
             run.WaitFor("label_MyMoney: 450");
 
-            // The cash page: three of goods 3 cost 150, more than the role's 100 cash; nothing is sent.
+            // The cash page, on its first sub page (熱銷, its own goods): three of goods 3 cost 150, more than the role's 100
+            // cash; nothing is sent.
             run.Do("click UIStore.Tag_OnClick panel_Tags/scrollController_Tags/Tag1");
+            run.WaitFor("SubTag1/label_Caption: 禮包");
+            run.Do("click UIStore.SubTag_OnClick panel_SubTags/scrollController_SubTags/SubTag1");
+            run.WaitFor(Goods + "/label_Time: 一個禮包。");
+            run.Do("click UIStore.SubTag_OnClick panel_SubTags/scrollController_SubTags/SubTag0");
             run.WaitFor(Goods + "/label_Time: 十顆淬體丹。");
             int sent = run.Received.Count(r => r.StartsWith("5 80 "));
             run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
@@ -79,8 +88,11 @@ public class ShopsTests
             Assert.Equal("030001000132000000" + "00", run.WaitReceived(5, 80));
             run.WaitFor("label_MyCash: 50");
 
-            // The warrior search's top warrior: its price asked (5 98, EUISell 44), 2000 cash confirmed, too much; closed.
+            // The black market is for level 33 up.
             run.Do("click UIStore.Tag_OnClick panel_Tags/scrollController_Tags/Tag2");
+            run.WaitFor("label_NoOpen: 需要等級33");
+            // The warrior search's top warrior: its price asked (5 98, EUISell 44), 2000 cash confirmed, too much; closed.
+            run.Do("click UIStore.Tag_OnClick panel_Tags/scrollController_Tags/Tag3");
             run.WaitFor("object_Warrior/label_TopWarriorPrice: 2000");
             run.Do("click UIStore.TopWarrior_OnClick object_Warrior/sprite_TopWarrior");
             run.WaitReceived("5 98 012C");
@@ -94,6 +106,33 @@ public class ShopsTests
         }
     }
 
+    // shopper (level 35): the black market open, its goods as the server lists them; a refresh, confirmed, brings others.
+    [Fact]
+    public void TheBlackMarketShowsItsGoodsAndRefreshesThem()
+    {
+        using (GameRun run = GameRun.InTown(account: "shopper"))
+        {
+            run.Do(GameRun.Menu(EUIFunction.Store));
+            run.WaitFor("Tag2/label_Caption: 黑市");
+            run.Do("click UIStore.Tag_OnClick panel_Tags/scrollController_Tags/Tag2");
+            run.WaitFor(Goods + "/item/label_Name: 淬體丹");
+            run.WaitFor(Goods + "/label_Prece2: 1500");
+            run.WaitFor(Goods + "(Clone)/item/label_Name: 青鋼刀");
+            run.WaitFor("object_Black/label_BlackRefreshPrice: 20");
+            run.WaitFor("object_Black/label_BlackLeaveTime: 00:59:");
+
+            // Its refresh: the price asked (5 98, EUISell 13), 20 cash confirmed (5 90: u8 13, u8 kind, u32 20).
+            run.Do("click UIStore.BlackRefresh_OnClick object_Black/sprite_Refresh");
+            run.WaitFor("label_Content: 花費20元寶刷新黑市商品？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("0D0114000000", run.WaitReceived(5, 90));
+            run.WaitFor(Goods + "/label_Time: 五個禮包。");
+            run.WaitFor("object_Black/label_BlackRefreshPrice: 40");
+            run.WaitFor("label_MyCash: 480");
+            Assert.DoesNotContain(Goods + "(Clone)/item/label_Name: 青鋼刀", run.Screen);
+        }
+    }
+
     [Fact]
     public void VipLevelsShowAndSellTheirGoodsForCash()
     {
@@ -104,6 +143,10 @@ public class ShopsTests
             run.WaitFor("Page0/label_VipLv: VIP 1");
             run.WaitFor("Page0/goodsitem/label_Name: 淬體丹");
             run.WaitFor("Page1/label_NotBuy: VIP2可購買");
+            // The level's goods tapped: their hint.
+            run.Do("click UIVIP.ItemHint_OnClick panel_Vip/scrollController_Vip/Page0/goodsitem");
+            run.WaitFor("淬鍊武將體魄的丹藥");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
             // Outside open beta there are no payment pages.
             Assert.DoesNotContain("panel_Prepaid", run.Screen);
 
@@ -163,6 +206,9 @@ public class ShopsTests
             run.Do("wait 30");
             Assert.Contains("[CashFlow] buy with MyCard: 300元寶 for 170", run.Log);
             run.Do("click UIVIP.Tag_OnClick tag_Pinnacle");
+            // The growth fund's stages and the cash that each gives (IAGold_C).
+            run.WaitFor("stage0/label_PinnacleComplete_GetNum: 100元寶");
+            run.WaitFor("stage6/label_PinnacleComplete_GetNum: 400元寶");
             run.Do("click UIVIP.Tag_OnClick panel_Pinnacle/pinnacle_Left");
             run.Do("wait 30");
             Assert.Contains("[CashFlow] buy with MyCard: 990元寶 for 990", run.Log);
@@ -174,6 +220,16 @@ public class ShopsTests
             run.Do("click UIVIP.PaperTab_OnClick " + tab + "/Sprite_BG");
             run.WaitFor("label_Title: 儲值送好禮");
             run.WaitFor("button_Go/lable_btnText: 前往");
+            // Its first tier (300 cash paid in, none yet) and the lucky bag's rewards; one tapped: its hint.
+            string tier = "panel_SavePointActivity/panel_Reward/activityRewardController/0/";
+            run.WaitFor("lable_TargetMoney: 0 / 300");
+            run.WaitFor("lable_LuckyBag: 儲值300元寶禮包");
+            run.WaitFor(tier + "ItemWidget_Reward_1/label_Name: 淬體丹");
+            run.WaitFor(tier + "ItemWidget_Reward_3/label_Name: 體力丹");
+            run.Do("click UIVIP.Reward_OnClick " + tier + "ItemWidget_Reward_1");
+            run.WaitFor("淬鍊武將體魄的丹藥");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            Assert.DoesNotContain("NullReferenceException", run.Log);
             run.Do("click UIVIP.ButtonGo_OnClick panel_SavePointActivity/button_Go");
             run.WaitFor(package + "/payNum: NT$ 150");
             run.Do("click UIVIP.Close_OnClick sprite_Close");
@@ -227,6 +283,12 @@ public class ShopsTests
             run.WaitFor("changeController0/limitText: 5/3");
             run.WaitFor("changeController0/lotteryText: 已兌換0/1");
             run.WaitFor("changeController3/limitText: 淬體丹");
+            // The event's rewards (ActivityData_C 10011); one tapped: its hint.
+            run.WaitFor("itemController_Rewards0/label_Name: 金幣");
+            run.WaitFor("itemController_Rewards2/label_Name: 經驗");
+            run.Do("click UIChange.Reward_OnClick itemController_Rewards0");
+            run.WaitFor("[UIItemHint]");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
 
             // Not reached (1 of 3) and used up (1 of 1): refused on the client.
             run.Do("click UIChange.Lottery changeController1");
@@ -264,10 +326,14 @@ public class ShopsTests
             Assert.Equal("05", run.WaitReceived(20, 55));
             run.WaitFor("changeController4/lotteryText: 已兌換1/1");
 
-            // The item that exchange 4 takes: its hint; the event closed.
+            // The item that exchange 4 takes and the warrior coins that exchange 5 takes: their hints; the event closed.
             run.Do("click UIChange.ItemHint_OnClick selectItem");
             run.WaitFor("[UIItemHint]");
             run.WaitFor("淬鍊武將體魄的丹藥");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            run.Do("click UIChange.WarriorHint_OnClick selectWarriroIcon");
+            run.WaitFor("[UIItemHint]");
+            run.WaitFor("hint/label_Detail: 集滿名將碎片可招募名將或提升星級。");
             run.Do("click UIChange.Close_OnClick sprite_Close");
             Assert.DoesNotContain("[UIChange]", run.Screen);
         }
@@ -372,6 +438,10 @@ public class ShopsRewardsTests
             run.WaitFor(award + "0/Sprite_MonthGet/Label_Got: 已領取");
             run.WaitFor(award + "1/ItemWidget_Reward/label_ItemName: 淬體丹");
             run.WaitFor(award + "1/Sprite_Light/Label_Light: 領取");
+            // Its reward tapped: its hint.
+            run.Do("click UILoginAward.Item_OnClick " + award + "1/ItemWidget_Reward");
+            run.WaitFor("淬鍊武將體魄的丹藥");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
             // Day 3 is not reached yet.
             Assert.DoesNotContain(award + "2/Sprite_Light", run.Screen);
 
@@ -429,6 +499,10 @@ public class ShopsRewardsTests
             run.WaitFor("freeTimeLab: 免費次數：1");
             run.WaitFor("rewardItem1/label_Name: 淬體丹");
             run.WaitFor("rewardItem7/label_Name: 青鋼刀");
+            // A prize tapped: its hint.
+            run.Do("click UILittleMary.ChooseItem_OnClick rewardItem1");
+            run.WaitFor("淬鍊武將體魄的丹藥");
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
 
             // The free spin: asked (5 98, EUISell 80), bought (5 90: u8 80, u8 kind, u32 price 0), the prize shown.
             run.Do("click UILittleMary.Start_OnClick sprite_Start");
@@ -481,6 +555,22 @@ public class ShopsRewardsTests
             run.Do("click UILittleMary.EffectOpen_OnClick sprite_Effect");
             run.Do("click UILittleMary.EffectClose_OnClick mEffectDig/sprite_Close");
             Assert.DoesNotContain("mEffectDig/effectPriceLab0", run.Screen);
+
+            // The prizes refreshed, which ends the effect (asked first): the day's free refresh (5 98 and 5 90, EUISell 92),
+            // then one for 10 cash (83, asked before paying); each brings twelve other prizes.
+            run.Do("click UILittleMary.Refresh_OnClick sprite_Refresh");
+            run.WaitFor("label_Content: 刷新獎品後雙倍獎勵將會結束，確定要刷新嗎？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("015C", run.WaitReceived(5, 98));
+            Assert.Equal("5C0000000000", run.WaitReceived(5, 90));
+            run.WaitFor("rewardItem11/label_Name: 青鋼刀");
+            run.WaitFor("label_Message: 雙倍獎勵已結束");
+            run.Do("click UILittleMary.Refresh_OnClick sprite_Refresh");
+            Assert.Equal("0153", run.WaitReceived(5, 98));
+            run.WaitFor("label_Content: 是否花費10元寶刷新獎品？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("53000A000000", run.WaitReceived(5, 90));
+            run.WaitFor("label_Cash: 30");
 
             // The prizes that the wheel may give, the help page; the wheel closed.
             run.Do("click UILittleMary.ViewReward_OnClick sprite_ViewReward");
