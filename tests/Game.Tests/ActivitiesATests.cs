@@ -611,17 +611,17 @@ public class ActivitiesATests
             run.WaitFor("mNo: 第1題");
             run.WaitFor("mGO0/mName: Hero");
             run.WaitFor("mGO1/mName: Lin");
-            // A ready line over the role, then a face in its place.
+            // A ready line over the role, then a face in its place, each as sent (line 3, face 4).
             run.Do("click UIActivity_OOXX.Msg_OnClick Msg");
-            run.Do("click UIActivity_OOXX.Msg_1_OnClick defMessage/Msg_1");
-            Assert.Equal("01", run.WaitReceived(23, 11));
-            run.WaitFor("mGO0/mGhatGO/mChat: 我好緊張");
+            run.Do("click UIActivity_OOXX.Msg_3_OnClick defMessage/Msg_3");
+            Assert.Equal("03", run.WaitReceived(23, 11));
+            run.WaitFor("mGO0/mGhatGO/mChat: 我要贏回成本");
             run.Do("click UIActivity_OOXX.Emote_OnClick Emote");
-            run.Do("click UIActivity_OOXX.Emote_2_Onclick defEmote/Emote_2");
-            Assert.Equal("02", run.WaitReceived(23, 6));
-            for (int i = 0; i < 10 && run.Screen.Contains("mChat: 我好緊張"); i++)
+            run.Do("click UIActivity_OOXX.Emote_4_Onclick defEmote/Emote_4");
+            Assert.Equal("04", run.WaitReceived(23, 6));
+            for (int i = 0; i < 10 && run.Screen.Contains("mChat: 我要贏回成本"); i++)
                 run.Do("wait 2");
-            Assert.DoesNotContain("mChat: 我好緊張", run.Screen);
+            Assert.DoesNotContain("mChat: 我要贏回成本", run.Screen);
 
             // Right: Lin, wrong, is out. Question 2 is judged as the role stands (O): wrong, forgiven.
             run.Do("click UIActivity_OOXX.O_Onclick mO");
@@ -631,11 +631,17 @@ public class ActivitiesATests
             run.WaitFor("label_Message: 答錯了！下一題答對可抵銷這一題");
             Assert.DoesNotContain("mContinue/", run.Screen);
 
-            // The second wrong answer ends the role's game: its end counts down; leaving tells the server.
+            // The second wrong answer ends the role's game: its end counts down. A life bought with money (5 80: u8 2 Chip,
+            // u8 2 money, u32 200) puts the role back (the end closes); leaving, confirmed, tells the server.
             run.Do("click UIActivity_OOXX.X_OnClick mX");
             Assert.Equal("0300", run.WaitReceived(23, 5));
             run.WaitFor("mContinue/mContinueSec:");
-            run.Do("click UIActivity_OOXX.ContinueExit_OnClick mContinue/ContinueExit");
+            run.WaitFor("mContinue/Money/mMoneyLab: 200");
+            run.Do("click UIActivity_OOXX.Money_OnClick mContinue/Money");
+            Assert.Equal("0202C8000000", run.WaitReceived(5, 80));
+            ActivitiesBTests.WaitGone(run, "mContinue/");
+            run.Do("click UIActivity_OOXX.Close_OnClick Close");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("00", run.WaitReceived(23, 7));
             run.WaitFor("label_Message: 遊戲結束");
             for (int i = 0; i < 50 && run.Screen.Contains("[UIActivity_OOXX]"); i++)

@@ -540,6 +540,18 @@ on 20 83
             run.WaitFor("label_TransPortInfo: 新手鏢師");
             run.WaitFor("label_Target: 目的地：揚州（1000米）");
             run.WaitFor("label_GoodsId: 糧草");
+            // The goods tapped: what they may bring (NpcLootData_C 3208), one of them.
+            run.Do("click UIActivity_SingleTransport.Goods_OnClick sprite_GoodsIcon");
+            run.WaitFor("送達後可獲得其中1項獎勵");
+            run.WaitFor("itemWidget/label_Stack: 1000");
+            run.Do("click UIGetItemBox.Close_OnClick sprite_BG/sprite_Close");
+            // The rank tapped: the ranks' window, the goods of this rank and of the next; closed.
+            run.Do("click UIActivity_SingleTransport.TransportInfo_OnClick label_TransPortInfo");
+            run.WaitFor("transportWindow/label_CurrnetRank: 新手鏢師");
+            run.WaitFor("transportWindow/nextGroup/label_NextRank: 老練鏢師");
+            run.WaitFor("transportWindow/nextGroup/label_NextGoods: 糧草 絲綢");
+            run.Do("click UIActivity_SingleTransport.TransportInfoClose_OnClick transportWindow/sprite_Close");
+            Assert.DoesNotContain("transportWindow/", run.Screen);
             // The open asked the refresh's price (5 98, EUISell 68).
             run.WaitReceived("5 98 0144");
             WaitGone(run, "[UIWaiting]");
