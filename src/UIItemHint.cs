@@ -438,7 +438,8 @@ public class UIItemHint : UIController
 			mainItemSaveData = compareItemSaveData;
 			compareItemSaveData = default(ItemSaveData);
 		}
-		tempDismantleGemData = Singleton<Hint>.Inst.GetDismantleGemData(mainItemSaveData.itemId);
+		// A currency reward has no item, and nothing to dismantle.
+		tempDismantleGemData = Singleton<Data>.Inst.itemData.ContainsKey(mainItemSaveData.itemId) ? Singleton<Hint>.Inst.GetDismantleGemData(mainItemSaveData.itemId) : default(DismantleGemData);
 		UpdateHint();
 		UpdateFunction();
 		UpdateCompareHint();

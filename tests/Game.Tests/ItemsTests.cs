@@ -337,6 +337,7 @@ public class ItemsTests
             run.WaitFor("[UIPuzzle]");
             run.Do("click UIPuzzle.Puzzle_OnClick scrollView_Puzzle/Town_1/Puzzle_1/Sprite_BG");
             run.WaitFor("Item0/Quest/ItemWidget_AchieveReward/label_Name: 金幣");
+            run.WaitFor("Item0/Quest/ItemWidget_AchieveReward/label_Stack: 500");
             run.Do("click UIStageStart.Reward_OnClick panel_Stage/scrollController_Stage/Item0/Quest/ItemWidget_AchieveReward/eventTrigger");
             run.WaitFor("hint/label_Direction: 類型： 金幣");
             Assert.DoesNotContain("KeyNotFoundException", run.Log);
