@@ -965,9 +965,10 @@ public enum EHintFunc : uint
     BagEnhance = Evolution | EvolutionTransform | EvolutionChangeValue | Identify | MakeSuit | Mosaic | MosaicLvUp | MosaicTransform,
     BagGemMouth = EquipGem,
     BagGemThink = GemLevelUp,
-    // UIWarrior's gem tab learns a level-1 gem (put it on); its soul tab uses a soul jade on the one shown.
+    // UIWarrior's gem tab learns a level-1 gem (put it on), and levels up or dismantles one above level 1 (BagGemLearn);
+    // its soul tab uses a soul jade on the one shown.
     Learn = EquipGem | UseItem,
-    BagGemLearn = GemLevelUp,
+    BagGemLearn = GemLevelUp | GemDismantle,
     PlugOut = OffGem,
     // UIMosaic: a stone set in a socket (take it off, raise or change it), and a stone of the bag (set it).
     Mosaic_Gear_Equip_Info = OffEquip | MosaicLvUp | MosaicTransform,

@@ -843,6 +843,32 @@ public class ItemsTests
         }
     }
 
+    // A gem of the gem bag above level 1 is dismantled (account artisan's 33013, level 3, whose id + 1000 is an item): the
+    // panel shows DismantleGemData_C's row of level 3 (two gems, 20 cash); 5 79 sends the gem's id, and the answer leaves
+    // three of it and gives two of level 2 for the cash.
+    [Fact]
+    public void AGemOfTheGemBagIsDismantled()
+    {
+        using (GameRun run = GameRun.InTown(account: "artisan"))
+        {
+            run.Do("click UIMain.Career_OnClick sprite_Career");
+            run.WaitFor("[UIWarrior]");
+            run.Do("click UIWarrior.GemTag_OnClick sprite_GemTag");
+            run.WaitFor("label_Name: 三級藍寶石");
+            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "三級藍寶石"));
+            run.Do("click UIItemHint.DismantleGem_OnClick " + WarriorsTests.Func(run, "拆解"));
+            run.WaitFor("label_DismantleGem_Detail_GetGem: 寶石：三級藍寶石");
+            run.WaitFor("label_DismantleGem_Detail_GetGemNum: ×2");
+            run.WaitFor("label_DismantleGem_Note_NeedCash: 拆解需花費20元寶");
+            run.Do("click UIItemHint.DismantleGemBtn_OnClick panel_GemDismantle/sprite_Dismantle");
+            Assert.Equal("F580", run.WaitReceived(5, 79));
+            run.WaitFor("label_Chat: 獲得[url=Item]二級藍寶石[/url]×2");
+            run.WaitFor(Cell(run, "三級藍寶石") + "/label_Stack: 3");
+            run.WaitFor("label_Cash: 80");
+            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+        }
+    }
+
     // The worn gem's hint (account smith's 紅寶石): 鑲嵌 sets it again where it is (5 65: gem 1, item 33001, npc 0, the
     // role, slot 1); 卸下 (5 66: the role, npc 0, slot 1, gem 1) puts it in the gem bag, whose 紅寶石 is set again.
     [Fact]
