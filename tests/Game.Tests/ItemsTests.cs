@@ -882,9 +882,7 @@ public class ItemsTests
             run.Do("click UIWarrior.Gem_OnClick gemItems0/eventTrigger");
             run.Do("click UIItemHint.EquipGem_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
             Assert.Equal("0100E9800000000001", run.WaitReceived(5, 65));
-            for (int waited = 0; waited < 300 && run.Screen.Contains("[UIWaiting]"); waited += 10)
-                run.Do("wait 10");
-            Assert.DoesNotContain("[UIWaiting]", run.Screen);
+            ActivitiesBTests.WaitGone(run, "[UIWaiting]");
 
             run.Do("click UIWarrior.Gem_OnClick gemItems0/eventTrigger");
             run.Do("click UIItemHint.OffGem_OnClick " + WarriorsTests.Func(run, "卸下"));
