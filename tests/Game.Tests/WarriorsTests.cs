@@ -161,7 +161,7 @@ public class WarriorsTests
             run.Do("click UIWarrior.VoidStateEffectOnce_OnClick panel_VoidState/controller_SkillItemInfo1/btn_LvUp");
             Assert.Equal("010000000002010042790101", run.WaitReceived(6, 62));
             run.WaitFor("controller_SkillItemInfo1/label_SkillLv: 等級 1");
-            run.WaitFor("label_Atk: 185");
+            run.WaitFor("label_Atk: 225");
             // Reset, asked first: every effect back to 0.
             run.Do("click UIWarrior.ResetVoidStateEffect_OnClick panel_VoidState/sprite_Reset");
             run.WaitFor("label_Content: 確定要重置虛星潛能嗎？");
@@ -170,19 +170,24 @@ public class WarriorsTests
             run.WaitFor("controller_SkillItemInfo3/label_SkillLv: 等級 0");
             run.WaitFor("label_Def: 85");
 
-            // Enhancing all (from role level 50): the knife from +40 to +50, with all the 淬體丹 (LVData_C 41-50).
+            // Enhancing all (from role level 50): the knife from +40 to +50, with all the 淬體丹 (LVData_C 41-50), and its attack
+            // with it (growValue 100: one a level).
             run.Do("click UIWarrior.Tag_OnClick Sprite_EnhanceTag");
             run.WaitFor("positions5/label_Caption: +40");
+            run.WaitFor("label_CurrentEffect: 青鋼刀 攻擊 20 [e65555]+40[-]");
             run.Do("click UIWarrior.EnhanceAll_OnClick panel_Enhance/sprite_EnhanceAll");
             Assert.Equal("0300000000060142790101", run.WaitReceived(6, 21));
             run.WaitFor("[UIEnhanceResult]");
             run.WaitFor("Item0/label_Need: 淬體丹*10");
             run.Do("click UIEnhanceResult.Close_OnClick sprite_Close");
             run.WaitFor("positions5/label_Caption: +50");
+            run.WaitFor("label_CurrentEffect: 青鋼刀 攻擊 20 [e65555]+50[-]");
+
+            run.Do("click UIWarrior.AttributeTag_OnClick sprite_AttributeTag");
+            run.WaitFor("label_Atk: 215");
 
             // 石敢當's gems: the body gem worn shows its hint; the mouth bag holds two 碧靈石; the think slots practise
             // (GemManasData_C: 150 exp is level 1, 一重, and 50 of level 2's 200).
-            run.Do("click UIWarrior.AttributeTag_OnClick sprite_AttributeTag");
             run.Do("click UIWarrior.Warrior_OnClick panel_Warrior/scrollController_Warrior/Item0");
             run.Do("click UIWarrior.GemTag_OnClick sprite_GemTag");
             run.WaitFor("gemItems0/label_Name: 紅寶石");
@@ -562,8 +567,8 @@ public class WarriorsTests
     }
 
     // The warriors' extra skills (UISkill's tab 3) of account marshal, whose role is past level 40 (the hot keys' level) and
-    // whose skill bag holds 裂地斬 at levels 2 and 1 and 凌波步: 石敢當's hot key's skill taken off, a skill broken down and
-    // one put on.
+    // whose skill bag holds 裂地斬 at levels 2 and 1 and 凌波步: 石敢當's hot key's skill taken off, a skill broken down,
+    // one put on and one raised.
     [Fact]
     public void MarshalsWarriorTakesOffBreaksDownAndPutsOnExtraSkills()
     {
@@ -596,6 +601,14 @@ public class WarriorsTests
             run.Do(equip);
             Assert.Equal("010100011B1201", run.WaitReceived(8, 14));
             run.WaitFor("Label_WarriorExtraSkill[0]: 裂地斬");
+            // Raised at level 1 for two copies of itself (8 15: a bag skill, 4635 at level 1): one of level 2 more.
+            run.Do("click UISkill.WarriorExtraSkill_OnClick " + bag + "Item0/Sprite_Skill");
+            run.WaitFor("Label_LvUpItem: 技能「裂地斬」");
+            run.WaitFor("Label_LvUpItemNum: /2");
+            run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
+            Assert.Equal("00001B1201", run.WaitReceived(8, 15));
+            run.WaitFor("label_Message: 裂地斬 升級成功");
+            run.WaitFor(bag + "Item1/Label_SkillStack: 3");
             // The secret kind's bag: 凌波步, whose hint its mask closes.
             run.Do("click UISkill.WarriorExtraSkillTab_OnClick tab3/warriorExtraSkillTabButton1");
             run.WaitFor(bag + "Item0/Sprite_Skill/label_SkillName: 凌波步");
