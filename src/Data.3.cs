@@ -1734,6 +1734,9 @@ public struct RewardData
                 return Text.Get(947);
             case EReward.OfflineEnergy:
                 return Text.Get(52556);
+            case EReward.GuildDevelop:
+                // The guild's donation window writes its development gain as this text and the amount.
+                return Text.Get(50045).TrimEnd('+');
         }
         return kind.ToString();
     }

@@ -129,7 +129,7 @@ public class ProgressTests
     // done asks the reset's price instead (5 98), which is paid (5 90: 33, kind, 20 cash) and brings the count back to 0.
     // A refresh (11 10) rolls the mission anew on stage 1002 (Nightmare: 20046, 20056); with none left the screen offers
     // VIP 2 (VipData_C dailyMissionResetLimit). The mission is taken (11 2). The guild tab shows his guild's missions
-    // from his login on, guild stage mission 2007 among them (20048, 20041).
+    // from his login on, guild stage mission 2007 among them (20048, 20041), whose development reward its hint names.
     [Fact]
     public void DailyMissionsAreResetRefreshedAndTaken()
     {
@@ -176,6 +176,8 @@ public class ProgressTests
             run.WaitFor(GuildStageRow + "Label_Name: 家族征討：青石小徑");
             run.WaitFor(GuildStageRow + "ItemWidget_Reward_1/label_Stack: 100");
             run.WaitFor(GuildStageRow + "ItemWidget_Reward_2/label_Stack: 10");
+            run.Do("click UIMission.Reward_OnClick " + GuildStageRow + "ItemWidget_Reward_1");
+            run.WaitFor("類型： 發展度");
             run.Do("click UIMission.MissionGo_OnClick " + GuildStageRow + "Sprite_Go");
             Assert.Equal("0203D707", run.WaitReceived(11, 2));
             run.WaitFor(GuildStageRow + "Label_Go: 進行中");
