@@ -1735,8 +1735,7 @@ public struct RewardData
             case EReward.OfflineEnergy:
                 return Text.Get(52556);
             case EReward.GuildDevelop:
-                // The guild's donation window writes its development gain as this text and the amount.
-                return Text.Get(50045).TrimEnd('+');
+                return Text.Get(93400);
         }
         return kind.ToString();
     }
