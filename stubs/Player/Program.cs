@@ -10,10 +10,11 @@
 //                               wiring as NGUI does on a tap (see Click)
 //   type UIName.path text       sets the value of the input at path under that UI; on a popup list, picks the item
 //                               of that text (refused when it has none) and runs its onChange
-//   drag UIName.path dx dy      a finger drag of the draggable object (UIDragObject) at path under that UI: it
-//                               moves by dx, dy when its UIDragObject is enabled; on an object with none, a finger on
-//                               the screen (Input's touch) that begins on it, moves by dx, dy pixels over a few frames
-//                               and is lifted, with NGUI's press, release and drop (see Drag)
+//   drag UIName.path dx dy      a finger drag of the draggable object (UIDragObject) at path under that UI: it is
+//                               pressed, moves by dx, dy when its UIDragObject is enabled and is released; on an
+//                               object with none, a finger on the screen (Input's touch) that begins on it, moves by
+//                               dx, dy pixels over a few frames and is lifted, with NGUI's press, release and drop
+//                               (see Drag)
 //   location LAT LON            the phone's location is on, at these degrees (Input.location); `location off`
 //                               turns it off (a fix being taken then fails)
 //   wait N                      lets N frames pass
@@ -391,11 +392,11 @@ public static class Program
 	}
 
 	/// <summary>
-	/// A drag of the object at path under the UI. One with a UIDragObject moves by dx, dy (when it is enabled). On
-	/// any other (refused when missing or hidden), a finger on the screen: Input reports a touch that begins at the
-	/// object's own screen point with the object under it (UICamera.hoveredObject), moves by dx, dy pixels over
-	/// FingerMoveFrames frames and ends on the next; the next command waits for it. The object gets NGUI's press and
-	/// release as the finger goes down and is lifted (see MoveFinger).
+	/// A drag of the object at path under the UI. One with a UIDragObject gets NGUI's press, moves by dx, dy (when it is
+	/// enabled) and gets its release. On any other (refused when missing or hidden), a finger on the screen: Input
+	/// reports a touch that begins at the object's own screen point with the object under it (UICamera.hoveredObject),
+	/// moves by dx, dy pixels over FingerMoveFrames frames and ends on the next; the next command waits for it. The
+	/// object gets NGUI's press and release as the finger goes down and is lifted (see MoveFinger).
 	/// </summary>
 	static void Drag(string rest, ref int framesToWait)
 	{
@@ -414,8 +415,10 @@ public static class Program
 		UIDragObject drag = target.GetComponent<UIDragObject>();
 		if (drag != null)
 		{
+			Send(target, "OnPress", true);
 			if (drag.enabled)
 				target.localPosition += new Vector3(move.x, move.y, 0);
+			Send(target, "OnPress", false);
 			return;
 		}
 		if (!target.gameObject.activeInHierarchy)

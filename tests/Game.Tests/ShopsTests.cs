@@ -499,13 +499,18 @@ public class ShopsRewardsTests
             Assert.Equal("040100000000", run.WaitReceived(5, 90));
             run.WaitFor("label_Message: 獲得金幣：500");
             run.WaitFor("tab4/label_freeNum: 2 / 3");
-            // The cash coin: 20 cash for 1000 money; the next shake costs 40.
-            run.Do("drag UILoginAward.tab4/Texture_Money 0 -150");
+            // The cash coin, let go above the claim line (its release, in -390..-454): 20 cash for 1000 money; the next
+            // shake costs 40.
+            run.Do("drag UILoginAward.tab4/Texture_Money 0 -80");
             Assert.Equal("110114000000", run.WaitReceived(5, 90));
             run.WaitFor("label_Message: 花費20元寶，獲得金幣：1000");
             run.WaitFor("label_Cash: 70");
             run.WaitFor("label_Money: 2,500");
             run.WaitFor("tab4/label_GoldNum: 花費40元寶，獲得金幣：");
+            // The free coin let go there again: its release finds it cooling down (ten minutes), and nothing is sent.
+            run.Do("drag UILoginAward.tab4/Texture_Free 0 -80");
+            run.WaitFor("label_Message: 冷卻中，請稍後再試");
+            Assert.Equal(3, run.Count("5 90"));
         }
     }
 
