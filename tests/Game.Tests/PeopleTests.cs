@@ -874,10 +874,24 @@ public class PeopleTests
             run.WaitFor("Grid/Item0/Label_Function: 打賞");
             run.WaitFor("tab0/label_CustomGetNum: 今日招攬：1 / 3");
             run.Do("wait 40");  // the wine guest's leaving (a tween of a second) takes no taps
-            // The money guest is tipped (18 14, guest 3): 300 money, and he leaves.
+            // The money guest is tipped (18 14, guest 3): 300 money, and he leaves; the inn's takings are tossed (18 12,
+            // two coins heads up), shown in the coin window with the inn's money.
             run.Do("click UIInn.Costom_Onclick tab0/scrollView_Custom/Grid/Item0/Button_BG");
             Assert.Equal(Hex((byte)3), run.WaitReceived(18, 14));
             run.WaitFor("label_Message: 金幣300");
+            run.WaitFor("tab0/Money/label_Money: 5300");
+            run.WaitFor("MoneyWindow/DrawAgainButton/Label: 再擲一次");
+            // Tossed again for 10 cash (5 90: InnGerMoneyAgain 58, kind 1, the price), confirmed: four heads up; the
+            // takings taken (18 12): 100 money a coin heads up, and the window closes.
+            run.Do("click UIInn.AgainMoney_OnClick tab0/MoneyWindow/DrawAgainButton");
+            run.WaitFor("label_Content: 是否花費元寶再擲一次？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal(Hex((byte)58, (byte)1, 10u), run.WaitReceived(5, 90));
+            run.WaitFor("label_Cash: 90");
+            run.Do("click UIInn.GetMoney_OnClick tab0/MoneyWindow/sprite_GetMoney");
+            run.WaitReceived(18, 12);
+            run.WaitFor("label_Message: 金幣400");
+            Assert.DoesNotContain("MoneyWindow/", run.Screen);
             // The friends' visits (18 25), in their window, closed again.
             run.Do("click UIInn.FriendComeWindowOpen_OnClick tab0/OpenInMyInn/sprite_FriendCome");
             run.WaitReceived(18, 25);
