@@ -2435,7 +2435,7 @@ public class UIItemHint : UIController
 	{
 		if (toggle_Lock2.value)
 		{
-			UIs.OpenUI<UICheckBox>(Text.Get(50916u), Text.Get(357u), Text.Get(801u), Text.Get(802u), string.Empty, new UICheckBox.CheckCallback(ChkBox_EffectLock2));
+			UIs.OpenUI<UICheckBox>(string.Format(Text.Get(50916u), 50), Text.Get(357u), Text.Get(801u), Text.Get(802u), string.Empty, new UICheckBox.CheckCallback(ChkBox_EffectLock2));
 		}
 		else
 		{
@@ -2469,7 +2469,7 @@ public class UIItemHint : UIController
 	{
 		if (toggle_Lock1.value)
 		{
-			UIs.OpenUI<UICheckBox>(Text.Get(50916u), Text.Get(357u), Text.Get(801u), Text.Get(802u), string.Empty, new UICheckBox.CheckCallback(ChkBox_EffectLock));
+			UIs.OpenUI<UICheckBox>(string.Format(Text.Get(50916u), 50), Text.Get(357u), Text.Get(801u), Text.Get(802u), string.Empty, new UICheckBox.CheckCallback(ChkBox_EffectLock));
 		}
 		else
 		{

@@ -194,7 +194,7 @@ public class DeviceTests
             run.WaitFor("sprite_BG/label_Description: 請再輸入一次密碼");
             run.Do("type UIInputBox.sprite_BG/input_Value newpass1");
             run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
-            run.WaitFor("label_Message: 帳號綁定成功");
+            run.WaitFor("label_Message: 設定成功");
             Assert.Equal("01" + Str("secret1") + Str("newname") + Str("newpass1"), run.WaitReceived(2, 11));
             Assert.DoesNotContain("[UIInputBox]", run.Screen);
             Assert.Contains("\"account\":\"newname\",\"password\":\"newpass1\"", Prefs(run)["Setting.accounts"]);

@@ -128,22 +128,25 @@ public class ItemsTests
             run.WaitFor("[UIMosaic]");
             run.WaitFor("mosaicGear/label_Title: 玄鐵護腕");
 
-            // The bag's stone, set in socket 1 of the guard in bag 1 slot 4: 5 54 (stone: bag 1, slot 5, item
-            // 64001; gear: bag 1, npc 0, slot 4; socket 1).
+            // The bag's stone, set in socket 2 of the guard in bag 1 slot 4: 5 54 (stone: bag 1, slot 5, item
+            // 64001; gear: bag 1, npc 0, slot 4; socket 2): that socket alone, one stone left.
+            run.Do("click UIMosaic.MosaicKind2_OnClick mosaic2/sprite_BG");
             run.Do("click UIMosaic.BagItem_OnClick " + Bag + "0");
             run.WaitFor("panel_Func/Func0: 鑲嵌");
             run.Do("click UIItemHint.Equip_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
-            Assert.Equal("010501FA010000000401", run.WaitReceived(5, 54));
-            run.WaitFor("mosaic1/label_Title: 赤血石");
-            Assert.DoesNotContain(Bag + "0/label_Stack", run.Screen);
-
-            // The other stone in socket 2: the answer's gear holds both, and both show at once.
-            run.Do("click UIMosaic.MosaicKind2_OnClick mosaic2/sprite_BG");
-            run.Do("click UIMosaic.BagItem_OnClick " + Bag + "0");
-            run.Do("click UIItemHint.Equip_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
             Assert.Equal("010501FA010000000402", run.WaitReceived(5, 54));
             run.WaitFor("mosaic2/label_Title: 赤血石");
+            Assert.DoesNotContain("mosaic1/label_Title: 赤血石", run.Screen);
+            Assert.DoesNotContain(Bag + "0/label_Stack", run.Screen);
+            run.WaitFor(Bag + "0/label_Name: 赤血石");
+
+            // The other stone in socket 1: the answer's gear holds both, and both show at once.
+            run.Do("click UIMosaic.MosaicKind1_OnClick mosaic1/sprite_BG");
+            run.Do("click UIMosaic.BagItem_OnClick " + Bag + "0");
+            run.Do("click UIItemHint.Equip_OnClick " + WarriorsTests.Func(run, "鑲嵌"));
+            Assert.Equal("010501FA010000000401", run.WaitReceived(5, 54));
             run.WaitFor("mosaic1/label_Title: 赤血石");
+            run.WaitFor("mosaic2/label_Title: 赤血石");
             Assert.DoesNotContain(Bag + "0/label_Name", run.Screen);
 
             // The set stone's hint takes it off: 5 53 (gear's bag 1, npc 0, slot 4, item 62001, socket 1).
@@ -290,7 +293,7 @@ public class ItemsTests
             run.WaitFor("[UIWarrior]");
             run.Do("click UIWarrior.Tag_OnClick Sprite_EnhanceTag");
             run.Do("click UIWarrior.EnhanceOne_OnClick panel_Enhance/sprite_EnhanceOne");
-            run.WaitFor("等級11開放強化");
+            run.WaitFor("label_Message: 等級不足，尚未開放");
             Assert.DoesNotContain(run.Received, r => r.StartsWith("6 21 "));
         }
     }
@@ -706,6 +709,7 @@ public class ItemsTests
             run.WaitFor("panel_Identify/label_EffectItemNum: 1/1");
             // The second line, locked (asked first), with the 31120 of slot 3 (6 29: lock, line 1): defence 15 becomes 18.
             run.Do("click UIItemHint.EffectLock2_OnClick panel_Identify/toggle_Lock2");
+            run.WaitFor("label_Title: 鎖定特技需花費50元寶");
             run.WaitFor("label_Content: 鎖定五行屬性後");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             run.Do("click UIItemHint.Effect_OnClick panel_Identify/sprite_Effect2/sprite_BG");
@@ -817,7 +821,8 @@ public class ItemsTests
 
     // A gem of the gem bag above level 1 levels up (account artisan: four blue gems 33013 of level 3; GemData_C: three and
     // 100 money make a 33014). 6 23: gem 33013, npc 0, the body gem bag 1, its index 13, 100 money, the three gems; the
-    // panel goes on with the new gem.
+    // panel goes on with the new gem, whose next level asks for three of it (one held: not sent). The gem bag lists the
+    // gems by level: its three 33019 (level 9) make the last level, 33020 (lvPicture 3010), which ends the panel.
     [Fact]
     public void AGemOfTheGemBagLevelsUp()
     {
@@ -826,8 +831,8 @@ public class ItemsTests
             run.Do("click UIMain.Career_OnClick sprite_Career");
             run.WaitFor("[UIWarrior]");
             run.Do("click UIWarrior.GemTag_OnClick sprite_GemTag");
-            run.WaitFor("label_Name: 三級藍寶石");
-            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "三級藍寶石"));
+            run.WaitFor(Bag + "0/label_Stack: 4");
+            run.Do("click UIWarrior.BagItem_OnClick " + Bag + "0");
             run.Do("click UIItemHint.GemLevelUp_OnClick " + WarriorsTests.Func(run, "升級"));
             run.WaitFor("panel_GemLvUp/lable_Gem: 4/3");
             run.WaitFor("panel_GemLvUp/lable_Effect1: 防禦 40");
@@ -835,17 +840,33 @@ public class ItemsTests
             Assert.Equal("F580000001000D006400000001F580010D000300", run.WaitReceived(6, 23));
             run.WaitFor("label_Message: 寶石升級成功");
             run.WaitFor("panel_GemLvUp/label_LevelUpCaption: 繼續升級");
-            run.WaitFor("label_Name: 四級藍寶石");
-            run.WaitFor("label_Money: 4900");
+            run.WaitFor("panel_GemLvUp/lable_Gem: [e65555]1[-]/3");
+            run.WaitFor("panel_GemLvUp/lable_Money: 4900/200");
+            run.WaitFor("panel_GemLvUp/lable_Effect1: 防禦 50");
+            run.Do("click UIItemHint.GemLvUp_OnClick panel_GemLvUp/sprite_GemLvUp");
+            run.WaitFor("label_Message: 藍寶石不足");
+            Assert.Equal(1, run.Count("6 23"));
             run.Do("click UIItemHint.CloseGemLevelUp_OnClick panel_GemLvUp/sprite_Close");
             run.WaitFor("panel_Func/Func0: ");
             Assert.DoesNotContain("panel_GemLvUp/", run.Screen);
+
+            run.Do("click UIItemHint.Mask_OnClick sprite_Mask");
+            run.WaitFor(Bag + "2/label_Stack: 3");
+            run.Do("click UIWarrior.BagItem_OnClick " + Bag + "2");
+            run.Do("click UIItemHint.GemLevelUp_OnClick " + WarriorsTests.Func(run, "升級"));
+            run.WaitFor("panel_GemLvUp/lable_Money: 4900/700");
+            run.WaitFor("panel_GemLvUp/lable_Effect1: 防禦 100");
+            run.Do("click UIItemHint.GemLvUp_OnClick panel_GemLvUp/sprite_GemLvUp");
+            Assert.Equal("FB80000001001300BC02000001FB800113000300", run.WaitReceived(6, 23));
+            run.WaitFor("label_Money: 4200");
+            ActivitiesBTests.WaitGone(run, "panel_GemLvUp/");
+            run.WaitFor("panel_Func/Func0: ");
         }
     }
 
     // A gem of the gem bag above level 1 is dismantled (account artisan's 33013, level 3, whose id + 1000 is an item): the
-    // panel shows DismantleGemData_C's row of level 3 (two gems, 20 cash); 5 79 sends the gem's id, and the answer leaves
-    // three of it and gives two of level 2 for the cash.
+    // panel shows DismantleGemData_C's row of level 3 (two gems, two upgrade props 31300, 20 cash); 5 79 sends the gem's
+    // id, and the answer leaves three of it and gives two of level 2 and the props for the cash.
     [Fact]
     public void AGemOfTheGemBagIsDismantled()
     {
@@ -854,23 +875,28 @@ public class ItemsTests
             run.Do("click UIMain.Career_OnClick sprite_Career");
             run.WaitFor("[UIWarrior]");
             run.Do("click UIWarrior.GemTag_OnClick sprite_GemTag");
-            run.WaitFor("label_Name: 三級藍寶石");
-            run.Do("click UIWarrior.BagItem_OnClick " + Cell(run, "三級藍寶石"));
+            run.WaitFor(Bag + "0/label_Stack: 4");
+            run.Do("click UIWarrior.BagItem_OnClick " + Bag + "0");
             run.Do("click UIItemHint.DismantleGem_OnClick " + WarriorsTests.Func(run, "拆解"));
-            run.WaitFor("label_DismantleGem_Detail_GetGem: 寶石：三級藍寶石");
+            run.WaitFor("label_DismantleGem_Detail_Title: 拆解三級[3caa46]藍寶石[-]");
+            run.WaitFor("label_DismantleGem_Detail_GetGem: 寶石：藍寶石\n");
             run.WaitFor("label_DismantleGem_Detail_GetGemNum: ×2");
+            run.WaitFor("label_DismantleGem_Detail_GetUpgradeProps: 寶石精華");
+            run.WaitFor("label_DismantleGem_Detail_GetUpgradePropsNum: ×2");
             run.WaitFor("label_DismantleGem_Note_NeedCash: 拆解需花費20元寶");
             run.Do("click UIItemHint.DismantleGemBtn_OnClick panel_GemDismantle/sprite_Dismantle");
             Assert.Equal("F580", run.WaitReceived(5, 79));
-            run.WaitFor("label_Chat: 獲得[url=Item]二級藍寶石[/url]×2");
-            run.WaitFor(Cell(run, "三級藍寶石") + "/label_Stack: 3");
+            run.WaitFor("label_Chat: 獲得[url=Item]寶石精華[/url]×2");
+            run.WaitFor(Bag + "0/label_Stack: 2");
+            run.WaitFor(Bag + "1/label_Stack: 3");
             run.WaitFor("label_Cash: 80");
             Assert.DoesNotContain("[UIWaiting]", run.Screen);
         }
     }
 
     // The worn gem's hint (account smith's 紅寶石): 鑲嵌 sets it again where it is (5 65: gem 1, item 33001, npc 0, the
-    // role, slot 1); 卸下 (5 66: the role, npc 0, slot 1, gem 1) puts it in the gem bag, whose 紅寶石 is set again.
+    // role, slot 1); 卸下 (5 66: the role, npc 0, slot 1, gem 1) puts it in the gem bag, whose 紅寶石 is set again. The
+    // second slot opens at level 25 (Item.Limit_GemPositions): the role, at 20, is told so.
     [Fact]
     public void TheWornGemIsTakenOffAndSetFromTheGemBag()
     {
@@ -895,6 +921,8 @@ public class ItemsTests
             run.WaitFor("gemItems0/label_Name: 紅寶石");
             run.WaitFor("label_FightPoint: 戰力630");
             Assert.DoesNotContain(Bag + "0/label_Name", run.Screen);
+            run.Do("click UIWarrior.SelectGemIndex_OnClick gemPostions1");
+            run.WaitFor("label_Message: 等級不足，尚未開放");
         }
     }
 

@@ -641,6 +641,7 @@ public class PeopleTests
             run.WaitFor("label_Content: 確定要將名稱改為「玄武堂」嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal(Hex("玄武堂"), run.WaitReceived(21, 5));
+            run.WaitFor("label_Message: 設定成功");
             run.WaitFor("TabGroup/tab0/label_GuildName: 玄武堂");
             Assert.DoesNotContain("ChangeGuildNameBtn", run.Screen);
 

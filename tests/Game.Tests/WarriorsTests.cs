@@ -145,6 +145,7 @@ public class WarriorsTests
             run.WaitFor("label_Content: 確定要將名稱改為「鐵血將軍」嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("040035944088075CCD8E", run.WaitReceived(2, 13));
+            run.WaitFor("label_Message: 設定成功");
             run.WaitFor("label_PlayerName: 鐵血將軍");
 
             // The void state: no warrior is at level 300, so the role's. 無極 at level 1 adds its own 30 to the defence
