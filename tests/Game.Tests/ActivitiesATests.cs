@@ -632,7 +632,8 @@ public class ActivitiesATests
             Assert.DoesNotContain("mContinue/", run.Screen);
 
             // The second wrong answer ends the role's game: its end counts down. A life bought with money (5 80: u8 2 Chip,
-            // u8 2 money, u32 200) puts the role back (the end closes); leaving, confirmed, tells the server.
+            // u8 2 money, u32 200) puts the role back (the end closes) and its answer ends the wait; leaving, confirmed,
+            // tells the server.
             run.Do("click UIActivity_OOXX.X_OnClick mX");
             Assert.Equal("0300", run.WaitReceived(23, 5));
             run.WaitFor("mContinue/mContinueSec:");
@@ -640,6 +641,7 @@ public class ActivitiesATests
             run.Do("click UIActivity_OOXX.Money_OnClick mContinue/Money");
             Assert.Equal("0202C8000000", run.WaitReceived(5, 80));
             ActivitiesBTests.WaitGone(run, "mContinue/");
+            ActivitiesBTests.WaitGone(run, "[UIWaiting]");
             run.Do("click UIActivity_OOXX.Close_OnClick Close");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("00", run.WaitReceived(23, 7));

@@ -410,7 +410,8 @@ public class ItemsTests
             run.WaitFor("背包擴充成功");
 
             // The comparison marks go off at once and are asked about before they come back on; the help (UITutorial
-            // page 70); the coin shop; the close.
+            // page 70); the coin shop, where the 10 splinters buy its lucky bag (5 80: goods 372, 1, costKind 15, 10, no
+            // items); the close.
             run.Do("click UIFurnace.ShowCompareInfo_OnClick sprite_ShowCompareInfo");
             Assert.DoesNotContain("[UICheckBox]", run.Screen);
             run.Do("click UIFurnace.ShowCompareInfo_OnClick sprite_ShowCompareInfo");
@@ -420,7 +421,12 @@ public class ItemsTests
             run.WaitFor("label_Content: 將不需要的裝備放入熔爐熔煉");
             run.Do("click UITutorial.Close_OnClick Sprite_Close");
             run.Do("click UIFurnace.FurnaceShop_OnClick sprite_FurnaceShop");
-            run.WaitFor("[UIExchange]");
+            run.WaitFor("label_MyCash: 10");
+            run.Do("click UIExchange.Exchange_OnClick panel_MallItem/scrollController_MallItem/Page0/Item/sprite_Buy");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal("740101000F0A000000" + "00", run.WaitReceived(5, 80));
+            run.WaitFor("label_MyCash: 0");
+            run.Do("click UIExchange.Close_OnClick sprite_Close");
             run.Do("click UIFurnace.Close_OnClick sprite_Close");
             Assert.DoesNotContain("[UIFurnace]", run.Screen);
         }
@@ -428,7 +434,8 @@ public class ItemsTests
 
     // The furnace's coin shop (account smith; the gear splinters' exchange page) sells a lucky bag, whose hint shows
     // what it holds. The warriors' page lists 燕北飛's 400 coins (every town entry's; his furnaceValue is 10): one is
-    // chosen, taken back, chosen again and smelted (6 61: warriors (3), 1 entry: npc 3, 1).
+    // chosen, taken back, chosen again and smelted (6 61: warriors (3), 1 entry: npc 3, 1); the page's coin shop sells
+    // a pass-power potion for the 10 splinters (5 80: goods 373, 1, costKind 17, 10, no items).
     [Fact]
     public void TheFurnaceShopShowsALuckyBagAndAWarriorsCoinIsSmelted()
     {
@@ -461,6 +468,13 @@ public class ItemsTests
             Assert.Equal("030103000100", run.WaitReceived(6, 61));
             run.WaitFor("label_HavePrice: 10");
             run.WaitFor(coins + "/label_Stack: 399");
+            run.Do("click UIFurnace.FurnaceShop_OnClick sprite_FurnaceShop");
+            run.WaitFor("Page0/Item/item/label_Name: 普通傳功丹");
+            run.WaitFor("label_MyCash: 10");
+            run.Do("click UIExchange.Exchange_OnClick panel_MallItem/scrollController_MallItem/Page0/Item/sprite_Buy");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal("75010100110A000000" + "00", run.WaitReceived(5, 80));
+            run.WaitFor("label_MyCash: 0");
         }
     }
 

@@ -106,7 +106,8 @@ public class ShopsTests
         }
     }
 
-    // shopper (level 35): the black market open, its goods as the server lists them; a refresh, confirmed, brings others.
+    // shopper (level 35): the black market open, its goods as the server lists them, each bought once (5 80: u16 id,
+    // u16 1, u8 cost kind, u32 price, no items) for what it costs; a refresh, confirmed, brings others.
     [Fact]
     public void TheBlackMarketShowsItsGoodsAndRefreshesThem()
     {
@@ -121,15 +122,38 @@ public class ShopsTests
             run.WaitFor("object_Black/label_BlackRefreshPrice: 20");
             run.WaitFor("object_Black/label_BlackLeaveTime: 00:59:");
 
+            // Goods 8 for 1500 money, then the knife (goods 9) for 30 cash, which the quick equip offers: each sold out
+            // once bought.
+            run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal("0800010002DC050000" + "00", run.WaitReceived(5, 80));
+            run.WaitFor("label_MyMoney: 18,500");
+            run.WaitFor("二十顆淬體丹。\n    （可購買0/1）");
+            run.Do("click UIStore.Buy_OnClick " + Goods + "(Clone)/sprite_Buy");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal("09000100011E000000" + "00", run.WaitReceived(5, 80));
+            run.WaitFor("label_MyCash: 470");
+            run.WaitFor("一把青鋼刀。\n    （可購買0/1）");
+            run.WaitFor("二十顆淬體丹。\n    （可購買0/1）");
+            run.WaitFor("[UIQuickEquip]\n  item/label_Name: 青鋼刀");
+            run.Do("click UIQuickEquip.Close_OnClick sprite_Close");
+
             // Its refresh: the price asked (5 98, EUISell 13), 20 cash confirmed (5 90: u8 13, u8 kind, u32 20).
             run.Do("click UIStore.BlackRefresh_OnClick object_Black/sprite_Refresh");
             run.WaitFor("label_Content: 花費20元寶刷新黑市商品？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal("0D0114000000", run.WaitReceived(5, 90));
-            run.WaitFor(Goods + "/label_Time: 五個禮包。");
+            run.WaitFor(Goods + "/label_Time: 五個禮包。\n    （可購買1/1）");
             run.WaitFor("object_Black/label_BlackRefreshPrice: 40");
-            run.WaitFor("label_MyCash: 480");
+            run.WaitFor("label_MyCash: 450");
             Assert.DoesNotContain(Goods + "(Clone)/item/label_Name: 青鋼刀", run.Screen);
+
+            // The lucky bags (goods 38) for 100 cash.
+            run.Do("click UIStore.Buy_OnClick " + Goods + "/sprite_Buy");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            Assert.Equal("260001000164000000" + "00", run.WaitReceived(5, 80));
+            run.WaitFor("label_MyCash: 350");
+            run.WaitFor("五個禮包。\n    （可購買0/1）");
         }
     }
 
