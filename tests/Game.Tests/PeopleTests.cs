@@ -625,8 +625,8 @@ public class PeopleTests
     // Chief is the boss of 玄武門, whose name is to be changed (his login's guild data): the new name is sent (21 5) and
     // the button goes. In the location with his guild's 800 funds he doubles it (21 52, confirmed) and uses a location
     // token (6 31), which fills his own points; each of the four rewards shows its lucky bag; the ground lists the guild's
-    // activities (UIActivity's 家族 tag). The horse cars' history (21 65), a refresh (21 64) and a car's guard changed
-    // for its price (5 98, then 5 90: 77, kind, 20 cash, the car's index and guild).
+    // activities (UIActivity's 家族 tag), whose feast starts (22 16). The horse cars' history (21 65), a refresh (21 64)
+    // and a car's guard changed for its price (5 98, then 5 90: 77, kind, 20 cash, the car's index and guild).
     [Fact]
     public void AGuildBossRenamesDoublesTheLocationAndChangesAGuard()
     {
@@ -691,6 +691,9 @@ public class PeopleTests
             run.Do("click UIGuild.Ground_OnClick TabGroup/tab1/activityGround/sprite_Ground");
             run.WaitFor("[UIActivity]");
             run.WaitFor("Label_Name: 家族酒宴");
+            run.Do("click UIActivity.Start_OnClick sprite_Start");
+            Assert.Equal(Hex((ushort)2707), run.WaitReceived(22, 16));
+            run.WaitFor("[UIActivity_Feast]");
         }
     }
 
