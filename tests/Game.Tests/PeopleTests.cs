@@ -166,7 +166,7 @@ public class PeopleTests
 
     // "mailer" has mail (25-people.txt): UIMain's mail icon opens the inbox on the newest, MeiLing's, answered from the
     // write tab (12 7); the system's gift is read (12 2) and its attachment taken (12 13); the server's notice is read
-    // (12 12) and taken with 領取全部 (12 13, slot 0); 全部刪除, confirmed, deletes the rest (12 6).
+    // (12 12) and taken with 領取全部 (12 13, slot 0); 全部刪除, confirmed, deletes the rest (12 6). The gift is in the bag.
     [Fact]
     public void MailIsReadAnsweredTakenAndDeleted()
     {
@@ -213,6 +213,13 @@ public class PeopleTests
             run.Do("wait 20");
             Assert.DoesNotContain(Row + "0/", run.Screen);
             Assert.DoesNotContain("[UIWaiting]", run.Screen);
+
+            // The gift's five 淬體丹 are in the bag.
+            run.Do("click UISocial.Close_OnClick sprite_Close");
+            run.Menu("背包");
+            run.WaitFor("label_Bag: 1/40");
+            run.WaitFor("panel_Bag/scrollController_Bag/Page0/Item0/label_Name: 淬體丹");
+            run.WaitFor("panel_Bag/scrollController_Bag/Page0/Item0/label_Stack: 5");
         }
     }
 
