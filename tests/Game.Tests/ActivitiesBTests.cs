@@ -550,8 +550,11 @@ on 20 83
             run.WaitFor("transportWindow/label_CurrnetRank: 新手鏢師");
             run.WaitFor("transportWindow/nextGroup/label_NextRank: 老練鏢師");
             run.WaitFor("transportWindow/nextGroup/label_NextGoods: 糧草 絲綢");
+            run.WaitFor("transportWindow/label_CurrnetTitle: 目前可運送");
+            run.WaitFor("transportWindow/nextGroup/label_NextTitle: 升級後可運送");
             run.Do("click UIActivity_SingleTransport.TransportInfoClose_OnClick transportWindow/sprite_Close");
             Assert.DoesNotContain("transportWindow/", run.Screen);
+            Assert.DoesNotContain("可運送", run.Screen);
             // The open asked the refresh's price (5 98, EUISell 68).
             run.WaitReceived("5 98 0144");
             WaitGone(run, "[UIWaiting]");

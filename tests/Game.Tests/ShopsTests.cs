@@ -232,6 +232,9 @@ public class ShopsTests
             Assert.DoesNotContain("NullReferenceException", run.Log);
             run.Do("click UIVIP.ButtonGo_OnClick panel_SavePointActivity/button_Go");
             run.WaitFor(package + "/payNum: NT$ 150");
+            // The save-point tab's texts go with it.
+            Assert.DoesNotContain("儲值送好禮", run.Screen);
+            Assert.DoesNotContain("lable_TargetMoney", run.Screen);
             run.Do("click UIVIP.Close_OnClick sprite_Close");
             Assert.DoesNotContain("[UIVIP]", run.Screen);
         }
