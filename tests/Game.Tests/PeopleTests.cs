@@ -706,8 +706,8 @@ public class PeopleTests
 
     // A member of level 23 (innkeeper, in hero's guild with its 100 guild contribution): the guild's store opens the
     // exchange's guild page, whose five 淬體丹 cost 50 of the contribution (5 80); the guild's missions open UIMission's
-    // guild tab on the two missions of his town entry: one is taken (11 2), done at once, and handed in to the
-    // master in the town (11 1) for its reward.
+    // guild tab on the two missions of his town entry, ten done today (reset: ResetDone_OnClick): one is taken (11 2),
+    // done at once, and handed in to the master in the town (11 1) for its reward.
     [Fact]
     public void AGuildMemberOfLevel23BuysInTheGuildStoreAndTakesGuildMissions()
     {
@@ -729,6 +729,13 @@ public class PeopleTests
             run.Do("click UIGuild.GuildMission_OnClick TabGroup/tab0/sprite_GuildMission");
             run.WaitFor(Mission + "0/Label_Name: 家族巡邏");
             run.WaitFor(Mission + "1/Label_Name: 家族送信");
+            // Ten done today: the reset, paid (5 98, 5 90: 35, kind, 20 cash), brings the count back to 0.
+            run.WaitFor("sprite_TitleBG/label_Done: 已完成 10/10");
+            run.Do("click UIMission.ResetDone_OnClick sprite_TitleBG/sprite_ResetDone");
+            Assert.Equal("0123", run.WaitReceived(5, 98));
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("230114000000", run.WaitReceived(5, 90));
+            run.WaitFor("sprite_TitleBG/label_Done: 已完成 0/10");
             run.Do("click UIMission.MissionGo_OnClick " + Mission + "0/Sprite_Go");
             Assert.Equal(Hex((byte)2, (byte)1, (ushort)2001), run.WaitReceived(11, 2));
             run.WaitFor(Mission + "0/Label_Name: 家族送信");

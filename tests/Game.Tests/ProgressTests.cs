@@ -130,8 +130,8 @@ public class ProgressTests
     // A refresh (11 10) rolls the mission anew on stage 1002 (Nightmare: 20046, 20056); with none left the screen offers
     // VIP 2 (VipData_C dailyMissionResetLimit). The mission is taken (11 2). The guild tab shows his guild's missions
     // from his login on, guild stage mission 2007 among them (20048, 20041), ten done with one guild refresh left: the
-    // guild reset (5 98, 5 90: 35) brings its count back to 0, the guild refresh (11 11) rolls 2007 on stage 1002, and
-    // it is taken.
+    // guild refresh (11 11) rolls 2007 on stage 1002; taking it asks the guild reset (5 98, 5 90: 35), which brings the
+    // count back to 0, and it is taken.
     [Fact]
     public void DailyMissionsAreResetRefreshedAndTaken()
     {
@@ -181,15 +181,6 @@ public class ProgressTests
             run.WaitFor("sprite_TitleBG/label_Done: 已完成 10/10");
             run.WaitFor("label_RefreshChance: 剩餘刷新次數：1");
 
-            run.Do("click UIMission.ResetDone_OnClick sprite_TitleBG/sprite_ResetDone");
-            Assert.Equal("0123", run.WaitReceived(5, 98));
-            run.WaitFor("label_Content: 是否花費20元寶重置今日的任務次數？");
-            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
-            Assert.Equal("230114000000", run.WaitReceived(5, 90));
-            run.WaitFor("sprite_TitleBG/label_Done: 已完成 0/10");
-            run.WaitFor("label_Cash: 60");
-            Assert.DoesNotContain("sprite_ResetDone", run.Screen);
-
             run.Do("click UIMission.Refresh_OnClick sprite_TitleBG/sprite_Refresh");
             run.WaitFor("label_Content: 確定要刷新任務嗎？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
@@ -197,6 +188,14 @@ public class ProgressTests
             run.WaitFor("label_RefreshChance: 剩餘刷新次數：0");
             run.WaitFor(GuildStageRow + "ItemWidget_Reward_1/label_Stack: 200");
 
+            run.Do("click UIMission.MissionGo_OnClick " + GuildStageRow + "Sprite_Go");
+            Assert.Equal("0123", run.WaitReceived(5, 98));
+            run.WaitFor("label_Content: 是否花費20元寶重置今日的任務次數？");
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("230114000000", run.WaitReceived(5, 90));
+            run.WaitFor("sprite_TitleBG/label_Done: 已完成 0/10");
+            run.WaitFor("label_Cash: 60");
+            Assert.Equal(1, run.Count("11 2"));
             run.Do("click UIMission.MissionGo_OnClick " + GuildStageRow + "Sprite_Go");
             Assert.Equal("0203D707", run.WaitReceived(11, 2));
             run.WaitFor(GuildStageRow + "Label_Go: 進行中");
