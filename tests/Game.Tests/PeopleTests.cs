@@ -166,7 +166,7 @@ public class PeopleTests
 
     // "mailer" has mail (25-people.txt): UIMain's mail icon opens the inbox on the newest, MeiLing's, answered from the
     // write tab (12 7); the system's gift is read (12 2) and its attachment taken (12 13); the server's notice is read
-    // (12 12) and taken with 領取全部 (12 13, slot 0); 全部刪除, confirmed, deletes the rest (12 6).
+    // (12 12) and taken with 領取全部 (12 13, slot 0); 全部刪除, confirmed, deletes the rest (12 6). The gift is in the bag.
     [Fact]
     public void MailIsReadAnsweredTakenAndDeleted()
     {
@@ -213,6 +213,13 @@ public class PeopleTests
             run.Do("wait 20");
             Assert.DoesNotContain(Row + "0/", run.Screen);
             Assert.DoesNotContain("[UIWaiting]", run.Screen);
+
+            // The gift's five 淬體丹 are in the bag.
+            run.Do("click UISocial.Close_OnClick sprite_Close");
+            run.Menu("背包");
+            run.WaitFor("label_Bag: 1/40");
+            run.WaitFor("panel_Bag/scrollController_Bag/Page0/Item0/label_Name: 淬體丹");
+            run.WaitFor("panel_Bag/scrollController_Bag/Page0/Item0/label_Stack: 5");
         }
     }
 
@@ -625,8 +632,8 @@ public class PeopleTests
     // Chief is the boss of 玄武門, whose name is to be changed (his login's guild data): the new name is sent (21 5) and
     // the button goes. In the location with his guild's 800 funds he doubles it (21 52, confirmed) and uses a location
     // token (6 31), which fills his own points; each of the four rewards shows its lucky bag; the ground lists the guild's
-    // activities (UIActivity's 家族 tag). The horse cars' history (21 65), a refresh (21 64) and a car's guard changed
-    // for its price (5 98, then 5 90: 77, kind, 20 cash, the car's index and guild).
+    // activities (UIActivity's 家族 tag), whose feast starts (22 16). The horse cars' history (21 65), a refresh (21 64)
+    // and a car's guard changed for its price (5 98, then 5 90: 77, kind, 20 cash, the car's index and guild).
     [Fact]
     public void AGuildBossRenamesDoublesTheLocationAndChangesAGuard()
     {
@@ -692,13 +699,16 @@ public class PeopleTests
             run.Do("click UIGuild.Ground_OnClick TabGroup/tab1/activityGround/sprite_Ground");
             run.WaitFor("[UIActivity]");
             run.WaitFor("Label_Name: 家族酒宴");
+            run.Do("click UIActivity.Start_OnClick sprite_Start");
+            Assert.Equal(Hex((ushort)2707), run.WaitReceived(22, 16));
+            run.WaitFor("[UIActivity_Feast]");
         }
     }
 
     // A member of level 23 (innkeeper, in hero's guild with its 100 guild contribution): the guild's store opens the
     // exchange's guild page, whose five 淬體丹 cost 50 of the contribution (5 80); the guild's missions open UIMission's
-    // guild tab on the two missions of his town entry: one is taken (11 2), done at once, and handed in to the
-    // master in the town (11 1) for its reward.
+    // guild tab on the two missions of his town entry, ten done today (reset: ResetDone_OnClick): one is taken (11 2),
+    // done at once, and handed in to the master in the town (11 1) for its reward.
     [Fact]
     public void AGuildMemberOfLevel23BuysInTheGuildStoreAndTakesGuildMissions()
     {
@@ -720,6 +730,13 @@ public class PeopleTests
             run.Do("click UIGuild.GuildMission_OnClick TabGroup/tab0/sprite_GuildMission");
             run.WaitFor(Mission + "0/Label_Name: 家族巡邏");
             run.WaitFor(Mission + "1/Label_Name: 家族送信");
+            // Ten done today: the reset, paid (5 98, 5 90: 35, kind, 20 cash), brings the count back to 0.
+            run.WaitFor("sprite_TitleBG/label_Done: 已完成 10/10");
+            run.Do("click UIMission.ResetDone_OnClick sprite_TitleBG/sprite_ResetDone");
+            Assert.Equal("0123", run.WaitReceived(5, 98));
+            run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
+            Assert.Equal("230114000000", run.WaitReceived(5, 90));
+            run.WaitFor("sprite_TitleBG/label_Done: 已完成 0/10");
             run.Do("click UIMission.MissionGo_OnClick " + Mission + "0/Sprite_Go");
             Assert.Equal(Hex((byte)2, (byte)1, (ushort)2001), run.WaitReceived(11, 2));
             run.WaitFor(Mission + "0/Label_Name: 家族送信");
