@@ -1,6 +1,6 @@
 // Stands in for NGUI: UICenterOnChild, on the content of a scroll view: CenterOn scrolls the view so that the
 // child sits in the middle of the window, then tells onCenter. When it starts, or is shown again, it centres on
-// the active child nearest the middle.
+// the active child nearest the middle, and again when a finger that dragged the view is lifted.
 using UnityEngine;
 
 public class UICenterOnChild : MonoBehaviour
@@ -14,7 +14,14 @@ public class UICenterOnChild : MonoBehaviour
 	void Start()
 	{
 		mStarted = true;
+		UIScrollView sv = NGUITools.FindInParents<UIScrollView>(gameObject);
+		if (sv != null) sv.onDragFinished += OnDragFinished;
 		Recenter();
+	}
+
+	void OnDragFinished()
+	{
+		if (enabled) Recenter();
 	}
 
 	void OnEnable()

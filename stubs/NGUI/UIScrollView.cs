@@ -1,6 +1,8 @@
 // Stands in for NGUI: UIScrollView, which scrolls the panel on its object: moving the panel's object by an amount
 // moves the panel's clip offset back by the same amount, so the content slides under a fixed window. A drag
-// amount of 0 is where the view started; 1 is scrolled to the far end of its content (its active widgets).
+// amount of 0 is where the view started; 1 is scrolled to the far end of its content (its active widgets). A finger
+// (Press, Drag, from UIDragScrollView) moves the content with it along the view's movement; as it is lifted,
+// onDragFinished is told (UICenterOnChild centres on the nearest child then).
 using UnityEngine;
 
 [RequireComponent(typeof(UIPanel))]
@@ -16,9 +18,16 @@ public class UIScrollView : MonoBehaviour
 
 	public Movement movement = Movement.Horizontal;
 
+	public delegate void OnDragNotification();
+
+	public OnDragNotification onDragFinished;
+
 	UIPanel mPanel;
 	bool mHasStart;
 	Vector3 mStartPosition;
+	bool mPressed;
+	Plane mPlane;
+	Vector3 mLastPos;
 
 	public UIPanel panel
 	{
@@ -82,6 +91,45 @@ public class UIScrollView : MonoBehaviour
 		co.x -= relative.x;
 		co.y -= relative.y;
 		panel.clipOffset = co;
+	}
+
+	/// <summary>A finger goes down on the view (true) or is lifted (false).</summary>
+	public void Press(bool pressed)
+	{
+		if (pressed)
+		{
+			mPlane = new Plane(transform.rotation * Vector3.back, transform.position);
+			mPressed = TouchPoint(mPlane, out mLastPos);
+			return;
+		}
+		if (!mPressed) return;
+		mPressed = false;
+		if (onDragFinished != null) onDragFinished();
+	}
+
+	/// <summary>The finger has moved: the content follows it, where the view may move.</summary>
+	public void Drag()
+	{
+		Vector3 currentPos;
+		if (!mPressed || !TouchPoint(mPlane, out currentPos)) return;
+		Vector3 offset = transform.InverseTransformPoint(currentPos) - transform.InverseTransformPoint(mLastPos);
+		mLastPos = currentPos;
+		if (!canMoveHorizontally) offset.x = 0f;
+		if (!canMoveVertically) offset.y = 0f;
+		offset.z = 0f;
+		if (offset != Vector3.zero) MoveRelative(offset);
+	}
+
+	// Where the finger's ray (UICamera.currentTouch) meets the view's plane.
+	static bool TouchPoint(Plane plane, out Vector3 hit)
+	{
+		hit = Vector3.zero;
+		if (UICamera.currentCamera == null) return false;
+		Ray ray = UICamera.currentCamera.ScreenPointToRay(UICamera.currentTouch.pos);
+		float dist;
+		if (!plane.Raycast(ray, out dist)) return false;
+		hit = ray.GetPoint(dist);
+		return true;
 	}
 
 	/// <summary>Scrolls to the amount: 0 is the start, 1 the far end (right, and down).</summary>

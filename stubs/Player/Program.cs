@@ -13,7 +13,7 @@
 //   drag UIName.path dx dy      a finger drag of the draggable object (UIDragObject) at path under that UI: it
 //                               moves by dx, dy when its UIDragObject is enabled; on an object with none, a finger on
 //                               the screen (Input's touch) that begins on it, moves by dx, dy pixels over a few frames
-//                               and is lifted, with NGUI's press, release and drop (see Drag)
+//                               and is lifted, with NGUI's press, drag, release and drop (see Drag)
 //   location LAT LON            the phone's location is on, at these degrees (Input.location); `location off`
 //                               turns it off (a fix being taken then fails)
 //   wait N                      lets N frames pass
@@ -433,8 +433,8 @@ public static class Program
 
 	/// <summary>
 	/// Before each frame: the finger's touch of that frame; once it is lifted, no touch and nothing under the pointer.
-	/// As NGUI's UICamera does, the object that the finger went down on gets OnPress(true) then, and OnPress(false)
-	/// as it is lifted; a finger that moved is dropped on the object under it (UICamera.Raycast), which gets
+	/// As NGUI's UICamera does, the object that the finger went down on gets OnPress(true) then, OnDrag(the move) as
+	/// it moves (UICamera.currentTouch is where it is), and OnPress(false) as it is lifted; a finger that moved is dropped on the object under it (UICamera.Raycast), which gets
 	/// OnDrop(the pressed object).
 	/// </summary>
 	static void MoveFinger()
@@ -443,10 +443,14 @@ public static class Program
 		{
 			Touch touch = finger.Dequeue();
 			EngineHost.SetTouches(touch);
+			Vector2 delta = touch.position - UICamera.currentTouch.pos;
+			UICamera.currentTouch.pos = touch.position;
 			try
 			{
 				if (touch.phase == TouchPhase.Began && pressed != null)
 					Send(pressed.transform, "OnPress", true);
+				else if (touch.phase == TouchPhase.Moved && pressed != null)
+					Send(pressed.transform, "OnDrag", delta);
 				else if (touch.phase == TouchPhase.Ended && pressed != null)
 				{
 					Send(pressed.transform, "OnPress", false);
