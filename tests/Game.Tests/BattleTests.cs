@@ -105,6 +105,9 @@ public class BattleTests
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             run.WaitFor("label_Message: 需要等級10才能進入");
             run.WaitCount("10 1", 1);
+            // A finger's swipe to the right, most of a card's width, brings the Normal card back to the middle.
+            run.Do("drag UIStageStart.panel_Stage/scrollController_Stage/Item1 300 0");
+            run.WaitFor("label_EnergyRequire: -5");
             run.Do("click UIStageStart.Close_OnClick Sprite_Close");
             run.Do("click UIPuzzle.Close_OnClick Sprite_Close");
             run.Do("wait 20");
@@ -211,8 +214,9 @@ public class BattleTests
     }
 
     // veteran's daily farm mission (MissionData_C 5006: three bandits in town 2's outskirt, stage 1006): its go walks the
-    // role to the outskirt's guide, whose start shows the outskirt (10 14); there the battle screen lists the mission, and
-    // a tap on it walks the role to the bandits.
+    // role to the outskirt's guide, whose list shows the outskirt's card, a swipe away from the town's own (whose start
+    // does nothing); the outskirt's start (10 14) takes him there, where the battle screen lists the mission, a tap on it
+    // walks the role to the bandits, and his attacks beat the three, to the mission's count.
     [Fact]
     public void FarmMissionLeadsToTheOutskirtAndItsFoes()
     {
@@ -225,6 +229,13 @@ public class BattleTests
             run.Do("click UIMission.MissionGo_OnClick " + Row + "Sprite_Go");
             run.WaitFor("[UIStageStart]");
             run.WaitFor("Outskirt/Label_Outskirt: 山賊在洛陽郊野出沒，擊退他們吧！");
+            run.WaitFor("label_Name: 洛陽郊野");
+            run.Do("drag UIStageStart.panel_Stage/scrollController_Stage/Item1 400 0");
+            run.WaitFor("label_Name: 洛陽城");
+            run.Do("click UIStageStart.Start_OnClick sprite_Start");
+            run.Do("drag UIStageStart.panel_Stage/scrollController_Stage/Item0 -400 0");
+            run.WaitFor("label_Name: 洛陽郊野");
+            Assert.Equal(0, run.Count("10 14"));
             run.Do("click UIStageStart.Start_OnClick sprite_Start");
             // stage 1006, formation 1.
             Assert.Equal("EE0301", run.WaitReceived(10, 14));
@@ -236,6 +247,24 @@ public class BattleTests
             run.Do("wait 60");
             string last = run.Received.Last(r => r.StartsWith("4 2 "));
             Assert.InRange(BitConverter.ToInt32(Convert.FromHexString(last.Substring(4, 8))), 500, 1000);
+
+            // The attack beats the nearest bandit (7 1: role 1001, skill 13, bandit 50011), then the two behind him; each
+            // blow is tapped till it is sent, past the last one's cooldown (7 102, 0.8 s).
+            run.Do("click UIBattle.Attack_OnClick Attack");
+            Assert.StartsWith("E90300000D005BC30000", run.WaitReceived(7, 1));
+            run.WaitFor("MissionInfo/Label: 擊敗山賊（1/3）");
+            run.WaitFor("label_EnemyLeft: 剩餘敵人：2");
+            for (int blow = 2; blow <= 3; blow++)
+            {
+                for (int tap = 0; run.Count("7 1") < blow; tap++)
+                {
+                    Assert.True(tap < 30, "no attack sent");
+                    run.Do("click UIBattle.Attack_OnClick Attack");
+                    run.Do("wait 10");
+                }
+                run.WaitFor("label_EnemyLeft: 剩餘敵人：" + (3 - blow));
+            }
+            run.WaitFor("MissionInfo/Label: 擊敗山賊（3/3）（已完成）");
         }
     }
 
