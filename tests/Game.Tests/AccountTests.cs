@@ -236,6 +236,22 @@ on 4 2
         return new[] { BitConverter.ToInt32(body, 0), BitConverter.ToInt32(body, 4), BitConverter.ToInt32(body, 8) };
     }
 
+    // Where the role's walk ended: the last position that it sent (4 2, one every 0.2 seconds while he walks), once
+    // a second (30 frames) passes with no other.
+    internal static int[] WalkEnd(GameRun run)
+    {
+        string last = run.WaitReceived(4, 2);
+        for (int waited = 0; ; waited += 30)
+        {
+            run.Do("wait 30");
+            string now = run.Received.Last(r => r.StartsWith("4 2 ")).Substring(4);
+            if (now == last)
+                return Position(now);
+            Assert.True(waited < 600, "still walking: " + string.Join(" ", Position(now)));
+            last = now;
+        }
+    }
+
     [Fact]
     public void TownWalkLevelUpNewFunctionAndZoneChange()
     {
@@ -250,12 +266,11 @@ on 4 2
             // A tap on the ground left of the role (at 640 341, the camera behind him) walks him there; the joystick
             // sends where he is (4 2: i32 x, y, z in hundredths).
             run.Do("click UIJoystick.Joystick_OnClick widget_Joystick 300 250");
-            run.Do("wait 40");
-            int[] tapped = Position(run.WaitReceived(4, 2));
+            int[] tapped = WalkEnd(run);
             Assert.True(tapped[0] < -200 && tapped[2] > 0, string.Join(" ", tapped));
             // A finger on the joystick pushed up walks him on, away from the camera.
             run.Do("drag UIJoystick.widget_Joystick 0 100");
-            int[] dragged = Position(run.WaitReceived(4, 2));
+            int[] dragged = WalkEnd(run);
             Assert.True(Math.Abs(dragged[0] - tapped[0]) < 10 && dragged[2] > tapped[2] + 50, string.Join(" ", dragged));
             run.WaitFor("Label_CurLv: 2");
             run.WaitFor("label_Level: Lv.2");
@@ -484,9 +499,7 @@ public class AccountNpcTalkTests
             // He opens his screen once the role, walking toward him (x -12), has him in reach (0.8 x 3 + his 0.5), short
             // of him; the role's last position (4 2: i32 x in hundredths) is where it stopped.
             run.WaitFor("[UIAppraiser]");
-            run.Do("wait 10");
-            string last = run.Received.Last(r => r.StartsWith("4 2 "));
-            Assert.InRange(BitConverter.ToInt32(Convert.FromHexString(last.Substring(4, 8))), -1000, -915);
+            Assert.InRange(AccountTests.WalkEnd(run)[0], -1000, -915);
         }
     }
 

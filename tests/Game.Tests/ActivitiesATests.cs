@@ -625,7 +625,7 @@ public class ActivitiesATests
 
             // Right: Lin, wrong, is out. Question 2 is judged as the role stands (O): wrong, forgiven.
             run.Do("click UIActivity_OOXX.O_Onclick mO");
-            Assert.Contains("0101", run.Received.Where(r => r.StartsWith("23 5 ")).Select(r => r.Substring(5)));
+            run.WaitReceived("23 5 0101");
             run.WaitFor("mNo: 第3題");
             Assert.DoesNotContain("mGO1/mName: Lin", run.Screen);
             run.WaitFor("label_Message: 答錯了！下一題答對可抵銷這一題");

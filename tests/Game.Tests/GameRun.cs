@@ -29,9 +29,15 @@ public sealed class GameRun : IDisposable
     public readonly string data;
     readonly bool keepData;
     readonly List<string> received = new List<string>();
-    // Where WaitReceived looks from: the count received at the first tap after the last WaitReceived.
-    int tappedAt;
+    // Where WaitReceived looks from: the count received at the first tap after the last WaitReceived; and the count
+    // at the last tap.
+    int tappedAt, lastTapAt;
     bool waited = true;
+    // A connection of the run's own to the game server, on which Received sends its marks (255 255 u32 mark, a
+    // command that the game never sends): the server prints what it receives in order, so once a mark's line is
+    // read, so is every command that the server received before it (the lines come in on another thread).
+    TcpClient marker;
+    int marks, marked;
     readonly StringBuilder log = new StringBuilder();
     // Files of the patch tree that this run's patch host serves in place of the tree's own (null: not found).
     public readonly ConcurrentDictionary<string, byte[]> patchFiles = new ConcurrentDictionary<string, byte[]>();
@@ -151,9 +157,11 @@ public sealed class GameRun : IDisposable
     /// Player (a line starting with "!") fails the test.</summary>
     public string Do(string command)
     {
-        if (waited && Regex.IsMatch(command, "^(click|type|drag) "))
+        if (Regex.IsMatch(command, "^(click|type|drag) "))
         {
-            tappedAt = Received.Count;
+            lastTapAt = Received.Count;
+            if (waited)
+                tappedAt = lastTapAt;
             waited = false;
         }
         player.StandardInput.WriteLine(command);
@@ -190,21 +198,57 @@ public sealed class GameRun : IDisposable
     /// <summary>The commands that the server received so far: "MAIN SUB HEX" each.</summary>
     public List<string> Received
     {
-        get { lock (received) return received.ToList(); }
+        get
+        {
+            Mark();
+            lock (received) return received.ToList();
+        }
     }
 
+    // Sends a mark to the server and waits until its line is read (not when the server is down).
+    void Mark()
+    {
+        int mark = ++marks;
+        try
+        {
+            if (server.HasExited)
+                return;
+            if (marker == null)
+            {
+                marker = new TcpClient();
+                marker.Connect(IPAddress.Loopback, serverPort);
+            }
+            byte[] wire = new byte[] { 123, 125, 10, 0, 255, 255 }.Concat(BitConverter.GetBytes(mark)).Select(b => (byte)(b ^ 168)).ToArray();
+            marker.GetStream().Write(wire, 0, wire.Length);
+        }
+        catch (Exception e) when (e is SocketException || e is IOException || e is InvalidOperationException)
+        {
+            marker = null;
+            return;
+        }
+        lock (received)
+            while (marked < mark && Monitor.Wait(received, 5000))
+            {
+            }
+    }
+
+    // How many frames a wait for a command lets the last tap bring its own before it takes an earlier tap's.
+    const int LastTapFrames = 20;
+
     /// <summary>Lets frames pass until the server has received a command of that main and sub since the first tap after
-    /// the last such wait (what the taps since then sent, not an earlier one); gives back the last one's body's hex.</summary>
+    /// the last such wait (what the taps since then sent, not an earlier one); gives back the last one's body's hex. One
+    /// that came before the last tap is taken only once the last tap has had the time to bring its own.</summary>
     public string WaitReceived(int main, int sub, int frames = 300)
     {
         string prefix = main + " " + sub + " ";
         for (int waited = 0; ; waited += 10)
         {
-            string found = Received.Skip(tappedAt).LastOrDefault(r => r.StartsWith(prefix));
-            if (found != null)
+            List<string> now = Received;
+            int at = now.FindLastIndex(r => r.StartsWith(prefix));
+            if (at >= lastTapAt || (at >= tappedAt && waited >= LastTapFrames))
             {
                 this.waited = true;
-                return found.Substring(prefix.Length);
+                return now[at].Substring(prefix.Length);
             }
             if (waited >= frames)
                 throw new Xunit.Sdk.XunitException("the server received no " + main + " " + sub + "; it received:\n" + string.Join("\n", Received) + "\nlog:\n" + Log);
@@ -238,7 +282,22 @@ public sealed class GameRun : IDisposable
     public void StartServer()
     {
         server = Start("GameServer.dll", serverPort + " " + Quote(replies));
-        server.OutputDataReceived += (s, e) => { if (e.Data != null) lock (received) received.Add(e.Data.StartsWith("recv ") ? e.Data.Substring(5) : e.Data); };
+        marker = null;
+        server.OutputDataReceived += (s, e) =>
+        {
+            if (e.Data == null)
+                return;
+            lock (received)
+            {
+                if (e.Data.StartsWith("recv 255 255 "))
+                {
+                    marked = Math.Max(marked, BitConverter.ToInt32(Convert.FromHexString(e.Data.Substring(13)), 0));
+                    Monitor.PulseAll(received);
+                }
+                else
+                    received.Add(e.Data.StartsWith("recv ") ? e.Data.Substring(5) : e.Data);
+            }
+        };
         server.ErrorDataReceived += (s, e) => { };
         server.BeginOutputReadLine();
         server.BeginErrorReadLine();
@@ -249,6 +308,8 @@ public sealed class GameRun : IDisposable
     {
         server.Kill(true);
         server.WaitForExit();
+        marker?.Dispose();
+        marker = null;
     }
 
     /// <summary>The engine's log (the Player's error output).</summary>
@@ -270,6 +331,7 @@ public sealed class GameRun : IDisposable
         {
         }
         try { server.Kill(true); } catch (Exception) { }
+        marker?.Dispose();
         patchHost?.Close();
         if (!keepData)
             try { Directory.Delete(data, true); } catch (Exception) { }
