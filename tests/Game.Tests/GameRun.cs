@@ -218,7 +218,7 @@ public sealed class GameRun : IDisposable
                 marker = new TcpClient();
                 marker.Connect(IPAddress.Loopback, serverPort);
             }
-            byte[] wire = new byte[] { 123, 125, 10, 0, 255, 255 }.Concat(BitConverter.GetBytes(mark)).Select(b => (byte)(b ^ 168)).ToArray();
+            byte[] wire = GameServer.Frame.Encode(255, 255, BitConverter.GetBytes(mark));
             marker.GetStream().Write(wire, 0, wire.Length);
         }
         catch (Exception e) when (e is SocketException || e is IOException || e is InvalidOperationException)
