@@ -244,9 +244,7 @@ public class BattleTests
 
             // The role walks (4 2: i32 x in hundredths) toward the bandits, 10 units on.
             run.Do("click UIBattle.MissionInfo_OnClick MissionInfo/Label");
-            run.Do("wait 60");
-            string last = run.Received.Last(r => r.StartsWith("4 2 "));
-            Assert.InRange(BitConverter.ToInt32(Convert.FromHexString(last.Substring(4, 8))), 500, 1000);
+            Assert.InRange(AccountTests.WalkEnd(run)[0], 500, 1000);
 
             // The attack beats the nearest bandit (7 1: role 1001, skill 13, bandit 50011), then the two behind him; each
             // blow is tapped till it is sent, past the last one's cooldown (7 102, 0.8 s).
