@@ -28,6 +28,19 @@ public class DeviceTests
             + Convert.ToHexString(Encoding.Unicode.GetBytes(text));
     }
 
+    /// <summary>UISetting's 帳號綁定 with a new account and the password newpass1, typed again in the second box.</summary>
+    static void Bind(GameRun run, string account)
+    {
+        run.Do("click UISetting.AccountBinding_OnClick sprite_AccountBind");
+        run.WaitFor("sprite_BG/label_Title: 帳號綁定");
+        run.Do("type UIInputBox.sprite_BG/input_Value " + account);
+        run.Do("type UIInputBox.sprite_BG/input_Check newpass1");
+        run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+        run.WaitFor("sprite_BG/label_Description: 請再輸入一次密碼");
+        run.Do("type UIInputBox.sprite_BG/input_Value newpass1");
+        run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+    }
+
     static Dictionary<string, string> Prefs(GameRun run)
     {
         return File.ReadAllLines(Path.Combine(run.data, "PlayerPrefs.txt")).Select(l => l.Split('\t'))
@@ -186,14 +199,7 @@ public class DeviceTests
             run.WaitFor("label_Message: 此帳號已被使用");
             run.Do("click UIInputBox.No_OnClick sprite_BG/label_No");
 
-            run.Do("click UISetting.AccountBinding_OnClick sprite_AccountBind");
-            run.WaitFor("sprite_BG/label_Title: 帳號綁定");
-            run.Do("type UIInputBox.sprite_BG/input_Value NewName");
-            run.Do("type UIInputBox.sprite_BG/input_Check newpass1");
-            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
-            run.WaitFor("sprite_BG/label_Description: 請再輸入一次密碼");
-            run.Do("type UIInputBox.sprite_BG/input_Value newpass1");
-            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            Bind(run, "NewName");
             run.WaitFor("label_Message: 設定成功");
             Assert.Equal("01" + Str("secret1") + Str("newname") + Str("newpass1"), run.WaitReceived(2, 11));
             Assert.DoesNotContain("[UIInputBox]", run.Screen);
@@ -207,6 +213,36 @@ public class DeviceTests
             run.WaitFor("[UILogin]");
             run.WaitFor("login/input_Account = \"newname\"");
             run.WaitFor("login/input_Password = \"newpass1\"");
+        }
+    }
+
+    // Job 33: a bound role (the server sets its common flag 209) is offered the password change by 帳號綁定: the new
+    // password is typed twice and must match; the server's answer becomes the device's login.
+    [Fact]
+    public void ABoundAccountIsOfferedThePasswordChange()
+    {
+        using (GameRun run = Town("binder"))
+        {
+            run.Menu("設定");
+            run.WaitFor("[UISetting]");
+            Bind(run, "newname");
+            run.WaitReceived(2, 11);
+            run.WaitFor("label_Message: 設定成功");
+
+            run.Do("click UISetting.AccountBinding_OnClick sprite_AccountBind");
+            run.WaitFor("sprite_BG/label_Description: 目前帳號：newname");
+            run.Do("type UIInputBox.sprite_BG/input_Value newpass2");
+            run.Do("type UIInputBox.sprite_BG/input_Check newpass3");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            run.WaitFor("label_Message: 兩次輸入的密碼不一致");
+            Assert.Equal(1, run.Count("2 11"));
+            run.Do("type UIInputBox.sprite_BG/input_Check newpass2");
+            run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
+            // 2 (change), the login password (the bound account's), the new one.
+            Assert.Equal("02" + Str("newpass1") + Str("newpass2"), run.WaitReceived(2, 11));
+            run.WaitFor("label_Message: 設定成功");
+            Assert.DoesNotContain("[UIInputBox]", run.Screen);
+            Assert.Contains("\"account\":\"newname\",\"password\":\"newpass2\"", Prefs(run)["Setting.accounts"]);
         }
     }
 
