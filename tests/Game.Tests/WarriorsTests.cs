@@ -512,7 +512,7 @@ public class WarriorsTests
             // 破軍式 is learnt from level 5: refused at level 1, nothing sent.
             run.Do("click UISkill.SkillItem_OnClick panel_Skill/panel_SkillGrid/skillController/Item2/Button_BG");
             run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
-            run.WaitFor("label_Message: 等級不足，無法升級");
+            run.WaitFor("label_Message: 條件不足，無法升級");
             Assert.Equal(raised, run.Count("6 1"));
             // The fist's list: 旋風掌 in 旋風斬's slot, raised with it; 破軍拳 not.
             run.Do("click UISkill.TabItemBtn_OnClick panel_Tab/weaponController/Item2/Button_BG");
@@ -568,8 +568,8 @@ public class WarriorsTests
     }
 
     // The warriors' extra skills (UISkill's tab 3) of account marshal, whose role is past level 40 (the hot keys' level) and
-    // whose skill bag holds 裂地斬 at levels 2 and 1 and 凌波步: 石敢當's hot key's skill taken off, a skill broken down,
-    // one put on and one raised.
+    // whose skill bag holds 裂地斬 at levels 2 and 1 and 凌波步: 石敢當's hot key's skill raised and taken off, a skill broken
+    // down, one put on and one raised.
     [Fact]
     public void MarshalsWarriorTakesOffBreaksDownAndPutsOnExtraSkills()
     {
@@ -582,11 +582,19 @@ public class WarriorsTests
             run.Do("click UISkill.Tab_OnClick tabButton3");
             run.WaitFor(bag + "Item0/Sprite_Skill/label_SkillLv: Lv: 2");
             run.WaitFor("Label_WarriorExtraSkill[0]: 裂地斬");
-            // The hot key's skill, taken off (8 14: from a hot key, warrior 1, key 1, 4635 at level 1).
+            // The hot key's skill raised for two copies of the bag's (8 15: warrior 1, 4635 at level 1): level 2, its hint closed.
+            run.Do("click UISkill.WarriorExtraSkillHotKey_OnClick tab3/warriorExtraSkillTrigger0");
+            run.WaitFor("Label_LvUpItemNum: /2");
+            run.Do("click UISkill.SkillLvUp_OnClick sprite_LvUp");
+            Assert.Equal("01001B1201", run.WaitReceived(8, 15));
+            run.WaitFor("label_Message: 裂地斬 升級成功");
+            run.WaitFor("Label_WarriorExtraSkillLv[0]: Lv.2");
+            Assert.DoesNotContain("Label_ExtraSkillEquiptButton", run.Screen);
+            // The hot key's skill, taken off (8 14: from a hot key, warrior 1, key 1, 4635 at level 2).
             run.Do("click UISkill.WarriorExtraSkillHotKey_OnClick tab3/warriorExtraSkillTrigger0");
             run.WaitFor("Label_ExtraSkillEquiptButton: 卸下");
             run.Do(equip);
-            Assert.Equal("020100011B1201", run.WaitReceived(8, 14));
+            Assert.Equal("020100011B1202", run.WaitReceived(8, 14));
             run.WaitFor("Label_WarriorExtraSkillHint[0]: 技能欄一");
             // 裂地斬 at level 2, broken down once asked (8 17: 4635, level 2): level 1, with two more copies.
             run.Do("click UISkill.WarriorExtraSkill_OnClick " + bag + "Item0/Sprite_Skill");
