@@ -900,15 +900,17 @@ public class PeopleTests
             run.WaitFor("tab0/Money/label_Money: 5300");
             run.WaitFor("MoneyWindow/DrawAgainButton/Label: 再擲一次");
             // Tossed again for 10 cash (5 90: InnGerMoneyAgain 58, kind 1, the price), confirmed: four heads up; the
-            // takings taken (18 12): 100 money a coin heads up, and the window closes.
+            // takings taken (18 12): 100 money a coin heads up, and the window closes. The inn's own labels follow.
             run.Do("click UIInn.AgainMoney_OnClick tab0/MoneyWindow/DrawAgainButton");
             run.WaitFor("label_Content: 是否花費元寶再擲一次？");
             run.Do("click UICheckBox.Button_1_OnClick sprite_BG/sprite_Button_1");
             Assert.Equal(Hex((byte)58, (byte)1, 10u), run.WaitReceived(5, 90));
             run.WaitFor("label_Cash: 90");
+            run.WaitFor("tab0/Gold/label_Gold: 90");
             run.Do("click UIInn.GetMoney_OnClick tab0/MoneyWindow/sprite_GetMoney");
             run.WaitReceived(18, 12);
             run.WaitFor("label_Message: 金幣400");
+            run.WaitFor("tab0/Money/label_Money: 5700");
             Assert.DoesNotContain("MoneyWindow/", run.Screen);
             // The friends' visits (18 25), in their window, closed again.
             run.Do("click UIInn.FriendComeWindowOpen_OnClick tab0/OpenInMyInn/sprite_FriendCome");
