@@ -448,6 +448,7 @@ public class ItemsTests
             run.WaitFor("[UIFurnace]");
             run.Do("click UIFurnace.FurnaceShop_OnClick sprite_FurnaceShop");
             run.WaitFor("Page0/Item/item/label_Name: 如意福袋");
+            run.WaitFor("label_Tip: 以裝備碎片兌換珍稀道具。");
             run.Do("click UIExchange.ItemHint_OnClick panel_MallItem/scrollController_MallItem/Page0/Item/item/eventTrigger");
             run.Do("click UIItemHint.LuckyBagView_OnClick " + WarriorsTests.Func(run, "查看"));
             run.WaitFor("[UIGetItemBox]");
