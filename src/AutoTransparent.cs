@@ -15,7 +15,7 @@ public class AutoTransparent : ClearSightEvent
 	bool isInit;
 
 
-	readonly Shader useShader = Shader.Find("Custom/OneSidedTransparent");
+	Shader useShader;
 	
 	/// <summary>
 	/// Each material's shader, and its colour where _Color exists, are recorded before the
@@ -23,6 +23,7 @@ public class AutoTransparent : ClearSightEvent
 	/// </summary>
 	public override void Init(Renderer[] renderers){
 
+		useShader = Shader.Find("Custom/OneSidedTransparent");
 		List<Material> _mList = new List<Material>();
 		for (int mIndex = 0; mIndex < renderers.Length; mIndex++) {
 			_mList.AddRange(renderers[mIndex].materials);
