@@ -372,9 +372,9 @@ public class CameraController : MonoBehaviourEx {
     public void StartCircleMoving(Transform target, float height)
     {
         this.circleTarget = target;
-        // Adding 270 degrees to the yaw starts the orbit on the camera's current side of the
+        // Adding 180 degrees to the yaw starts the orbit on the camera's current side of the
         // target.
-        this.circleCurrentAngle = (this.cameraRotation + 270) * Mathf.Deg2Rad;
+        this.circleCurrentAngle = (this.cameraRotation + 180) * Mathf.Deg2Rad;
         this.circleTargetHeight = height;
         // Start angle cancels out, so this is just the total sweep over the rotate time: 1.1 turns
         // over 2s is about 3.46 rad/s.
