@@ -460,6 +460,7 @@ public class CombineManager : MonoBehaviourEx
 		case EModelCombine.Combine:
 			tempObject = new RMSUnityObject();
 			yield return CoroutineMgr.StartCoroutineEx(GetBaseBody(tempObject, Function.GetBaseBodyName(appearance.gender))).coroutine;
+			if(tempObject.data == null)	break;
 			
 			tempModel = Instantiate(tempObject.data) as GameObject;
 			tempModel.name = name;
@@ -478,6 +479,12 @@ public class CombineManager : MonoBehaviourEx
 				tempObject = new RMSUnityObject();
 				yield return CoroutineMgr.StartCoroutineEx(GetMainAvatar(tempObject, Function.GetMainAvatarName(appearance.gender))).coroutine;
 				if(tempObject.data != null)	mainAvatar = tempObject.data as MainAvatar;
+				if(mainAvatar == null)
+				{
+					Destroy(tempModel);
+					tempModel = null;
+					break;
+				}
 				
 				HepCombine.CombineParams combineParams = new HepCombine.CombineParams();
 
@@ -535,8 +542,8 @@ public class CombineManager : MonoBehaviourEx
 				Mesh hMesh = new Mesh();
 				bool isPlayer = Singleton<Stage>.Inst.player ? Singleton<Stage>.Inst.player.isPlayer : false;
 				HepCombine.CombinedMesh combinedMesh = HepCombine.CombineMeshes(combineParams, ref hMesh, isPlayer);
-				// This dereferences mainAvatar even when its load failed, so that load has to
-				// succeed for the combine to complete.
+				// mainAvatar is known to be loaded here, because a failed load ends the combine
+				// above.
 				renderer.bones 				= mainAvatar.GetBoneArray(tempModel, combinedMesh.usedBones);
 				renderer.sharedMesh 		= combinedMesh.mesh;
 				renderer.localBounds		= combinedMesh.localBound;
@@ -627,7 +634,8 @@ public class CombineManager : MonoBehaviourEx
 		// The cached template stays inactive under the cache object, and callers only ever receive
 		// clones of it. Add throws if the name is already present, so a name may only be combined
 		// while it is absent from the cache.
-		combinedResources.Add(name, tempModel);
+		if(tempModel != null)
+			combinedResources.Add(name, tempModel);
 		combiningResources.Remove(name);
 
 
