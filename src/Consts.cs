@@ -103,13 +103,12 @@ public class Consts {
 	public const string FileExtension_Stage		= ".bytes";
 
 	/// <summary>
-	/// Clip names must match clip names in the imported animation assets. Walk and Jump point at
-	/// each other's clip names, so check the asset before relying on either.
+	/// Clip names must match clip names in the imported animation assets.
 	/// </summary>
 	public const string Animation_ClipName_Idle = "idle";
-	public const string Animation_ClipName_Walk = "jump_pose";
+	public const string Animation_ClipName_Walk = "walk";
 	public const string Animation_ClipName_Run  = "run";
-	public const string Animation_ClipName_Jump = "walk";
+	public const string Animation_ClipName_Jump = "jump_pose";
 
 	//Npc數值限制
 	public const byte Npc_PassiveSkill_Max		= 6 ;
