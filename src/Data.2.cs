@@ -736,7 +736,7 @@ public enum EFightFormulaAttribute
     Cri = 4096,
     CriDef = 8192,
     Savvy = 16384,
-    CriAtk = 32767
+    CriAtk = 32768
 }
 
 public enum EFiveElement : byte
