@@ -20,7 +20,7 @@ public class Data : Singleton<Data>
 	/// <summary> 加载界面的图集数据 </summary>
 	public List<LoadingData> loadingData;
     /// <summary> 需要加载的文件总数 </summary>
-    public const float totalCount = 73;
+    public const float totalCount = 83;
     /// <summary> 据点数据 </summary>
     public Dictionary<ushort, StageData> stageData;
 	/// <summary> 据点逻辑数据 [ key=道场ID, value=[ key=轮, value=据点逻辑数据 ] ] </summary>
@@ -201,7 +201,7 @@ public class Data : Singleton<Data>
 	/// <summary> 开始加载 </summary>
 	public IEnumerator StartLoad()
 	{
-        // Progress counts completed table loads against totalCount (73). Each Load call adds one
+        // Progress counts completed table loads against totalCount (83). Each Load call adds one
         // when its file request finishes, whether or not parsing succeeds, so adding or removing a
         // Load call without changing totalCount either stalls the wait loop below forever or ends
         // it early.
@@ -319,7 +319,7 @@ public class Data : Singleton<Data>
 		yield return null;
 		// 虚空状态数据表  VoidStateData.csv
 		CoroutineMgr.StartCoroutineEx(Load<VoidStateData>("VoidStateData_C", StructReader.ReadVoidStateDataArray, EndLoadVoidStateData));
-		// This is the last counted load. With TextData_C this makes 73 Load calls in all, which
+		// This is the last counted load. With TextData_C this makes 83 Load calls in all, which
 		// matches totalCount.
 		CoroutineMgr.StartCoroutineEx(Load<GemManasData>("GemManasData_C", StructReader.ReadGemManasDataArray, EndLoadGemManasData));
 
@@ -1536,10 +1536,9 @@ public class Data : Singleton<Data>
 		{
 			for(int i = 0; i < data.Length; i++)
 			{
-				// partnersList stores groupIndex minus 1 but is checked against the raw
-				// groupIndex. For example, after group 1 is added it holds 0, so the next row of
-				// group 1 is also accepted.
-				if(!partnersList.Contains(data[i].groupIndex))
+				// partnersList stores groupIndex minus 1 and is checked against the same value, so
+				// only a group's first row adds its list; every row of the group goes into it.
+				if(!partnersList.Contains((ushort)(data[i].groupIndex - 1)))
 				{
 					partnersList.Add((ushort)(data[i].groupIndex - 1));	
 					// The lists are expected to be 1-based and contiguous: group g goes into slot
@@ -1549,10 +1548,10 @@ public class Data : Singleton<Data>
 					{
 						partnersListData.Add(new List<RewardData>());
 					}
-					
-					partnersListData[data[i].groupIndex - 1].Add(new RewardData((EReward)data[i].Kind,
-                        data[i].npcId, data[i].stackCount));
 				}
+				
+				partnersListData[data[i].groupIndex - 1].Add(new RewardData((EReward)data[i].Kind,
+                    data[i].npcId, data[i].stackCount));
 			}
 		}
 	}
