@@ -827,10 +827,9 @@ public class Effect : MonoBehaviourEx
             egp = lres.effgp;
         }
 
-        // This placeholder is overwritten by every branch that plays something. If needTransform
-        // is true with a null parent and no model, it stays a non-null, unplayed object, so the
-        // callback is not called.
-        EffectData data = new EffectData();
+        // Stays null unless a branch plays something, in which case the callback below is called
+        // at once.
+        EffectData data = null;
         if (model != null)
         {
             if (modelPart.flag == 0)
@@ -926,7 +925,7 @@ public class Effect : MonoBehaviourEx
         {
             tran.parent = belongTransform;
             tran.localPosition = offsetPosition;
-            tran.localRotation = Quaternion.identity;
+            tran.localRotation = Quaternion.Euler(rotation);
             tran.localScale = transScale;
         }
         else if (offsetPosition != Vector3.zero)
