@@ -284,7 +284,10 @@ public class GoogleCashFlow : AbstractCashFlow
     protected virtual void callbackBuySuccess()
     {
         Debug.Log("[googleIAB] callbackBuySuccess");
-        UIVip.SendMessage("TalkingDataSaveSucess");
+        if (UIVip != null)
+        {
+            UIVip.SendMessage("TalkingDataSaveSucess");
+        }
         GoogleIAB.consumeProduct(Purchase.productId);
         Singleton<PluginManager>.Inst.ClearAndroidReceiptData();
     }
