@@ -186,26 +186,26 @@ public class HUDController : MonoBehaviourEx
 
     public void UpdateTitle(bool updatePosition = true)
     {
-        if (updatePosition)
-        {
-            UpdatePosition();
-        }
         // Titles always show for the player and show for other roles only when the setting allows.
         if (!self || !(self.isPlayer || Setting.Inst.showPlayerTitle))
         {
             sprite_Title.gameObject.SetActive(false);
+            if (updatePosition)
+            {
+                UpdatePosition();
+            }
             return;
         }
         // Star values 1 to 6 use fixed sprites; any other value falls back to the achievement
         // title, hidden when the id has no data.
         switch (self.star)
         {
-            case 1: sprite_Title.spriteName = "05001"; sprite_Title.gameObject.SetActive(true);return;
-            case 2: sprite_Title.spriteName = "05002"; sprite_Title.gameObject.SetActive(true); return;
-            case 3: sprite_Title.spriteName = "05003"; sprite_Title.gameObject.SetActive(true);return;
-            case 4: sprite_Title.spriteName = "05004"; sprite_Title.gameObject.SetActive(true);return;
-            case 5: sprite_Title.spriteName = "05005"; sprite_Title.gameObject.SetActive(true);return;
-            case 6: sprite_Title.spriteName = "05006"; sprite_Title.gameObject.SetActive(true); return;
+            case 1: sprite_Title.spriteName = "05001"; sprite_Title.gameObject.SetActive(true);break;
+            case 2: sprite_Title.spriteName = "05002"; sprite_Title.gameObject.SetActive(true); break;
+            case 3: sprite_Title.spriteName = "05003"; sprite_Title.gameObject.SetActive(true);break;
+            case 4: sprite_Title.spriteName = "05004"; sprite_Title.gameObject.SetActive(true);break;
+            case 5: sprite_Title.spriteName = "05005"; sprite_Title.gameObject.SetActive(true);break;
+            case 6: sprite_Title.spriteName = "05006"; sprite_Title.gameObject.SetActive(true); break;
             default:
                 sprite_Title.gameObject.SetActive(Data.Inst.achievementData.ContainsKey(self.achievementId));
                 if (Data.Inst.achievementData.ContainsKey(self.achievementId))
@@ -213,6 +213,10 @@ public class HUDController : MonoBehaviourEx
                     sprite_Title.spriteName = Function.GetTitlePicture(self.achievementId);
                 }
                 break;
+        }
+        if (updatePosition)
+        {
+            UpdatePosition();
         }
     }
 
