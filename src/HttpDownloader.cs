@@ -124,7 +124,7 @@ public class HttpDownloader
             }
             else if (readSize == 0)
             {
-                if (contentSize == 0 || contentSize == downloadedSize)
+                if (contentSize <= 0 || contentSize == downloadedSize)
                 {
                     state = HttpDownloadState.Done;
                 }
