@@ -1983,9 +1983,9 @@ public class Item : Singleton<Item>
 				Singleton<Bag>.Inst.AddBagItem((byte)warriorIndex, (byte)gearIndex, bagItem, true, false);
 				this.Set_NewItem(bagItem, false, false, false, false, npcId);
 			}
-			// If the evolved item now requires a higher level than the role has, the handler shows
-			// a message and asks the server to unequip it.
-			if (Singleton<Data>.Inst.itemData.ContainsKey(evolvedItem.itemId))
+			// If the evolved worn item now requires a higher level than the role has, the handler
+			// shows a message and asks the server to unequip it.
+			if (((npcId == 0 && warriorIndex == 0) || (npcId != 0 && warriorIndex != 0)) && Singleton<Data>.Inst.itemData.ContainsKey(evolvedItem.itemId))
 			{
 				if (Singleton<Data>.Inst.itemData[evolvedItem.itemId].requireLv > Singleton<Role>.Inst.roleData.level)
 				{
