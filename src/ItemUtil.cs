@@ -147,9 +147,9 @@ public static class ItemUtil
     // applies wins, in the order first-only, then second-only, and None if neither link holds.
     if (needElement == linkGearElement1 && linkElement == linkGearElement2 && needElement != EFiveElement.None && linkElement != EFiveElement.None)
       ecompare = ECompare.IsLinkElement_Both;
-    else if (needElement == linkGearElement1 && linkElement != linkGearElement2 && needElement != EFiveElement.None)
+    else if (needElement == linkGearElement1 && needElement != EFiveElement.None)
       ecompare = ECompare.IsLinkElement;
-    else if (needElement != linkGearElement1 && linkElement == linkGearElement2 && linkElement != EFiveElement.None)
+    else if (linkElement == linkGearElement2 && linkElement != EFiveElement.None)
       ecompare = ECompare.IsLinkElement_Reverse;
     return ecompare;
   }
