@@ -269,9 +269,9 @@ public class Market : Singleton<Market>
 					myBagItem.bagIndex = (byte)gemBagIndex;
 					// The gem slot index is rebased by subtracting 33000 for the body gem bag and
 					// 1 otherwise, then narrowed to a byte. For example, gem id 33005 in the body
-					// bag gives slot 5. The choice follows Item.Inst.currentGemBag, not the
-					// gemBagIndex being walked, so every bag in the loop is rebased the same way.
-					myBagItem.itemIndex = (Item.Inst.currentGemBag == EGemBag.Body) ? (byte)(itemIndex - 33000) : (byte)(itemIndex - 1);
+					// bag gives slot 5. The choice follows the gemBagIndex being walked, so each
+					// bag in the loop is rebased by its own offset.
+					myBagItem.itemIndex = (gemBagIndex == EGemBag.Body) ? (byte)(itemIndex - 33000) : (byte)(itemIndex - 1);
 					myBagItem.item = new ItemSaveData(itemIndex, Bag.Inst.gemBags[gemBagIndex][itemIndex], 0);
 
 					if (Function.GetFlag(Data.Inst.itemData[myBagItem.item.itemId].limitFlag, 1) == true)
@@ -589,8 +589,11 @@ public class Market : Singleton<Market>
 						marketGoods[mainNo][subNo][distribution][marketGood.index] = marketGood;
 					}
 
-					// Unlike the removal case, the list is rebuilt with the packet's category even
-					// when another one is shown, so the buy view may switch to that category.
+					// As in the removal case, the list and view refresh only when the entry
+					// belongs to the category now shown.
+					if (currentMainNo != mainNo || currentSubNo != subNo || currentDistribution != distribution)
+						return;
+
 					Refresh_MarketGoodList(mainNo, subNo, distribution);
 
 					ui = UIs.GetUI<UIMarket>();
