@@ -41,9 +41,9 @@ public class ModelSlot : ScriptableObject
         }
 
 
-        // A default Bounds starts at the origin with zero size, so the result always contains the
-        // origin of destm's space.
-        Bounds newb = new Bounds();
+        // Start from the first transformed corner with zero size, so the result only contains the
+        // transformed corners.
+        Bounds newb = new Bounds(vertices[0], Vector3.zero);
         for (int ct = 0; ct < 8; ct++)
         {
             newb.Encapsulate(vertices[ct]);

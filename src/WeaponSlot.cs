@@ -40,8 +40,9 @@ public class WeaponSlot : ScriptableObject
         }
 
 
-        // Starting from a default Bounds pulls the origin into the result.
-        Bounds newb = new Bounds();
+        // Starting from the first transformed corner with zero size, the result only contains the
+        // transformed corners.
+        Bounds newb = new Bounds(vertices[0], Vector3.zero);
         for (int ct = 0; ct < 8; ct++)
         {
             newb.Encapsulate(vertices[ct]);
