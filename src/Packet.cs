@@ -14,8 +14,7 @@ public class Packet
 {
     #region Private_Field
     /// <summary>
-    /// Next byte to decode; reads advance it and never pass writeIndex for bulk reads, though typed
-    /// reads only check against data.Length.
+    /// Next byte to decode; reads advance it and never pass writeIndex.
     /// </summary>
     private int readIndex;                              // 讀取封包時候的位置指標.
     /// <summary>
@@ -135,9 +134,9 @@ public class Packet
     {
 	    const int sz = 1;
 	    Byte result = 0;	    
-	    // Typed reads check against buffer capacity rather than writeIndex, so a short packet can
-	    // yield stale bytes; when even that fails, the read returns 0 and does not advance.
-	    if (readIndex + sz <= data.Length)
+	    // Typed reads check against writeIndex, so a short packet yields no stale bytes: the read
+	    // returns 0 and does not advance.
+	    if (readIndex + sz <= writeIndex)
         {
 		    result = data[readIndex];
 		    readIndex += sz;
@@ -155,7 +154,7 @@ public class Packet
     {
 	    const int sz = 1;
 	    sbyte result = 0;	    
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
 		    result = (sbyte)data[readIndex];
 		    readIndex += sz;
@@ -178,7 +177,7 @@ public class Packet
     {
 	    const int sz = 2;
 	    char result = '\0';
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
 		    result = BitConverter.ToChar(data, readIndex);
 		    readIndex += sz;
@@ -199,7 +198,7 @@ public class Packet
     {
         const int sz = 1;
         bool result = false;
-        if (readIndex + sz <= data.Length)
+        if (readIndex + sz <= writeIndex)
         {
             if (data[readIndex] != 0)
                 result = true;
@@ -223,7 +222,7 @@ public class Packet
     {
 	    const int sz = 2;
 	    ushort result = 0;
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
 		    result = (ushort)(((int)data[readIndex] & 0xFF) | (((int)data[readIndex+1] & 0xFF) << 8));
 		    readIndex += sz;
@@ -243,7 +242,7 @@ public class Packet
     {
 	    const int sz = 2;
 	    short result = 0;
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
 		    result = (short)(((int)data[readIndex] & 0xFF) | (((int)data[readIndex+1] & 0xFF) << 8));
 		    readIndex += sz;
@@ -266,7 +265,7 @@ public class Packet
     {
 	    const int sz = 4;
 		uint result = 0;
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
             result = (uint)((data[readIndex]) | (data[readIndex + 1] << 8) | (data[readIndex + 2] << 16) | (data[readIndex + 3] << 24));
 		    readIndex += sz;
@@ -287,7 +286,7 @@ public class Packet
     {
 	    const int sz = 4;
 	    int result = 0;	    
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
 		    // The shifts are done in int, so the top byte lands in the sign bit and negative
 		    // values round-trip.
@@ -310,7 +309,7 @@ public class Packet
     {
 	    const int sz = 4;
 	    float result = 0.0f;
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
 		    result = BitConverter.ToSingle(data, readIndex);
 		    readIndex += sz;
@@ -329,7 +328,7 @@ public class Packet
     {
 	    const int sz = 8;
 	    ulong result = 0;
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
 		    result = BitConverter.ToUInt64(data, readIndex);
 		    readIndex += sz;
@@ -348,7 +347,7 @@ public class Packet
     {
 	    const int sz = 8;
 	    long result = 0;
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
 		    result = BitConverter.ToInt64(data, readIndex);
 		    readIndex += sz;
@@ -367,7 +366,7 @@ public class Packet
     {
 	    const int sz = 8;
 	    double result = 0.0;
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
 		    result = BitConverter.ToDouble(data, readIndex);
 		    readIndex += sz;
@@ -392,7 +391,7 @@ public class Packet
 	    // means 6 payload bytes.
 	    int sz = GetUShort() * 2;
 	    string result = string.Empty;
-	    if (readIndex + sz <= data.Length)
+	    if (readIndex + sz <= writeIndex)
         {
 		    result = Encoding.Unicode.GetString(data, readIndex, sz);
 		    readIndex += sz;
