@@ -7,6 +7,7 @@ public class ParsePushBehaviour : Singleton<ParsePushBehaviour> {
 	private GameObject obj = null;
     private string applicationID = "YOUR_PARSE_APPLICATION_ID";
     private string dotnetKey = "YOUR_PARSE_DOTNET_KEY";
+    private static bool pushHandlerAdded = false;
     public void InitParsePushBehaviour()
     {
         // The callback object and its initializer are created on the first call only.
@@ -20,7 +21,12 @@ public class ParsePushBehaviour : Singleton<ParsePushBehaviour> {
         }
 
         ParseClient.Initialize(applicationID, dotnetKey);
-        // Each call to this method adds another handler to this static event.
+        // The handler is added to this static event on the first call only.
+        if (pushHandlerAdded)
+        {
+            return;
+        }
+        pushHandlerAdded = true;
         ParsePush.ParsePushNotificationReceived += (sender, args) =>
         {
             // The raw push payload goes to the Android helper together with the current activity.
