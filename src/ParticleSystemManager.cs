@@ -84,7 +84,7 @@ public class VisibleChecker
 		}
 		else
 		{
-			float tan = Mathf.Tan(cam.fieldOfView * Mathf.Deg2Rad);
+			float tan = Mathf.Tan(cam.fieldOfView * 0.5f * Mathf.Deg2Rad);
 			h = tan * cam.nearClipPlane;
 			Vector3 tl = new Vector3(h * cam.aspect, h, cam.nearClipPlane);
 			upPrism = new Plane(Vector3.Cross(tl, new Vector3(1, 0, 0)).normalized, tl);
