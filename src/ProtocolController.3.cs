@@ -526,6 +526,8 @@ public partial class ProtocolController
 
 		switch (result)
 		{
+			case 0:
+				break;
 			case 1:
 				UIs.AddCenterMessage(Text.Get(771));
 				break;
