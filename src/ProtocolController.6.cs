@@ -639,7 +639,7 @@ public partial class ProtocolController
 
             case EActivity.CommonStage:
                 var startUI = UIs.GetUI<UIStageStart>();
-                if (!startUI.isVisible)
+                if (startUI == null || !startUI.isVisible)
                 {
                     UIs.OpenUI<UIStageStart>((byte)0, (byte)0, EStageDifficulty.None, Singleton<Activity>.Inst.activityId, Singleton<Activity>.Inst.leftTimes);
                 }
@@ -777,7 +777,10 @@ public partial class ProtocolController
                 break;
             case EActivity.BattleShip:
                 UIBattleShip battleship = UIs.GetUI<UIBattleShip>();
-                battleship.OnReciveIsInJounry(Singleton<Activity>.Inst.leftTimes, packet);
+                if (battleship)
+                {
+                    battleship.OnReciveIsInJounry(Singleton<Activity>.Inst.leftTimes, packet);
+                }
                 break;
             case EActivity.WarriorStory:
                 // The rest is parsed into the singleton first, so the data is kept even without
@@ -791,7 +794,7 @@ public partial class ProtocolController
                 break;
             case EActivity.InfernoTrial:
                 var startUI1 = UIs.GetUI<UIStageStart>();
-                if (!startUI1.isVisible)
+                if (startUI1 == null || !startUI1.isVisible)
                 {
                     // The extra fields are read only when the screen is opened, in left-to-right
                     // argument order. When the screen is visible, they stay unread.
