@@ -376,7 +376,11 @@ public partial class ProtocolController
       {
         byte num2 = packet.Get<byte>((byte) 0);
         if ((int) num2 > 0 && (int) num2 <= Singleton<Data>.Inst.arathiBasinData.Length)
-          Singleton<ArathiBasin>.Inst.arathiBasinInfos[(int) num2 - 1].currentResource = packet.Get<byte>((byte) 0);
+        {
+          byte num3 = packet.Get<byte>((byte) 0);
+          if (Singleton<ArathiBasin>.Inst.arathiBasinInfos[(int) num2 - 1] != null)
+            Singleton<ArathiBasin>.Inst.arathiBasinInfos[(int) num2 - 1].currentResource = num3;
+        }
       }
     }
     UIActivity_ArathiBasin ui = UIs.GetUI<UIActivity_ArathiBasin>();
