@@ -216,7 +216,7 @@ public class RMS
 
             if (Application.CanStreamedLevelBeLoaded(GetSceneName(sceneId)))
             {
-                Application.LoadLevelAsync(GetSceneName(sceneId));
+                yield return Application.LoadLevelAsync(GetSceneName(sceneId));
             }
             else
             {
