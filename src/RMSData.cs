@@ -177,6 +177,10 @@ public class RMSData
 		{
 			AssetsInfoList = Newtonsoft.Json.JsonConvert.DeserializeObject<AssetInfoList>(www.text);
 		}
+		else
+		{
+			AssetsInfoList = new AssetInfoList();
+		}
 
 		www.Dispose(); www = null;
 
@@ -679,18 +683,27 @@ public class RMSData
 
 					// 記錄AsssetBundle名稱對應到 WWW 的關係
 					mUsingAssetsList[aAssetsName].Asset = www.assetBundle;
-					mUsingAssetsList[aAssetsName].State = ELoadState.Ok;
+					if (mUsingAssetsList[aAssetsName].Asset)
+						mUsingAssetsList[aAssetsName].State = ELoadState.Ok;
+					else
+						mUsingAssetsList.Remove(aAssetsName);
 					
 					www.Dispose(); www = null;
 					break;
 
 				case ELoadState.Loading:
-					while (!mUsingAssetsList[aAssetsName].Asset)
+					while (mUsingAssetsList.ContainsKey(aAssetsName) && !mUsingAssetsList[aAssetsName].Asset)
 						yield return null;
 					break;
 
 				case ELoadState.Ok:
 					break;
+			}
+
+			if (!mUsingAssetsList.ContainsKey(aAssetsName) || !mUsingAssetsList[aAssetsName].Asset)
+			{
+				mWaitingAssetsList[aAssetsName] = Mathf.Max(mWaitingAssetsList[aAssetsName] - 1, 0);
+				yield break;
 			}
 
 			resource.data = mUsingAssetsList[aAssetsName].Asset.Load(name, typeof(T));
@@ -772,18 +785,27 @@ public class RMSData
 
 				// 記錄AsssetBundle名稱對應到 WWW 的關係
 				mUsingAssetsList[aAssetsName].Asset = www.assetBundle;
-				mUsingAssetsList[aAssetsName].State = ELoadState.Ok;
+				if (mUsingAssetsList[aAssetsName].Asset)
+					mUsingAssetsList[aAssetsName].State = ELoadState.Ok;
+				else
+					mUsingAssetsList.Remove(aAssetsName);
 				
 				www.Dispose(); www = null;
 				break;
 
 			case ELoadState.Loading:
-				while (!mUsingAssetsList[aAssetsName].Asset)
+				while (mUsingAssetsList.ContainsKey(aAssetsName) && !mUsingAssetsList[aAssetsName].Asset)
 					yield return null;
 				break;
 
 			case ELoadState.Ok:
 				break;
+		}
+
+		if (!mUsingAssetsList.ContainsKey(aAssetsName) || !mUsingAssetsList[aAssetsName].Asset)
+		{
+			mWaitingAssetsList[aAssetsName] = Mathf.Max(mWaitingAssetsList[aAssetsName] - 1, 0);
+			yield break;
 		}
 
 		// 先讀取XXX.unity3d中的含綱，此部份將會加快動畫在場景中讀取會緩速的問題
