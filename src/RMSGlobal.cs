@@ -224,6 +224,8 @@ public class RMSGlobal
 		yield return www;
 		if (string.IsNullOrEmpty(www.error))
 		{
+			try
+			{
 			TVersion[] version = JsonConvert.DeserializeObject<TVersion[]>(www.text);
             Dictionary<string, string> aResourcePaths = new Dictionary<string, string>();
             for (int i = 0; i < version.Length; i++)
@@ -238,6 +240,11 @@ public class RMSGlobal
             }
 
             CheckVersionState(aResourcePaths);
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+			}
 		}
 
 		if(RMS.VersionState == EVersionState.FTPCheckError)
