@@ -271,7 +271,7 @@ public class RenderTextureManager : MonoBehaviourEx
 		RdTexInfo info = Singleton.ShowInfoAy[idx];
 		if(info.IsReady(idx))
 		{
-			if(!info.CheckChangeModel(showAppearance))
+			if(!info.IsCombine && !info.CheckChangeModel(showAppearance))
 			{
 				SetTexture(info, showAppearance, showTexture);
 				SetEffect(info, showTransform, showAppearance);
