@@ -81,6 +81,7 @@ namespace ResourceManagement
             {
                 if (allocKind != assetResource.allocKind)
                 {
+                    ResAllocKind oldKind = assetResource.allocKind;
                     switch (allocKind)
                     {
                         case ResAllocKind.Fixed:
@@ -93,6 +94,11 @@ namespace ResourceManagement
                             }
                             break;
                     }
+                    if (oldKind != assetResource.allocKind)
+                    {
+                        GetKindList(oldKind).Remove(assetResource.node);
+                        assetResource.node = GetKindList(assetResource.allocKind).PushBack(assetResource);
+                    }
                 }
 
                 assetResource.usedCount++;
@@ -101,7 +107,7 @@ namespace ResourceManagement
                 {
                     assetResource.register(dlgResign);
                 }
-                switch (allocKind)
+                switch (assetResource.allocKind)
                 {
                     case ResAllocKind.Fixed:
                         fixedList.MoveBack(assetResource.node);
@@ -246,6 +252,19 @@ namespace ResourceManagement
                             break;
                     }
                 }
+            }
+        }
+
+        private DbLinkedList<AssetResource> GetKindList(ResAllocKind kind)
+        {
+            switch (kind)
+            {
+                case ResAllocKind.Fixed:
+                    return fixedList;
+                case ResAllocKind.OnDemand:
+                    return ondemandList;
+                default:
+                    return disposableList;
             }
         }
 
