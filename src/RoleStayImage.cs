@@ -67,9 +67,10 @@ public class RoleStayImage : MonoBehaviourEx
         emitTime = emit;
         lifeTime = life;
         fadeOutTime = fadeout;
+        StartColor = color;
         foreach (CopyedModel model in modelPool)
         {
-            // Only pooled copies are recoloured. Ghosts already visible keep their fade colour.
+            // Pooled copies are recoloured. Ghosts already visible fade with the new colour.
             model.mesh.material.color = color;
         }
         pause = false;
