@@ -110,7 +110,7 @@ public class SaveDownloader
                 }
                 break;
             case HttpDownloadState.HasRead:
-                downloaderResult.contentSize = downloader.downloadedSize;
+                downloaderResult.downloadedSize = downloader.downloadedSize;
                 byte[] data;
                 int size;
                 if (downloader.GetReadData(out data, out size))
@@ -135,7 +135,7 @@ public class SaveDownloader
                 }
                 break;
             case HttpDownloadState.Done:
-                downloaderResult.contentSize = downloader.downloadedSize;
+                downloaderResult.downloadedSize = downloader.downloadedSize;
                 done = true;
                 downloaderResult.error = null;
                 break;
