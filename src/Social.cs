@@ -222,6 +222,9 @@ public class Social : Singleton<Social>
         bool isNeedSave = false;
         if (mailContent != null)
         {
+            // A mail already saved under the same mailId and sendTime is replaced by the new copy.
+            mails.RemoveAll(m => m.mailId == mailSaveData.mailId && m.sendTime == mailSaveData.sendTime);
+
             // At most 50 mails are kept. The oldest (front of the list) are removed, both in
             // memory and in storage, until there is room for one more. For example, at 50 saved,
             // one is removed and the new one makes 50 again.
