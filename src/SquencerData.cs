@@ -379,7 +379,8 @@ public class SquencerData : MonoBehaviourEx
                     // This queues every Effect unit, including one whose container was already
                     // bound in the scene. Its object will therefore be destroyed at playback end
                     // too.
-                    deleteEffect.Add(containerDic[unit].AffectedObject.gameObject);
+                    if (containerDic[unit].AffectedObject)
+                        deleteEffect.Add(containerDic[unit].AffectedObject.gameObject);
                     break;
             }
         }
@@ -474,8 +475,9 @@ public class SquencerData : MonoBehaviourEx
                 if (trasition[i].type == TrasitionType.CameraLerp)
                 {
                     // Transitions run one after another in array order. A CameraLerp with no
-                    // MainCamera unit passes null data to LerpCamera.
-                    yield return CoroutineMgr.StartCoroutineEx(LerpCamera(trasition[i].time,cameraData)).coroutine;
+                    // MainCamera unit is skipped.
+                    if (cameraData != null)
+                        yield return CoroutineMgr.StartCoroutineEx(LerpCamera(trasition[i].time,cameraData)).coroutine;
                 }
                 else if (trasition[i].type == TrasitionType.CameraFade)
                 {
