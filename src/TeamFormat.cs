@@ -304,10 +304,20 @@ public class TeamFormat : Singleton<TeamFormat>
 		TeamFormatSaveData tFormatSaveData = GetTeamFormat(dataIdx);
 		if (tFormatSaveData == null) return;
 		ushort warriorIndex = Singleton<Warrior>.Inst.GetWarriorIndex(tFormatSaveData.npcId);
-		// A slot whose npc is not found among the owned warriors adds no bonus.
-		if (warriorIndex == 0) return;
-		WarriorSaveData warriorSaveData = Singleton<Warrior>.Inst.GetWarrior(warriorIndex);
-		if (warriorSaveData.npcId == 0) return;
+		// A slot whose npc is not found among the owned warriors adds no bonus, but a reduction
+		// still counts, using a blank warrior.
+		WarriorSaveData warriorSaveData;
+		if (warriorIndex == 0)
+		{
+			if (!disValue) return;
+			warriorSaveData = new WarriorSaveData();
+			warriorSaveData.gearLv = new ushort[1];
+		}
+		else
+		{
+			warriorSaveData = Singleton<Warrior>.Inst.GetWarrior(warriorIndex);
+			if (warriorSaveData.npcId == 0) return;
+		}
 
 		int tmpAttribute = 0;
 		if (disValue)//若還沒出陣即算百分比可見總值內
