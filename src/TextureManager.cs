@@ -203,6 +203,7 @@ public class TextureManager : AssetManager<string, Texture>
         yield return www;
         if (callback != null)
             callback(www.texture, parameter);
+        www.Dispose();
     }
     /// <summary>
     /// 加载异步资源
