@@ -213,8 +213,10 @@ public class TreasureController : MonoBehaviourEx {
             fromRole = null;
         }
 
-        // If either role is gone, the item stays unmoved and is not returned to its pool.
+        // If either role is gone, the item goes back to its pool and is hidden.
         if( fromRole == null || targetRole == null ) {
+            RestoreTreasure( gameObject, type );
+            gameObject.SetActive(false);
             return;
         }
 
