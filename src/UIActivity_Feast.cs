@@ -836,7 +836,6 @@ public class UIActivity_Feast : UIController
 	/// </summary>
 	public void ReStart_OnClick()
 	{
-		SendStartGame();
 		InitOpen();
 		RestartAction();
 		
