@@ -156,8 +156,8 @@ public class UIActivity_HonorGift : UIController
     public bool IsSelectOtherLoad;
     public bool IsBet3Load;
     /// <summary>
-    /// Number of three-pick slots filled, from 0 to Honor_Bet_Max. Slots fill in order, and this
-    /// value is the index of the next slot written.
+    /// Number of three-pick slots filled, from 0 to Honor_Bet_Max. The next slot written is the
+    /// first freed slot below this value, or this value if none is freed.
     /// </summary>
     public int IsBet3Get;
     public byte[] Bet3Rank = new byte[3];
@@ -1363,8 +1363,8 @@ public class UIActivity_HonorGift : UIController
                 Bet3SaveData[0] = null;
                 Sprite_Icon1.spriteName = string.Empty;
                 label_SelectName1.text = string.Empty;
-                // Three-pick slots are freed independently, but new picks are written at index
-                // IsBet3Get. Filling may therefore overwrite a slot that is still in use.
+                // Three-pick slots are freed independently. New picks fill the first freed slot
+                // below IsBet3Get before index IsBet3Get.
                 IsBet3Get--;
                 scrollController.UpdateTo(0, 0);
             }
@@ -1461,7 +1461,16 @@ public class UIActivity_HonorGift : UIController
 
             BetList[value].IsChack = true;
 
-            Bet3SaveData[IsBet3Get] = BetList[value].DataConversion();
+            int slot = IsBet3Get;
+            for (int i = 0; i < IsBet3Get; i++)
+            {
+                if (Bet3SaveData[i] == null)
+                {
+                    slot = i;
+                    break;
+                }
+            }
+            Bet3SaveData[slot] = BetList[value].DataConversion();
 
             IsBet3Get++;
             SetBetPage2();
