@@ -740,20 +740,41 @@ public class UIActivity_OOXX : UIController
             //登入遊戲
             if (OXGame.ContainsKey(Singleton<Role>.Inst.roleId))
             {
-                // Once self is in OXGame, Count already counts slot 0, so Count is the next free
-                // slot. For example, self plus 3 others gives slot 4.
-                OXGame.Add(p.roleID, players[OXGame.Count]);
+                // Once self is in OXGame, slot 0 is taken, so the lowest slot not held by any
+                // current player is used.
+                OXGame.Add(p.roleID, players[FindFreeSlot()]);
             }
             else
             {
-                // Without self in OXGame, Count + 1 skips slot 0 so it stays free for
+                // Without self in OXGame, the search starts at slot 1 so slot 0 stays free for
                 // AddSelfIntoFirst.
-                OXGame.Add(p.roleID, players[OXGame.Count + 1]); //第一個位置是self
+                OXGame.Add(p.roleID, players[FindFreeSlot()]); //第一個位置是self
             }
             OXGame[p.roleID].Pic.spriteName = (p.gender == EGender.Boy) ? (BOY_PIC) : (GIRL_PIC);
             OXGame[p.roleID].Name.text = p.name;
             OXGame[p.roleID].GO.SetActive(true);
         }
+    }
+
+    /// <summary>
+    /// 找出未被使用的位置(從1開始)
+    /// </summary>
+    private int FindFreeSlot()
+    {
+        for (int i = 1; i < players.Length; i++)
+        {
+            bool used = false;
+            foreach (var item in OXGame)
+            {
+                if (item.Value.GO == players[i].GO)
+                {
+                    used = true;
+                    break;
+                }
+            }
+            if (!used) return i;
+        }
+        return players.Length - 1;
     }
 
     /// <summary>
