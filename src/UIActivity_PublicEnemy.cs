@@ -197,8 +197,8 @@ public class UIActivity_PublicEnemy : UIController
     }
 
     /// <summary>
-    /// The remaining time shows only Minutes and Seconds, so an hour or more drops the hours:
-    /// 1:05:30 left shows "5:30".
+    /// The remaining time shows total minutes and seconds, so an hour or more folds into minutes:
+    /// 1:05:30 left shows "65:30".
     /// </summary>
     private void UpdateTime()
     {
@@ -209,7 +209,7 @@ public class UIActivity_PublicEnemy : UIController
         else
         {
             TimeSpan timeSpan = endDateTime - Singleton<Role>.Inst.serverDateTime;
-            label_Time.text = Text.Get(38500u) + " " + timeSpan.Minutes.ToString() + ":" + timeSpan.Seconds.ToString("00");
+            label_Time.text = Text.Get(38500u) + " " + ((int)timeSpan.TotalMinutes).ToString() + ":" + timeSpan.Seconds.ToString("00");
         }
         if (Singleton<Role>.Inst.serverDateTime < cdDateTime)
         {
