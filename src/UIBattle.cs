@@ -176,7 +176,7 @@ public class UIBattle : UIController
                 transformTime = 0u;
 
                 ClientSocket.sendPacket.Clear();
-                ClientSocket.sendPacket.Add(Mathf.Max(1, transformLv));
+                ClientSocket.sendPacket.Add((byte)Mathf.Max(1, transformLv));
                 ClientSocket.Send(7, (byte)InstanceService.EMsgID.TransformReq, ClientSocket.sendPacket); // 发送 7 5
             }
         }
