@@ -245,6 +245,10 @@ public class UIBattleShip : UIController
             this.label_LeftCount.text = Text.Get(486u) + this.leftCount.ToString();
             ClientSocket.Send(20, 83, true);
         }
+        else
+        {
+            this.isSendingMsg = false;
+        }
     }
 
     private void ScrollController_SelectWarrior_OnInit(GameObject[,] items)
@@ -1066,12 +1070,12 @@ public class UIBattleShip : UIController
     }
 
     /// <summary>
-    /// Picks an idx in the range [idx, crew count). The upper bound is exclusive.
+    /// Picks an idx in the range [idx, crew count]. The upper bound is inclusive.
     /// </summary>
     private string RamdonWarriorName(byte idx)
     {
         System.Random random = new System.Random();
-        int n = random.Next((int)idx, this.warriorDataList.Count);
+        int n = random.Next((int)idx, Mathf.Max((int)idx, this.warriorDataList.Count) + 1);
         foreach (ShipWarriorData current in this.warriorDataList)
         {
             bool flag = current.idx == n;
@@ -1094,12 +1098,12 @@ public class UIBattleShip : UIController
     }
 
     /// <summary>
-    /// This reads by list position idx - 1, and the list is re-sorted by HP, so the entry there
-    /// depends on the current order.
+    /// This looks up the fighter whose idx matches, so the HP re-sort of the list does not
+    /// change the result.
     /// </summary>
     private string JustDeadWarriorName(byte idx)
     {
-        int num = (int)(idx - 1);
+        int num = this.warriorDataList.FindIndex(w => w.idx == (int)idx);
         bool flag = num < 0 || num >= this.warriorDataList.Count;
         string result;
         if (flag)
