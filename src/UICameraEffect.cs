@@ -98,7 +98,7 @@ public class UICameraEffect : UIController
             DOTween.To(() => sprite.color,
                     x => sprite.color = x,
                     new Color(color.r, color.g, color.b, 0),
-                    time).SetEase(Ease.InBack).OnComplete(backCallback);
+                    time).SetEase(backEase).OnComplete(backCallback);
         };
 
         HotweenColorChange(sprite, color, frontEase, duration, callback);
