@@ -77,6 +77,7 @@ public class UIChooseFriend : UIController
 			// Rows that are not on cooldown show their chosen state through background, label
 			// position, text and button sprite, all keyed on chooseIndex.
 			friendItems[lineIndex, itemIndex].sprite_BG.spriteName = (dataIndex == chooseIndex) ? "talk_bubble_base02" : "talk_bubble_base01";
+			friendItems[lineIndex, itemIndex].sprite_BG.color = Color.white;
 			friendItems[lineIndex, itemIndex].label_Choose.transform.localPosition = new Vector3((dataIndex == chooseIndex) ? 180f : 160f, 0f, 0f);
 			friendItems[lineIndex, itemIndex].label_Choose.text = (dataIndex == chooseIndex) ? Text.Get(804) : Text.Get(803);
 			friendItems[lineIndex, itemIndex].label_Choose.color = new Color32(255, 240, 170, 255);
