@@ -1379,11 +1379,12 @@ public class UIComposite : UIController
         if (count > 0)
         {
             array = new MaterialData[count];
+            int writeIndex = 0;
             for (int i = 0; i < Singleton<Data>.Inst.compositeData[itemList[currentItem]].materialData.Length; i++) 
             {
                 if (Singleton<Data>.Inst.compositeData[itemList[currentItem]].materialData[i].id > 0)
                 {
-                    array[i] = Singleton<Data>.Inst.compositeData[itemList[currentItem]].materialData[i];
+                    array[writeIndex++] = Singleton<Data>.Inst.compositeData[itemList[currentItem]].materialData[i];
                 }
             }
         }
@@ -1949,6 +1950,7 @@ public class UIComposite : UIController
                     byte count = p.Get<byte>();
                     if (count > 0)
                     {
+                        Array.Clear(challengeList, 0, challengeList.Length);
                         for (int i = 0; i < count; i++)
                         {
                             BlackBoardChallengeData blackBoardChallengeDate = new BlackBoardChallengeData();
@@ -1974,8 +1976,8 @@ public class UIComposite : UIController
                                 blackBoardChallengeDate.name = Function.GetNpcName(npcData.Id);
                                 blackBoardChallengeDate.weapon = npcData.weapon;
                             }
-                            // Only the first count slots are overwritten. Slots past count keep
-                            // whatever they held before.
+                            // Only the first count slots are filled. Slots past count are left
+                            // empty.
                             challengeList[i] = blackBoardChallengeDate;
                         }
                         DisplayFightUI();
