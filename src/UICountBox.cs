@@ -88,13 +88,18 @@ public class UICountBox : UIController
         label_BtnCaption.text = string.Empty;
         input_Count.value = string.Empty;
         item.gameObject.SetActive(false);
+        sprite_AddBtn.gameObject.SetActive(useInput);
+        sprite_DecBtn.gameObject.SetActive(useInput);
+        input_Count.gameObject.SetActive(useInput);
+        label_Content.gameObject.SetActive(false);
 
         // Selling/using by lot starts at the maximum. Otherwise the count starts at 1.
         currentValue = isUseByLot ? maxValue : 1;
         label_Title.text = titleText;
         label_BtnCaption.text = btnText;
-        // The item, name, buttons and layout are only shown when the reward id exists in item
-        // data. Otherwise the box shows only the title and caption.
+        // The item, name, tip, content and layout are only shown when the reward id exists in
+        // item data. Otherwise the box shows the title, the caption and, with useInput, the count
+        // buttons and input (a warrior's coins in UIFurnace).
         if (Singleton<Data>.Inst.itemData.ContainsKey(rewardData.itemId))
         {
             item.gameObject.SetActive(true);
