@@ -101,6 +101,7 @@ public class UICountTonic : UIController {
             ushort index = (ushort)(dataIndex * itemPerPage + i);
             if (index < Singleton<Data>.Inst.countTonicData.Length)
             {
+                CountTonicItems[lineIndex, itemIndex].itemWidgets[i].gameObject.SetActive(true);
                 if (warriorIndex == 0)
                 {
                     CountTonicItems[lineIndex, itemIndex].itemWidgets[i].lable_Title.text = Text.Get(Singleton<Data>.Inst.countTonicData[index].textIndex);
