@@ -727,11 +727,11 @@ public class UIDeploy : UIController {
                 break;
             }
         }
-        // Returns the number of pages to show. When every slot is open, count / 8 pages are
-        // enough. When the loop stops early, one more page is added so the first locked slot
+        // Returns the number of pages to show. When every slot is open, count / 8 rounded up pages
+        // are enough. When the loop stops early, one more page is added so the first locked slot
         // appears. Example: 10 entries with the first 5 open gives 5 / 8 + 1 = 1 page. 10 entries
-        // all open gives 10 / 8 = 1 page, so slots 8 and 9 fall on a page that is never shown.
-        return ((count == Singleton<Data>.Inst.formationData.Count) ? count/MAX_COUNT_PER_PAGE : count/MAX_COUNT_PER_PAGE + 1);
+        // all open gives 2 pages, so slots 8 and 9 are shown on the second page.
+        return ((count == Singleton<Data>.Inst.formationData.Count) ? (count + MAX_COUNT_PER_PAGE - 1)/MAX_COUNT_PER_PAGE : count/MAX_COUNT_PER_PAGE + 1);
     }
 
     private void InitItemWidget()
