@@ -243,14 +243,14 @@ public class UIDropEquipInfo : UIController {
 			}
 
 			// 等级区间索引
-			int value = itemStartIndex / 10;
+			int value = ( itemStartIndex - 1 ) / 10;
 			Singleton<Item>.Inst.distributionIndex = value;
 
 			for ( int i = 0; i < max_Distribution; i++ ) {
 				int valueStart = value * 10 + 1;
 				int valueEnd = ( value + 1 ) * 10;
 
-				if ( valueStart < itemEndIndex ) {
+				if ( valueStart <= itemEndIndex ) {
 					distributions[i].gameObject.SetActive( true );
 					distributions[i].label_Caption.text = string.Format( "LV.{0}~{1}", valueStart, valueEnd );
 					distributions[i].index = (uint)value;
