@@ -53,8 +53,8 @@ public class UIFilterItem : UIController {
 		if(dataIndex >= GetNowNeedCount(tagKind)) return false;
 
 		// Set Content.
-		filterItem[lineIndex, itemIndex].index						= (uint)lineIndex;
-		filterItem[lineIndex, itemIndex].label_Caption.text			= GetNowLabelText(tagKind, lineIndex);
+		filterItem[lineIndex, itemIndex].index						= (uint)dataIndex;
+		filterItem[lineIndex, itemIndex].label_Caption.text			= GetNowLabelText(tagKind, dataIndex);
 
 		return true;
 	}
