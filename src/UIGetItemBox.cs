@@ -253,7 +253,7 @@ public class UIGetItemBox : UIController
                 {
                     for (int i = 0; i < rewards.Count; i++)
                     {
-                        if (Singleton<Data>.Inst.itemData[rewardData[j].itemId].stackLimit > 0)
+                        if (Singleton<Data>.Inst.itemData.ContainsKey(rewardData[j].itemId) && Singleton<Data>.Inst.itemData[rewardData[j].itemId].stackLimit > 0)
                         {
                             if (rewards[i].itemId == rewardData[j].itemId)
                             {
