@@ -1428,6 +1428,16 @@ public class UIGuild : UIController
 		return true;
 	}
 
+	private bool IsGuildTextValid(string text)
+	{
+		if (!string.IsNullOrEmpty(text) && !Text.IsIllegalName(text))
+		{
+			UIs.AddCenterMessage(Text.Get(50970));
+			return false;
+		}
+		return true;
+	}
+
 	private void SelectGuildDecribeResult(EInputResult result, string GuildDecribe, string checkValue)
 	{
 		if (result == EInputResult.False)
@@ -1435,7 +1445,7 @@ public class UIGuild : UIController
 			UIs.CloseUI<UIInputBox>(new object[0]);
 			return;
 		}
-		if (!this.IsGuildNameValid(GuildDecribe))
+		if (!this.IsGuildTextValid(GuildDecribe))
 		{
 			return;
 		}
@@ -1650,7 +1660,7 @@ public class UIGuild : UIController
 			UIs.CloseUI<UIInputBox>(new object[0]);
 			return;
 		}
-		if (!this.IsGuildNameValid(annce))
+		if (!this.IsGuildTextValid(annce))
 		{
 			return;
 		}
@@ -1689,7 +1699,7 @@ public class UIGuild : UIController
 			UIs.CloseUI<UIInputBox>(new object[0]);
 			return;
 		}
-		if (!this.IsGuildNameValid(shortInfo))
+		if (!this.IsGuildTextValid(shortInfo))
 		{
 			return;
 		}
