@@ -451,6 +451,7 @@ public class UIItemController : MonoBehaviourEx
 
         if( sprite_Icon != null )
         {
+            sprite_Icon.gameObject.SetActive( true );
             sprite_Icon.atlas = UIs.GetAtlas( UIs.EAtlas.Item );
             sprite_Icon.spriteName = "42013";
             sprite_Icon.color = Text.white;
