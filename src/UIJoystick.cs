@@ -19,13 +19,13 @@ public class UIJoystick : UIController
   /// Scaled by screen width against a 1024-pixel reference, so on a 2048-wide screen the drag
   /// radius is 140 pixels.
   /// </summary>
-  public readonly float dragMagnitude = 70.0f * (Screen.width / 1024.0f); // 拖動的最大范圍
-  public readonly float screenClamp = 70.0f * (Screen.width / 1024.0f); // 偏移螢幕邊緣
+  public float dragMagnitude; // 拖動的最大范圍
+  public float screenClamp; // 偏移螢幕邊緣
   /// <summary>
   /// Screen centre, subtracted from screen positions to get widget local positions, which are
   /// measured from the centre.
   /// </summary>
-  private Vector2 dragOffset = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f); // (0, 0)點座標
+  private Vector2 dragOffset = Vector2.zero; // (0, 0)點座標
   public static bool dragStart = false; // 開始拖動
   public static bool teachLock;
   private Vector2 dragStartPosition = Vector2.zero; // 開始座標
@@ -42,6 +42,8 @@ public class UIJoystick : UIController
   #region UIControllBase
   private void Update()
   {
+    UpdateScreenMetrics();
+
     // A teaching lock freezes input handling but still redraws, so the stick hides or stays as it
     // was.
     if (teachLock) { UpdateUI(); return; }
@@ -191,6 +193,13 @@ public class UIJoystick : UIController
   #endregion
 
   #region Funciton
+  private void UpdateScreenMetrics()
+  {
+    dragMagnitude = 70.0f * (Screen.width / 1024.0f);
+    screenClamp = 70.0f * (Screen.width / 1024.0f);
+    dragOffset = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+  }
+
   /// <summary>
   /// 更新UI
   /// </summary>
