@@ -954,10 +954,10 @@ class UILoginAward : UIController
             }
         }
         // Visibility is driven by whether each list has rows. The Month list's count is used for
-        // tabButton[4], the MoneyTree slot, not for tabButton[2].
+        // tabButton[2], not for tabButton[4], the MoneyTree slot.
         tabButton[0].gameObject.SetActive(activityList.Count > 0);
         tabButton[1].gameObject.SetActive(dailyList.Count > 0);
-        tabButton[4].gameObject.SetActive(monthList.Count > 0);
+        tabButton[2].gameObject.SetActive(monthList.Count > 0);
         tabButton[3].gameObject.SetActive(onlineList.Count > 0);
         // Re-enabling the grid makes NGUI re-lay-out the buttons after some of them were hidden.
         tabButtonGrid.enabled = true;
