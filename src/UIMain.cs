@@ -990,7 +990,7 @@ public class UIMain : UIController
             break;
         case EUIFunction.BattleShip:
             UIBattleShip ui5 = UIs.GetUI<UIBattleShip>();
-            ui5.Open();
+            if (ui5) ui5.Open();
             break;
         case EUIFunction.Warriorstory:
             Singleton<WarriorStory>.Inst.SendQueryWarriorStory();
