@@ -868,10 +868,10 @@ public class UIMarket : UIController {
 			}
 		} else {
 			// 依玩家等級取得區間
-			if (distribution <= 0) {
-				distribution = Singleton<Market>.Inst.Distribution(Singleton<Role>.Inst.roleData.level);
+			if (distribution < 0) {
+				distribution = Singleton<Market>.Inst.Distribution(Singleton<Role>.Inst.roleData.level) - 1;
 			}
-			Singleton<Market>.Inst.currentDistribution = (byte)distribution;
+			Singleton<Market>.Inst.currentDistribution = (byte)(distribution + 1);
 		}
 		// The goods list shown is refilled by the Market singleton after this request. The screen
 		// is only redrawn through the Update_ScollView calls.
