@@ -469,7 +469,7 @@ public class UIMosaic : UIController
                 { "bagIndex", (byte)itemSaveInfo.bagIndex },
                 { "itemIndex", (byte)itemSaveInfo.itemIndex },
                 { "warriorIndex", currentWarriorIndex },
-                { "gearKind", ItemUtil.GearKind(Singleton<Data>.Inst.itemData[itemSaveDataBag.itemId]) },
+                { "gearKind", ItemUtil.GearKind(Singleton<Data>.Inst.itemData[itemSaveDataMosaicGear.itemId]) },
                 { "hintFunc", hintFunc },
                 { "hintFrom", EHintFrom.Mosaic_Bag_Bag },
                 { "mosaicBagIndex", (byte)itemSaveInfoMosaicGeat.bagIndex },
