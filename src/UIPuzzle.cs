@@ -417,7 +417,7 @@ public class UIPuzzle : UIController
 					townPuzzles[townId].sprite_PuzzleStar[puzzleId].gameObject.SetActive(isShow);
 				}
 				// Without a guide, the scroll target is the last shown puzzle in key order.
-				if (!callByPrevius && isShow && !fixScrollOffset)
+				if (!callByPrevius && isShow && !fixScrollOffset && townPuzzles[townId].sprite_PuzzleBG.ContainsKey(puzzleId))
 				{
 					scrollOffset = Mathf.Clamp(townPuzzles[townId].sprite_PuzzleBG[puzzleId].transform.parent.localPosition.x, defaultOffsetX, townPuzzles[townId].widget_Puzzle.width - defaultOffsetX);
 				}
