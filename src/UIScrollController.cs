@@ -313,9 +313,13 @@ public class UIScrollController : MonoBehaviourEx
                     int itemVirtualLine = itemOffsetY % lineCount;
                     int itemVirtualRow = itemOffsetX % rowCount;
 
-                    itemPosition = itemDefaultPosition + new Vector3(ItemWidth * itemOffsetX, -(ItemHeight * itemOffsetY), 0);
+                    bool inRange = itemOffsetY >= 0 && itemOffsetX >= 0;
+                    if (inRange)
+                    {
+                        itemPosition = itemDefaultPosition + new Vector3(ItemWidth * itemOffsetX, -(ItemHeight * itemOffsetY), 0);
+                    }
 
-                    items[itemLine, itemRow].SetActive(OnItemUpdate != null && OnItemUpdate(itemVirtualIndex, itemVirtualLine, itemVirtualRow, itemPosition) == true);
+                    items[itemLine, itemRow].SetActive(inRange && OnItemUpdate != null && OnItemUpdate(itemVirtualIndex, itemVirtualLine, itemVirtualRow, itemPosition) == true);
                 }
 
                 items[itemLine, itemRow].transform.localPosition = itemPosition;
