@@ -747,6 +747,9 @@ public class UISkill : UIController
         }
         UpdateWarriorExtraSkillChooseTab();
         // The selection is cleared because bag indices change with the rebuilt list.
+        if (!isPressExtraSkillHotKey)
+            Panel_ExtraSkillHint.SetActive(false);
+        pressExtraSkillBagIndex = -1;
         ClearPressSkill();
         warriorExtraSkillController.UpdateTo(0, 0);
         weaponController.Refresh();
