@@ -1271,13 +1271,12 @@ public class UISocial : UIController
 
 	public void SearchCallback(FriendSaveData friendSaveData)
 	{
-		currentSearchData = friendSaveData;
-		// A missing result or roleId 0 means nothing was found; currentSearchData is still stored,
-		// so a zero-id result stays in place until UpdateUI clears it.
-		if (currentSearchData == null || currentSearchData.roleId == 0)
+		// A missing result or roleId 0 means nothing was found; such a result is not stored.
+		if (friendSaveData == null || friendSaveData.roleId == 0)
 		{
 			return;
 		}
+		currentSearchData = friendSaveData;
 		scrollController_Friend.UpdateTo(0, 0);
 	}
 
@@ -1626,6 +1625,7 @@ public class UISocial : UIController
 		}
 		switch (Singleton<Social>.Inst.currentMailContent.kind)
 		{
+			case EMail.ServerMail:
 			case EMail.Package:
 			{
 				// Claiming a package with a reward needs at least one free bag slot.
