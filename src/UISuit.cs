@@ -139,9 +139,19 @@ public class UISuit : UIController
                         // The button carries the set id, not the row, and it comes back as the
                         // index passed to MakeSuit_OnClick.
                         suitIndexs[countIndex].index = setsIndex;
+                        suitIndexs[countIndex].gameObject.SetActive(true);
                         countIndex++;
                     }
                 }
+            }
+
+            for (int i = countIndex; i < suitIndexs.Length; i++)
+            {
+                if (GUtil.CheckIndex(label_suits, i))
+                {
+                    label_suits[i].text = string.Empty;
+                }
+                suitIndexs[i].gameObject.SetActive(false);
             }
         }
     }
