@@ -99,11 +99,11 @@ public class UISuitView : UIController
                             // The kind is narrowed to byte before the EAttribute cast, so kinds
                             // above 255 wrap.
                             text = Function.GetAttributeText((EAttribute)(byte)effectkind, new int[] { effectvalue });
-                            if (text != string.Empty)
+                            if (text != string.Empty && effectIndex < Num_SuitMaxEffect)
                             {
                                 // Labels are grouped by effect slot: effect e of row c sits at c +
                                 // 8 * e, e.g. row 2, effect 3 is index 26. A fifth non-empty
-                                // effect gives index 32 or more, past the 32 labels.
+                                // effect has no label and is not shown.
                                 label_effects[countIndex + (Num_SuitMax * effectIndex)].text = text;
                                 effectIndex++;
                             }
