@@ -128,8 +128,8 @@ public class UITextureScracher  : MonoBehaviourEx {
 
         // These replace the inspector values; each key point is checked inside a box of about
         // twice these sizes.
-        checkPixelWidth = wvp / 4;
-        checkPixelHeight = hvp / 5;
+        checkPixelWidth = Mathf.Max(1, wvp / 4);
+        checkPixelHeight = Mathf.Max(1, hvp / 5);
 
         Vector2 iputVector2 = Vector2.zero;
         totalcheckPixle = 0;
@@ -302,7 +302,7 @@ public class UITextureScracher  : MonoBehaviourEx {
 
         for (int h = 0; h < height; h += oriTexHeight) {
             for (int w = 0; w < width; w += oriTexWidth) {
-                conbineTare2.SetPixels(w, h, oriTexWidth, oriTexHeight, oriTex.GetPixels(), 0);
+                conbineTare2.SetPixels(w, h, Mathf.Min(oriTexWidth, width - w), Mathf.Min(oriTexHeight, height - h), oriTex.GetPixels(0, 0, Mathf.Min(oriTexWidth, width - w), Mathf.Min(oriTexHeight, height - h)), 0);
             }
         }
         return conbineTare2;
