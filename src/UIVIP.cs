@@ -422,8 +422,8 @@ public class UIVIP : UIController
         }
         for (int i = 0; i < prePaidItem1s[lineIndex, itemIndex].itemWidgets.Length; i++)
         {
-            // Slot i on page p maps to package index p*6+i. Page 2, slot 4 is index 16.
-            byte thisIndex = (byte)((dataIndex * 6) + i);
+            // Slot i on page p maps to the (p*6+i)-th ordinary package, counted in table order.
+            byte thisIndex = GetNormalIAGoldIndex((dataIndex * 6) + i);
             // Only entries with prePaidKind 0, which are ordinary packages, that fall within the
             // table are shown. All other slots are hidden.
             if (GetIAGoldData(3, thisIndex) == 0 && thisIndex < Singleton<Data>.Inst.iaGoldData.Count)
@@ -443,7 +443,7 @@ public class UIVIP : UIController
                     prePaidItem1s[lineIndex, itemIndex].itemWidgets[i].sprite_Bonus.gameObject.SetActive(false); 
                 }
                 
-                prePaidItem1s[lineIndex, itemIndex].itemWidgets[i].iagoldData.Id = (byte)((dataIndex * 6) + i);
+                prePaidItem1s[lineIndex, itemIndex].itemWidgets[i].iagoldData.Id = thisIndex;
                 prePaidItem1s[lineIndex, itemIndex].itemWidgets[i].item.sprite_Icon.spriteName = GetIAGoldData_ICON(thisIndex).ToString("00000");
 
                 if (GetIAGoldIconForIA(thisIndex) == 0)
@@ -465,6 +465,18 @@ public class UIVIP : UIController
         }
         
         return true;
+    }
+
+    private byte GetNormalIAGoldIndex(int order)
+    {
+        int cnt = 0;
+        for (int k = 0; k < Singleton<Data>.Inst.iaGoldData.Count; k++)
+        {
+            if (GetIAGoldData(3, (byte)k) != 0) continue;
+            if (cnt == order) return (byte)k;
+            cnt++;
+        }
+        return byte.MaxValue;
     }
 
     private class PrepaidItem1
