@@ -502,12 +502,12 @@ public class UIWardrobe : UIController
 		
 		if (TryOnSaveData.ContainsKey (EGear.CashWeapon)) {
 			for (int i = 0; i < Singleton<Data>.Inst.itemData[TryOnSaveData[EGear.CashWeapon]].effects.Length; i++) {
-				abilityDetail.Add((EAttribute)(byte)Singleton<Data>.Inst.itemData[TryOnSaveData[EGear.CashWeapon]].effects[i].kind, Singleton<Data>.Inst.itemData[TryOnSaveData[EGear.CashWeapon]].effects[i].value);
+				abilityDetail[(EAttribute)(byte)Singleton<Data>.Inst.itemData[TryOnSaveData[EGear.CashWeapon]].effects[i].kind] = (ushort)((abilityDetail.ContainsKey((EAttribute)(byte)Singleton<Data>.Inst.itemData[TryOnSaveData[EGear.CashWeapon]].effects[i].kind) ? abilityDetail[(EAttribute)(byte)Singleton<Data>.Inst.itemData[TryOnSaveData[EGear.CashWeapon]].effects[i].kind] : 0) + (ushort)Singleton<Data>.Inst.itemData[TryOnSaveData[EGear.CashWeapon]].effects[i].value);
 			}
 		} else if(Singleton<Role>.Inst.roleData.cashWeapon != 0)
 		{
 			for (int i = 0; i < Singleton<Data>.Inst.itemData[Singleton<Role>.Inst.roleData.cashWeapon].effects.Length; i++) {
-				abilityDetail.Add((EAttribute)(byte)Singleton<Data>.Inst.itemData[Singleton<Role>.Inst.roleData.cashWeapon].effects[i].kind, Singleton<Data>.Inst.itemData[Singleton<Role>.Inst.roleData.cashWeapon].effects[i].value);
+				abilityDetail[(EAttribute)(byte)Singleton<Data>.Inst.itemData[Singleton<Role>.Inst.roleData.cashWeapon].effects[i].kind] = (ushort)((abilityDetail.ContainsKey((EAttribute)(byte)Singleton<Data>.Inst.itemData[Singleton<Role>.Inst.roleData.cashWeapon].effects[i].kind) ? abilityDetail[(EAttribute)(byte)Singleton<Data>.Inst.itemData[Singleton<Role>.Inst.roleData.cashWeapon].effects[i].kind] : 0) + (ushort)Singleton<Data>.Inst.itemData[Singleton<Role>.Inst.roleData.cashWeapon].effects[i].value);
 			}
 		}
 		
