@@ -78,8 +78,8 @@ public class UIWarriorInfo : UIController
 		currentNpcId = paramList.Length >= 2 ? (ushort)paramList[1] : (ushort)0;
 		whoUse = (EWhoUse)(paramList.Length >= 3 ? (int)paramList[2] : 0);
 	    isOpenSource = paramList.Length >= 4 ? (bool)paramList[3] : false;
-		// A remembered npc overrides the id passed in.
-		if (preNpcId != 0)
+		// A remembered npc that is in the list overrides the id passed in.
+		if (preNpcId != 0 && warriorList.Contains(preNpcId))
 		{
 			currentNpcId = preNpcId;
 		}
