@@ -33,7 +33,7 @@ public class UIs : MonoBehaviourEx {
     }
 
     // Load threshold
-    public const float totalCount = 99;
+    public const float totalCount = 100;
     // Singleton
     public static UIs current;
 
@@ -179,7 +179,7 @@ public class UIs : MonoBehaviourEx {
                 }
                 // The push list is read from the end and never removed here. The same top entry
                 // reopens every time the queue is idle, until ClosePushUI removes it.
-                if(pushUIList.Count > 0 && (inTown || Visible(UIName.uiActivity_SingleTransport))) {
+                if(string.IsNullOrEmpty(currentWaitUI) && pushUIList.Count > 0 && (inTown || Visible(UIName.uiActivity_SingleTransport))) {
                     uiInfo = pushUIList[pushUIList.Count - 1];
                     currentWaitUI = uiInfo.name;
                     Open(uiInfo.name, uiInfo.paramList);
@@ -659,7 +659,7 @@ public class UIs : MonoBehaviourEx {
     // load processing
     public static float loadedCount = 0;
     public static float loadProgress {
-        // The fraction runs from 0 to 1 over the 99 startup loads, for example 33 loaded gives
+        // The fraction runs from 0 to 1 over the 100 startup loads, for example 33 loaded gives
         // 0.33.
         get { return loadedCount / totalCount; }
     }
@@ -797,8 +797,8 @@ public class UIs : MonoBehaviourEx {
         CoroutineMgr.StartCoroutineEx(LoadUI<UIFurnace>());
         CoroutineMgr.StartCoroutineEx(LoadUI<UIMosaic>());
 
-        // StartLoad counts 99 LoadUI calls, and each one adds 1 to loadedCount even when its
-        // prefab is missing. So this wait ends only when all 99 are done. If a LoadUI call is
+        // StartLoad counts 100 LoadUI calls, and each one adds 1 to loadedCount even when its
+        // prefab is missing. So this wait ends only when all 100 are done. If a LoadUI call is
         // added without raising totalCount, the wait ends early. If one is removed without
         // lowering it, the wait never ends and the RMS lock stays held.
         while(loadedCount < totalCount) {
