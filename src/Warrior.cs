@@ -211,7 +211,7 @@ public class Warrior : Singleton<Warrior> {
 			return;
 		}
 		// The npcId is read from the entry before it is removed, so this order must stay.
-		SetWarriorIndex(warriors[warriorIndex].npcId, 0);
+		warriorsIndex.Remove(warriors[warriorIndex].npcId);
 		warriors.Remove(warriorIndex);
 		UpdateWarriorUI();
 	}
@@ -294,7 +294,7 @@ public class Warrior : Singleton<Warrior> {
 
 	public void UpdateWarriorUI() {
 		UIWarrior uiWarrior = UIs.GetUI<UIWarrior>();
-		if (uiWarrior.isVisible) {
+		if (uiWarrior != null && uiWarrior.isVisible) {
 			uiWarrior.UpdateWarrior(false);
 			uiWarrior.UpdateGear(EGear.None);
 		}
