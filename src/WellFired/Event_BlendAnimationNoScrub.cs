@@ -30,6 +30,7 @@ namespace WellFired
 			// set on the timeline is kept.
 			if(Duration < 0){
 				var anim = AffectedObject.GetComponent<Animation>();
+				if(anim == null) return;
 				var ac = anim.GetClip(blendedAnimation);
 				if(ac)
 					Duration = ac.length;
@@ -48,8 +49,11 @@ namespace WellFired
 			// The state is set to play once on layer 1, above the default layer 0, before
 			// ProcessEvent crossfades to it.
 			AnimationState animationState = anim[blendedAnimation];
-			animationState.wrapMode = WrapMode.Once;
-			animationState.layer = 1;
+			if(animationState != null)
+			{
+				animationState.wrapMode = WrapMode.Once;
+				animationState.layer = 1;
+			}
 
 			if(TriggerDelegate != null)
 				TriggerDelegate();
@@ -64,6 +68,8 @@ namespace WellFired
 		public override void ProcessEvent (float deltaTime)
 		{
 			Animation anim = AffectedObject.GetComponent<Animation>();
+			if(anim == null)
+				return;
 			// CrossFade is called each tick without setting a time, so the blend runs in real time
 			// and scrubbing does not move it.
 			anim.CrossFade(blendedAnimation);
