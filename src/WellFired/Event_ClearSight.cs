@@ -62,6 +62,7 @@ namespace WellFired
 				
 		public override void ProcessEvent (float deltaTime) {
 			if(!Application.isPlaying) return;
+			if(focusCamera == null) return;
 			RaycastHit[] hits;
 			Vector3 from = focusCamera.transform.position;
 			Vector3 to = AffectedObject.transform.position;
