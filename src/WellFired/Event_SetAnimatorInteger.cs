@@ -77,9 +77,12 @@ namespace WellFired
 			}
 			
 			hash = Animator.StringToHash(valueName);
-			// prevValue is overwritten on every frame with the value just written, so after the
-			// first frame undo restores Value and not the value from before the event.
-			prevValue = modelAnimator.GetInteger(hash);
+			// prevValue is only taken while the animator does not yet hold Value, so undo
+			// restores the value from before the event.
+			if (modelAnimator.GetInteger(hash) != Value)
+			{
+				prevValue = modelAnimator.GetInteger(hash);
+			}
 	        modelAnimator.SetInteger(hash, Value);
 		}
 
