@@ -14,6 +14,7 @@ namespace WellFired
 		public float playbackSpeed=1;
 		
 		private float prevPlaybackSpeed;
+		private bool hasFired;
 		private Animator modelAnimator;
 		
 		/// <summary>
@@ -40,6 +41,7 @@ namespace WellFired
 			// can put it back exactly.
 			prevPlaybackSpeed = modelAnimator.speed;
 			modelAnimator.speed = playbackSpeed;
+			hasFired = true;
 		}
 		
 		public override void ProcessEvent (float runningTime)
@@ -59,7 +61,10 @@ namespace WellFired
 				D.LogWarning("Affected Object has no Animator component, for uSequencer Event",this);
 				return;
 			}
+			if(!hasFired)
+				return;
 			modelAnimator.speed = prevPlaybackSpeed;
+			hasFired = false;
 		}
 	}
 }
