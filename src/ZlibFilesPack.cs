@@ -368,10 +368,18 @@ public class ZlibFilesPack
                 }
                 break;
             case HttpDownloadState.Done:
-                DoFinish();
                 downloaderResult.downloadedSize = downloader.downloadedSize;
                 done = true;
                 downloaderResult.error = null;
+                try
+                {
+                    DoFinish();
+                }
+                catch (Exception e)
+                {
+                    downloaderResult.error = e.Message;
+                    downloaderResult.callStack = e.StackTrace;
+                }
                 break;
             case HttpDownloadState.Error:
                 done = true;
