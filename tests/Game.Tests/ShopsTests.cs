@@ -403,6 +403,10 @@ public class ShopsTests
             run.WaitFor("label_Message: 購買成功");
             run.WaitFor("label_Money: 9700");
             run.WaitFor("panel_Buy/label_Tip: 目前沒有商品");
+            // The second level band's row asks for the knives of band 2, not the role's own band.
+            run.WaitFor("Tag3/label_Caption: 31~60");
+            run.Do("click UIMarket.BuySubTag_OnClick panel_BuyTag/scrollController_BuySubTag/Tag3");
+            Assert.Equal("010102", run.WaitReceived(16, 1));
 
             // Selling one pill for 200: 16 5 (u16 item, u8 bag, u16 slot, u8 main 4, u8 sub 2, u8 band 1, u32 price,
             // u16 count).
