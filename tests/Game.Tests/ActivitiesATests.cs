@@ -511,6 +511,14 @@ public class ActivitiesATests
             run.WaitFor("mContinue/mScoreLab: " + score + "\n");
             run.WaitFor("mContinue/mTopScoreLab: 5000");
 
+            // The restart replays the intro and starts one new round: one start-game packet, then its score.
+            int starts = run.Count("22 17");
+            run.Do("click UIActivity_Feast.ReStart_OnClick mContinue/ReStart");
+            run.WaitFor("mMainGameUI/mSecLab: 39", 300);
+            Assert.Equal(starts + 1, run.Count("22 17"));
+            run.WaitReceived(22, 18, 4000);
+            run.WaitFor("mContinue/mScoreLab: 0\n");
+
             // The gift asks first; declined, the result closes the feast without it.
             run.Do("click UIActivity_Feast.GetGift_OnClick mContinue/GetGift");
             run.WaitFor("label_Content: 是否領取獎勵？領取後今日將無法再挑戰。");
