@@ -506,9 +506,10 @@ public class PeopleTests
             run.Do("click UIGuild.CreatGuild_Onclick GuildApply/button_Creat");
             run.Do("type UIInputBox.sprite_BG/input_Value 飛鷹堡");
             run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
-            run.Do("type UIInputBox.sprite_BG/input_Value 鷹擊長空");
+            // A description longer than a name (9 characters; its limit is 10) is taken.
+            run.Do("type UIInputBox.sprite_BG/input_Value 鷹擊長空，同舟共濟");
             run.Do("click UIInputBox.Yes_OnClick sprite_BG/label_Yes");
-            Assert.Equal(Hex("飛鷹堡", "鷹擊長空"), run.WaitReceived(21, 1));
+            Assert.Equal(Hex("飛鷹堡", "鷹擊長空，同舟共濟"), run.WaitReceived(21, 1));
             run.WaitFor("TabGroup/tab0/label_GuildName: 飛鷹堡");
             run.WaitFor("Grid/Item0/Label_GuildJob: 族長");
             run.WaitFor("label_BtnQuitGuild: 解散家族");
