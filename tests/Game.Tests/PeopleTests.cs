@@ -223,6 +223,24 @@ public class PeopleTests
         }
     }
 
+    // "mailer"'s server notice, read (12 12), goes by its own 刪除 button: 12 13 with its key and mailId, and the inbox
+    // has no server mail left (the read copy stays on the client alone).
+    [Fact]
+    public void AServerMailIsDeletedByItsOwnButton()
+    {
+        using (GameRun run = InTownAs("mailer"))
+        {
+            const string Row = "mail/scrollView_Mail/Grid/Item";
+            run.Do("click UIMain.Mail_OnClick sprite_Mail");
+            run.WaitFor(Row + "2/Label_ContentInfo: 維護補償");
+            run.Do("click UISocial.Mail_OnClick " + Row + "2/Sprite_BG");
+            run.WaitFor("label_RecieveContent: 維護延長，補償全服玩家。");
+            run.Do("click UISocial.TakeOne_OnClick mail/sprite_RecieveContentBG/sprite_TakeOne");
+            Assert.Equal(Hex((byte)1, (uint)601), run.WaitReceived(12, 13));
+            run.WaitFor("mail/label_MailCount: 系統信件：0");
+        }
+    }
+
     // The stage start's assistant picks a friend to help (UIChooseFriend); the start names him.
     [Fact]
     public void AFriendIsChosenToHelpInTheNextStage()
