@@ -301,6 +301,14 @@ public class BattleTests
             run.Do("click UIDeploy.Tutorial_OnClick sprite_Tutorial");
             run.WaitFor("label_Title: 布陣");
         }
+        // At level 20 (smith) every slot is open: the formation tab still shows its page of slots, the second one too.
+        using (GameRun run = GameRun.InTown(account: "smith"))
+        {
+            run.Menu("武將");
+            run.WaitFor("[UIDeploy]");
+            run.Do("click UIDeploy.TeamFormatTag_OnClick sprite_TeamFormat_Tag");
+            run.WaitFor("scrollController_TeamFormat/Item0/WarriorWidget2/Label_Value: 天璇位 [dcb42d]攻擊[-]");
+        }
     }
 
     [Fact]
