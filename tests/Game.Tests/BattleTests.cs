@@ -199,15 +199,15 @@ public class BattleTests
             run.WaitReceived(7, 4);
             run.WaitFor("Sprite_SupportBG(Clone)/Label_Name: HuYan");
 
-            // The transform: its four numbers, tapped in order within the three seconds, send level 4 (7 5); the fury is
-            // spent and the button goes.
+            // The transform: its four numbers, tapped in order within the three seconds, send level 4 (7 5, one byte) as
+            // the panel closes; the fury is spent and the button goes.
             run.Do("click UIBattle.Transform_OnClick sprite_Transform");
             for (int number = 1; number <= 4; number++)
             {
                 string label = Regex.Match(run.Screen, @"panel_Transform/(label_TransformLv\d): " + number + "\n").Groups[1].Value;
                 run.Do("click UIBattle.TransformLv_OnClick panel_Transform/" + label);
             }
-            Assert.StartsWith("04", run.WaitReceived(7, 5));
+            Assert.Equal("04", run.WaitReceived(7, 5));
             run.Do("wait 10");
             Assert.Contains("is hidden", Assert.ThrowsAny<Exception>(() => run.Do("click UIBattle.Transform_OnClick sprite_Transform")).Message);
         }
