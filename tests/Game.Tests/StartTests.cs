@@ -48,6 +48,12 @@ public class StartTests
         {
             run.WaitFor("FTP連接失敗");
         }
+        // A data pack that comes cut short ends its download with an error: start-up opens the error dialog.
+        byte[] pack = File.ReadAllBytes(Path.Combine(GameRun.Root, "src/PatchTree/1/PatchData/Android/DATA.zfp"));
+        using (GameRun run = new GameRun(beforeStart: r => r.patchFiles["1/PatchData/Android/DATA.zfp"] = pack[..(pack.Length / 2)]))
+        {
+            run.WaitFor("大俠~您的資源載入發生錯誤，請重新啟動遊戲！");
+        }
     }
 
     [Fact]
