@@ -54,6 +54,11 @@ public class StartTests
         {
             run.WaitFor("大俠~您的資源載入發生錯誤，請重新啟動遊戲！");
         }
+        // A version list that is not JSON counts as a failed check: start-up opens the retry dialog.
+        using (GameRun run = new GameRun(beforeStart: r => r.patchFiles["ResourcePath_ANDROID.txt"] = Text("[{\"ExeVer\": \"1.10.2\",")))
+        {
+            run.WaitFor("FTP連接失敗，請確認網路狀況後，重新啟動遊戲！");
+        }
     }
 
     [Fact]
