@@ -225,6 +225,14 @@ public class ItemsTests
             Assert.Equal("0B", run.WaitReceived(5, 58));
             run.WaitFor("label_ShowCashClothes: 目前時裝：無");
 
+            // A fashion weapon tried on lists its attack (its other effects are empty).
+            run.Do("click UIWardrobe.CashWeapon_OnClick tag_Weapon");
+            run.Do("click UIWardrobe.Item_OnClick panel_Bag/scrollController_ShowBag/Page0/Item0");
+            run.Do("click UIItemHint.TryOn_OnClick " + WarriorsTests.Func(run, "試穿"));
+            run.WaitFor("item_CashWeapon/label_Name: 玉骨扇");
+            run.WaitFor("label_GearAbility_Top: 攻擊20");
+            run.Do("click UIWardrobe.CashClothes_OnClick tag_Clothes");
+
             run.Do("click UIWardrobe.Item_OnClick panel_Bag/scrollController_ShowBag/Page0/Item1");
             run.WaitFor("文士的青衫。");
             run.Do("click UIItemHint.TryOn_OnClick " + WarriorsTests.Func(run, "試穿"));
