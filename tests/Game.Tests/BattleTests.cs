@@ -199,15 +199,15 @@ public class BattleTests
             run.WaitReceived(7, 4);
             run.WaitFor("Sprite_SupportBG(Clone)/Label_Name: HuYan");
 
-            // The transform: its four numbers, tapped in order within the three seconds, send level 4 (7 5); the fury is
-            // spent and the button goes.
+            // The transform: its four numbers, tapped in order within the three seconds, send level 4 (7 5, one byte) as
+            // the panel closes; the fury is spent and the button goes.
             run.Do("click UIBattle.Transform_OnClick sprite_Transform");
             for (int number = 1; number <= 4; number++)
             {
                 string label = Regex.Match(run.Screen, @"panel_Transform/(label_TransformLv\d): " + number + "\n").Groups[1].Value;
                 run.Do("click UIBattle.TransformLv_OnClick panel_Transform/" + label);
             }
-            Assert.StartsWith("04", run.WaitReceived(7, 5));
+            Assert.Equal("04", run.WaitReceived(7, 5));
             run.Do("wait 10");
             Assert.Contains("is hidden", Assert.ThrowsAny<Exception>(() => run.Do("click UIBattle.Transform_OnClick sprite_Transform")).Message);
         }
@@ -300,6 +300,14 @@ public class BattleTests
             run.WaitFor("rootObj_TeamFormat/Detail/Label: 石敢當駐守天樞位，強化0%");
             run.Do("click UIDeploy.Tutorial_OnClick sprite_Tutorial");
             run.WaitFor("label_Title: 布陣");
+        }
+        // At level 20 (smith) every slot is open: the formation tab still shows its page of slots, the second one too.
+        using (GameRun run = GameRun.InTown(account: "smith"))
+        {
+            run.Menu("武將");
+            run.WaitFor("[UIDeploy]");
+            run.Do("click UIDeploy.TeamFormatTag_OnClick sprite_TeamFormat_Tag");
+            run.WaitFor("scrollController_TeamFormat/Item0/WarriorWidget2/Label_Value: 天璇位 [dcb42d]攻擊[-]");
         }
     }
 
