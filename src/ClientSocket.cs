@@ -118,7 +118,7 @@ public class ClientSocket : MonoSingleton<ClientSocket>
 
     public ProtocolController commandHandler = new ProtocolController();
 
-    private AsynpriroRaSocket asynpriroRa = new AsynpriroRaSocket();
+    private AsyncSocket asyncSocket = new AsyncSocket();
 
     private Packet recPacket = new Packet();
     private Packet tempPacket = new Packet();
@@ -184,22 +184,22 @@ public class ClientSocket : MonoSingleton<ClientSocket>
 
         status = ENetStatus.Disconnected;
 
-        asynpriroRa.OnConnected += OnSocketConnect;
-        asynpriroRa.OnDisconnected += OnSocketDisconnect;
-        asynpriroRa.OnReceived += OnSocketRecieve;
-        asynpriroRa.OnError += OnSocketError;
-        asynpriroRa.CommandHandler += Handle_Commands;
+        asyncSocket.OnConnected += OnSocketConnect;
+        asyncSocket.OnDisconnected += OnSocketDisconnect;
+        asyncSocket.OnReceived += OnSocketRecieve;
+        asyncSocket.OnError += OnSocketError;
+        asyncSocket.CommandHandler += Handle_Commands;
     }
 
     void OnDestroy()
     {
         status = ENetStatus.Disconnected;
-        asynpriroRa.Disconnect();
+        asyncSocket.Disconnect();
     }
 
     void Update()
     {
-        asynpriroRa.Update();
+        asyncSocket.Update();
     }
 
     public void RedirectServer(ServerData serverData)
@@ -215,7 +215,7 @@ public class ClientSocket : MonoSingleton<ClientSocket>
 
     public IEnumerator DoRedirectServer(ServerData serverData)
     {
-        while (asynpriroRa.currentStatus != ENetStatus.None)
+        while (asyncSocket.currentStatus != ENetStatus.None)
         {
             yield return null;
         }
@@ -265,9 +265,9 @@ public class ClientSocket : MonoSingleton<ClientSocket>
         Debug.LogWarning("Connect Server [" + serverIndex + "] " + serverList[serverIndex].address + ":" + serverList[serverIndex].port + " ...");
 
         status = ENetStatus.Disconnected;
-        asynpriroRa.Disconnect();
+        asyncSocket.Disconnect();
         status = ENetStatus.Connecting;
-        asynpriroRa.Connect(serverList[serverIndex].address, serverList[serverIndex].port);
+        asyncSocket.Connect(serverList[serverIndex].address, serverList[serverIndex].port);
     }
 
     private void ReconnectCheckCallback(UICheckBox.ECheckResult result, object param, bool extraCheck)
@@ -298,7 +298,7 @@ public class ClientSocket : MonoSingleton<ClientSocket>
         UIs.CloseUI<UIWaiting>(UIWaiting.EWaiting.Connect);
 
         status = ENetStatus.Disconnected;
-        asynpriroRa.Disconnect();
+        asyncSocket.Disconnect();
         recPacket.Clear();
         tempPacket.Clear();
         serverIndex = 0;
@@ -502,6 +502,6 @@ public class ClientSocket : MonoSingleton<ClientSocket>
 
         tempPacket.XOR(COMMAND_XOR_BYTE, COMMAND_HEADER_LENGTH + len);
 
-        asynpriroRa.Send(tempPacket.GetData(), tempPacket.ReadIndex, tempPacket.Length);
+        asyncSocket.Send(tempPacket.GetData(), tempPacket.ReadIndex, tempPacket.Length);
     }
 }

@@ -8,7 +8,7 @@ public delegate void AsyncSocketReadHandler(object sender, byte[] data, int size
 public delegate void AsyncSocketErrorHandler(object sender, SocketError errorCode);
 public delegate void AsyncSocketCommandHandler(object sender);
 
-public class AsynpriroRaSocket
+public class AsyncSocket
 {
     private const int ReceiveBufferSize = 1024 * 512;
     private const int SendBufferSize = 1024 * 128;
@@ -99,9 +99,9 @@ public class AsynpriroRaSocket
     private object currentStatusLock = new object();
     private SocketError errorCode = (SocketError)(-1);
 
-    public AsynpriroRaSocket()
+    public AsyncSocket()
     {
-        Debug.LogWarning("AsynpriroRaSocket");
+        Debug.LogWarning("AsyncSocket");
         Disconnect();
     }
 
