@@ -723,8 +723,8 @@ public class Hint : Singleton< Hint >
             }
         }
 
-        // Switches on the running lineCount of hintInfo, which includes lines added before this
-        // method. The summary is drawn only when the total is exactly 1 or 2.
+        // Switches on the running lineCount of hintInfo, which the callers start at 0, so it counts
+        // the soul effects drawn above. The summary is drawn only when that count is 1 or 2.
         switch ( hintInfo.lineCount )
         {
             case 1:

@@ -1081,7 +1081,7 @@ class UIInn : UIController
 		public void BeautyFeelUp (Packet packet)
 		{
 				ushort npcID = packet.Get<ushort> (0);
-				// Both reads use index 0, so value comes from the same packet position as npcID.
+				// Get's argument is only the default value: the gain is read after npcID.
 				uint value = packet.Get<uint> (0);
 				// When this screen is open the gain also plays an effect and sound; otherwise only
 				// a message is shown.

@@ -295,8 +295,8 @@ public class UILittleMary : UIController
 
     private bool isBreak()
     {
-        // Effect 3 is the break effect. It keeps the effect across spins, marks opened boxes, and
-        // a refresh is requested once the prize box closes.
+        // Effect 3 is the break effect. It keeps the effect across spins and marks opened boxes, so
+        // no refresh is requested once the prize box closes.
         return effectIndex == (byte)EffectKind.Effect_3;
     }
     /// <summary>
@@ -334,8 +334,8 @@ public class UILittleMary : UIController
     /// </summary>
     private void ShowGetItemBox()
     {
-        // RefreshCallback runs when this box closes. Under the break effect it then requests a new
-        // wheel state.
+        // RefreshCallback runs when this box closes. Except under the break effect, it then requests
+        // a new wheel state.
         UIs.OpenUI<UIGetItemBox>(Text.Get(807), string.Empty, playerRewards, false, false, (ushort)0,
                 string.Empty, (ushort)0, new UIGetItemBox.CloseCallback(RefreshCallback));
 
