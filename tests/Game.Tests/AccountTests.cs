@@ -9,7 +9,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Jobs 3-5 (login, role creation, the town), run as a player runs them, and the rules they rest on.
+// Login, role creation and the town, run as a player runs them, and the rules they rest on.
 public class AccountTests
 {
     // The screen refuses an empty and a short account; the server refuses a well-formed wrong password
@@ -477,7 +477,7 @@ public class AccountFramingTests : IDisposable
     }
 }
 
-// Job 5: talking to an NPC by walking to him. UIPortal's NPC guide lists the town's service NPCs (the appraiser of
+// Talking to an NPC by walking to him. UIPortal's NPC guide lists the town's service NPCs (the appraiser of
 // 12-triggers.txt, 12 units from where the role appears); picking one closes the guide and walks the role there, and
 // the talk comes when the role's trigger (RoleEventListener: three times the role's radius 0.8) touches him: then his
 // screen opens. Account smith (level 20) has the guide.

@@ -3,8 +3,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 31 and 32 (the activity list, its guide and end screen; 3V3, the stronghold contest and its defense, the
-// black board, drawing lots, the cups, the endless tower, the feast, the honor gifts, the OX quiz), run as a player
+// The activity list, its guide and end screen, and the activities (3V3, the stronghold contest and its defense,
+// the black board, drawing lots, the cups, the endless tower, the feast, the honor gifts, the OX quiz), run as a player
 // runs them from the town, on the replies of stubs/GameServer/replies/35-activitiesA.txt and the activities of
 // src/Tools/tables/ActivityData_C.txt (3101-3199, 10000). Hero is level 1 with 1000 money, 100 cash (gold), 5 淬體丹
 // and a 布陣令.

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using Xunit;
 
-// Job 32's challenges (天下第一 PVP, 擂台約戰 PVPRoom, 全民公敵 PublicEnemy, 單人運鏢 SingleTransport, 過關斬將
+// The challenges (天下第一 PVP, 擂台約戰 PVPRoom, 全民公敵 PublicEnemy, 單人運鏢 SingleTransport, 過關斬將
 // ThroughStage, 楊公寶藏 TreasureYang, 勇悍之戰 Warrior, 伏擊 Ambush, the war ships UIBattleShip and the dialog
 // UIMissMa), run as a player runs them from the town, on the replies of stubs/GameServer/replies/36-activitiesB.txt
 // and the activities of src/Tools/tables/ActivityData_C.txt (3201-3208 under the list's tag 挑戰, 20027). A test

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 6-8 (the stage battle with its formation, the dungeon, the cut-scenes), run as a player runs them,
+// The stage battle with its formation, the dungeon and the cut-scenes, run as a player runs them,
 // and the rules they rest on. The replies are stubs/GameServer/replies/20-battle.txt; hero enters the town
 // with one star on stage 1001 (town 1, puzzle 1), warrior npc 1 out of his formation, skill 16 on hot key 1.
 public class BattleTests
@@ -453,7 +453,7 @@ public class BattleTests
     }
 }
 
-// Job 30 (a stage's plant objects, met as the role walks) and the change of phase that a trigger asks (job 6).
+// A stage's plant objects, met as the role walks, and the change of phase that a trigger asks.
 // Stage 1001 stands on plant 1001 (stubs/GameServer/replies/22-plants.txt): each tap on the ground walks the role
 // about 6.3 units on, past a trigger of phase 2, through a trigger of phase 1, into the one that changes the phase
 // and then into phase 2's NpcLock.

@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using Xunit;
 
-// The two binary formats that every job rests on: the data tables (src/StructReader.cs) and the
+// The two binary formats that every screen rests on: the data tables (src/StructReader.cs) and the
 // protocol's values (src/Packet.cs).
 public class DataFormatTests
 {

@@ -7,8 +7,8 @@ using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
-// Jobs 33, 34 and 36 (the settings, the assistant, the notifications and Facebook), run as a player runs them, and
-// the rules they rest on (job 35's debug screens are opened by nothing in src). The replies are stubs/GameServer/replies/45-device.txt; "binder" is a role whose server is
+// The settings, the assistant, the notifications and Facebook, run as a player runs them, and
+// the rules they rest on (the debug screens are opened by nothing in src). The replies are stubs/GameServer/replies/45-device.txt; "binder" is a role whose server is
 // published and has opened its beta (UISetting's gift card and binding buttons). Hero's town has the master (50101, 師父); hero has the friends
 // LinYi (Lv.12, power 3,400) and MeiLing (25-people.txt).
 public class DeviceTests
@@ -47,7 +47,7 @@ public class DeviceTests
             .Where(p => p.Length == 3).ToDictionary(p => p[1], p => p[2]);
     }
 
-    // Job 33: the settings screen from the town's menu; a setting shows at once, is saved, and is read back at the
+    // The settings screen from the town's menu; a setting shows at once, is saved, and is read back at the
     // next start.
     [Fact]
     public void SettingsShowAtOnceAndAreReadBackAtTheNextStart()
@@ -216,7 +216,7 @@ public class DeviceTests
         }
     }
 
-    // Job 33: a bound role (the server sets its common flag 209) is offered the password change by 帳號綁定: the new
+    // A bound role (the server sets its common flag 209) is offered the password change by 帳號綁定: the new
     // password is typed twice and must match; the server's answer becomes the device's login.
     [Fact]
     public void ABoundAccountIsOfferedThePasswordChange()
@@ -246,7 +246,7 @@ public class DeviceTests
         }
     }
 
-    // Job 34: the stage start shows the assistant panel, the formation and the friend who helps: a friend chosen
+    // The stage start shows the assistant panel, the formation and the friend who helps: a friend chosen
     // there goes into the stage (10 1: stage 1001, formation 1, friend 1, LinYi's role id 2001) and adds his power.
     [Fact]
     public void AFriendChosenOnTheAssistantPanelGoesIntoTheStage()
@@ -325,7 +325,7 @@ public class DeviceTests
         }
     }
 
-    // Job 36, the notifications: start-up (PluginManager.InitPlugin) sets up the push service (ParsePushBehaviour);
+    // The notifications: start-up (PluginManager.InitPlugin) sets up the push service (ParsePushBehaviour);
     // at the end of the role's data (Notifications.Init) the device is given a reminder of the OX quiz at 20:30 on
     // each of the next five days (today's only if still to come), and the list is kept in NotificationsInfo.xml, so
     // that the next start cancels them before scheduling anew.
@@ -357,7 +357,7 @@ public class DeviceTests
         }
     }
 
-    // Job 36, the snack (EatCookieData_C: 12-14 and 18-20 o'clock, server time): smith (level 20; the snack opens at
+    // The snack (EatCookieData_C: 12-14 and 18-20 o'clock, server time): smith (level 20; the snack opens at
     // 10) enters at the server's 12:30. The right column's 點心 asks (UIImageBox) and eats (22 11, the energy + 20);
     // the snack's starts to come are reminded of: today's 18:00, then both on the next four days.
     [Fact]
@@ -381,7 +381,7 @@ public class DeviceTests
         }
     }
 
-    // Job 36, Facebook: a limited reward flagged for sharing asks whether to share it, and is claimed either way (17 2:
+    // Facebook: a limited reward flagged for sharing asks whether to share it, and is claimed either way (17 2:
     // id 691, then whether the story was posted). Not signed in to Facebook, the share and the binding
     // (UISetting.FBBind_OnClick) try to sign in, and then post and send nothing.
     [Fact]
@@ -424,7 +424,7 @@ public class DeviceFacebookCollection
 [Collection("Facebook sign-in")]
 public class DeviceFacebookTests
 {
-    // Job 36, Facebook signed in: UISetting.FBBind_OnClick binds the account with the Facebook token (2 8: 1, the
+    // Facebook signed in: UISetting.FBBind_OnClick binds the account with the Facebook token (2 8: 1, the
     // token; the server's answer: bound); the share of a limited reward reaches Facebook, which posts nothing here,
     // so the reward is claimed as not shared.
     [Fact]

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 9-11 (the bag and its items, improving gear, the composite and the furnace), run as a player runs them from
+// The bag and its items, improving gear, the composite and the furnace, run as a player runs them from
 // the town, on the replies of stubs/GameServer/replies/10-items.txt.
 public class ItemsTests
 {
@@ -20,7 +20,7 @@ public class ItemsTests
 
     // The item hint's function button that shows that name.
     // Account "smith" (50-login.txt) has a role of level 20 (enhancing needs 11) that wears gem 33001, with a bag of
-    // the items these jobs need: slot 0 the knife 61003, 1 five 31042, 2 two lucky bags 32001, 3 three energy
+    // the items these tests need: slot 0 the knife 61003, 1 five 31042, 2 two lucky bags 32001, 3 three energy
     // tonics 32002, 4 the wrist guard 62001 with two sockets, 5 two stones 64001, 6 the purple boots 62002 (level
     // 71), 7 three identify charms 31012, 8 three challenge tonics 31065.
     static GameRun InTownAsSmith()
@@ -199,7 +199,7 @@ public class ItemsTests
 
     // The wardrobe (account captain owns 錦衣): a piece's hint, which the wardrobe keeps reopening until it is closed,
     // closes on its mask; the owned piece is put on (5 57, 30-warriors.txt) and taken off (5 58: EGear 11). Where an
-    // item comes from (job 9): the wardrobe's 前往 lists the sources of the fashion piece tried on (ItemData_C tip,
+    // item comes from: the wardrobe's 前往 lists the sources of the fashion piece tried on (ItemData_C tip,
     // SourceData_C), and a source leads there.
     [Fact]
     public void TheWardrobePutsAPieceOnAndOffAndListsWhereAPieceComesFrom()
@@ -949,7 +949,7 @@ public class ItemsTests
         }
     }
 
-    // UIAppraiser (job 10), opened by walking to the appraiser in the town (12-triggers.txt): it lists only the bag's
+    // UIAppraiser, opened by walking to the appraiser in the town (12-triggers.txt): it lists only the bag's
     // purple or gold gear of level 71 and up that is not identified yet (the boots; not the white knife or the blue
     // wrist guard), and counts the identify charms. Identifying sends 6 29; the server's answer gives the boots an
     // element and a special effect, which UIResultItem shows beside the boots as they were. Back on the list the

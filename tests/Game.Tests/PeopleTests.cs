@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 25-30 (friends, chat, guild, leaderboard, inn, plants), run as a player runs them, and the rules they
+// Friends, chat, guild, leaderboard, inn and plants, run as a player runs them, and the rules they
 // rest on. The replies are stubs/GameServer/replies/25-people.txt: hero has friends LinYi and MeiLing,
 // ZhaoYun on his black list and BaiLu's invitation; he is a member of LinYi's guild 青龍幫 (from his login on);
 // "innkeeper" is a level-32 role with an inn and two guild missions (a member of 青龍幫 too), "founder" a role with

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 
-// Jobs 5 and 16-19 (the town; missions, achievements, teaching, hints), run as a player runs them from the town.
+// The town, missions, achievements, teaching and hints, run as a player runs them from the town.
 public class ProgressTests
 {
     const string MissionRow = "sprite_TitleBG/scrollView_Mission/scrollController/Item0/";

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 20-24 (the store, VIP and paying, the exchange, the market, the rewards), run as a player runs them from the
+// The store, VIP and paying, the exchange, the market and the rewards, run as a player runs them from the
 // town, on the replies of stubs/GameServer/replies/15-shops.txt.
 public class ShopsTests
 {
@@ -473,7 +473,7 @@ public class ShopsTests
 
 }
 
-// Job 24, the rewards: the daily login, the limited rewards, the god of wealth, the little Mary wheel.
+// The rewards: the daily login, the limited rewards, the god of wealth, the little Mary wheel.
 public class ShopsRewardsTests
 {
     [Fact]
@@ -713,7 +713,7 @@ public class ShopsRewardsTests
     }
 }
 
-// Job 24, the scratch card: it comes by itself, after a minute in town.
+// The scratch card: it comes by itself, after a minute in town.
 public class ShopsScratchTests
 {
     [Fact]

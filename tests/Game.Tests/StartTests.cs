@@ -2,7 +2,7 @@ using System.IO;
 using System.Text;
 using Xunit;
 
-// Job 1 (start-up) and job 2 (the contract), and the mistakes that start-up checks.
+// Start-up and the contract, and the mistakes that start-up checks.
 public class StartTests
 {
     static byte[] Text(string text)

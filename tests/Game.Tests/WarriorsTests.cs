@@ -1,7 +1,7 @@
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 12-15 (warriors, warrior stories, skills, suits), run as a player runs them, and the rules they rest on.
+// Warriors, warrior stories, skills and suits, run as a player runs them, and the rules they rest on.
 // The replies are stubs/GameServer/replies/30-warriors.txt; the role enters the town with warrior npc 1 (石敢當).
 public class WarriorsTests
 {
