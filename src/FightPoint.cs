@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Combined combat stats of a fighter. The score is their plain sum.
+/// Combined combat stats of a fighter. The score is their sum less a fixed 1239, as the NPC score
+/// in FightFormula.
 /// </summary>
 public class FightPoint
 {
@@ -19,8 +20,8 @@ public class FightPoint
     public int avoid;
 
     /// <summary>
-    /// Sum of all twelve stats minus a fixed 1239. For example, stats totalling 1500 give a score
-    /// of 261.
+    /// Sum of all twelve stats minus a fixed 1239, floored at zero as the NPC score is. For example,
+    /// stats totalling 1500 give a score of 261, and an empty FightPoint scores 0.
     /// </summary>
-    public int score { get { return hp + attack + magic + defense + criticalRate + criticalDefense + criticalValue + blockRate + antiBlockRate + savvy + hitRate + avoid - 1239; } }
+    public int score { get { return Mathf.Max(hp + attack + magic + defense + criticalRate + criticalDefense + criticalValue + blockRate + antiBlockRate + savvy + hitRate + avoid - 1239, 0); } }
 }
