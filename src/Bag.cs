@@ -985,9 +985,8 @@ public class Bag : Singleton<Bag>
 		{
 			foreach (ushort gemId in gemBags[bagKind].Keys)
 			{
-				// Checked before each gem key; after the need is met the next key returns true. If
-				// the need is met on the last key, the loop ends and false is returned despite a
-				// full selection.
+				// Checked before each gem key; after the need is met the next key returns true. A
+				// need met on the last key is told after the loops.
 				if (itemNum <= 0)
 					return true;
 
@@ -1013,7 +1012,7 @@ public class Bag : Singleton<Bag>
 				}
 			}// End ForEach
 		}// End ForEach
-		return false;
+		return itemNum <= 0;
 	}
 
 	//============================================================
