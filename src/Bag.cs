@@ -995,9 +995,9 @@ public class Bag : Singleton<Bag>
 					tryItem = new TryItemData();
 					tryItem.itemId = itemId;
 					tryItem.bagIndex = (byte)bagKind;	// 寶石存放背包
-					// Gem item ids start above 33000, so the slot index sent back is the id minus
-					// that base; gem 33005 becomes index 5.
-					tryItem.itemIndex = (ushort)(gemId - 33000);	// 寶石
+					// The slot index sent back is the id minus its bag's base, as Protocol_ModifyGemNum
+					// adds it: 33000 for Body (33005 is index 5), 34000 for Soul, none for Mouth.
+					tryItem.itemIndex = (ushort)((bagKind == EGemBag.Body) ? (gemId - 33000) : (bagKind == EGemBag.Soul) ? (gemId - 34000) : gemId);	// 寶石
 					if(gemBags[bagKind][gemId] >= itemNum)
 					{
 						tryItem.itemNum = itemNum;
