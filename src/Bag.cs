@@ -985,9 +985,8 @@ public class Bag : Singleton<Bag>
 		{
 			foreach (ushort gemId in gemBags[bagKind].Keys)
 			{
-				// Checked before each gem key; after the need is met the next key returns true. If
-				// the need is met on the last key, the loop ends and false is returned despite a
-				// full selection.
+				// Checked before each gem key; after the need is met the next key returns true. A
+				// need met on the last key is told after the loops.
 				if (itemNum <= 0)
 					return true;
 
@@ -996,9 +995,9 @@ public class Bag : Singleton<Bag>
 					tryItem = new TryItemData();
 					tryItem.itemId = itemId;
 					tryItem.bagIndex = (byte)bagKind;	// 寶石存放背包
-					// Gem item ids start above 33000, so the slot index sent back is the id minus
-					// that base; gem 33005 becomes index 5.
-					tryItem.itemIndex = (ushort)(gemId - 33000);	// 寶石
+					// The slot index sent back is the id minus its bag's base, as Protocol_ModifyGemNum
+					// adds it: 33000 for Body (33005 is index 5), 34000 for Soul, none for Mouth.
+					tryItem.itemIndex = (ushort)((bagKind == EGemBag.Body) ? (gemId - 33000) : (bagKind == EGemBag.Soul) ? (gemId - 34000) : gemId);	// 寶石
 					if(gemBags[bagKind][gemId] >= itemNum)
 					{
 						tryItem.itemNum = itemNum;
@@ -1013,7 +1012,7 @@ public class Bag : Singleton<Bag>
 				}
 			}// End ForEach
 		}// End ForEach
-		return false;
+		return itemNum <= 0;
 	}
 
 	//============================================================
