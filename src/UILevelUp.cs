@@ -68,14 +68,14 @@ public class UILevelUp : UIController
 		LoadTexture();
 		ReSetLevelUpGroup();
 		SetLevelShow();
-        // The effect is guarded against a missing player, but the sound below still reads
-        // player.transform.
+        // Without a player (before the own role appears) the effect is skipped and the sound plays
+        // unattached.
         if (Singleton<Stage>.Inst.player)
         {
             Effect.Play(5005, false, Singleton<Stage>.Inst.player.transform);
         }
 
-        Audio.PlaySound(20011, Singleton<Stage>.Inst.player.transform); 
+        Audio.PlaySound(20011, Singleton<Stage>.Inst.player ? Singleton<Stage>.Inst.player.transform : null); 
 
 		TweenAlpha_LevelupGroup.ResetToBeginning();
 		TweenAlpha_LevelupGroup.PlayForward();

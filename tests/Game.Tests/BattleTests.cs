@@ -12,7 +12,12 @@ public class BattleTests
     [Fact]
     public void StageIsFoughtFromThePuzzleMapToItsEndWithTheCutScene()
     {
-        using (GameRun run = GameRun.InTown())
+        // The stage's exp brings level 2, which comes as the role leaves for the town.
+        using (GameRun run = GameRun.InTown(entries: @"
+on 10 9
+    send 3 0 u16 4 u16 2
+    send 4 1 u8 1 u16 1 u16 0 u16 0
+"))
         {
             run.Menu("關卡");
             run.WaitFor("[UIPuzzle]");
@@ -90,8 +95,12 @@ public class BattleTests
             run.WaitFor("[UIMain]");
             run.WaitFor("label_Money: 1,120");
             run.WaitFor("label_Energy: 95/100");
+            // The level-up opens once the town has loaded, before the role appears in it.
+            run.WaitFor("Label_CurLv: 2");
+            run.Do("wait 20");
+            run.Do("click UILevelUp.Close_OnClick Group/BG");
 
-            // Three stars open the puzzle's Nightmare, which the stage list now shows first; at level 1
+            // Three stars open the puzzle's Nightmare, which the stage list now shows first; at level 2
             // its level 10 turns the start away.
             run.Menu("關卡");
             run.WaitFor("Puzzle_1/Label_PuzzleAchieve: 3/6");
