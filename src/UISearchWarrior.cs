@@ -137,6 +137,8 @@ public class UISearchWarrior : UIController
         }
         else
         {
+            if (rewards == null) { return; }
+
             if (rewards.Length == max_rewardItems)
             {
                 switch (nowStep)
@@ -268,11 +270,13 @@ public class UISearchWarrior : UIController
     }
 
     /// <summary>
-    /// rewards is used without a null check here, so opening without a reward array fails.
+    /// Without a reward array there is nothing to reveal: only the exit button shows.
     /// </summary>
     void UpdateUI()
     {
         UpdateItem();
+        if (rewards == null) { exitBtn.gameObject.SetActive(true); return; }
+
         if (rewards.Length == max_rewardItems)
         {
             againBtn.label_Caption.text = Text.Get(50540);
