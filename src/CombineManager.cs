@@ -668,10 +668,11 @@ public class CombineManager : MonoBehaviourEx
 
 	public static string GetCombineName(Appearance appearance)
 	{
-		// The key covers body, face, hair and main hand only. Two appearances that differ only in
-		// off hand or animator share one cached model.
-		return string.Format("B[{0}][{1}]_F[{2}][{3}]_H[{4}][{5}]_W[{6}][{7}]",
+		// The key covers what the combine builds into the cached model: body, face, hair, both hands,
+		// the animator and the gender (its base body and weapon slots).
+		return string.Format("B[{0}][{1}]_F[{2}][{3}]_H[{4}][{5}]_W[{6}][{7}]_L[{8}][{9}]_A[{10}]_G[{11}]",
 			appearance.bodyMesh, appearance.bodyMaterial, appearance.faceMesh, appearance.faceMaterial, 
-			appearance.hairMesh, appearance.hairMaterial, appearance.mainHandMesh, appearance.mainHandMaterial);
+			appearance.hairMesh, appearance.hairMaterial, appearance.mainHandMesh, appearance.mainHandMaterial,
+			appearance.offHandMesh, appearance.offHandMaterial, appearance.animator, (byte)appearance.gender);
 	}
 }
