@@ -306,10 +306,12 @@ public class UIUseItemBox : UIController
     {
 		if(tryBagList != null)
 		{
-			// Sends one request per bag slot, each with the full chosen count.
-			for (int i = 0; i < tryBagList.Count; i ++)
+			// Splits the chosen count over the bag slots, each slot using at most its own stack.
+			for (int i = 0; i < tryBagList.Count && count > 0; i ++)
 			{
-				UIItemHint.Send_UseItemForLoop(count, AddFightCountItem, (int)tryBagList[i].bagIndex, (int)tryBagList[i].itemIndex, AddFightCountItem);
+				int num = Mathf.Min(count, tryBagList[i].itemNum);
+				UIItemHint.Send_UseItemForLoop(num, AddFightCountItem, (int)tryBagList[i].bagIndex, (int)tryBagList[i].itemIndex, AddFightCountItem);
+				count -= num;
 			}
 		}
     }

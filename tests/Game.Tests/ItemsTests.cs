@@ -651,6 +651,23 @@ public class ItemsTests
             run.WaitFor("mFightLab2: 剩餘挑戰次數：20");
             Assert.DoesNotContain("[UIUseItemBox]", run.Screen);
         }
+
+        // founder's tonics lie in two slots (4: two, 5: three). Four of the five at once: each slot is asked for only what
+        // it gives of the four, 6 31 for two of slot 4, then two of slot 5.
+        using (GameRun run = GameRun.InTown(account: "founder"))
+        {
+            run.Menu("合成");
+            run.WaitFor("[UIComposite]");
+            run.Do("click UIComposite.AddFightCount mFightObj/sprite_AddFightCount");
+            run.WaitFor("[UIUseItemBox]");
+            run.Do("click UIUseItemBox.LotUse_OnClick lotUseBtn");
+            run.Do("click UICountBox.Dec_OnPress sprite_BG/sprite_DecBtn");
+            run.Do("click UICountBox.Submit_OnClick sprite_BG/sprite_Submit");
+            run.WaitCount("6 31", 2);
+            string[] uses = run.Received.Where(r => r.StartsWith("6 31 ")).ToArray();
+            Assert.StartsWith("6 31 01020059790104", uses[0]);
+            Assert.StartsWith("6 31 01020059790105", uses[1]);
+        }
     }
 
     [Fact]

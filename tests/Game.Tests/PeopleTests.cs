@@ -574,7 +574,7 @@ public class PeopleTests
             run.WaitFor("label_Message: 已送出申請");
             Assert.DoesNotContain("applyItemController/Item0/Label_Name", run.Screen);
 
-            // His bag (40 slots, empty) has room for what he buys: the store's goods 1 is asked for (5 80).
+            // His bag (40 slots, two taken) has room for what he buys: the store's goods 1 is asked for (5 80).
             run.Do("click UIGuild.Close_OnClick sprite_Close");
             run.Do(GameRun.Menu(EUIFunction.Store));
             run.WaitFor(Goods + "/item/label_Name: 淬體丹");
