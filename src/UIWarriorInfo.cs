@@ -464,8 +464,8 @@ public class UIWarriorInfo : UIController
 			ushort a_Index = Singleton<Warrior>.Inst.GetWarriorIndex(currentNpcId);
 			WarriorSaveData saveData = Singleton<Warrior>.Inst.GetWarrior(a_Index);
 			starUpInfo.SetChangeStarData(saveData);
-			// This changes the shared save object itself after SetChangeStarData recorded the
-			// current stats, so its star stays one higher after the preview.
+			// WarriorSaveData is a struct, so this raises the star of this copy only, for the
+			// preview's next star; the stored warrior keeps its own.
 			saveData.star += 1;
 			UIs.OpenUI<UIWarriorStarUp>(saveData, true);
 		}
